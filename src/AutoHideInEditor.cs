@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace meldefen {
+    [ExecuteInEditMode]
+    public class AutoHideInEditor : MonoBehaviour
+    {
+    }
+}

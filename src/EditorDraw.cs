@@ -1,0 +1,1 @@
+using UnityEngine; namespace meldefen.Regiments.InstancedDrawers { [ExecuteInEditMode] public class EditorDraw : MonoBehaviour { } }

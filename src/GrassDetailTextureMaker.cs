@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace meldefen
+{
+    /// <summary>
+    /// Empty component. Attaching it adds no behaviour.
+    /// </summary>
+    public class GrassDetailTextureMaker : MonoBehaviour
+    {
+    }
+}

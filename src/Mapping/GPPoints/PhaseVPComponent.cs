@@ -1,0 +1,24 @@
+using meldefen.Regiments.Zones;
+using meldefen.Utility;
+using UnityEngine;
+
+namespace meldefen.Mapping.GPPoints
+{
+    /// <summary>
+    /// Runs the data's own Validate whenever the inspector changes it.
+    /// </summary>
+    public class PhaseVPComponent : MonoBehaviour
+    {
+        public PhaseVPZoneData vpData;
+
+
+
+        private void OnValidate()
+        {
+            if (vpData != null)
+            {
+                vpData.Validate();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace meldefen.Mapping.OSM
+{
+    public enum eOSMRoadTypes
+    {
+        Freeway,
+        Main,
+        Streets,
+    }
+}

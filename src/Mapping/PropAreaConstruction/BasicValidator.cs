@@ -1,0 +1,24 @@
+namespace meldefen.Mapping.PropAreaConstruction
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Rejects only placements whose origin lies off the map. Subclasses add further checks through
+	/// CheckValidity.
+	/// </summary>
+	public class BasicValidator : IValidator
+	{
+		public bool IsValid(Matrix4x4 trMatrix)
+		{
+			return CheckValidity(trMatrix);
+		}
+
+		protected virtual bool CheckValidity(Matrix4x4 trsMatrix)
+		{
+			if (!trsMatrix._T().IsPointOnMap()) return false;
+			
+			
+			return true;
+		}
+	}
+}

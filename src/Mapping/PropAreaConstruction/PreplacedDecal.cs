@@ -1,0 +1,33 @@
+using g3;
+using meldefen.Mapping.Markup.MapPaths;
+using meldefen.Math3d;
+using FluffyUnderware.DevTools.Extensions;
+using UnityEngine;
+
+namespace meldefen.Mapping.PropAreaConstruction
+{
+	[ExecuteInEditMode]
+	public class PreplacedDecal : MonoBehaviour, IBlockPlaceable
+	{
+		public PreplacedDecalParameters parameters;
+		public MapClosedPath path;
+		public bool debugDraw = false;
+
+		protected Mesh pathMesh;
+
+		#region IBlockPlaceable
+
+		/// <summary>
+		/// Decals count as the same payload only when they share the same parameters asset.
+		/// </summary>
+		bool IBlockPlaceable.IsSamePayload(IBlockPlaceable other)
+		{
+			var light = other as PreplacedDecal;
+			if (light == null)
+				return false;
+			return this.parameters == light.parameters;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,56 @@
+using g3;
+using meldefen.Mapping.Markup.MapPaths;
+using meldefen.Math3d;
+using FluffyUnderware.DevTools.Extensions;
+using UnityEngine;
+
+namespace meldefen.Mapping.PropAreaConstruction
+{
+	[ExecuteInEditMode]
+	public class PreplacedOrientedDecal : MonoBehaviour, IBlockPlaceable
+	{
+		public PreplacedDecalParameters parameters;
+		public bool debugDraw = false;
+
+		protected Mesh pathMesh;
+
+		#region IBlockPlaceable
+
+		bool IBlockPlaceable.IsSamePayload(IBlockPlaceable other)
+		{
+			var castOther = other as PreplacedOrientedDecal;
+			if (castOther == null)
+				return false;
+			return this.parameters == castOther.parameters;
+		}
+
+		#endregion
+
+		#region Mesh Surroagte Stuff
+
+		public Mesh GetPathMesh()
+		{
+			// A unit square in local space, so the transform's scale alone sets the decal's
+			// footprint.
+			var shape = new MPath(Construct.MakeRectangle(Vector3.zero, 1f, 1f, 0), true);
+
+			var fTRS = transform.localToWorldMatrix;
+			shape = shape.GetTransformedPath(fTRS);
+
+			var path = new MeshAreaConstructor()
+			{
+				alignVerticesToHeightmap = eAlignMode.None
+			};
+			path.AddPath(shape);
+			// Blending uses the parameters' blendOffset, so parameters must be set before calling.
+			path.SetBlendIterations(parameters.blendOffset, 1);
+
+			var meshes = path.Generate();
+			// Only the first generated mesh is returned.
+			var mesh = meshes[0];
+			return mesh;
+		}
+
+		#endregion
+	}
+}

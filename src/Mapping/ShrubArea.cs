@@ -1,0 +1,69 @@
+using meldefen.Mapping.Markup.MapPaths;
+using meldefen.Mapping.PropAreaConstruction;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace meldefen.Mapping
+{
+  public class ShrubArea : AreaBase
+  {
+    public ShrubAreaParameters parameters;
+    public override string prefix { get {
+        return "Shrub_"; } }
+
+    public override float GetOpenPathWidth()
+    {
+      return parameters.openPathWidth;
+    }
+
+
+    protected override void Reset()
+    {
+      base.Reset();
+      areaColor = new Color(0.05f, 0.8f, 0.2f);
+    }
+
+    public override List<GameObject> Generate()
+    {
+      // An area without tree types throws, stopping the whole generation instead of building an
+      // empty area.
+      if (parameters.treeParameters == null || parameters.treeParameters.Count == 0)
+      {
+        throw new System.Exception(gameObject.name + " is a tree area with no tree types assigned");
+      }
+
+      List<GameObject> goOut = new List<GameObject>();
+
+      // Shapes are made distinct and inverted against secondary tree processing, and the same
+      // shapes feed the mesh, trees, bushes and navigation so all cover one footprint.
+      var treeShapes = GetMShapes(AreaDataAggregator.active.ProcessSecondaryTrees, distinct: true, invert: true);
+
+      var amc = new MeshAreaConstructor();
+      // Blending uses blendOffset with a single iteration.
+      amc.SetBlendIterations(parameters.blendOffset, 1);
+      amc.AddShapes(treeShapes);
+      var treeMeshes = amc.Generate();
+
+      var treeToverlayGen = new MeshObjectGenerator(prefix + "Mesh", 9, treeMeshes, parameters.areaMat);
+      goOut.AddRange(treeToverlayGen.Generate(outPutData : MeshObjectGenerator.mogType.Renderer));
+
+      // Always true after the throw above; it is kept for symmetry with the bush block.
+      if (!parameters.treeParameters.IsNullOrEmpty())
+      {
+        var postProcess = new System.Func<DistributorPoint, DistributorPoint>(dpt => AreaUtils.ScaleTRSPostProcess(dpt, parameters.treeScaleMod));
+        goOut.Add(AreaUtils.ConstructTrees(prefix + "Trees", treeShapes, parameters.treeDistribStep, parameters.treeDisturb01, parameters.treeParameters, postProcess));
+      }
+
+      if (!parameters.bushParameters.IsNullOrEmpty())
+      {
+        var postProcess = new System.Func<DistributorPoint, DistributorPoint>(dpt => AreaUtils.ScaleTRSPostProcess(dpt, parameters.bushScaleMod));
+        goOut.Add(AreaUtils.ConstructTrees(prefix + "Bushes", treeShapes, parameters.bushDistribStep, parameters.bushDisturb01, parameters.bushParameters, postProcess));
+      }
+
+      // Navigation shapes follow the full tree footprint, not where individual trees landed.
+      goOut.Add(NavShapes.Make(parameters.navType, treeShapes).gameObject);
+
+      return goOut;
+    }
+  }
+}

@@ -1,0 +1,21 @@
+using Sirenix.OdinInspector;
+using UnityEngine;
+using meldefen.Regiments.Platoons;
+using meldefen.Regiments.UnitControl;
+using meldefen.Regiments.CommandControl;
+
+namespace meldefen.Regiments.GameModes
+{
+	[CreateAssetMenu(menuName = "Gameplay/EventCards/LongRepair")]
+	public class LongRepairEventCardParameters : EventCardParametersBase
+	{
+		public float divisor = 3;
+
+		public override void Apply(){
+			base.Apply();
+
+			// Set, not multiplied, and nothing here restores it at phase end.
+			GameQueries.activePlayer.repairTimeMult = divisor;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using UnityEngine;
+using meldefen.Regiments.Environment;
+
+namespace meldefen.Regiments.GameModes
+{
+	public class WarfarePAArray : MonoBehaviour
+	{
+		[SerializeField] protected List<OpPA> PAs;
+
+		public OpPA GetPA(int index)
+		{
+			// Throws on an out-of-range index.
+			return PAs[index];
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace meldefen.Regiments.Menu.GUI
+{
+    public class ApplyVideoWindowController : MonoBehaviour
+    {
+       
+    }
+}

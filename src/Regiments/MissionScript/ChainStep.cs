@@ -1,0 +1,95 @@
+using meldefen.Regiments.Clockwork;
+using System;
+using System.Collections.Generic;
+
+namespace meldefen.Regiments.MissionScript
+{
+    /// <summary>
+    /// Script step that runs its actions once, waits for all its advance conditions, then activates
+    /// nextStep if there is one.
+    /// </summary>
+    public class ChainStep : StepBase, IStep
+    {
+        private List<ICondition> advanceConditions;
+
+        private IStep nextStep;
+
+        #region initialization
+
+        public ChainStep(string name)
+        {
+            this.name = name;
+            state = eState.Idle;
+
+            actions = new List<Action>();
+            advanceConditions = new List<ICondition>();
+
+            MBUpdateManager.active.Subscribe(UpdateHandler);
+
+            this.nextStep = null;
+        }
+
+        /// <summary>
+        /// Appends to the existing lists rather than replacing them.
+        /// </summary>
+        public void Init(
+            List<Action> actions,
+            List<ICondition> advanceConditions,
+            IStep nextStep = null)
+        {
+            this.actions.AddRange(actions);
+            this.advanceConditions.AddRange(advanceConditions);
+
+            this.nextStep = nextStep;
+        }
+
+        public override void OnDestroy()
+        {
+            this.advanceConditions.ForEach(c => c.OnDestroy());
+        }
+
+        #endregion
+
+        #region functional
+
+        private void UpdateHandler()
+        {
+            if (state == eState.Idle ||
+                state == eState.Completed)
+                return;
+
+            if (state == eState.Active)
+            {
+                actions.ForEach(a => a.Invoke());
+                advanceConditions.ForEach(c => c.Activate());
+
+                state = eState.Executed;
+            }
+            else
+            if (state == eState.Executed &&
+                IsConditionsMet(advanceConditions))
+            {
+                MBUpdateManager.active.Unsubscribe(UpdateHandler);
+
+                if (nextStep != null)
+                    nextStep.Activate();
+
+                state = eState.Completed;
+            }
+        }
+
+        /// <summary>
+        /// A condition added while the step is Active is activated at once. Otherwise it is
+        /// activated with the rest on the step's first update.
+        /// </summary>
+        public void AddAdvanceCondition(ICondition mbCondition)
+        {
+            this.advanceConditions.Add(mbCondition);
+
+            if (state == eState.Active)
+                mbCondition.Activate();
+        }
+
+        #endregion
+    }
+}

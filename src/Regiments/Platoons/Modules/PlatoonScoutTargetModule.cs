@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+using meldefen.Regiments.GUI.WorldGUI;
+using meldefen.Icons;
+
+namespace meldefen.Regiments.Platoons.Modules
+{
+    /// <summary>
+    /// Raises WasScouted once, when the platoon is identified or removed with an EoL state of Null.
+    /// </summary>
+    public class PlatoonScoutTargetModule : PlatoonBaseClass
+    {
+        public event Action WasScouted;
+
+        PltLabelScoutTarget labelModule;
+        bool wasScouted;
+
+
+        public void Init(PltLabelScoutTarget labelModule)
+        {
+            this.labelModule = labelModule;
+            CacheLinksFromOther(this, GetComponent<PlatoonCore>());
+        }
+
+
+        protected override void PltRemovedHandler(PlatoonCore plt, PlatoonDeathEventData pded)
+        {
+            base.PltRemovedHandler(plt, pded);
+            if (!IsEventApplicable(plt))
+                return;
+
+            // Removal with a Null EoL state also counts as scouted.
+            if (!wasScouted && pded.eolState == EoLState.Null)
+            {
+                wasScouted = true;
+                WasScouted?.Invoke();
+            }
+
+            // Clearing the event drops subscribers so it never fires twice.
+            WasScouted = null;
+        }
+
+
+        void Update()
+        {
+            if (wasScouted)
+                return;
+
+            if (platoon.isIdentified)
+            {
+                wasScouted = true;
+                labelModule.Show();
+                WasScouted?.Invoke();
+                WasScouted = null;
+            }
+        }
+    }
+}

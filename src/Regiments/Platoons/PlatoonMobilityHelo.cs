@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace meldefen.Regiments.Platoons
+{
+    /// <summary>
+    /// Helicopters ignore obstacles and cover, and only read terrain.
+    /// </summary>
+    public class PlatoonMobilityHelo : PlatoonMobility
+    {
+        protected override void UpdateTerrainModifiers()
+        {
+            GetPlatoonwideData(position, out eMobility mob, out eCover cover);
+            terrainMobility = mob;
+            terrainCover = cover;
+        }
+
+        /// <summary>
+        /// Does not call base, so the Teleported subscription and the periodic update coroutine are
+        /// not started here.
+        /// </summary>
+        public override void OnCustomSpawnInit()
+        {
+            isObstructed = false;
+            maxObstacleID = -1;
+            mobility.obstacleVal = 0;
+            mobility.isInActualObstacle = false;
+
+            isNegCover = false;
+            isInCover = false;
+        }
+    }
+}

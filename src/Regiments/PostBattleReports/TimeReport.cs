@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+namespace meldefen.Regiments.PostBattleReports
+{
+    /// <summary>
+    /// Pairs the wall clock time with the elapsed game time at the moment a report is taken.
+    /// </summary>
+    public class TimeReport
+    {
+        public TimeSpan gameSpan;
+        public DateTime dateTime;
+
+        public TimeReport() { }
+
+        /// <summary>
+        /// Needs GameTime.active to exist when called.
+        /// </summary>
+        public static TimeReport GetCurrentTimeReport()
+        {
+            var timeReport = new TimeReport
+            {
+                dateTime = DateTime.Now,
+                gameSpan = GameTime.active.gameSpan
+            };
+
+            return timeReport;
+        }
+
+        public string ToPrintableTime(TimeSpan span)
+        {
+            return GameTime.ToPrintableTime(span);
+        }
+    }
+}

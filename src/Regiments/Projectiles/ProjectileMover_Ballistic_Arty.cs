@@ -1,0 +1,39 @@
+using UnityEngine;
+
+namespace meldefen.Regiments.Projectiles
+{
+    /// <summary>
+    /// Artillery scatter: a circular offset sized by accuracy is added to the aimed result, then
+    /// snapped to the ground.
+    /// </summary>
+    public class ProjectileMover_Ballistic_Arty : ProjectileMover_Ballistic
+    {
+        protected override float arcSpeedCoeff => 0.66f;
+
+        public override void OnHitRoll(bool isHit, float mos)
+        {
+            base.OnHitRoll(isHit, mos);
+
+            core.initialTargetPosition += GetMissError();
+            // Aligned even on hits, unlike the aimed mover, so shells always land on terrain.
+            core.initialTargetPosition = MapHeightQueries.GetAlignedPosition(core.initialTargetPosition);
+        }
+
+        protected override Vector3 GetMissError()
+        {
+            return GetRadialError() + GetOverflyError();
+        }
+
+        protected override Vector3 GetRadialError()
+        {
+            float offset = values.accuracyToArtyOffset;
+
+            return Vector3.zero.RandomizeCircular(offset);
+        }
+
+        protected override Vector3 GetOverflyError()
+        {
+            return Vector3.zero;
+        }
+    }
+}
