@@ -1,0 +1,76 @@
+// Stand-in for UnityEngine.Application: paths the run can set, a version string, Quit() that ends
+// the host loop, and the log callbacks.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
+
+    public partial class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        internal static bool s_quitRequested;
+        static string s_persistentDataPath, s_streamingAssetsPath, s_dataPath;
+
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+        public static event Action quitting;
+        public static event Func<bool> wantsToQuit;
+        public static event Action<bool> focusChanged;
+
+        /// <summary>Settable by the run; defaults to a folder under the system's temporary folder.</summary>
+        public static string persistentDataPath
+        {
+            get => s_persistentDataPath ??= Folder("persistent");
+            set { s_persistentDataPath = value; PlayerPrefs.Reload(); }
+        }
+        public static string streamingAssetsPath { get => s_streamingAssetsPath ??= Folder("StreamingAssets"); set => s_streamingAssetsPath = value; }
+        public static string dataPath { get => s_dataPath ??= Folder("Data"); set => s_dataPath = value; }
+        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "UnityStandIn");
+
+        static string Folder(string name)
+        {
+            var p = Path.Combine(Path.GetTempPath(), "UnityStandIn", name);
+            Directory.CreateDirectory(p);
+            return p;
+        }
+
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isFocused => true;
+        public static bool isBatchMode => true;
+        public static bool runInBackground { get; set; } = true;
+        public static string version { get; set; } = "1.0";
+        public static string unityVersion => "2021.3.0f1";
+        public static string productName { get; set; } = "Game";
+        public static string companyName { get; set; } = "Company";
+        public static string identifier { get; set; } = "com.company.game";
+        public static int targetFrameRate { get; set; } = -1;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static bool isQuitRequested => s_quitRequested;
+
+        /// <summary>Asks to end: the host loop stops and OnApplicationQuit is sent at the end of the frame.</summary>
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode)
+        {
+            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
+            s_quitRequested = true;
+            ExitCode = exitCode;
+        }
+        public static int ExitCode { get; private set; }
+
+        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
+
+        internal static void RaiseQuitting() => quitting?.Invoke();
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+        }
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvents holding runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
+    public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] internal List<Delegate> m_listeners = new List<Delegate>();
+
+        internal List<Delegate> Listeners => m_listeners ??= new List<Delegate>();
+        protected void AddDelegate(Delegate d) { if (d != null) Listeners.Add(d); }
+        protected void RemoveDelegate(Delegate d) { int i = Listeners.LastIndexOf(d); if (i >= 0) Listeners.RemoveAt(i); }
+        public void RemoveAllListeners() => Listeners.Clear();
+        public int GetPersistentEventCount() => 0;
+        public string GetPersistentMethodName(int index) => "";
+        public Object GetPersistentTarget(int index) => null;
+        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
+        protected Delegate[] Snapshot() => Listeners.ToArray();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => AddDelegate(call);
+        public void RemoveListener(UnityAction call) => RemoveDelegate(call);
+        public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => AddDelegate(call);
+        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => AddDelegate(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => RemoveDelegate(call);
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Snapshot()) a(arg0, arg1); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call) => AddDelegate(call);
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveDelegate(call);
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> a in Snapshot()) a(arg0, arg1, arg2); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddDelegate(call);
+        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveDelegate(call);
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (UnityAction<T0, T1, T2, T3> a in Snapshot()) a(arg0, arg1, arg2, arg3); }
+    }
+}
