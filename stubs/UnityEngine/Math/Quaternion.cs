@@ -75,7 +75,7 @@ namespace UnityEngine
         {
             a %= 360f;
             if (a < 0f) a += 360f;
-            return a >= 360f ? 0f : a;
+            return a >= 360f ? 0f : a + 0f;
         }
 
         public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
