@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.JsonUtility: public and [SerializeField] fields (not properties), through Newtonsoft.Json.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        sealed class FieldsResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                var members = new List<MemberInfo>();
+                for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+                    members.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => Cloner.IsSerialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)));
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var c = base.CreateObjectContract(objectType);
+                if (c.DefaultCreator == null && !objectType.IsAbstract) c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                return c;
+            }
+        }
+
+        static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
+        {
+            ContractResolver = new FieldsResolver(),
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+        };
+
+        static JsonSerializerSettings Settings(bool pretty)
+        {
+            s_settings.Formatting = pretty ? Formatting.Indented : Formatting.None;
+            return s_settings;
+        }
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonConvert.SerializeObject(obj, Settings(prettyPrint));
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, Settings(false));
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false));
+    }
+}
