@@ -32,11 +32,12 @@ namespace UnityEngine
         internal static void Unregister(Object o) => s_objects.Remove(o.GetInstanceID());
         internal static List<Object> LiveObjects() => s_objects.Values.Where(o => !o.m_destroyed).ToList();
 
-        /// <summary>Clears the world: destroys every object, stops coroutines and timers, resets time, input and scenes.</summary>
+        /// <summary>Clears the world: every GameObject and component is destroyed (without messages), coroutines and
+        /// timers stop, time, input and scenes start over. Assets (materials, ScriptableObjects ...) stay.</summary>
         public static void Reset()
         {
-            foreach (var o in s_objects.Values.ToList()) o.m_destroyed = true;
-            s_objects.Clear();
+            foreach (var o in s_objects.Values.ToList())
+                if (o is GameObject || o is Component) { o.m_destroyed = true; Unregister(o); }
             s_behaviours.Clear();
             s_destroyQueue.Clear();
             s_nextFrame.Clear();
