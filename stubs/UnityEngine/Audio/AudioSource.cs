@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine's audio (AudioSource, AudioClip, AudioListener, the filters): keeps
+// clips, volumes and play flags; nothing is heard. A non-looping source stops playing once its
+// clip's length has passed.
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioReverbPreset { Off, Generic, PaddedCell, Room, Bathroom, Livingroom, Stoneroom, Auditorium, Concerthall, Cave, Arena, Hangar, CarpetedHallway, Hallway, StoneCorridor, Alley, Forest, City, Mountains, Quarry, Plain, ParkingLot, SewerPipe, Underwater, Drugged, Dizzy, Psychotic, User }
+
+    public partial class AudioClip : Object
+    {
+        public int samples { get; private set; }
+        public int frequency { get; private set; } = 44100;
+        public int channels { get; private set; } = 1;
+        public float length => frequency > 0 ? samples / (float)frequency : 0f;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+    }
+
+    public partial class AudioBehaviour : Behaviour { }
+
+    public partial class AudioSource : AudioBehaviour
+    {
+        bool m_playing, m_paused;
+        float m_started;
+
+        public AudioClip clip { get; set; }
+        public AudioMixerGroup outputAudioMixerGroup { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public int priority { get; set; } = 128;
+        public float spatialBlend { get; set; }
+        public float spread { get; set; }
+        public float dopplerLevel { get; set; } = 1f;
+        public float minDistance { get; set; } = 1f;
+        public float maxDistance { get; set; } = 500f;
+        public AudioRolloffMode rolloffMode { get; set; }
+        public bool ignoreListenerPause { get; set; }
+        public bool ignoreListenerVolume { get; set; }
+
+        float elapsed => (Time.unscaledTime - m_started) * Mathf.Abs(pitch);
+        public float time => clip == null || clip.length <= 0f ? 0f : loop ? elapsed % clip.length : Mathf.Min(elapsed, clip.length);
+        public bool isPlaying => m_playing && !m_paused && clip != null && (loop ? clip.length > 0f : elapsed < clip.length);
+
+        public void Play() { m_playing = true; m_paused = false; m_started = Time.unscaledTime; }
+        public void Stop() { m_playing = false; m_paused = false; }
+        public void Pause() => m_paused = true;
+        public void UnPause() => m_paused = false;
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+    }
+
+    public partial class AudioListener : AudioBehaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+
+    public partial class AudioLowPassFilter : Behaviour
+    {
+        public float cutoffFrequency { get; set; } = 5000f;
+        public float lowpassResonanceQ { get; set; } = 1f;
+    }
+
+    public partial class AudioDistortionFilter : Behaviour
+    {
+        public float distortionLevel { get; set; } = 0.5f;
+    }
+
+    public partial class AudioReverbFilter : Behaviour
+    {
+        public AudioReverbPreset reverbPreset { get; set; } = AudioReverbPreset.User;
+    }
+}

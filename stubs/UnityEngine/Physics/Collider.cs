@@ -1,0 +1,133 @@
+// Stand-in for UnityEngine.Collider and its shapes: keep their settings and answer the physics
+// queries by geometry (box and sphere by their shape; capsule and mesh colliders by their bounds).
+namespace UnityEngine
+{
+    public partial class PhysicMaterial : Object
+    {
+        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
+    }
+
+    public partial class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public bool convex { get; set; }
+        public PhysicMaterial sharedMaterial { get; set; }
+        public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+
+        // The shape in local space; colliders without a shape of their own use their world bounds.
+        internal virtual Bounds localBox => new Bounds(Vector3.zero, Vector3.zero);
+        internal virtual bool hasShape => false;
+        public virtual Bounds bounds => WorldBox(transform.localToWorldMatrix, localBox);
+
+        internal static Bounds WorldBox(Matrix4x4 m, Bounds local)
+        {
+            var b = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
+            var e = local.extents;
+            for (int i = 0; i < 8; i++)
+                b.Encapsulate(m.MultiplyPoint3x4(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+            return b;
+        }
+
+        public virtual Vector3 ClosestPoint(Vector3 position)
+        {
+            if (!hasShape) return bounds.ClosestPoint(position);
+            var m = transform.localToWorldMatrix;
+            var local = m.inverse.MultiplyPoint3x4(position);
+            return m.MultiplyPoint3x4(localBox.ClosestPoint(local));
+        }
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Cast(ray, 0f, maxDistance, out hitInfo);
+
+        // A sphere of the given radius (0 for a ray) swept along the ray, against this shape widened
+        // by the radius; a cast that starts inside the shape does not hit it.
+        internal virtual bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            Matrix4x4 m = hasShape ? transform.localToWorldMatrix : Matrix4x4.identity;
+            var box = hasShape ? localBox : bounds;
+            var inv = m.inverse;
+            var o = inv.MultiplyPoint3x4(ray.origin);
+            var d = inv.MultiplyVector(ray.direction);
+            var s = hasShape ? transform.lossyScale : Vector3.one;
+            var widen = new Vector3(radius / Mathf.Max(Mathf.Abs(s.x), 1e-6f), radius / Mathf.Max(Mathf.Abs(s.y), 1e-6f), radius / Mathf.Max(Mathf.Abs(s.z), 1e-6f));
+            Vector3 min = box.min - widen, max = box.max + widen;
+            float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
+            int axis = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-12f)
+                {
+                    if (o[i] < min[i] || o[i] > max[i]) return false;
+                    continue;
+                }
+                float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
+                if (t1 > tEnter) { tEnter = t1; axis = i; }
+                tExit = Mathf.Min(tExit, t2);
+            }
+            if (tEnter > tExit || tEnter < 0f || tEnter > maxDistance) return false;
+            var localNormal = Vector3.zero;
+            localNormal[axis] = d[axis] > 0f ? -1f : 1f;
+            var normal = m.inverse.transpose.MultiplyVector(localNormal).normalized;
+            hit = new RaycastHit { distance = tEnter, normal = normal, point = ray.GetPoint(tEnter) - normal * radius, collider = this };
+            return true;
+        }
+    }
+
+    public partial class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override Bounds localBox => new Bounds(center, size);
+        internal override bool hasShape => true;
+    }
+
+    public partial class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        Vector3 worldCenter => transform.TransformPoint(center);
+        float worldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
+        public override Bounds bounds => new Bounds(worldCenter, Vector3.one * worldRadius * 2f);
+        public override Vector3 ClosestPoint(Vector3 position)
+        {
+            var v = position - worldCenter;
+            return v.magnitude <= worldRadius ? position : worldCenter + v.normalized * worldRadius;
+        }
+
+        internal override bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            float r = worldRadius + radius;
+            var oc = ray.origin - worldCenter;
+            float b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - r * r;
+            if (c < 0f) return false;
+            float disc = b * b - c;
+            if (disc < 0f) return false;
+            float t = -b - Mathf.Sqrt(disc);
+            if (t < 0f || t > maxDistance) return false;
+            var normal = (ray.GetPoint(t) - worldCenter).normalized;
+            hit = new RaycastHit { distance = t, normal = normal, point = worldCenter + normal * worldRadius, collider = this };
+            return true;
+        }
+    }
+
+    public partial class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int direction { get; set; } = 1;
+        internal override Bounds localBox { get { var s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(center, s); } }
+        internal override bool hasShape => true;
+    }
+
+    public partial class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public override Bounds bounds => sharedMesh != null ? WorldBox(transform.localToWorldMatrix, sharedMesh.bounds) : base.bounds;
+    }
+}
