@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine.Canvas and RenderMode: keeps its settings, draws nothing.
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public partial class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+
+        /// <summary>The topmost Canvas among this one and its parents.</summary>
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                foreach (var c in GetComponentsInParent<Canvas>(true)) root = c;
+                return root;
+            }
+        }
+
+        public bool isRootCanvas => rootCanvas == this;
+    }
+}
