@@ -90,6 +90,19 @@ namespace UnityEngine
             finally { InFrame = false; }
         }
 
+        /// <summary>A GameObject that stands for a prefab asset: in no scene, never active in the hierarchy (so its
+        /// behaviours get no messages and queries don't find it); Instantiate makes live copies of it.</summary>
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name, components != null && components.Any(t => typeof(RectTransform).IsAssignableFrom(t)));
+            go.m_isPrefab = true;
+            go.m_scene = default;
+            if (components != null)
+                foreach (var t in components)
+                    if (!typeof(Transform).IsAssignableFrom(t)) go.AddComponent(t);
+            return go;
+        }
+
         /// <summary>Runs frames until the predicate holds or maxFrames ran; returns whether it held.</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames)
         {

@@ -14,6 +14,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
+        internal bool m_isPrefab;
         internal Scene m_scene;
         int m_layer;
         string m_tag = "Untagged";
@@ -49,7 +50,8 @@ namespace UnityEngine
         public bool isStatic { get; set; }
         public Scene scene => transform.root.gameObject.m_scene;
         public bool activeSelf => m_activeSelf;
-        public bool activeInHierarchy => !m_destroyed && m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !m_destroyed && m_activeSelf && (transform.parent == null ? !m_isPrefab : transform.parent.gameObject.activeInHierarchy);
+        internal bool isPrefab => transform.root.gameObject.m_isPrefab;
         public bool CompareTag(string tag) => m_tag == tag;
 
         public void SetActive(bool value)
@@ -61,7 +63,7 @@ namespace UnityEngine
             if (before != after) EngineLoop.HierarchyActivationChanged(this, after);
         }
 
-        internal override bool IsFindable(bool includeInactive) => includeInactive || activeInHierarchy;
+        internal override bool IsFindable(bool includeInactive) => includeInactive ? !isPrefab : activeInHierarchy;
 
         // ---- components ----
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

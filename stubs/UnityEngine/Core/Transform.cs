@@ -165,12 +165,16 @@ namespace UnityEngine
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             hasChanged = true;
-            OnParentChanged();
+            SendParentChanged();
             bool isActive = go.activeInHierarchy;
             if (wasActive != isActive) EngineLoop.HierarchyActivationChanged(go, isActive);
         }
 
-        internal virtual void OnParentChanged() { }
+        void SendParentChanged()
+        {
+            foreach (var c in gameObject.m_components.ToArray()) if (c is MonoBehaviour mb && !mb.m_destroyed) Messages.Call(mb, "OnTransformParentChanged");
+            foreach (var child in m_children.ToArray()) child.SendParentChanged();
+        }
 
         /// <summary>Parents without activation messages and with local values kept (building a copy).</summary>
         internal void SetParentSilently(Transform p)
