@@ -112,7 +112,7 @@ namespace UnityEngine
                 var et = vt.GetElementType();
                 var copy = Array.CreateInstance(et, arr.Length);
                 for (int i = 0; i < arr.Length; i++)
-                    if (TryCopy(arr.GetValue(i), et, map, depth + 1, out var e)) copy.SetValue(e, i);
+                    copy.SetValue(TryCopy(arr.GetValue(i), et, map, depth + 1, out var e) ? e : arr.GetValue(i), i);
                 result = copy;
                 return true;
             }
@@ -121,7 +121,7 @@ namespace UnityEngine
                 var et = vt.GetGenericArguments()[0];
                 var list = (IList)Activator.CreateInstance(vt);
                 foreach (var item in (IList)value)
-                    list.Add(TryCopy(item, et, map, depth + 1, out var e) ? e : null);
+                    list.Add(TryCopy(item, et, map, depth + 1, out var e) ? e : item);
                 result = list;
                 return true;
             }
@@ -159,12 +159,18 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>Copies the serialized fields; the engine's own components (declared in this assembly) keep their
+        /// state in plain fields, so theirs are all copied, except the object model's bookkeeping.</summary>
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth, bool allFields)
         {
             for (var type = src.GetType(); type != null && type != typeof(Object) && type != typeof(object); type = type.BaseType)
+            {
+                if (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) continue;
+                bool all = allFields || type.Assembly == typeof(Object).Assembly;
                 foreach (var f in type.GetFields(Fields))
-                    if ((allFields ? !f.IsStatic && !f.IsLiteral : IsSerialized(f)) && TryCopy(f.GetValue(src), f.FieldType, map, depth, out var v))
+                    if ((all ? !f.IsStatic && !f.IsLiteral && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType) : IsSerialized(f)) && TryCopy(f.GetValue(src), f.FieldType, map, depth, out var v))
                         f.SetValue(dst, v);
+            }
         }
     }
 }
