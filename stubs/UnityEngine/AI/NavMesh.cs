@@ -86,7 +86,7 @@ namespace UnityEngine.AI
         public static AsyncOperation UpdateNavMeshDataAsync(NavMeshData data, NavMeshBuildSettings buildSettings, List<NavMeshBuildSource> sources, Bounds localBounds)
         {
             data.sourceBounds = localBounds;
-            return new AsyncOperation();
+            return new AsyncOperation { isDone = true, progress = 1f };
         }
     }
 

@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public partial class ParticleSystem : Component
     {
-        sealed class State
+        internal sealed class State
         {
             public float duration = 5f, simulationSpeed = 1f, startLifetime = 5f;
             public bool loop = true, playOnAwake = true, emissionEnabled = true;
