@@ -1,10 +1,8 @@
-// Stand-in for UnityEngine.UI.RawImage: keeps its texture and uv rectangle, draws nothing.
+// Stand-in for UnityEngine.UI.RawImage: keeps its texture, draws nothing.
 namespace UnityEngine.UI
 {
     public partial class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture => texture;
     }
 }

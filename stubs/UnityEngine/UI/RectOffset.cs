@@ -9,7 +9,5 @@ namespace UnityEngine
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
     }
 }

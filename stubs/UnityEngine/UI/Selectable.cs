@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.UI.Selectable with ColorBlock and SpriteState: keeps interactable, the
-// transition settings and the target graphic; selection goes through the EventSystem.
+// transition settings and the target graphic.
 using System;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public partial class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-        IPointerUpHandler, ISelectHandler, IDeselectHandler
+    public partial class Selectable : UIBehaviour
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
@@ -18,8 +17,6 @@ namespace UnityEngine.UI
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public SpriteState spriteState { get; set; }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-        protected bool isPointerInside { get; private set; }
-        protected bool isPointerDown { get; private set; }
 
         /// <summary>Interactable, and no CanvasGroup above it says otherwise.</summary>
         public virtual bool IsInteractable()
@@ -33,18 +30,6 @@ namespace UnityEngine.UI
                 }
             return true;
         }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
-        public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
-        public virtual void OnPointerDown(PointerEventData eventData) { isPointerDown = true; }
-        public virtual void OnPointerUp(PointerEventData eventData) { isPointerDown = false; }
-        public virtual void OnSelect(BaseEventData eventData) { }
-        public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
     [Serializable]
@@ -55,8 +40,6 @@ namespace UnityEngine.UI
         public Color pressedColor { get; set; }
         public Color selectedColor { get; set; }
         public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
@@ -64,18 +47,12 @@ namespace UnityEngine.UI
             highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
             pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
             selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f
+            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
         };
     }
 
     [Serializable]
     public partial struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
-        public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 }

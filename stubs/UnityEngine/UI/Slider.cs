@@ -17,19 +17,12 @@ namespace UnityEngine.UI
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public RectTransform fillRect { get; set; }
-        public RectTransform handleRect { get; set; }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
         public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
 
         public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 

@@ -7,11 +7,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
         public EventSystem eventSystem { get; }
         public bool used { get; private set; }
-        public GameObject selectedObject
-        {
-            get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-            set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value); }
-        }
         public void Use() { used = true; }
     }
 
@@ -23,28 +18,22 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
+        public Camera enterEventCamera => pointerCurrentRaycast.module != null ? pointerCurrentRaycast.module.eventCamera : null;
+        public Camera pressEventCamera => pointerPressRaycast.module != null ? pointerPressRaycast.module.eventCamera : null;
     }
 
     public partial struct RaycastResult
     {
         public GameObject gameObject;
+        public BaseRaycaster module;
         public float distance;
         public int depth;
-        public int sortingLayer;
-        public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
-        public BaseRaycaster module;
-        public bool isValid => gameObject != null;
-        public void Clear() { this = default; }
+        public bool isValid => module != null && gameObject != null;
     }
 }

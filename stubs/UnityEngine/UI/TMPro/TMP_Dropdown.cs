@@ -15,7 +15,6 @@ namespace TMPro
         {
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
             public string text { get; set; }
             public Sprite image { get; set; }
@@ -31,9 +30,6 @@ namespace TMPro
         public RectTransform template { get; set; }
         public TMP_Text captionText { get; set; }
         public Image captionImage { get; set; }
-        public TMP_Text itemText { get; set; }
-        public Image itemImage { get; set; }
-        public bool IsExpanded { get; private set; }
 
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -68,20 +64,11 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (var s in options) m_Options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
         public void ClearOptions()
         {
             m_Options.Clear();
             m_Value = 0;
             RefreshShownValue();
         }
-
-        public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
-        public void Hide() { IsExpanded = false; }
     }
 }
