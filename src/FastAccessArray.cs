@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sirenix.Serialization;
 using UnityEngine;
 
 namespace meldefen {

@@ -4,7 +4,6 @@ using UnityEditor;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Sirenix.Serialization;
 using Sirenix.OdinInspector;
 
 namespace meldefen

@@ -1,7 +1,5 @@
 using meldefen;
 using meldefen.Regiments;
-using NGSS;
-using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;

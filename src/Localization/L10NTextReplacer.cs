@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using meldefen.Regiments;
-using Sirenix.Serialization;
 
 namespace meldefen.Localization
 {

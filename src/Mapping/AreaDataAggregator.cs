@@ -5,7 +5,6 @@ using meldefen.Math3d;
 using Sirenix.OdinInspector;
 using meldefen.MapUtils;
 using meldefen.Mapping.Markup;
-using Sirenix.Serialization;
 
 
 namespace meldefen.Mapping

@@ -1,7 +1,6 @@
 using UnityEngine;
 using meldefen.Math3d;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using meldefen.Regiments;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Units.Rigging;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 
 namespace meldefen.Regiments
 {

@@ -13,7 +13,6 @@ namespace meldefen.Regiments
     using Papers;
     using Presentation;
     using Regiments.Atmospehrics;
-    using SSCloudShadow;
     using Tags;
     using Units.Rigging;
     using UserActions;

@@ -1,4 +1,3 @@
-using Sirenix.Serialization;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ecosim.scenegeneration;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ecosim.scenegeneration;
 using meldefen.Math3d;
 
 namespace meldefen.Mapping.PropAreaConstruction

@@ -1,4 +1,3 @@
-using BLINDED_AM_ME;
 using System.Collections.Generic;
 using System.Linq;     
 using meldefen.Mapping.Markup.MapPaths;

@@ -1,7 +1,6 @@
 using System.Linq;
 using meldefen.Mapping.Markup.MapPaths;
 using meldefen.Math3d;
-using FluffyUnderware.DevTools.Extensions;
 using Kino;
 using UnityEngine;
 

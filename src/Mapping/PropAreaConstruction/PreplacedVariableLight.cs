@@ -1,8 +1,5 @@
-using BLINDED_AM_ME;
-using gnGames.Procedural;
 using meldefen.Mapping.Markup.MapPaths;
 using meldefen.Math3d;
-using FluffyUnderware.DevTools.Extensions;
 using UnityEngine;
 
 namespace meldefen.Mapping.PropAreaConstruction

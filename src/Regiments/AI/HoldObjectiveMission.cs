@@ -5,7 +5,6 @@ using meldefen.Regiments.AI.Swarm;
 
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.GameModes;
-using NodeCanvas.Framework;
 
 namespace meldefen.Regiments.AI
 {

@@ -1,5 +1,3 @@
-using NodeCanvas.BehaviourTrees;
-using NodeCanvas.Framework;
 using System;
 
 using meldefen.Regiments.AI.Roach;

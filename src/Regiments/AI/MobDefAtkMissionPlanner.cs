@@ -1,5 +1,4 @@
 #if UNITY_EDITOR
-using Aarthificial.Reanimation.Nodes;
 using MoreLinq;
 #endif
 
@@ -13,7 +12,6 @@ using meldefen.Regiments.Zones;
 
 
 using meldefen.Regiments.AI.Swarm;
-using NodeCanvas.BehaviourTrees;
 using UnityEngine;
 
 namespace meldefen.Regiments.AI

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 
 using UnityEngine;
-using NaughtyAttributes;
-using DG.Tweening.Core.Enums;
 
 namespace meldefen.Regiments.Aircraft
 {

@@ -1,9 +1,5 @@
-using NaughtyAttributes;
 using UnityEngine;
-using DG.Tweening;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
-using DG.Tweening.Core.Enums;
 
 namespace meldefen.Regiments.Aircraft
 {

@@ -4,7 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.AI;
-using NaughtyAttributes;
 
 using meldefen.Regiments.Units.Ballistics;
 using Sirenix.OdinInspector;

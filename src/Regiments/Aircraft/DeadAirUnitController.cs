@@ -2,8 +2,6 @@ using System;
 
 using UnityEngine;
 using UnityEngine.AI;
-using DG.Tweening;
-using NaughtyAttributes;
 using Sirenix.OdinInspector;
 
 using meldefen.Regiments.Units;

@@ -1,6 +1,5 @@
 using _ASSETS.Scripts.CameraScripts;
 using UnityEngine;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using meldefen.UI;
 using meldefen.MissionSetup;
 using meldefen.Regiments.DeathMachine;
-using DbscanImplementation;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Projectiles;
 using System;

@@ -3,7 +3,6 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.AI;
-using NaughtyAttributes;
 
 namespace meldefen.Regiments.Dismounts
 {

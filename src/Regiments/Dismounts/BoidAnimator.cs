@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.AI;
-using NaughtyAttributes;
 
 namespace meldefen.Regiments.Dismounts
 {

@@ -1,6 +1,5 @@
 using System;
 using meldefen.Localization;
-using Sirenix.Serialization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

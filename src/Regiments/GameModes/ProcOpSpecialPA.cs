@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using meldefen.Regiments.AI.Skitter;
-using Sirenix.Serialization;
 using Sirenix.OdinInspector;
 
 namespace meldefen.Regiments.GameModes { 

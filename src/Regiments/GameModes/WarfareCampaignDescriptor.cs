@@ -4,7 +4,6 @@ using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

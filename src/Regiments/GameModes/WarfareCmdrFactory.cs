@@ -7,7 +7,6 @@ using meldefen.Regiments.GUI;
 using meldefen.Regiments.Units;
 using meldefen.TextParsing;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
 using static WarfareStart_CampaignMenu;
 using GCPackage = meldefen.Regiments.GCPackage;

@@ -1,7 +1,6 @@
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 

@@ -1,8 +1,6 @@
 #nullable enable
 
-using com.spacepuppy.Utils;
 
-using KinoArsenal.Native;
 
 using Regiments.Utils.Native;
 

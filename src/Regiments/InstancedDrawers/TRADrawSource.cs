@@ -1,4 +1,3 @@
-using KinoArsenal.Native;
 
 using Regiments.Utils.Native;
 

@@ -1,8 +1,6 @@
-using telvotro;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using BSE = ByteSheep.Events;
 
 /* ------- Strike Targeting system ---------
  * StrikeTargetData besearches platoons for strike TA meta-query system

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using telvotro;
 using MoreLinq;
 using System;
 

@@ -4,8 +4,6 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Steam;
 using meldefen.Regiments.Textures;
-using Redcode.Extensions;
-using ExceptionReporter.Unity;
 
 using UnityEngine;
 using TMPro;

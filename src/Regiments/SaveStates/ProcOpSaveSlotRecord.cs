@@ -8,7 +8,6 @@ using UnityEngine.UI;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Redcode.Extensions;
 
 namespace meldefen.Regiments.SaveStates
 {

@@ -7,8 +7,6 @@ using UnityEngine.UI;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Redcode.Extensions;
-using ExceptionReporter.Unity;
 
 namespace meldefen.Regiments.SaveStates
 {

@@ -1,6 +1,5 @@
 using System;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
 using meldefen.Regiments.GameModes;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.GameModes;

@@ -1,4 +1,3 @@
-using telvotro;
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.AI.Swarm;

@@ -2,7 +2,6 @@ using System;
 using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units.Rigging;
-using Sirenix.Utilities;
 using UnityEngine;
 
 namespace meldefen.Regiments.Units {

@@ -1,5 +1,4 @@
 using meldefen.Regiments.Platoons;
-using Sirenix.Utilities;
 using UnityEngine;
 
 namespace meldefen.Regiments.Units {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PiRhoSoft.UtilityEngine;
 
 namespace meldefen.Regiments.Units
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicShadowProjector;
 using meldefen.Regiments.Units.Rigging;
 namespace meldefen.Regiments.Units
 {

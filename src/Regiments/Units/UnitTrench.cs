@@ -1,5 +1,4 @@
 using LOD;
-using TriangleNet.Topology.DCEL;
 using UnityEngine;
 using meldefen.Regiments.Units.Rigging;
 namespace meldefen.Regiments.Units

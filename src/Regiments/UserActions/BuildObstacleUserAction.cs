@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Glib;
 using UnityEngine;
 
 namespace meldefen.Regiments.UserActions

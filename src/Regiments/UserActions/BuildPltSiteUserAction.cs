@@ -1,5 +1,4 @@
 using System.Linq;
-using Glib;
 using UnityEngine;
 
 namespace meldefen.Regiments.UserActions

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Zones;
-using Glib;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.UserActions.Move;

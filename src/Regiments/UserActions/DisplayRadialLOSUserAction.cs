@@ -1,4 +1,3 @@
-using BitStrap;
 using meldefen.Regiments.GUI.WorldGUI;
 using UnityEngine;
 using System.Collections;

@@ -1,5 +1,4 @@
 using meldefen.Mapping;
-using NaughtyAttributes;
 using Unity.Profiling;
 using Unity.Profiling.LowLevel;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using meldefen.Regiments.Platoons;
-using BitStrap;
-using MoreLinq.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

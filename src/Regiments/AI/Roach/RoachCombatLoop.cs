@@ -4,7 +4,6 @@ using meldefen.Regiments.Platoons;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.UserActions.Move;
 using MoreLinq;
-using PlatoonLib.Tasks;
 using UnityEngine;
 
 namespace meldefen.Regiments.AI.Roach

@@ -4,7 +4,6 @@ using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.UserActions.Move;
 using MoreLinq;
-using PlatoonLib.Tasks;
 using UnityEngine;
 
 namespace meldefen.Regiments.AI.Roach

@@ -1,4 +1,3 @@
-using telvotro;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Shopping;
 using System;

@@ -5,7 +5,6 @@ using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Pools;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Weapons;
-using PathologicalGames;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes.EventCards

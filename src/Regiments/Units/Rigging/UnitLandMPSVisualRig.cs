@@ -1,6 +1,5 @@
 using meldefen.Regiments.Dismounts.Rigging;
 using MPS;
-using MyBox;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

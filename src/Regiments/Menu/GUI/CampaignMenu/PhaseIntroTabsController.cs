@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Sirenix.Serialization;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.GUI;

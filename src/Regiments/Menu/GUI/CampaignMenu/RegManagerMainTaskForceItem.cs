@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using Localization;
 using meldefen.Regiments.SaveStates;
-using Sirenix.Serialization;
 using meldefen.Regiments.Regiment;
 using meldefen.Regiments.GUI;
 using meldefen.Core.External;

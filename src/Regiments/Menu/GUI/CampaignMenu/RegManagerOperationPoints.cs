@@ -6,7 +6,6 @@ using TMPro;
 using Localization;
 using meldefen.Regiments.SaveStates;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.Commanders;

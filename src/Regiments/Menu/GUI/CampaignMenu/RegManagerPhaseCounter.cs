@@ -4,7 +4,6 @@ using MoreLinq;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Sirenix.Serialization;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;

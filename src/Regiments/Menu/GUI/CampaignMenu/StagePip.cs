@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using TMPro;
 using Localization;
 using meldefen.Regiments.SaveStates;
-using Sirenix.Utilities;
 using meldefen.Regiments;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
