@@ -140,7 +140,7 @@ namespace meldefen {
 		/// Boundaries are offset as polygons and holes with reversed winding, so holes shrink as
 		/// the outline grows.
 		/// </summary>
-		public static List<MShape> Offset(List<MShape> subjects, float value) {
+		public static List<MShape> Offset(this List<MShape> subjects, float value) {
 			ShapeOffset c = new ShapeOffset(value);
 			c.AddShapes(subjects);
 			c.Execute();
@@ -151,7 +151,7 @@ namespace meldefen {
 		//-----------------------------------------
 		// mergers
 		//
-		public static List<MShape> UnifyShapes(List<MShape> subjects) {
+		public static List<MShape> UnifyShapes(this List<MShape> subjects) {
 			ShapeClip c = new ShapeClip();
 			c.AddShapes(subjects, ClipperShapeBase.PathType.Subject);
 			c.Execute(ShapeClip.CutType.Union);
@@ -162,7 +162,7 @@ namespace meldefen {
 		//-----------------------------------------
 		// areas
 		//
-		public static float GetSurfaceArea(List<List<Vector3>> subjects) {
+		public static float GetSurfaceArea(this List<List<Vector3>> subjects) {
 
 			float area = 0;
 			// Each path's area is taken as an absolute value, so holes in the list add to the
@@ -171,7 +171,7 @@ namespace meldefen {
 			return area;
 		}
 
-		public static float GetSurfaceArea(List<Vector3> path) {
+		public static float GetSurfaceArea(this List<Vector3> path) {
 			double area = Clipper.Area(ClipperLibConversion.UPathToCPath(path));
 			// Clipper's area is in squared grid units, so it is divided by the scale twice. A 1x1
 			// square is 10000*10000 = 1e8, which gives 1.

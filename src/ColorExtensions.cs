@@ -19,7 +19,7 @@ public static class ColorExtensions {
     /// Each channel steps by 0.1, 0.2 or 0.3 and wraps into [0,1). Index 0 gives (0.5, 0, 0.8) and
     /// index 1 gives (0.6, 0.2, 0.1).
     /// </summary>
-    public static Color MakePseudorandomColor(int index) {
+    public static Color MakePseudorandomColor(this int index) {
         var h = Mathf.Repeat(0.5f + index * 0.1f, 1f);
         var s = Mathf.Repeat(0f + index * 0.2f, 1f);
         var v = Mathf.Repeat(0.8f + index * 0.3f, 1f);

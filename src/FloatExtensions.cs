@@ -40,7 +40,7 @@ public static class FloatExtensions {
         return MathfExtra.Approximately(val, otherVal, Mathf.Epsilon);
     }
     
-    public static float Randomize(this float value, float percentage) {
+    public static float Randomize(this float value, float percentage = 50f) {
         return WPUtils.RandomizeValue(value, percentage);
     }
     

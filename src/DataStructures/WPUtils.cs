@@ -216,7 +216,7 @@ public static class WPUtils
         return Quaternion.LookRotation(direction, Vector3.up);
     }
 
-    public static Quaternion HorizontalLookAt(Vector3 direction)
+    public static Quaternion HorizontalLookAt(this Vector3 direction)
         {
         if (direction == Vector3.zero)
             return Quaternion.identity;
@@ -281,7 +281,7 @@ public static class WPUtils
     }
 
 
-    public static T SelectRandomElementWeighted<T>(IList<T> elements, IList<float> weigths)
+    public static T SelectRandomElementWeighted<T>(this IList<T> elements, IList<float> weigths)
     {
         return SelectRandomElementWeighted(elements, weigths, weigths.Count);
     }
@@ -339,7 +339,7 @@ public static class WPUtils
         return points;
     }
 
-    public static Vector3 RandomizePosition(Vector3 position, float rangeX, float rangeZ)
+    public static Vector3 RandomizePosition(this Vector3 position, float rangeX, float rangeZ)
     {
         return RandomizePosition(position, rangeX, 0, rangeZ);
     }
@@ -483,7 +483,7 @@ public static class WPUtils
         }
     }
 
-    public static Color SideToColor(eSides side)
+    public static Color SideToColor(this eSides side)
     {
         return SessionColors.active.GetSideColor(side);
     }

@@ -100,7 +100,7 @@ namespace meldefen.Math3d
 		/// <summary>
 		/// XZ polygon finder.
 		/// </summary>
-		public static bool IsPointInPathXZ(IList<Vector3> polygon, Vector3 testPoint)
+		public static bool IsPointInPathXZ(this IList<Vector3> polygon, Vector3 testPoint)
 		{
 			bool result = false;
 			int j = polygon.Count - 1;

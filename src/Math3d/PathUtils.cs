@@ -40,7 +40,7 @@ namespace meldefen.Math3d
         /// of the full path, where 0 is the first point (as a extreme) and 1 is the last
         /// point.
         /// <returns></returns>
-        public static Vector3 GetPointAlongPathByPercent(IList<Vector3> path, float percent)
+        public static Vector3 GetPointAlongPathByPercent(this IList<Vector3> path, float percent)
         {
             // percent is not clamped, and 1 or more returns the last point. Example: a path 20
             // long with percent 0.25 gives the point 5 units in.
@@ -57,7 +57,7 @@ namespace meldefen.Math3d
         /// so the offset loses it influence after each segment walked is the current segment
         /// is not ending before the offset distanced specified.
         /// <returns></returns>
-        public static Vector3 GetPointAlongPath(IList<Vector3> path, float offset)
+        public static Vector3 GetPointAlongPath(this IList<Vector3> path, float offset)
         {
             // Offsets at or past the total length return the last point, so the walk below only
             // has to handle offsets shorter than the path. An empty path reaches Last() here and
@@ -137,7 +137,7 @@ namespace meldefen.Math3d
         /// just inserting points in the middle isn't not enough to adapt the given path if
         /// it is curvy.
         /// </summary>
-        public static List<Vector3> GetPointsAlongPath(IList<Vector3> path, float step)
+        public static List<Vector3> GetPointsAlongPath(this IList<Vector3> path, float step)
         {
             // InsertExtraPoints checks the count before calling, so it never reaches this throw.
             if (path.Count < 2) throw new Exception("Supplied path contains less than 2 points");
@@ -516,7 +516,7 @@ namespace meldefen.Math3d
         /// <param name="maxAngleDiff">Max angle between segment</param>
         /// <param name="maxSegLength">Max distance between points</param>
         /// <returns></returns>
-        public static MPath BreakUpSegments(MPath path, float maxSegmentLength)
+        public static MPath BreakUpSegments(this MPath path, float maxSegmentLength)
         {
             CheckValidity(path);
 

@@ -15,7 +15,7 @@ namespace meldefen.Math3d
         /// A closed path adds the segment from the last point back to the first. A unit square of 4
         /// points gives 4 when closed and 3 when open. An empty list gives 0.
         /// </summary>
-        public static float GetLength (this IList<Vector3> path, bool isClosed) {
+        public static float GetLength (this IList<Vector3> path, bool isClosed = false) {
             float length = 0;
             int iterations = isClosed ? path.Count : path.Count - 1;
             for (int i = 0; i < iterations; i++) length += path[i].DistTo(path[ (i + 1) % path.Count]);
@@ -116,7 +116,7 @@ namespace meldefen.Math3d
             return sum / count;
         }
 
-        public static Vector3 GetCenterOfMass (IEnumerable<Vector3> points) {
+        public static Vector3 GetCenterOfMass (this IEnumerable<Vector3> points) {
             Vector3 sum = Vector3.zero;
             int count = 0;
             foreach (Vector3 p in points) {
@@ -409,17 +409,17 @@ namespace meldefen.Math3d
         /// </summary>
         /// <param name="points"></param>
         /// <returns></returns>
-        public static Bounds GetBounds (List<List<Vector3>> points) {
+        public static Bounds GetBounds (this List<List<Vector3>> points) {
             return GetBounds(points.Flatten());
         }
-        public static Bounds GetBounds (List<MShape> shapes) {
+        public static Bounds GetBounds (this List<MShape> shapes) {
             return GetBounds(shapes.Select(s => s.boundary).ToList());
         }
         /// <summary>
         /// Each axis is searched on its own, so the min and max corners need not be points from the
         /// list. The list is scanned six times.
         /// </summary>
-        public static Bounds GetBounds (IList<Vector3> points) {
+        public static Bounds GetBounds (this IList<Vector3> points) {
             if (points.Count() == 0) throw new Exception("Cannot find bounds for empty points array");
             Vector3 min = new Vector3(FindLeftmostPoint(points).x, FindBottomPoint(points).y, FindZMinPoint(points).z);
             Vector3 max = new Vector3(FindRightmostPoint(points).x, FindTopPoint(points).y, FindZMaxPoint(points).z);
@@ -572,12 +572,12 @@ namespace meldefen.Math3d
         #endregion
 
 
-        public static Vector3 GetNormOrtoRight (Vector3 source) {
+        public static Vector3 GetNormOrtoRight (this Vector3 source) {
             // Crossing forward with down gives right, and crossing forward with up gives left. The
             // result lies in the XZ plane, and a vertical source gives the zero vector.
             return Vector3.Cross(source, Vector3.down).normalized;
         }
-        public static Vector3 GetNormOrtoLeft (Vector3 source) {
+        public static Vector3 GetNormOrtoLeft (this Vector3 source) {
             return Vector3.Cross(source, Vector3.up).normalized;
         }
         public static Vector3 GetOrtoRight (Vector3 source) {

@@ -11,7 +11,7 @@ namespace meldefen.Meshing
     public static class MeshCombiner
     {
         /// <summary> Combine a list of meshes into a single mesh </summary>
-        public static Mesh CombineMeshes(IList<Mesh> meshes)
+        public static Mesh CombineMeshes(this IList<Mesh> meshes)
         {
             PrepareStructures(meshes, out Mesh combinedMesh, out var combines);
 
