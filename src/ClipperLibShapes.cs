@@ -133,13 +133,13 @@ namespace meldefen {
 		//-----------------------------------------
 		// adding shapes
 		//
-		public virtual void AddShape(MShape shape, PathType type) {
+		public virtual void AddShape(MShape shape, PathType type = PathType.Subject) {
 			AddPath(shape.boundary, type, true);
 			shape.holes.ForEach(h => AddHole(h, type, true));
 		}
 
 
-		public virtual void AddShapes(List<MShape> shapes, PathType type) {
+		public virtual void AddShapes(List<MShape> shapes, PathType type = PathType.Subject) {
 			shapes.ForEach(s => AddShape(s, type));
 		}
     }

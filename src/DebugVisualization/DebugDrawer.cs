@@ -13,7 +13,7 @@ namespace meldefen.DebugVisualization
         public float displayDuration;
         public bool depthTest;
 
-        public DebugDrawer(float displayDuration, bool depthTest)
+        public DebugDrawer(float displayDuration, bool depthTest = true)
         {
             this.displayDuration = displayDuration;
             this.depthTest = depthTest;

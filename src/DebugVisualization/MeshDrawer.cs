@@ -13,7 +13,7 @@ namespace meldefen.DebugVisualization
         public IDrawer drawer;
         public IBasicShapes basicShapes;
 
-        public MeshDrawer(IDrawer drawer, IBasicShapes basicShapes, float crossSize)
+        public MeshDrawer(IDrawer drawer, IBasicShapes basicShapes, float crossSize = 2f)
         {
             this.crossSize = crossSize;
             this.drawer = drawer;

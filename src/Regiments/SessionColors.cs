@@ -9,7 +9,7 @@ namespace meldefen.Regiments
     public class SessionColors: GlobalBehaviour
     {
 
-        private static SingletonAccessor<SessionColors> ia = new SingletonAccessor<SessionColors>(dependOnScene: false);
+        private static SingletonAccessor<SessionColors> ia = new SingletonAccessor<SessionColors>(false);
         public static SessionColors active => ia.instance;
 
 

@@ -17,7 +17,7 @@ namespace meldefen.Regiments
         public ShaderInitializerParameters parameters;
         public ShaderVariantCollection shaderVariantsToPrewarm;
 
-        private static SingletonAccessor<ShaderInitializer> ia = new SingletonAccessor<ShaderInitializer>(dependOnScene: false);
+        private static SingletonAccessor<ShaderInitializer> ia = new SingletonAccessor<ShaderInitializer>(false);
         public static ShaderInitializer active => ia.instance;
 
         private Texture2DArray fieldColorAtlas;

@@ -13,7 +13,7 @@ namespace meldefen.Mapping.HeightLayout {
     /// xLength. Positions outside the grid fall back to one coarse farMHD tile.
     /// </summary>
     public class MapHeightArray : SceneBehaviour {
-        public static SceneSingletonAccessor<MapHeightArray> ia = new SceneSingletonAccessor<MapHeightArray>( initialize: false );
+        public static SceneSingletonAccessor<MapHeightArray> ia = new SceneSingletonAccessor<MapHeightArray>( false );
         public static MapHeightArray active { get { return ia.instance; } }
 
         public MapHeightData[] MHDs;

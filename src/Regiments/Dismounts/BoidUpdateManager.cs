@@ -16,7 +16,7 @@ namespace meldefen.Regiments.Dismounts
     {
         public BoidCore[] boids;
 
-        private static SceneSingletonAccessor<BoidUpdateManager> ia = new SceneSingletonAccessor<BoidUpdateManager>(setScene: false);
+        private static SceneSingletonAccessor<BoidUpdateManager> ia = new SceneSingletonAccessor<BoidUpdateManager>(false);
 
         public static BoidUpdateManager active => ia.instance;
 

@@ -127,7 +127,7 @@ namespace meldefen.Regiments.GUI
     public class HelperLineManager : MonoBehaviour
     {
         public static HelperLineManager active => instance.instance;
-        static SceneSingletonAccessor<HelperLineManager> instance = new(optional: false);
+        static SceneSingletonAccessor<HelperLineManager> instance = new(false);
 
         public GameObject basicLinePrefab;
 

@@ -9,7 +9,7 @@ namespace meldefen.Regiments.GUI
     public class HelperPointArrayManager : MonoBehaviour
     {
         public static HelperPointArrayManager active => instance.instance;
-        static SceneSingletonAccessor<HelperPointArrayManager> instance = new(optional: false);
+        static SceneSingletonAccessor<HelperPointArrayManager> instance = new(false);
 
         public GameObject basicPrefab;
 

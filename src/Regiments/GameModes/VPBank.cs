@@ -8,7 +8,7 @@ namespace meldefen.Regiments.GameModes
     /// </summary>
     public class VPBank : MonoBehaviour
     {
-        private static readonly SceneSingletonAccessor<VPBank> ia = new SceneSingletonAccessor<VPBank>(parametrized: false);
+        private static readonly SceneSingletonAccessor<VPBank> ia = new SceneSingletonAccessor<VPBank>(false);
         public static VPBank active => ia.instance;
 
         public int maxPoints { get; protected set; }

@@ -28,7 +28,7 @@ namespace meldefen.Regiments.GameModes {
         /// <summary>
         /// Persistent singleton, so active can outlive a scene.
         /// </summary>
-        private static SingletonAccessor<WarfareExtraGainsManager> ia = new SingletonAccessor<WarfareExtraGainsManager>(persistent: true);
+        private static SingletonAccessor<WarfareExtraGainsManager> ia = new SingletonAccessor<WarfareExtraGainsManager>(true);
         public static WarfareExtraGainsManager active => ia.instance;
 
         public void Setup(WarfareInitNexus nexus) {

@@ -27,7 +27,7 @@ namespace meldefen.Regiments.SceneManagement
         /// Not persistent, so the controller lives only as long as the scene that holds it.
         /// </summary>
         private static SingletonAccessor<MapLoadingController> ia =
-            new SingletonAccessor<MapLoadingController>(isPersistent: false);
+            new SingletonAccessor<MapLoadingController>(false);
 
         public static MapLoadingController active => ia.instance;
 
