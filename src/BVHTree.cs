@@ -101,6 +101,14 @@ namespace meldefen
 			return treeObjects;
 		}
 
+		/// <summary>
+		/// Grows this node's bounds to take in the object where the adapter now places it.
+		/// </summary>
+		public void RefitObjectChanged(DataStructures.IBVHNodeAdapter<T> adapter, T obj)
+		{
+			nodeBounds.Encapsulate(new Bounds(adapter.GetObjectPos(obj), Vector3.one * (2 * adapter.GetRadius(obj))));
+		}
+
 		public bool OverlapsWith(Bounds bounds)
 		{
 			return bounds.Intersects(nodeBounds);

@@ -24,7 +24,7 @@ namespace meldefen
             PingPong
         }
 
-        public ColorAnimator(Color colorA, Color colorB, float period, eMode mode = eMode.PingPong, bool scaled = false)
+        public ColorAnimator(Color colorA, Color colorB, float period = 0.5f, eMode mode = eMode.PingPong, bool scaled = false)
         {
             this.colorA = colorA;
             this.colorB = colorB;

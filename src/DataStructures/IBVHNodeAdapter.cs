@@ -1,3 +1,4 @@
+using meldefen;
 using UnityEngine;
 
 namespace DataStructures
@@ -14,7 +15,7 @@ namespace DataStructures
         /// <summary>
         /// The adapter holds a back-reference to the tree it serves and maps objects to its leaves.
         /// </summary>
-        BVH<T> BVH { get; set; }
+        BVHTree<T> BVH { get; set; }
         Vector3 GetObjectPos(T obj);
         float GetRadius(T obj);
         void MapObjectToBVHLeaf(T obj, BVHNode<T> leaf);

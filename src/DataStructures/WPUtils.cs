@@ -565,9 +565,9 @@ namespace DataStructures
     public class BVHBoundsAdapter : IBVHNodeAdapter<Bounds>
     {
         Dictionary<Bounds, BVHNode<Bounds>> gameObjectToLeafMap = new Dictionary<Bounds, BVHNode<Bounds>>();
-        private BVH<Bounds> _bvh;
+        private BVHTree<Bounds> _bvh;
 
-        BVH<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
+        BVHTree<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
 
         public BVHNode<Bounds> GetLeaf(Bounds bounds) => gameObjectToLeafMap[bounds];
 
