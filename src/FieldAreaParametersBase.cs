@@ -1,5 +1,6 @@
 using meldefen;
 using meldefen.Mapping;
+using PropAreaConstruction = meldefen.Mapping.PropAreaConstruction;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using meldefen.Mapping;
+using PropAreaConstruction = meldefen.Mapping.PropAreaConstruction;
 using System.Collections.Generic;
 using UnityEngine;
 

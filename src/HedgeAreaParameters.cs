@@ -1,4 +1,6 @@
+using meldefen;
 using meldefen.Mapping;
+using PropAreaConstruction = meldefen.Mapping.PropAreaConstruction;
 using meldefen.Regiments;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,6 @@
+using meldefen;
 using meldefen.Mapping;
+using PropAreaConstruction = meldefen.Mapping.PropAreaConstruction;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,7 @@
 using System;
+using meldefen;
 using meldefen.Mapping;
+using PropAreaConstruction = meldefen.Mapping.PropAreaConstruction;
 using meldefen.Regiments;
 using System.Collections.Generic;
 using UnityEngine;
