@@ -1,4 +1,3 @@
-using meldefen.Game.Players;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

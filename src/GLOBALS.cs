@@ -1,4 +1,3 @@
-using meldefen.Game.Map.State.Line_of_Sight;
 using meldefen.Regiments;
 using UnityEngine;
 

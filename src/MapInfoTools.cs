@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Sirenix.OdinInspector;
-using PoolEditor;
 
 namespace meldefen
 {

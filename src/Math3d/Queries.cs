@@ -1,5 +1,4 @@
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Tactical.TerrainNavigation;
 using Clipper2Lib;
 using System;
 using System.Collections.Generic;
