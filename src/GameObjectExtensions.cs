@@ -1,3 +1,4 @@
+using meldefen;
 using UnityEngine;
 
 using PP = UnityEngine.Rendering.PostProcessing;

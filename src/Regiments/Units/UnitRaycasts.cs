@@ -9,7 +9,7 @@ namespace meldefen.Regiments.Units
         /// below is found.
         /// </summary>
         const float safetyOffset = 5;
-        public static bool GroundUnitCast(Vector3 pos, out RaycastHit info)
+        public static bool GroundUnitCast(this Vector3 pos, out RaycastHit info)
         {
             pos = pos.CopySetY(pos.y + safetyOffset);
             // 512 is a layer mask, and trigger colliders are ignored.
