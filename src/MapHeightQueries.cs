@@ -84,7 +84,7 @@ namespace meldefen
                 );
         }
 
-        public static MPath GetAlignedPath(MPath path, float yOffset = 0)
+        public static MPath GetAlignedPath(this MPath path, float yOffset = 0)
         {
             return new MPath(GetAlignedPath(path.points, yOffset));
         }
