@@ -10,9 +10,7 @@ using UnityEngine.UI.Extensions;
 using Random = UnityEngine.Random;
 using UnityEngine.EventSystems;
 using Debug = UnityEngine.Debug;
-using meldefen.Gameplay;
 using meldefen.Regiments.Units;
-using meldefen.Placeholders;
 using Geometry;
 using Sirenix.OdinInspector;
 using UnityEngine.PlayerLoop;
@@ -214,7 +212,7 @@ public static class WPUtils
         return Quaternion.LookRotation(direction, Vector3.up);
     }
 
-    public static Quaternion HorizontalLookAt(Vector3 direction)
+    public static Quaternion HorizontalLookAt(this Vector3 direction)
         {
         if (direction == Vector3.zero)
             return Quaternion.identity;
@@ -279,7 +277,7 @@ public static class WPUtils
     }
 
 
-    public static T SelectRandomElementWeighted<T>(IList<T> elements, IList<float> weigths)
+    public static T SelectRandomElementWeighted<T>(this IList<T> elements, IList<float> weigths)
     {
         return SelectRandomElementWeighted(elements, weigths, weigths.Count);
     }
@@ -337,7 +335,7 @@ public static class WPUtils
         return points;
     }
 
-    public static Vector3 RandomizePosition(Vector3 position, float rangeX, float rangeZ)
+    public static Vector3 RandomizePosition(this Vector3 position, float rangeX, float rangeZ)
     {
         return RandomizePosition(position, rangeX, 0, rangeZ);
     }
@@ -481,7 +479,7 @@ public static class WPUtils
         }
     }
 
-    public static Color SideToColor(eSides side)
+    public static Color SideToColor(this eSides side)
     {
         return SessionColors.active.GetSideColor(side);
     }
@@ -563,9 +561,9 @@ namespace DataStructures
     public class BVHBoundsAdapter : IBVHNodeAdapter<Bounds>
     {
         Dictionary<Bounds, BVHNode<Bounds>> gameObjectToLeafMap = new Dictionary<Bounds, BVHNode<Bounds>>();
-        private BVH<Bounds> _bvh;
+        private BVHTree<Bounds> _bvh;
 
-        BVH<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
+        BVHTree<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
 
         public BVHNode<Bounds> GetLeaf(Bounds bounds) => gameObjectToLeafMap[bounds];
 
