@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace meldefen.Regiments
 {
-    using PDraw;
 
     /// <summary>
     /// Only holds data: the source sprites, the padding in pixels, and a slot for a debug result.

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Modifiers;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.AI.Sensoring;
-using meldefen.Regiments.Weapons;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.PositionTrackers;
 

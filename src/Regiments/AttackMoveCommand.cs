@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using meldefen.Regiments.AI.General;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Modules;
 

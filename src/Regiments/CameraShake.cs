@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using meldefen.Regiments.CameraControllers;
 using System;
 
 namespace meldefen.Regiments

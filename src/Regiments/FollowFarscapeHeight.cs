@@ -1,7 +1,5 @@
 namespace meldefen.Regiments
 {
-    using Classes.SceneManagement;
-    using Tags;
     using UnityEngine;
 
     public class FollowFarscapeHeight : SceneBehaviour

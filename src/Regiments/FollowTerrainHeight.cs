@@ -1,6 +1,5 @@
 namespace meldefen.Regiments
 {
-    using Classes.SceneManagement;
     using UnityEngine;
 
     public class FollowTerrainHeight : SceneBehaviour

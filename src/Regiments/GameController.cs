@@ -4,7 +4,6 @@ using System;
 using meldefen.Regiments.GameModes;
 
 using meldefen.Regiments.PostBattleReports;
-using meldefen.Regiments.GameModes.Challenges;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.UserActions;

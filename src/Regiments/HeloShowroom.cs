@@ -5,10 +5,8 @@ namespace meldefen.Regiments
 {
     using Aircraft;
     using InstancedDrawers;
-    using Rigging;
     using Units;
     using Units.Rigging;
-    using Weapons.Base.Rigging;
 
     /// <summary>
     /// Lays out helicopter units with camo and decals, their weapon models attached, at treetop

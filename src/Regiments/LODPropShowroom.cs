@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace meldefen.Regiments
 {
-    using Classes.SceneManagement;
     using Mapping.PropAreaConstruction;
 
     /// <summary>

@@ -4,7 +4,6 @@ using meldefen.Regiments.Vision;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.Navigation;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.AI.General;
 using System.Collections.Generic;
 
 namespace meldefen.Regiments

@@ -1,7 +1,6 @@
 namespace meldefen.Regiments
 {
     using System.Collections.Generic;
-    using Classes.SceneManagement;
     using UnityEngine;
 
     public class NightToggler : SceneBehaviour

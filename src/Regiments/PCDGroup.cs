@@ -1,4 +1,3 @@
-using meldefen.Regiments.Planning.ZonePlanning;
 using meldefen.Regiments.Zones;
 using System;
 using System.Collections.Generic;

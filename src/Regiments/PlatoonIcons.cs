@@ -2,7 +2,6 @@ using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.UI;
 
 namespace meldefen.Regiments
 {

@@ -1,5 +1,4 @@
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Modifiers;
 using UnityEngine;
 using static meldefen.Regiments.AmmoController;
 

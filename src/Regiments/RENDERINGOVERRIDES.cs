@@ -3,21 +3,11 @@ using UnityEngine.Rendering.PostProcessing;
 
 namespace meldefen.Regiments
 {
-    using Classes.SceneManagement;
     using Dismounts;
-    using DiscreteVisibility;
-    using Global.Environment;
-    using Graphics;
     using InstancedDrawers;
-    using Map.Constructors;
-    using Papers;
-    using Presentation;
     using Regiments.Atmospehrics;
-    using SSCloudShadow;
-    using Tags;
     using Units.Rigging;
     using UserActions;
-    using Visuals;
 
     /// <summary>
     /// Scene-wide debug and rendering switches. Inspector fields are copied each frame into static

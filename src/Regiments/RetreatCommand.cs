@@ -3,9 +3,7 @@ using UnityEngine.AI;
 using meldefen.Regiments.Zones;
 using UnityEngine.UI;
 using System;
-using meldefen.Regiments.Weapons;
 using meldefen.Regiments.Navigation;
-using meldefen.Regiments.AI.Sensoring;
 using meldefen.Regiments.Vision;
 using meldefen.Regiments.Platoons;
 

@@ -1,5 +1,3 @@
-using meldefen.Regiments.Buildings;
-using meldefen.Regiments.Helicopters;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Units.Rigging;
 using meldefen.Regiments;

@@ -1,5 +1,4 @@
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.Scenes;
 
 namespace meldefen.Regiments.Audio
 {

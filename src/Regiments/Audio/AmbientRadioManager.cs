@@ -1,7 +1,6 @@
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.Scenes;
 using meldefen.Regiments.Units;
 using System.Collections;
 using System.Collections.Generic;

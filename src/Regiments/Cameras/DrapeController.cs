@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras
 {

@@ -1,6 +1,4 @@
-using _ASSETS.Scripts.CameraScripts;
 using UnityEngine;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Rendering;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras
 {

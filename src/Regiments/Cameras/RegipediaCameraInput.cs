@@ -1,7 +1,5 @@
-using _ASSETS.Scripts.CameraScripts;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using UnityEngine;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Binding;
-using meldefen.Maths.dOITTransparencyEssentials;
 using Unity.Profiling;
 using UnityEngine;
 using UnityEngine.Rendering;

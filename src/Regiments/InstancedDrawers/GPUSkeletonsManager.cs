@@ -6,8 +6,6 @@ using Unity.Collections;
 using Unity.Collections.LowLevel.Unsafe;
 
 using UnityEngine;
-using com.spacepuppy.Utils;
-using com.spacepuppy;
 
 namespace meldefen.Regiments.InstancedDrawers
 {

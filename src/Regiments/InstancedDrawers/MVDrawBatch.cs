@@ -1,4 +1,3 @@
-using Regiments.Utils.Native;
 
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 #nullable enable
 using System.Collections.Generic;
 
-using com.spacepuppy;
-using com.spacepuppy.Utils;
 
 using Unity.Burst;
 using Unity.Collections;

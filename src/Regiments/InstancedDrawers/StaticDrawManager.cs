@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
 using UnityEngine.U2D;
-using static MathHelpers;
 
 
 namespace meldefen.Regiments.InstancedDrawers

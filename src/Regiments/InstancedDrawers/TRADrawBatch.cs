@@ -1,10 +1,7 @@
 #nullable enable
 
-using com.spacepuppy.Utils;
 
-using KinoArsenal.Native;
 
-using Regiments.Utils.Native;
 
 using System;
 

@@ -1,9 +1,6 @@
-using KinoArsenal.Native;
-
-using Regiments.Utils.Native;
 
 
-using Unity.ArtemisFramework.Tools;
+
 using Unity.Burst;
 using Unity.Collections;
 using Unity.Jobs;
@@ -12,7 +9,6 @@ using Unity.Mathematics;
 
 using UnityEngine;
 using UnityEngine.Jobs;
-using UnityEngine.XR;
 
 namespace meldefen.Regiments.InstancedDrawers
 {

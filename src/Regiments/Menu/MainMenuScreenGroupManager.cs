@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
-using meldefen.Regiments.GUI.Menu;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.GUI.PlayerGUI.FullScreenGUI;
 using UnityEngine;
 
 namespace meldefen.Regiments.Menu

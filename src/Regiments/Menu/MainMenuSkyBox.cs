@@ -1,4 +1,3 @@
-using _ASSETS.Scripts.Environments;
 using meldefen.Regiments.MissionScript;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Platoons;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras.Cinematics
 {

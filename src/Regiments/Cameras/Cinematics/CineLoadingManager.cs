@@ -7,7 +7,6 @@ using meldefen.Localization;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
-using ALRITRA;
 
 namespace meldefen.Regiments.Cameras.Cinematics
 {

@@ -5,8 +5,6 @@ using Sirenix.Serialization;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
-using meldefen.Core.GUI;
-using meldefen.Core.External;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {

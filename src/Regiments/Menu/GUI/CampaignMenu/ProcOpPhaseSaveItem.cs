@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Localization;
 using meldefen.Regiments.GameModes;
-using meldefen.Regiments.Loading;
 using meldefen.Regiments.SaveStates;
 using UnityEngine;
 using UnityEngine.UI;

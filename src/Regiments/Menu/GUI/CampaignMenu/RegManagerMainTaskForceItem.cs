@@ -1,14 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Localization;
 using meldefen.Regiments.SaveStates;
 using Sirenix.Serialization;
-using meldefen.Regiments.Regiment;
 using meldefen.Regiments.GUI;
-using meldefen.Core.External;
 using meldefen.Regiments.GameModes;
-using meldefen.Core.Parameters;
 using meldefen.Localization;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu

@@ -3,16 +3,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
-using Localization;
 using meldefen.Regiments.SaveStates;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.Commanders;
-using meldefen.Core.External;
 using meldefen.Regiments.GUI;
-using meldefen.Core.GUI;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {

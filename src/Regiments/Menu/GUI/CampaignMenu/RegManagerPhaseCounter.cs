@@ -8,8 +8,6 @@ using Sirenix.Serialization;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
-using meldefen.Core.External;
-using meldefen.Core.GUI;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {

@@ -6,16 +6,13 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Events;
-using Localization;
 using meldefen.Regiments.SaveStates;
 using Sirenix.OdinInspector;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
-using meldefen.Core.External;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.Tooltips;
-using meldefen.Core.GUI;
 
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu

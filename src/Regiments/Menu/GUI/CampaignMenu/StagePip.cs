@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
-using Localization;
 using meldefen.Regiments.SaveStates;
 using Sirenix.Utilities;
 using meldefen.Regiments;
@@ -10,7 +9,6 @@ using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.Tooltips;
-using meldefen.Core.GUI;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {

@@ -3,12 +3,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
-using Localization;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
-using meldefen.Core.GUI;
-using meldefen.Core.External;
 using meldefen.Localization;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu

@@ -1,10 +1,7 @@
 using meldefen.Localization;
-using meldefen.Localization.Utils;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
 using meldefen.Regiments.SaveStates;
-using meldefen.Regiments.Templates;
-using meldefen.Regiments.Templates.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Map;
 using meldefen.Regiments.Settings;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using meldefen.Localization;
-using meldefen.Regiments.GameSimulation.ForceQueries;
-using meldefen.Regiments.GameSimulation.UnitTypeFilters;
 using meldefen.Regiments.Settings;
 using UnityEngine;
 

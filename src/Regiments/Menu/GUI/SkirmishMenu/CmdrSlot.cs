@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using TMPro;
-using meldefen.Regiments.Forces;
 using meldefen.Regiments.GUI.Tooltips;
 using meldefen.Regiments.Steam;
 

@@ -1,6 +1,4 @@
-using meldefen.Regimentes.Commanders;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Forces;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.SceneManagement;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Commanders;
-using meldefen.Regimentes.Commanders;
-using meldefen.Regiments.Forces;
 
 namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
 {

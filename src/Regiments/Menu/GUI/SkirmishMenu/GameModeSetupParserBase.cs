@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using meldefen.Regiments.Commanders;
-using meldefen.Regimentes.Commanders;
 using meldefen.Regiments.GameModes;
 
 namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
