@@ -127,7 +127,7 @@ namespace meldefen.Regiments
             {
                 // One log message describes the first record; player-owned platoons get a
                 // different action type than others.
-                GameLogManager.AddMessage(new GameLogMessage(firstRecord.plt.isPlayerPlatoon? eLogActionTypes.ArtilleryNearPlayerUnit : eLogActionTypes.ArtilleryNearEnemyUnit, firstRecord.plt.parameters.displayName, firstRecord.plt.side, firstRecord.plt.positionXZ));
+                GameLogManager.AddMessage(new GameLogMessage(firstRecord.plt.isPlayerPlatoon? eLogActionTypes.Attacked : eLogActionTypes.Attacked_Ally, firstRecord.plt.parameters.displayName, firstRecord.plt.side, firstRecord.plt.positionXZ));
 
                 //Also play audio hint
                 if (audioTimer <= 0f)

@@ -11,11 +11,6 @@ using meldefen.Regiments.UserActions;
 
 namespace meldefen.Regiments
 {
-public enum eSessionEndType
-{
-    EarlyExit, ProperFinish
-}
-
 
 
 public class GameController : MonoBehaviour

@@ -167,6 +167,6 @@ namespace meldefen.Regiments
             currentContext = null;
         }
 
-        public enum eInputState { Disabled, Deployment, Normal }
+        public enum eInputState { Disabled, Deployment, Normal, Attaching }
     }
 }

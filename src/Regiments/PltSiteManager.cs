@@ -65,7 +65,7 @@ namespace meldefen.Regiments
 
             // Only a destroyed platoon can lose its site; any other end-of-life state keeps the
             // record.
-            if(record != null && pded.eolState == ePlatoonEOLState.Destroyed)
+            if(record != null && pded.eolState == ePltEOLState.Destroyed)
             {
                 var roll = UnityEngine.Random.value;
                 // Random.value lies in [0,1], so a 0.5 limit drops the site about half the time.
@@ -185,8 +185,8 @@ namespace meldefen.Regiments
             }
 
             pcd.pltMode = pcd.pltParams.isMechanized
-                ? ePltMode.Mechanized
-                : ePltMode.Footed;
+                ? ePltMode.Special
+                : ePltMode.Standard;
             pcd.trenchState = eTrenchState.Prepared;
             pcd.camoParams = GameQueries.activePlayer.camoParams;
             pcd.decalParams = GameQueries.activePlayer.decalParams;

@@ -359,6 +359,7 @@ namespace meldefen.Regiments
     {
         EarlyExit,
         ProperFinish,
+        Reset,
     }
 
     public enum eSides

@@ -116,7 +116,7 @@ namespace meldefen.Regiments
 			List<SpawnArticle> list = this.records.ToList();
 
 			float recWeight = list.Where((r) => r.platoon.displayType == eDisplayType.Recon).Sum((r) => r.weigth);
-			float armWeight = list.Where((r) => r.platoon.displayType == eDisplayType.Armor || r.platoon.displayType == eDisplayType.EngArmor).Sum((r) => r.weigth);
+			float armWeight = list.Where((r) => r.platoon.displayType == eDisplayType.Armored || r.platoon.displayType == eDisplayType.EngArmor).Sum((r) => r.weigth);
 			float mechWeight = list.Where((r) => r.platoon.isMechanized).Sum((r) => r.weigth);
 			float artWeight = list.Where((r) => r.platoon.isArtillery).Sum((r) => r.weigth);
 			float aaWeight = list.Where((r) => r.platoon.isAA).Sum((r) => r.weigth);

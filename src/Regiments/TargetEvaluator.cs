@@ -58,7 +58,7 @@ namespace meldefen.Regiments
 
                 // Type bonuses apply only once the target has been seen, so unseen platoons are
                 // rated on distance, facing and retreat alone.
-                if (tgtPlt.status.identifiedStatus.ident != eIdentificationStatus.Unseen)
+                if (tgtPlt.status.identifiedStatus.ident != eIdentification.None)
                 {
                     switch (tgtPlt.displayType)
                     {
@@ -117,7 +117,7 @@ namespace meldefen.Regiments
                 if (!platoon.vision.HasLOS(tgtPlt) || tgtPlt.isRetreating)
                     return -1000;
 
-                if (tgtPlt.status.identifiedStatus.ident != eIdentificationStatus.Unseen)
+                if (tgtPlt.status.identifiedStatus.ident != eIdentification.None)
                 {
                     // Slave platoons add a small +10.
                     rating += tgtPlt.isSlave ? 10 : 0;

@@ -28,7 +28,7 @@ namespace meldefen.Regiments
                 UnitParameters unit = unitParameters[j];
 
                 // Only land units are exported; other archetypes are skipped.
-                if (unit.unitArchetype != eUnitType.Land) { continue; }
+                if (unit.unitArchetype != UnitParameters.eUnitArchetype.Land) { continue; }
 
                 UnitArmorRig armor = unit.armorRig;
                 string shortName = LocalizationManager.GetString(unit.description.GetGameShortLocID());

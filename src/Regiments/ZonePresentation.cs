@@ -22,7 +22,7 @@ namespace meldefen.Regiments
         protected override bool RenderingCheck()
         {
             //If a manual override mode is on
-            if(manualOverride != eDisplayMode.DEFAULT) {
+            if(manualOverride != eManualOverride.None) {
                 return ManualOverrideCheck();
             }
 

@@ -99,7 +99,7 @@ namespace meldefen.Regiments.Cameras
             if (!isPostSetUpDone)
                 return;
 
-            if (CameraControlManager.active.currentMode != eCamControlMode.Regiments)
+            if (CameraControlManager.active.currentMode != eCamControlMode.Standard)
                 return;
 
             GeometryUtility.CalculateFrustumPlanes(camera, frustrumPlanes);

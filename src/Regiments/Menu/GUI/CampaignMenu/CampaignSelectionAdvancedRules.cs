@@ -57,7 +57,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             return new AdvancedRulesData()
             {
                 HighLethality = dmgMode.GetValue(),
-                EventCardMode = cardMode.GetValue() ? eEventCardMode.Dynamic : eEventCardMode.Static,
+                EventCardMode = cardMode.GetValue() ? eEventCardMode.Random : eEventCardMode.Selectable,
                 BadLuck = badLuckMode.GetValue(),
                 LongPhases = longPhasesMode.GetValue(),
                 accuracyModifier = modifier_Accuracy.GetValue(),

@@ -31,8 +31,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
         public void Init(WarfareSaveSlotRecord slotRecord, TaskForceParameters tfParams, StackSaveState stackSave, int stackID)
         {
             // Coalition colours apply only when the setting is on and the coalition is not 0;
-            // otherwise the Axis colour is used.
-            Color killerColor = WPUtils.SideToColor(SettingsManager.active.gameSettings.UseCoalitionColors && slotRecord.finalSave.playerSave.coalition != 0 ? eSides.Allies : eSides.Axis);
+            // otherwise the Blue colour is used.
+            Color killerColor = WPUtils.SideToColor(SettingsManager.active.gameSettings.UseCoalitionColors && slotRecord.finalSave.playerSave.coalition != 0 ? eSides.Red : eSides.Blue);
             Color victimColor = Color.white;
 
             killBand.color = killerColor._SwitchAlpha(0.3f);

@@ -63,7 +63,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             
             // Coalition colours apply only when the setting is on and the player has a coalition.
             var useCoalition = SettingsManager.active.gameSettings.UseCoalitionColors &&
-                               finalSave.playerSave.coalition != eCoalition.None;
+                               finalSave.playerSave.coalition != eCoalitions.Unrestricted;
             lossesReportList.UpdateLabels(useCoalition);
             lossesReportList.ParseReports(finalSave.killSaves.blueLosses, null, finalSave.killSaves.redLosses, null);
         }
