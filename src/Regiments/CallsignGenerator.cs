@@ -1,3 +1,5 @@
+using meldefen.Regiments.Platoons;
+
 namespace meldefen.Regiments
 {
     /// <summary>

@@ -43,7 +43,7 @@ namespace meldefen.Regiments
 
             int size = 512;
             // Debug preview twice as wide as tall.
-            GUI.DrawTexture(new Rect(cx - size / 2, cy - size / 2, size * 2, size), rt, ScaleMode.StretchToFill, false);
+            UnityEngine.GUI.DrawTexture(new Rect(cx - size / 2, cy - size / 2, size * 2, size), rt, ScaleMode.StretchToFill, false);
         }
     }
 }

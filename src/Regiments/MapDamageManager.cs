@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using meldefen.ComputeShaderProcessors;
 using meldefen.Mapping;
+using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Regiments.SaveStates;
 
 namespace meldefen.Regiments

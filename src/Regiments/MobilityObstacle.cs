@@ -220,7 +220,7 @@ namespace meldefen.Regiments
             var pos = plt.GetPosition();
             var rot = WPUtils.LookRotation(pos - transform.position);
 
-            var obj = PoolsManager.Instantiate(breachPSPrefab, transform, worldPositionStays: true);
+            var obj = PoolsManager.Instantiate(breachPSPrefab, transform, instantiateInWorldSpace: true);
             // The effect is placed 90% of the way from the platoon to the obstacle centre and
             // faces away from the platoon.
             obj.transform.position = Vector3.Lerp(pos, transform.position, 0.9f);

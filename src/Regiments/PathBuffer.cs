@@ -44,7 +44,7 @@ namespace meldefen.Regiments
             // The last buffered point is not drawn.
             for(int i = 0; i < buffer.Count-1; i++)
             {
-                Visualizer.primitives(eVisType.Gizmo).Point(buffer.ElementAt(i), color: Color.magenta, width: 2);
+                Visualizer.primitives(eVisType.Gizmo).Point(buffer.ElementAt(i), color: Color.magenta, length: 2);
             }
         }
 

@@ -110,7 +110,7 @@ namespace meldefen.Regiments
         /// </summary>
         protected void OnDrawGizmos()
         {
-            GizmoText.DrawText("PropShowroom", transform.position, Color.white, size: 12);
+            GizmoText.DrawText("PropShowroom", transform.position, Color.white, fontSize: 12);
 
             if (props.IsNullOrEmpty()) { return; }
   

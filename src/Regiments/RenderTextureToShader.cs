@@ -76,7 +76,7 @@ namespace meldefen.Regiments
             int cy = Screen.height / 2;
             
             int size = 512;
-            GUI.DrawTexture(new Rect(cx - size / 2, cy - size / 2, size, size), rendTex, ScaleMode.StretchToFill, true);
+            UnityEngine.GUI.DrawTexture(new Rect(cx - size / 2, cy - size / 2, size, size), rendTex, ScaleMode.StretchToFill, true);
         }
     }
 }

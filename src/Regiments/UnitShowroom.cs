@@ -166,7 +166,7 @@ namespace meldefen.Regiments
 
         protected void OnDrawGizmos()
         {
-            GizmoText.DrawText("UnitShowroom", transform.position, Color.white, size: 12);
+            GizmoText.DrawText("UnitShowroom", transform.position, Color.white, fontSize: 12);
             DrawGizmos(rigs.Count);
         }
     }

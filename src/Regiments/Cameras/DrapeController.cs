@@ -139,13 +139,13 @@ namespace meldefen.Regiments.Cameras
 			switch (this.debugMode)
 			{
 			case DrapeController.eDebugMode.DrapeServ:
-				GUI.DrawTexture(screenRect, this.servCam.rendTex, ScaleMode.StretchToFill, true);
+				UnityEngine.GUI.DrawTexture(screenRect, this.servCam.rendTex, ScaleMode.StretchToFill, true);
 				return;
 			case DrapeController.eDebugMode.DrapeColors:
-				GUI.DrawTexture(screenRect, this.albedoRT, ScaleMode.StretchToFill, true);
+				UnityEngine.GUI.DrawTexture(screenRect, this.albedoRT, ScaleMode.StretchToFill, true);
 				return;
 			case DrapeController.eDebugMode.DrapeNormals:
-				GUI.DrawTexture(screenRect, this.normalsRT, ScaleMode.StretchToFill, true);
+				UnityEngine.GUI.DrawTexture(screenRect, this.normalsRT, ScaleMode.StretchToFill, true);
 				return;
 			default:
 				return;

@@ -121,7 +121,7 @@ namespace meldefen.Regiments.Cameras
 			int num = Screen.width / 2;
 			int num2 = Screen.height / 2;
 			int num3 = 512;
-			GUI.DrawTexture(new Rect((float)(num - num3 / 2), (float)(num2 - num3 / 2), (float)num3, (float)num3), this.rendTex, ScaleMode.StretchToFill, true);
+			UnityEngine.GUI.DrawTexture(new Rect((float)(num - num3 / 2), (float)(num2 - num3 / 2), (float)num3, (float)num3), this.rendTex, ScaleMode.StretchToFill, true);
 		}
 
 		public Camera cam;

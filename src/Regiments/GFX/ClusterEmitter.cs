@@ -74,7 +74,7 @@ namespace meldefen.Regiments.GFX
       // cycles.
       if (doMapDamage && particleID % 2 == 0)
       {
-        MapDamageManager.active.ApplyMapDamage(emitPos, mdd, doFriendly: false);
+        MapDamageManager.active.ApplyMapDamage(emitPos, mdd);
       }
     }
   }

@@ -68,7 +68,7 @@ namespace meldefen.Regiments.GFX
       lightRadiusLine.SetPositions(Construct.MakeCircleXZ(Vector3.zero, lightRadius * 0.9f, 120).ToArray());
       lightRadiusLine.loop = true;
 
-      lineFader.ForceSwitch(on:false);
+      lineFader.ForceSwitch(toActive:false);
     }
 
     private void Update()
@@ -107,7 +107,7 @@ namespace meldefen.Regiments.GFX
         SoundEffectsManager.active.PlaySound(incomingSounds.GetRandom(), pos);
         yield return new WaitForSeconds(0.3f);
         SoundEffectsManager.active.PlaySound(burstSounds.GetRandom(), pos);
-        var roundObj = PoolsManager.Instantiate(roundPrefab, this.transform, defaultToMaster: true);
+        var roundObj = PoolsManager.Instantiate(roundPrefab, this.transform);
         roundObj.transform.position = pos;
         var round = roundObj.GetComponent<IllumRoundController>();
         // Each round lives only for the remaining duration, so all rounds expire together.

@@ -24,7 +24,7 @@ namespace meldefen.Regiments.InstancedDrawers
         protected override void SceneUpdate()
         {
             base.SceneUpdate();
-            var distAboveGround = CameraMarkerManager.mainCamPos.y - MapHeightQueries.GetCoarseHeightAt(CameraMarkerManager.mainCamPos, includeWater: true);
+            var distAboveGround = CameraMarkerManager.mainCamPos.y - MapHeightQueries.GetCoarseHeightAt(CameraMarkerManager.mainCamPos, onlyPositive: true);
             withinCam = distAboveGround <= camHeightLimit;
         }
     }

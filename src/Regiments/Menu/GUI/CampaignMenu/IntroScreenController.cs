@@ -131,7 +131,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             for (int i = 0; i < index; i++)
             {
                 UILineConnector_Reg line = lines[i];
-                line.SetTransforms(pips[i].connectionTr, pips[i + 1].connectionTr);
+                line.SetTransforms(new RectTransform[] { pips[i].connectionTr, pips[i + 1].connectionTr });
                 faders[i].FadeIn(0.5f);
             }
         }

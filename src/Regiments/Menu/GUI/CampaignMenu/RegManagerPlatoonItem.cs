@@ -69,7 +69,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
                 this.piVis.icon_stack1.gameObject.SetActive(false);
                 this.piVis.icon_stack2.gameObject.SetActive(false);
                 this.piVis.remainingUnits.Hide();
-                this.piVis.unitCount.SetCount(this.pltArticle.platoonParameters.isCompany, this.pltArticle.maxUnitCount, hasMissingUnits: false);
+                this.piVis.unitCount.SetCount(this.pltArticle.platoonParameters.isCompany, this.pltArticle.maxUnitCount, isNotFull: false);
             }
             else
             {
@@ -79,7 +79,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
                 this.piVis.icon_stack2.gameObject.SetActive(!pltArticle.platoonParameters.isCompany && remainingUnitCount >= (pltArticle.maxUnitCount * 3));
                 this.piVis.remainingUnits.Show();
                 this.piVis.remainingUnits.SetValue(remainingUnitCount);
-                this.piVis.unitCount.SetCount(this.pltArticle.platoonParameters.isCompany, Mathf.Min(remainingUnitCount, pltArticle.maxUnitCount), hasMissingUnits: remainingUnitCount < pltArticle.maxUnitCount);
+                this.piVis.unitCount.SetCount(this.pltArticle.platoonParameters.isCompany, Mathf.Min(remainingUnitCount, pltArticle.maxUnitCount), isNotFull: remainingUnitCount < pltArticle.maxUnitCount);
             }
             this.PhaseSaveChangedHandler();
         }

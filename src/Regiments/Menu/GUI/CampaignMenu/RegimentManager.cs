@@ -179,7 +179,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
         {
             var gmSetup = new WarfareGameModeSetup(this.slotRecord, this.phaseID);
             gmSetup.eventCards = RegManagerEventCards.active.GetPhaseCardSet();
-            this.slotRecord.SaveToFiles(permanentSave: true, isAuto: false);
+            this.slotRecord.SaveToFiles();
             this.slotRecord.ClearNonHeadSaves(this.phaseID);
 
             MapLoadingController.active.LoadMap(

@@ -53,7 +53,7 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
 				gmGO.SetActive(false);
 				var gmPanel = gmGO.GetComponent<GameModeSetupPanelBase>();
 				var gmParser = gmGO.GetComponent<GameModeSetupParserBase>();
-				var gmData = new GMPanelData(record.gameMode, gmPanel, gmParser);
+				var gmData = new GMPanelData(record.gameMode, gmPanel, gmParser, true);
 				gmPanelDatas.Add(gmData);
 			}
 
