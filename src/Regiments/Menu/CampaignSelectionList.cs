@@ -45,7 +45,7 @@ namespace meldefen.Regiments.Menu
             /// <summary>
             /// Used when type is Intro.
             /// </summary>
-            public CampaignMenu.IntroSequenceParameters introDesc;
+            public GUI.CampaignMenu.IntroSequenceParameters introDesc;
 
             /// <summary>
             /// Used when type is Operation.
