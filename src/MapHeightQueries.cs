@@ -23,7 +23,7 @@ namespace meldefen
             return onlyPositive ? coarseHeight.OnlyPositive() : coarseHeight;
         }
 
-        public static Vector3 GetCoarseAlignedPosition(Vector3 position, bool onlyPositive = false)
+        public static Vector3 GetCoarseAlignedPosition(this Vector3 position, bool onlyPositive = false)
         {
             var height = GetCoarseHeightAt(position, onlyPositive);
             return new Vector3(position.x, height, position.z);

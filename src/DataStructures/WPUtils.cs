@@ -204,12 +204,12 @@ public static class WPUtils
     }
 
 
-    public static float HorizontalAngle(Vector3 vecA, Vector3 vecB)
+    public static float HorizontalAngle(this Vector3 vecA, Vector3 vecB)
     {
         return Vector3.Angle(vecA._XZ(), vecB._XZ());
     }
 
-    public static Quaternion LookRotation(Vector3 direction)
+    public static Quaternion LookRotation(this Vector3 direction)
     {
         if (direction.sqrMagnitude == 0)
             return Quaternion.identity;
@@ -235,7 +235,7 @@ public static class WPUtils
         return VerticalRotation(Quaternion.LookRotation(direction));
     }
 
-    public static float HorizontalDistance(Vector3 posA, Vector3 posB)
+    public static float HorizontalDistance(this Vector3 posA, Vector3 posB)
     {
         return Mathf.Sqrt(((posB.x - posA.x) * (posB.x - posA.x)) + ((posB.z - posA.z) * (posB.z - posA.z)));
     }
@@ -550,7 +550,7 @@ public static class WPUtils
         return (eAIDifficulty)d;
     }
 
-    public static void SubscribeDropdown(EventTrigger trigger, UnityEngine.Events.UnityAction<BaseEventData> handler)
+    public static void SubscribeDropdown(this EventTrigger trigger, UnityEngine.Events.UnityAction<BaseEventData> handler)
     {
         trigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerClick});
         trigger.triggers.Find(t => t.eventID == EventTriggerType.PointerClick).callback.AddListener(handler);

@@ -25,13 +25,13 @@ namespace meldefen.Regiments.GUI
             return false;
         }
 
-        public static Color GetDesaturatedColor(Color sourceCol)
+        public static Color GetDesaturatedColor(this Color sourceCol)
         {
             // The three arguments are kept as hue 1, saturation 0.15 and value 0.6.
             return ColorExtensions._AdjHSV(sourceCol, 1, 0.15f, 0.6f);
         }
 
-        public static Color GetIconSelectionColor(Color sourceCol, bool isSelected)
+        public static Color GetIconSelectionColor(this Color sourceCol, bool isSelected)
         {
             // Selected icons are multiplied by 1.1, unselected ones by 0.7.
             return ColorExtensions._Mult(sourceCol, isSelected ? 1.1f : 0.7f);

@@ -71,7 +71,7 @@ namespace meldefen.Regiments.SaveStates
             }
         }
 
-        public static int slotToInt(eSaveSlot slot)
+        public static int slotToInt(this eSaveSlot slot)
         {
             switch (slot)
             {
