@@ -45,7 +45,7 @@ namespace meldefen.Regiments.Atmospehrics {
 
 		#region Singleton
 		static SceneSingletonAccessor<GlobalReflProbeBaker> ia =
-			new SceneSingletonAccessor<GlobalReflProbeBaker>(isPersistant: false);
+			new SceneSingletonAccessor<GlobalReflProbeBaker>();
 		#endregion
 	}
 }

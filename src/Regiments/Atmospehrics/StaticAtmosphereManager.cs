@@ -303,7 +303,7 @@ namespace meldefen.Regiments.Atmospehrics {
 
 		#region Singleton
 		static SceneSingletonAccessor<StaticAtmosphereManager> ia =
-			new SceneSingletonAccessor<StaticAtmosphereManager>(isPersistant: false);
+			new SceneSingletonAccessor<StaticAtmosphereManager>();
 		#endregion
 	}
 }

@@ -21,7 +21,7 @@ namespace meldefen.Regiments.Steam {
 		/// Created lazily through the accessor on first access to active.
 		/// </summary>
 		static SingletonAccessor<SteamAchievementsManager> ia =
-			new SingletonAccessor<SteamAchievementsManager>(isPersistant: false);
+			new SingletonAccessor<SteamAchievementsManager>();
 		#endregion
 	}
 }

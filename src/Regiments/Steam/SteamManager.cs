@@ -141,7 +141,7 @@ namespace meldefen.Regiments.Steam {
 
 		#region Singleton
 		static SingletonAccessor<SteamManager> ia =
-			new SingletonAccessor<SteamManager>(isPersistant: false);
+			new SingletonAccessor<SteamManager>();
 		#endregion
 	}
 }
