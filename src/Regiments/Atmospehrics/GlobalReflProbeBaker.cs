@@ -45,11 +45,7 @@ namespace meldefen.Regiments.Atmospehrics {
 
 		#region Singleton
 		static SceneSingletonAccessor<GlobalReflProbeBaker> ia =
-<<<<<<< HEAD
-			new SceneSingletonAccessor<GlobalReflProbeBaker>();
-=======
 			new SceneSingletonAccessor<GlobalReflProbeBaker>(false);
->>>>>>> part1
 		#endregion
 	}
 }

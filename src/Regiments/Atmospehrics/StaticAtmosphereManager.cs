@@ -303,11 +303,7 @@ namespace meldefen.Regiments.Atmospehrics {
 
 		#region Singleton
 		static SceneSingletonAccessor<StaticAtmosphereManager> ia =
-<<<<<<< HEAD
-			new SceneSingletonAccessor<StaticAtmosphereManager>();
-=======
 			new SceneSingletonAccessor<StaticAtmosphereManager>(false);
->>>>>>> part1
 		#endregion
 	}
 }
