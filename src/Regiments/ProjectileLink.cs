@@ -1,6 +1,5 @@
 using meldefen.Regiments.Platoons;
 using UnityEngine;
-using static meldefen.Regiments.AmmoController;
 
 namespace meldefen.Regiments
 {
