@@ -1,4 +1,3 @@
-using _ASSETS.Scripts.CameraScripts;
 using UnityEngine;
 
 namespace meldefen.Regiments.Cameras

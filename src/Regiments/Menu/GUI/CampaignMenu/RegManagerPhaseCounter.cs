@@ -7,8 +7,6 @@ using TMPro;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
-using meldefen.Core.External;
-using meldefen.Core.GUI;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {
