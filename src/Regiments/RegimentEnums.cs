@@ -133,6 +133,7 @@ namespace meldefen.Regiments
     {
         Selectable,
         Random,
+        Strict,
     }
 
     public enum eFormationSize
@@ -162,6 +163,7 @@ namespace meldefen.Regiments
         Marginal,
         Decisive,
         Total,
+        Interrupted,
     }
 
     public enum eHitArea
@@ -317,6 +319,7 @@ namespace meldefen.Regiments
         Minor,
         Major,
         Total,
+        NOT_COMPLETED,
     }
 
     public enum ePathfindingMode

@@ -1,6 +1,5 @@
 using System;
 using meldefen.Mapping;
-using meldefen.Regiments.Statistics;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 using Random = UnityEngine.Random;

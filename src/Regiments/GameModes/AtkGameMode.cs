@@ -1,10 +1,7 @@
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.EventCards;
 using meldefen.Regiments.GUI;
-using meldefen.Regiments.Payments;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Roster;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 

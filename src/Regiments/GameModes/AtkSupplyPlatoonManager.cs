@@ -33,7 +33,7 @@ namespace meldefen.Regiments.GameModes {
 		/// e.g. 30 seconds becomes 19.8.
 		/// </summary>
 		protected override float GetDelay(ePltEOLState eolState) {
-			return nexus.parameters.supplyPltRespawnDelay * (eolState == ePltEOLState.KilledInAction ? 1f : 0.66f);
+			return nexus.parameters.supplyPltRespawnDelay * (eolState == ePltEOLState.Destroyed ? 1f : 0.66f);
 		}
 
 		/// <summary>

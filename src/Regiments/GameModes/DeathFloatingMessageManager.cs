@@ -1,4 +1,3 @@
-using meldefen.Regiments.Diplomacy;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using meldefen.Regiments.Diplomacy;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
 using UnityEngine;

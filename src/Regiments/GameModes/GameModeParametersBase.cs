@@ -1,5 +1,4 @@
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Missions;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
 using UnityEngine;

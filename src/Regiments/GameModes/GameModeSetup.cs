@@ -1,9 +1,7 @@
 using meldefen.Regiments.Atmospehrics;
-using meldefen.Regiments.PlayerSetups;
 using meldefen.Regiments.SceneManagement;
 using System;
 using UnityEngine;
-using meldefen.Regiments.AdvancedRules;
 
 namespace meldefen.Regiments.GameModes {
 	[Serializable]

@@ -46,8 +46,8 @@ namespace meldefen.Regiments.GameModes {
 					
 					// Red spawn zones can be retaken by red and only contested by the enemy; other
 					// sides get the reverse.
-					zone.core.allyReach = side == eSides.Red ? eZoneReach.retaking : eZoneReach.contestable;
-					zone.core.enyReach = side == eSides.Red ? eZoneReach.contestable : eZoneReach.retaking;
+					zone.core.allyReach = side == eSides.Red ? eZoneReach.Far : eZoneReach.Natural;
+					zone.core.enyReach = side == eSides.Red ? eZoneReach.Natural : eZoneReach.Far;
 
 					lst.Add(zone);
 				}
@@ -69,8 +69,8 @@ namespace meldefen.Regiments.GameModes {
 					
 					var zone = Zones.MapZoneFactory.active.MakeCompositeStartingZone(side, pos, 225f).GetComponent<SpawnZone>();
 					
-					zone.core.allyReach = side == eSides.Red ? eZoneReach.retaking : eZoneReach.contestable;
-					zone.core.enyReach = side == eSides.Red ? eZoneReach.contestable : eZoneReach.retaking;
+					zone.core.allyReach = side == eSides.Red ? eZoneReach.Far : eZoneReach.Natural;
+					zone.core.enyReach = side == eSides.Red ? eZoneReach.Natural : eZoneReach.Far;
 
 					lst.Add(zone);
 				}

@@ -4,7 +4,6 @@ using DevLocker;
 using Sirenix.OdinInspector;
 using meldefen.Mapping;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.UnitControl;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Audio;
 

@@ -1,8 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.UnitControl;
-using meldefen.Regiments.CommandControl;
 
 namespace meldefen.Regiments.GameModes
 {

@@ -1,5 +1,4 @@
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.Missions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Missions;
 using meldefen.Regiments.SceneManagement;
 using UnityEngine;
 

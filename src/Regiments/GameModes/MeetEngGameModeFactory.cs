@@ -2,7 +2,6 @@ using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.VP;
 using System;
 using UnityEngine;
 

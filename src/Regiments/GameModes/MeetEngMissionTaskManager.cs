@@ -7,7 +7,6 @@ using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Navigation;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
-using meldefen.Regiments.VP;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes

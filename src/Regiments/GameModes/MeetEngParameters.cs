@@ -1,6 +1,5 @@
 using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.Battlefields;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.GameModes;
-using meldefen.Regiments.VP;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -50,7 +49,7 @@ namespace meldefen.Regiments.GameModes
                     {
                         state = eStates.Active;
                         eVoiceReportTypes vr = winningSide == GameQueries.activePlayer.side ?
-                            eVoiceReportTypes.VR_AllObjectivesUnderAllegianceOfMine : eVoiceReportTypes.VR_AllObjectivesUnderAllegianceOfEnemy;
+                            eVoiceReportTypes.Announcer_TotalDomPlayer : eVoiceReportTypes.Announcer_TotalDomEnemy;
                         AnnouncerReportsManager.active.AddVoiceReport(vr);
                         SuddenDeathActivated?.Invoke(winningSide);
                     }

@@ -1,7 +1,5 @@
-using meldefen.Regiments.Battlefields;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.VP;
 using meldefen.Regiments.Zones;
 using System.Linq;
 

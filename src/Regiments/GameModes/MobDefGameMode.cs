@@ -2,7 +2,6 @@ using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.SceneManagement;
 using UnityEngine;
-using static GPScoringTypes;
 
 namespace meldefen.Regiments.GameModes
 {

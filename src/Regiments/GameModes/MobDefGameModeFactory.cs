@@ -1,7 +1,6 @@
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.Structures;
 using meldefen.Regiments.Zones;
 using GPBase;
 using GPGraphV2;

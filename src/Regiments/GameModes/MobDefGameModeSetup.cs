@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using meldefen.Regiments.Utils;
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Platoons;
 using UnityEngine;
-using static GPScoringTypes;
 
 namespace meldefen.Regiments.GameModes
 {

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Utils;
 using System.Collections.Generic;
 using meldefen.Math3d;
 using meldefen.Mapping.GPPoints;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using meldefen;
-using meldefen.Regiments.Players;
 using meldefen.Regiments.Platoons;
 
 namespace meldefen.Regiments.GameModes
@@ -29,7 +28,7 @@ namespace meldefen.Regiments.GameModes
         {
             // A supply platoon that was lost returns after two thirds of the normal delay, for
             // example 80 seconds instead of 120.
-            return nexus.parameters.supplyPltRespawnDelay * (eolState == ePltEOLState.Survived ? 1f : .66f);
+            return nexus.parameters.supplyPltRespawnDelay * (eolState == ePltEOLState.Destroyed ? 1f : .66f);
         }
 
         protected override void GetPositionalData(out Vector3 pos, out Quaternion rot)

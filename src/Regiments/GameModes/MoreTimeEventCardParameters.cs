@@ -1,5 +1,4 @@
 using UnityEngine;
-using meldefen.Regiments.GameTimeModule;
 
 namespace meldefen.Regiments.GameModes
 {

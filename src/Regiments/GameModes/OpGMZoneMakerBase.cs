@@ -1,8 +1,6 @@
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
-using meldefen.MapVisuals;
 using meldefen.Regiments.AI;
-using meldefen.Regiments.Database;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.Zones;
 using System;
@@ -225,8 +223,8 @@ namespace meldefen.Regiments.GameModes
 
             // Red spawns give Global reach to allies and Local reach to enemies; every other side
             // gets the reverse.
-            zone.allyReach = zData.side == eSides.Red ? eZoneReach.Global : eZoneReach.Local;
-            zone.enyReach = zData.side == eSides.Red ? eZoneReach.Local : eZoneReach.Global;
+            zone.allyReach = zData.side == eSides.Red ? eZoneReach.Far : eZoneReach.Natural;
+            zone.enyReach = zData.side == eSides.Red ? eZoneReach.Natural : eZoneReach.Far;
 
             // Get interaction zone component.
             NodeZone nz = go.AddComponent<NodeZone>();

@@ -1,7 +1,5 @@
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
-using meldefen.MapVisuals;
-using meldefen.Regiments.Database;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.Zones;
 using System.Collections.Generic;

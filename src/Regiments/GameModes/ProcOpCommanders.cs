@@ -2,10 +2,8 @@ using UnityEngine;
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Support;
 using meldefen.Regiments.Units;
 using meldefen.Regiments;
-using meldefen.Player;
 
 namespace meldefen.Regiments.GameModes
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using meldefen.Player;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen;
 using meldefen.Regiments.Platoons;

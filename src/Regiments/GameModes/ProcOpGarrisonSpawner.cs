@@ -101,7 +101,7 @@ namespace meldefen.Regiments.GameModes
                 pcd.trenchState = eTrenchState.Prepared;
                 pcd.maxUnitCount.value = size;
                 // Mechanized token platoons spawn static, so they stay in their prepared trenches.
-                pcd.pltMode = pParams.isMechanized ? ePltMode.Static : ePltMode.Normal;
+                pcd.pltMode = pParams.isMechanized ? ePltMode.Special : ePltMode.Standard;
 
                 var plt2 = skitter.commander.platoonFactory.SpawnPlatoon(pcd).GetComponent<RoachAI>();
                 var swm = skitter.swarmLister.FormSwarm(eSwarmType.Combat, plt2.AsList());

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Input;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Settings;
 using UnityEngine;

@@ -138,7 +138,7 @@ namespace meldefen.Regiments.GameModes
             var record = zoneTaskRecords.Find(r => r.zone == vpZone);
 
             // Ignores zones with no task and zones in the Disabled state.
-            if (record == null || state == PhaseVPZone.eState.Disabled)
+            if (record == null || state == PhaseVPZone.eState.Inactive)
                 return;
 
             // Any state other than Active shows the task as inactive.

@@ -1,4 +1,3 @@
-using meldefen.Acting;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using meldefen.Acting;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using meldefen.Acting;
 using meldefen.Regiments.Atmospehrics;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Weather;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 using UnityEngine.Serialization;

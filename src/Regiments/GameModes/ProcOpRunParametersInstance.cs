@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.EventCards;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes

@@ -1,7 +1,4 @@
 using UnityEngine;
-using meldefen.Regiments.GUI.PlayerGUI.Notepad;
-using meldefen.Regiments.GUI.PlayerGUI.PlayerScripting;
-using meldefen.Regiments.Mission;
 using meldefen.Regiments.MissionScript;
 using System.Collections.Generic;
 using System.Linq;

@@ -157,7 +157,7 @@ namespace meldefen.Regiments.GameModes
             state = eStates.Finalizing;
 
             if (announce) {
-                eVoiceReportTypes report = winningSide == eSides.Blue ? eVoiceReportTypes.Opfor_PhaseEnd_Win : eVoiceReportTypes.Opfor_PhaseEnd_Loss;
+                eVoiceReportTypes report = winningSide == eSides.Blue ? eVoiceReportTypes.Announcer_TotalDomPlayer : eVoiceReportTypes.Announcer_TotalDomEnemy;
                 AnnouncerReportsManager.active.AddVoiceReport(report);
             }
 

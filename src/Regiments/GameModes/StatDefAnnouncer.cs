@@ -1,7 +1,4 @@
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.GUI.PlayerGUI.PlayerScripting;
-using meldefen.Regiments.GUI.PlayerGUI.Scripting;
-using meldefen.Regiments.Stats;
 using System.Collections;
 using TMPro;
 using UnityEngine;

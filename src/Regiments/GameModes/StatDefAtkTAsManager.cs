@@ -1,5 +1,4 @@
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.Stats;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.GUI.WorldGUI;
-using meldefen.Regiments.Platoons.Yami;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
 using MoreLinq;

@@ -1,8 +1,5 @@
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.GUI.PlayerGUI.GameOver;
-using meldefen.Regiments.GUI.PlayerGUI.PlayerScripting;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Stats;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes

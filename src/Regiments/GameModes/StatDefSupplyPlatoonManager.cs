@@ -20,7 +20,7 @@ namespace meldefen.Regiments.GameModes
         {
             // Units lost for a non-ephemeral reason return after 66% of the delay, so a 120 s
             // delay becomes about 79 s.
-            return nexus.parameters.supplyPltRespawnDelay * (eolState == ePltEOLState.Ephemeral ? 1f : 0.66f);
+            return nexus.parameters.supplyPltRespawnDelay * (eolState == ePltEOLState.Destroyed ? 1f : 0.66f);
         }
 
         protected override void GetPositionalData(out Vector3 pos, out Quaternion rot)

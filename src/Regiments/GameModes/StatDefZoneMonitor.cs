@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using meldefen.Regiments.Diplomacy;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.Zones;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using meldefen.Regiments.Coalitions;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes {
@@ -13,7 +12,7 @@ namespace meldefen.Regiments.GameModes {
         protected virtual void SessionFinishedHandler(eSessionEndType endType) {
             GameController.active.SessionFinished -= SessionFinishedHandler;
             // Interrupted or reset sessions leave the tasks as they are.
-            if (GameController.active.gameResult == eGameResult.Interrupted || endType == eSessionEndType.Reset) return;
+            if (GameController.active.gameResult == eGameResult.Interrupted || endType == eSessionEndType.EarlyExit) return;
             // Every task is settled together, so each one completes or fails based on the match
             // winner alone.
             if (GameController.active.winningSide == GameQueries.activePlayer.side) missionTasks.ForEach(mt => mt.SetState(eMissionTaskStatuses.Completed, false));

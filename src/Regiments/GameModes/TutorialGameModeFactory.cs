@@ -1,7 +1,5 @@
 using meldefen.Regiments.AI;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Diplomacy;
-using meldefen.Regiments.Game;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.WorldGUI;
@@ -10,7 +8,6 @@ using meldefen.Regiments.Platoons;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
 using UnityEngine;
-using static meldefen.Regiments.Commanders.CommanderData;
 
 namespace meldefen.Regiments.GameModes {
     public class TutorialGameModeFactory : GameModeFactoryBase {

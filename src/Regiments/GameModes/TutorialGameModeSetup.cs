@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using meldefen.Regiments.AI;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Diplomacy;
 using meldefen.Regiments.Platoons;
 using UnityEngine;
 

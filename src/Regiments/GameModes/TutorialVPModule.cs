@@ -1,5 +1,4 @@
 using System.Linq;
-using meldefen.Regiments.Dominance;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Zones;
 using UnityEngine;

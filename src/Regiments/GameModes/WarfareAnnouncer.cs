@@ -1,10 +1,8 @@
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -3,8 +3,6 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using Sirenix.OdinInspector;
 using meldefen.Regiments.AI.Skitter;
-using static meldefen.Regiments.GCPackage.GameController;
-using static meldefen.Regiments.GCPackage.SceneController;
 using meldefen.Localization;
 
 namespace meldefen.Regiments.GameModes {

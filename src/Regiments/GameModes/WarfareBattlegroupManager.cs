@@ -6,18 +6,13 @@ using Random = UnityEngine.Random;
 using Sirenix.OdinInspector;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.Zones;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Commanders;
-using static meldefen.Regiments.GCPackage.GameController;
-using static meldefen.Regiments.GCPackage.SceneController;
 using meldefen.Localization;
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.GUI;
-using meldefen.Regiments.Commanders.Factory;
 using meldefen.Regiments.MissionScript;
 using static meldefen.Regiments.GameModes.WarfareStageScripts;
 

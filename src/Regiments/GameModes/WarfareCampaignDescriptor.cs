@@ -1,7 +1,6 @@
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;

@@ -1,16 +1,11 @@
 using meldefen.Localization;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Data;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Units;
-using meldefen.TextParsing;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;
-using static WarfareStart_CampaignMenu;
-using GCPackage = meldefen.Regiments.GCPackage;
 namespace meldefen.Regiments.GameModes {
 /// <summary>
 /// Builds every commander a warfare stage uses.

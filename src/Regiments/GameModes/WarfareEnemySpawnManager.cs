@@ -1,10 +1,8 @@
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.Factory;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using System;
 using System.Collections;
 using System.Collections.Generic;

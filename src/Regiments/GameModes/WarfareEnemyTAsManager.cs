@@ -1,8 +1,6 @@
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using UnityEngine;
-using static meldefen.Regiments.GameModes.TAsGameData;
 
 namespace meldefen.Regiments.GameModes {
     /// <summary>

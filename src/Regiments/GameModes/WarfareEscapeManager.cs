@@ -6,11 +6,9 @@ using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using meldefen.DebugTools;
 using meldefen.Localization;
 using UnityEngine;
 using UnityEngine.UI;
-using Plot = meldefen.Threading.Plot;
 using Random = UnityEngine.Random;
 
 namespace meldefen.Regiments.GameModes

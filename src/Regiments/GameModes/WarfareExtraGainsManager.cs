@@ -1,12 +1,9 @@
 using meldefen.Localization;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using GUIController = meldefen.Regiments.GUI.GUIController;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using meldefen.Localization;
-using meldefen.Utilities;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Units;

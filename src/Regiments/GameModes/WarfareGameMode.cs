@@ -1,6 +1,5 @@
 using System.Collections;
 using meldefen.Regiments.AI.Roach;
-using meldefen.Regiments.AI.StateMachines.Signals;
 using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.Atmospehrics;
 using meldefen.Regiments.Commanders;

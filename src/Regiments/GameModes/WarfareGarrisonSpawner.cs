@@ -268,7 +268,7 @@ namespace meldefen.Regiments.GameModes
                 PlatoonConstructionData pltData = new PlatoonConstructionData(pp, plt_pos, plt_rot);
                 pltData.trenchState = eTrenchState.Prepared;
                 pltData.maxUnitCount.value = cpcount;
-                pltData.pltMode = (pp.isMechanized ? ePltMode.Mounted : ePltMode.Dismounted);
+                pltData.pltMode = (pp.isMechanized ? ePltMode.Standard : ePltMode.Special);
 
                 Transform spawnedPlt = skitter.commander.platoonFactory.SpawnPlatoon(pltData);
                 RoachAI tokenAI = spawnedPlt.GetComponent<RoachAI>();

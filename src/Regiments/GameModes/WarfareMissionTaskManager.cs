@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.Utilities;
-using meldefen.Maths;
 using meldefen.Localization;
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.Units;
@@ -134,7 +132,7 @@ namespace meldefen.Regiments.GameModes
 		{
 			VPZoneTaskRecord record = zoneTaskRecords.Find((r) => r.zone == vpZone);
 			// Zones that are Hidden keep their last task state.
-			if (record == null || state == PhaseVPZone.eState.Hidden)
+			if (record == null || state == PhaseVPZone.eState.Inactive)
 				return;
 
 			if (vpZone.state != PhaseVPZone.eState.Active)

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using meldefen.Utilities;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Environment;
 
 namespace meldefen.Regiments.GameModes
 {

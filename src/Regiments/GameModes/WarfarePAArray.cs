@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.Regiments.Environment;
 
 namespace meldefen.Regiments.GameModes
 {

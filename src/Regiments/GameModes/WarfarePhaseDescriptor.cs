@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.Maths;
 using meldefen.Regiments.Atmospehrics;
 
 namespace meldefen.Regiments.GameModes

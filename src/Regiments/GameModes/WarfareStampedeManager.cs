@@ -6,13 +6,10 @@ using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.Stamped;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
 using meldefen.Localization;
-using meldefen.DebugTools;
 using UnityEngine;
-using Plot = meldefen.Threading.Plot;
 using Random = UnityEngine.Random;
 
 namespace meldefen.Regiments.GameModes

@@ -175,7 +175,7 @@ namespace meldefen.Regiments.GameModes
 
             if (announce)
             {
-                eVoiceReportTypes type = winningSide == eSides.Blue ? eVoiceReportTypes.Announcer_BluesWin : eVoiceReportTypes.Announcer_RedsWin;
+                eVoiceReportTypes type = winningSide == eSides.Blue ? eVoiceReportTypes.Announcer_TotalDomPlayer : eVoiceReportTypes.Announcer_TotalDomEnemy;
                 AnnouncerReportsManager.active.AddVoiceReport(type);
             }
 

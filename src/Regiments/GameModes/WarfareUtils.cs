@@ -1,10 +1,8 @@
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Commanders.Factory;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Zones;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using meldefen.Mapping.GPPoints;
 using System;
 using System.Collections.Generic;

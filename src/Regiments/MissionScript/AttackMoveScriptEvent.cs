@@ -14,7 +14,7 @@ namespace meldefen.Regiments.MissionScript {
 public class AttackMoveScriptEvent : SpawnPlatoonScriptEvent {
     protected override void IssueCommand(PlatoonCore platoon) {
         // Trench-loaded platoons are given no command.
-        if(trenchState == ePlatoonTrenchLoadout.None) {
+        if(trenchState == eTrenchState.None) {
             platoon.ai.AddCommand(new AttackMoveCommand(parray.to.rndWorldPos));
         }
     }

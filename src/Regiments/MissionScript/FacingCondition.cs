@@ -1,4 +1,3 @@
-using meldefen.Regiments.Clockwork;
 using UnityEngine;
 
 using meldefen.Regiments.Platoons;

@@ -3,7 +3,6 @@
 using System.Linq;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Zones;
-using meldefen.Utils;
 using UnityEngine;
 
 #endregion

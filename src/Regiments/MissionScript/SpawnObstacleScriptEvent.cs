@@ -1,7 +1,6 @@
 #region
 
 using meldefen.Mapping.GPPoints;
-using meldefen.Regiments.AI.Obstacles;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 using Utilities.LowLevel;

@@ -95,7 +95,7 @@ namespace meldefen.Regiments.MissionScript {
         protected virtual void IssueCommand(PlatoonCore platoon) {
             // Only platoons without a trench state are ordered to move; entrenched ones hold at
             // the spawn point.
-            if (trenchState == eTrenchState.Unassigned) {
+            if (trenchState == eTrenchState.None) {
                 platoon.ai.AddCommand(new MoveCommand(parray.to.rndWorldPos));
             }
 
@@ -109,7 +109,7 @@ namespace meldefen.Regiments.MissionScript {
             parray.color = WPUtils.SideToColor(side) * 1.5f;
             GizmoText.DrawText(pltParamsToSpawn.name, parray.from.worldPos, parray.color, 8, 18);
 
-            if (trenchState != eTrenchState.Unassigned) {
+            if (trenchState != eTrenchState.None) {
                 GizmoText.DrawText(trenchState.ToString(), parray.from.worldPos, parray.color, 8, 8);
             }
 

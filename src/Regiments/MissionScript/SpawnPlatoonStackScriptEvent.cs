@@ -64,7 +64,7 @@ namespace meldefen.Regiments.MissionScript {
         protected virtual void IssueCommand(PlatoonCore platoon) {
             // Only platoons without a trench state get a move order; entrenched ones stay where
             // they spawn.
-            if (trenchState == eTrenchState.Unassigned) {
+            if (trenchState == eTrenchState.None) {
                 platoon.ai.AddCommand(new MoveCommand(parray.to.rndWorldPos));
             }
 
@@ -77,7 +77,7 @@ namespace meldefen.Regiments.MissionScript {
             parray.color = WPUtils.SideToColor(side) * 1.5f;
             GizmoText.DrawText($"Stack: TF{tfID} + #{stackID}", parray.from.worldPos, parray.color, 8, 18);
 
-            if (trenchState != eTrenchState.Unassigned) {
+            if (trenchState != eTrenchState.None) {
                 GizmoText.DrawText(trenchState.ToString(), parray.from.worldPos, parray.color, 8, 8);
             }
 

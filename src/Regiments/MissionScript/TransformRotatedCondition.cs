@@ -1,4 +1,3 @@
-using meldefen.Regiments.Clockwork;
 using System;
 using UnityEngine;
 

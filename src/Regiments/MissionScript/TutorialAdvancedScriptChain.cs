@@ -1,5 +1,4 @@
 using meldefen.Math3d;
-using meldefen.Regiments.Objects;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
 using System.Collections.Generic;

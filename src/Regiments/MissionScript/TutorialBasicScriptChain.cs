@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using meldefen.Input;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;

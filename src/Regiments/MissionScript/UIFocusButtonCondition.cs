@@ -1,4 +1,3 @@
-using meldefen.Regiments.Clockwork;
 using meldefen.Regiments.GUI;
 using System;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.AI.Roach;
-using meldefen.Regiments.EventCards;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Zones;

@@ -1,4 +1,3 @@
-using meldefen.AssetManagement.PrefabPools;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
 using UnityEngine;
@@ -7,7 +6,6 @@ using System.Linq;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Units;
 using meldefen.Math3d;
-using meldefen.Regiments.PlatoonSpawning;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Localization;
 using meldefen.Regiments.Audio.SoundModules;

@@ -1,4 +1,3 @@
-using meldefen.AssetManagement.PrefabPools;
 using UnityEngine;
 using System.Collections.Generic;
 

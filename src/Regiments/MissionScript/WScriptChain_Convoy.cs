@@ -6,7 +6,6 @@ using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.PlatoonSpawning;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 

@@ -1,8 +1,5 @@
-using meldefen.AssetManagement.PrefabPools;
-using meldefen.Assets;
 using meldefen.Math3d;
 using meldefen.Regiments.GameModes;
-using meldefen.Regiments.PlatoonSpawning;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Zones;
 using UnityEngine;
-using ListExtensions = meldefen.Utils.ListExtensions;
 
 #endregion
 

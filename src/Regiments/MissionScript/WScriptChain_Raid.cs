@@ -6,7 +6,6 @@ using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
-using meldefen.Utils;
 using UnityEngine;
 
 namespace meldefen.Regiments.MissionScript {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.GameModes;
-using meldefen.Regiments.Platoons.Spawn;
 using UnityEngine;
 
 namespace meldefen.Regiments.MissionScript {

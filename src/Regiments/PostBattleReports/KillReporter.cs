@@ -143,7 +143,7 @@ namespace meldefen.Regiments.PostBattleReports
             PlatoonDeathEventData pded)
         {
             // ignore death by service removal or flee/retreat
-            if (pded.eolState != eEOLState.Dead)
+            if (pded.eolState != ePltEOLState.Destroyed)
                 return;
 
             var timeReport = TimeReport.GetCurrentTimeReport();

@@ -36,7 +36,7 @@ namespace meldefen.Regiments.SaveStates
 			obstacleArray.SetDurability(durability);
 			// Only Blue's visibility is restored, taken from whether the player had spotted the
 			// obstacle.
-			obstacleArray.SetVisibility(eSides.Blue, isSpotted ? eVisibility.Visible : eVisibility.Hidden);
+			obstacleArray.SetVisibility(eSides.Blue, isSpotted ? eVisibility.DirectLOS : eVisibility.NoLOS);
 		}
 	}
 }

@@ -6,7 +6,6 @@ using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.Shopping;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.UserActions;
-using meldefen.Regiments.Wreckage;
 using System;
 using System.Collections.Generic;
 using System.Linq;

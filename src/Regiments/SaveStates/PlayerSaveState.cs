@@ -6,7 +6,6 @@ using UnityEngine;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Shopping;
-using meldefen.Regiments.UI;
 
 namespace meldefen.Regiments.SaveStates
 {

@@ -6,7 +6,6 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Shopping;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using meldefen.Regiments.Supply;
 
 namespace meldefen.Regiments.SaveStates
 {

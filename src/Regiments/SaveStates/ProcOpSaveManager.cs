@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Steam;
-using meldefen.Regiments.Textures;
 using Redcode.Extensions;
 using ExceptionReporter.Unity;
 

@@ -92,7 +92,7 @@ namespace meldefen.Regiments.SaveStates
         {
             switch (type)
             {
-                case eSaveType.Warfare: return "RGTSave";
+                case eSaveType.FixedOp: return "RGTSave";
                 case eSaveType.ProcOp: return "POSave";
 
                 // Any unlisted save type falls back to the ProcOp prefix, so its files share names

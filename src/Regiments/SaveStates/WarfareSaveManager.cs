@@ -1,7 +1,6 @@
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Steam;
-using meldefen.Regiments.Textures;
 
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Platoons;
 
 namespace meldefen.Regiments.Zones {
-    using meldefen.Regiments.Platoons.Behavior.PlatoonStates.Base;
     using meldefen.Regiments.GUI;
 
     public class GarrisonZone : GameplayZoneBase {

@@ -4,7 +4,6 @@ namespace meldefen.Regiments.Zones
     using UnityEngine;
 
     using meldefen.Mapping.GPPoints;
-    using meldefen.Regiments.GMOps;
     using meldefen.Regiments.GameModes;
     using meldefen.Regiments.GUI.WorldGUI;
 

@@ -3,8 +3,6 @@ using System.Linq;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Modules;
-using meldefen.Regiments.Platoons.Modules.Abstract;
-using meldefen.UMath;
 using UnityEngine;
 
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Navigation;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.Controllers;
 using BitStrap;
 using UnityEngine;
 

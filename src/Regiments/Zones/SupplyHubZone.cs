@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.UI;
 using UnityEngine;
 
 namespace meldefen.Regiments.Zones

@@ -1,6 +1,5 @@
 using meldefen.Regiments.Platoons;
 using BitStrap;
-using MoreLinq.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using meldefen.Struct;
 
 namespace meldefen.Regiments.Zones
 {
@@ -47,8 +46,8 @@ namespace meldefen.Regiments.Zones
         protected void UpdateReach(ZoneCore zone, eSides alliedSide)
         {
             //skip update if we already have the reach setting
-            if (alliedSide == eSides.Blue && zone.allyReach != eZoneReach.None) { return; }
-            if (alliedSide == eSides.Red && zone.enyReach != eZoneReach.None) { return; }
+            if (alliedSide == eSides.Blue && zone.allyReach != eZoneReach.Undefined) { return; }
+            if (alliedSide == eSides.Red && zone.enyReach != eZoneReach.Undefined) { return; }
 
             // Threshold is half the average of the map's half-width and half-length. For a 1000 by
             // 600 map: (500 + 300) / 2 = 400.

@@ -1,5 +1,4 @@
 using meldefen.Regiments.GUI.WorldGUI;
-using meldefen.UMath;
 using UnityEngine;
 
 namespace meldefen.Regiments.Zones

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using meldefen.Regiments.Campaigns;
-using meldefen.Regiments.GUI.HUD;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Pools;
 using meldefen.Regiments.SaveStates;
-using meldefen.Regiments.Weapons;
 using PathologicalGames;
 using UnityEngine;
 

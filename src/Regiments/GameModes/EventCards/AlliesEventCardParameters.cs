@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.Campaigns;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Zones;
 using MoreLinq;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.Campaigns;
-using meldefen.Regiments.GameModes.WarfareGM.Modules;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.SaveStates;
