@@ -4,7 +4,7 @@ using System;
 public static class DiplomacyUtils
 {
 
-    public static eSides GetOppositeSide(eSides side)
+    public static eSides GetOppositeSide(this eSides side)
     {
         if (side == eSides.Blue)
         {

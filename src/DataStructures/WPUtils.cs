@@ -483,7 +483,7 @@ public static class WPUtils
         }
     }
 
-    public static Color SideToColor(eSides side)
+    public static Color SideToColor(this eSides side)
     {
         return SessionColors.active.GetSideColor(side);
     }

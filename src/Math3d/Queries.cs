@@ -116,7 +116,7 @@ namespace meldefen.Math3d
             return sum / count;
         }
 
-        public static Vector3 GetCenterOfMass (IEnumerable<Vector3> points) {
+        public static Vector3 GetCenterOfMass (this IEnumerable<Vector3> points) {
             Vector3 sum = Vector3.zero;
             int count = 0;
             foreach (Vector3 p in points) {

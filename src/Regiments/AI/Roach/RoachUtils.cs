@@ -36,7 +36,7 @@ namespace meldefen.Regiments.AI.Roach
         platoon.displayType == eDisplayType.ArmorCompany;
     }
 
-    public static bool IsCombatRoach(RoachAI roach)
+    public static bool IsCombatRoach(this RoachAI roach)
     {
       return IsCombatRoach(roach.platoon.parameters);
     }
