@@ -62,6 +62,59 @@ namespace meldefen.Regiments.GameModes
                     && (nRec.isSpawn | allowBorder || !zm.IsBorderNode(nRec));
         }
 
+        /// <summary>
+        /// One pass with the side's stage garrison battlegroup; returns one record per zone that
+        /// got at least one platoon.
+        /// </summary>
+        public List<ProcOpGarrisonManager.GarrisonRecord> SpawnInitialStaticForces(SkitterAI skitter,
+            float garBudgetPerZone, bool allowBorder)
+        {
+            var output = new List<ProcOpGarrisonManager.GarrisonRecord>();
+            var allySpawns = skitter.side == eSides.Blue ? zm.redSpawnNodes : zm.blueSpawnNodes;
+            var allySpawnsCenter = allySpawns.Select(z => z.node.core.position).GetCenterOfMass();
+            var bgParams = skitter.side == eSides.Blue ? stageDesc.BlueGarrisonBG : stageDesc.redGarrisonBG;
+            if (bgParams == null) return output;
+
+            var spawner = new Spawner(bgParams);
+            var garrisonZones = zm.garrisonRecords
+                .Where(nr => CheckForGarrisonValidity(nr, skitter, bgParams, allowBorder)).ToList();
+            var garrisonZoneNodes = garrisonZones.Select(nr => nr.node).ToList();
+            var radii = garrisonZones
+                .Select(nr => nr.garrZone.overrideDefaultRadius ? nr.garrZone.placementRadius : 200f).ToList();
+            var placer = new DistributedSpawnPlacer<NodeZone>(garrisonZoneNodes, skitter.side, radii, allySpawnsCenter);
+            int spawnBudget = Mathf.RoundToInt(garBudgetPerZone * garrisonZoneNodes.Distinct().Count());
+            var spawnPCDForest = placer.SplitAndGetPCDs(spawner.AllocateForceUnderBudget(spawnBudget));
+
+            var spawnedPlatoons = new List<PlatoonCore>();
+            foreach (var garZoneRecord in garrisonZones)
+            {
+                var roachAIs = new List<RoachAI>();
+                if (garZoneRecord.garrZone.useAutoSpawns)
+                    foreach (var pcdg in spawnPCDForest.FindAll(g => g.zone == garZoneRecord.node))
+                    {
+                        var newRoachAIs = SpawnPCDGroup(skitter, spawner, pcdg);
+                        spawnedPlatoons.AddRange(newRoachAIs.Select(r => r.platoon));
+                        roachAIs.AddRange(newRoachAIs);
+                    }
+                if (garZoneRecord.garrZone.usePresetSpawns) roachAIs.AddRange(SpawnPresetPlts(garZoneRecord));
+                if (roachAIs.Count == 0) continue;
+
+                var garSwarm = skitter.swarmLister.FormSwarm(eSwarmType.Combat, roachAIs);
+                if (garZoneRecord.garrZone.patrolMPA == null) garSwarm.SetMission(new StaticDefMission(true));
+                else garSwarm.SetMission(new PatrolMission(garZoneRecord.garrZone.patrolMPA));
+
+                var pltCores = garSwarm.roachLister.roaches.Select(r => r.platoon).ToList();
+                var record = new ProcOpGarrisonManager.GarrisonRecord(skitter.side, bgParams, garZoneRecord, pltCores);
+                record.initBudget = pltCores.Sum(p => p.parameters.price);
+                output.Add(record);
+            }
+
+            new VeterancyAssigner(bgParams.GetAdjVetPercentages(
+                gmSetup.runParams.GetDifficultyMult(gmSetup.difficulty))).Assign(spawnedPlatoons, false);
+            spawner.OnDestroy();
+            return output;
+        }
+
         public void SpawnNodeTokenForces(SkitterAI skitter, SpawnList spawnList)
         {
             eSides side = skitter.side;

@@ -55,6 +55,14 @@ namespace meldefen.Regiments.MissionScript
             PlatoonEvents.UnitRemoved += UnitRemovedHandler;
         }
 
+        /// <summary>
+        /// This chain pays no VPs itself (the escape manager settles its own), so none remain.
+        /// </summary>
+        public int GetRemainingVPs()
+        {
+            return 0;
+        }
+
         private void SpawnGroup( NodeZone zone, WScriptChain_Block_Parameters.EvacGroupRecord record  )
         {
         }

@@ -20,13 +20,19 @@ namespace meldefen.Regiments.SaveStates
 		/// Retreating and slave platoons are skipped. Slaves are rebuilt through their company
 		/// leader, and PlatoonSaveState throws on retreating platoons.
 		/// </summary>
+		public GarrisonSave(ProcOpGarrisonManager.GarrisonRecord garrisonRecord)
+			: this(garrisonRecord.side, GUIDManager.SOtoGuid(garrisonRecord.bgParams), garrisonRecord.garrisonGuid, garrisonRecord.platoons, garrisonRecord.initBudget) { }
+
 		public GarrisonSave(WarfareGarrisonManager.GarrisonRecord garrisonRecord)
+			: this(garrisonRecord.side, GUIDManager.SOtoGuid(garrisonRecord.bgParams), garrisonRecord.garrisonGuid, garrisonRecord.platoons, garrisonRecord.initBudget) { }
+
+		private GarrisonSave(eSides side, string bgParamsGuid, string garrisonGuid, List<PlatoonCore> platoons, int initBudget)
 		{
-			side = garrisonRecord.side;
-			bgParamsGuid = GUIDManager.SOtoGuid(garrisonRecord.bgParams);
-			garrisonGuid = garrisonRecord.garrisonGuid;
+			this.side = side;
+			this.bgParamsGuid = bgParamsGuid;
+			this.garrisonGuid = garrisonGuid;
 			platoonSaves = new List<PlatoonSaveState>();
-			foreach (var platoon in garrisonRecord.platoons)
+			foreach (var platoon in platoons)
 			{
 				if (NullChecks.isNull(platoon)) continue;
 				if (platoon.isRetreating) continue;
@@ -35,7 +41,7 @@ namespace meldefen.Regiments.SaveStates
 				pltSave.Save(platoon);
 				platoonSaves.Add(pltSave);
 			}
-			initBudget = garrisonRecord.initBudget;
+			this.initBudget = initBudget;
 		}
 	}
 }

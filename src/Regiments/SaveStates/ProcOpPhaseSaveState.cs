@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.Platoons;
+using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.Shopping;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
@@ -50,6 +53,60 @@ namespace meldefen.Regiments.SaveStates
             this.playerSave.Init(campDesc.playerCmdrSetup, campDesc.startingPoints, campSave.difficulty);
             this.stageID = 0;
             this.phaseCountOnStage = 0;
+        }
+
+        /// <summary>
+        /// stageID is read first; the stage save is rebuilt from the running stage's parameters so
+        /// its lists start empty before Save appends to them.
+        /// </summary>
+        public void Save(ProcOpSaveState campSave)
+        {
+            var gmSetup = ProcOpGameMode.active.gmSetup;
+            var cmdrs = ProcOpInitNexus.active.wfCmdrs;
+            stageID = gmSetup.stageID;
+            playerSave = new PlayerSaveState();
+            playerSave.Save(GameQueries.activePlayer);
+            opLogSave = new OpLogSaveState();
+            opLogSave.Save();
+            var allRelevantPlts = new List<PlatoonCore>();
+            allRelevantPlts.AddRange(cmdrs.blueMobForce.commander.subordinatePlatoons);
+            allRelevantPlts.AddRange(cmdrs.redMobForce.commander.subordinatePlatoons);
+            allRelevantPlts.AddRange(cmdrs.player.subordinatePlatoons.Where(p => p.taskForce != null));
+            allRelevantPlts.RemoveAll(p => p.GetComponentInChildren<PlatoonDontSaveModule>() != null);
+            allRelevantPlts.RemoveAll(p => p.isSlave);
+            platoonSaves = allRelevantPlts.Select(p => new PlatoonSaveState(p)).ToList();
+            bgSaves = new BattlegroupsSaveState();
+            bgSaves.garrSaves.AddRange(ProcOpGarrisonManager.active.garrisonRecords.Select(r => new GarrisonSave(r)));
+            killSaves = new KillsSaveState();
+            killSaves.Save();
+            eventCardSaves = new EventCardSaveState();
+            eventCardSaves.Save();
+            stageSave = new ProcOpStageSaveState(gmSetup.stageSave.paramsSave, false);
+            stageSave.Save();
+            timeLimitSaves = gmSetup.phaseSave.timeLimitSaves.ToList();
+            phaseCountOnStage++;
+            isCleanFile = false;
+            hasChanges = false;
+        }
+
+        public void Load()
+        {
+            if (!isCleanFile)
+            {
+                stageSave.wreckSave.Deconflict(this.platoonSaves);
+            }
+            stageSave.Load();
+            playerSave.Load();
+            eventCardSaves.Load();
+            if (!isCleanFile)
+            {
+                ProcOpGarrisonManager.active.LoadGarrisonSaves(bgSaves.garrSaves);
+                foreach (var pltSave in platoonSaves)
+                {
+                    pltSave.Load();
+                }
+                killSaves.Load();
+            }
         }
 
         /// <summary>
