@@ -87,7 +87,7 @@ namespace meldefen.Regiments.Commanders {
         /// Builds an AI whose only task force, camo and decals come from the spawn list, then
         /// returns its SkitterAI. It expects the AI setup to have added that component.
         /// </summary>
-        public SkitterAI MakeSpawnAICommander(CommanderSetupParametersBase cmdrSetup, eSides side, eCommanderSlots slot, SpawnList spawnList, eAIDifficulty aiDifficulty, string additionalID = "") {
+        public SkitterAI MakeSpawnAICommander(CommanderSetupParametersBase cmdrSetup, eSides side, eCommanderSlots slot, SpawnList spawnList, eAIDifficulty aiDifficulty = eAIDifficulty.Medium, string additionalID = "") {
             // get tf and camo config, empty pool
             var tf = spawnList.refTF;
 

@@ -29,19 +29,19 @@ namespace meldefen.Regiments.GUI
             focusIFCG.ForceSwitch(false);
         }
 
-        public void Focus(eFocusMarkers marker, bool maskAll)
+        public void Focus(eFocusMarkers marker, bool hideMask = true)
         {
             Rect rect = UIFocusMarkerManager.GetScreenRect(marker);
-            Focus(rect, maskAll);
+            Focus(rect, hideMask);
         }
 
         /// <summary>
-        /// With maskAll false the background dim fades out, so only the focus frame stays visible
+        /// With hideMask false the background dim fades out, so only the focus frame stays visible
         /// around the rectangle.
         /// </summary>
-        public void Focus(Rect rect, bool maskAll)
+        public void Focus(Rect rect, bool hideMask = true)
         {
-            if (maskAll)
+            if (hideMask)
             {
                 bkgMaskIFCG.FadeIn(0.5f);
             }

@@ -145,7 +145,7 @@ namespace meldefen.Regiments.GameModes
                 // upper bound.
                 int wrecks = UnityEngine.Random.Range(0, 6);
                 int craterCount = UnityEngine.Random.Range(4, 12);
-                MapDamageValues mdv = new MapDamageValues(1, 1, 1);
+                MapDamageValues mdv = new MapDamageValues(1, 1, 1, 1);
                 for (int i = 0; i < wrecks; i++)
                 {
                     var wp = nexus.parameters.wreckParams.GetRandom();

@@ -183,7 +183,7 @@ namespace meldefen.Regiments.GameModes
                 TaskForceShopPanel.active.Hide();
                 PauseManager.active.Pause(true, true);
                 InputStateController.active.BlockInput();
-                YesNoWindowController.active.Show("LS_EarlyEnd_AttacksDefeated");
+                YesNoWindowController.active.Show("LS_EarlyEnd_AttacksDefeated", "LS_Yes", "LS_No");
                 YesNoWindowController.active.OnDecision += OptionalSkipHandler;
             }
                 

@@ -74,7 +74,7 @@ public class WarfareEnemySpawnManager : WarfareStageScriptBase<AttackRecord> {
             var adjVetPercs = nexus.gmSetup.stageDesc.GetAdjMobileVetPercentages(diffMult);
             // Record vetMult scales the shares after the difficulty scaling.
             var vetAssigner = new VeterancyAssigner(adjVetPercs.Mult(record.vetMult));
-            vetAssigner.Assign(spawned, shuffle: false);
+            vetAssigner.Assign(spawned, isAdditive: false);
 
             budgetLeft -= budgetUsed;
             yield return new WaitForSeconds(1);

@@ -176,7 +176,7 @@ namespace meldefen.Regiments.GameModes
                     var hpDif = 1 - plt.health.relativeHP;
                     var price = plt.parameters.price;
 
-                    plt.health.RestoreHealth01();
+                    plt.health.RestoreHealth01(1, true);
                     restoreBudget = 0;
                 }
             }

@@ -286,7 +286,7 @@ namespace meldefen.Regiments.GameModes
                     List<NodeZone> enemyZones = WarfareGMZoneManager.active.allNodeZones.Where(z => z.currentSide == plt.side.GetOppositeSide()).ToList();
 
                     if (alliedZones.Count == 0)
-                        plt.Remove(forceImmediate: true);
+                        plt.Remove(isServiceRemoval: true);
                     else if (enemyZones.Count != 0)
                     {
                         Vector3 pltPos = plt.GetPosition();

@@ -32,12 +32,12 @@ namespace meldefen.Regiments.MissionScript
         /// Appends to the existing lists rather than replacing them.
         /// </summary>
         public void Init(
-            List<Action> actions,
-            List<ICondition> advanceConditions,
+            List<Action> actionEvents,
+            List<ICondition> conditions,
             IStep nextStep = null)
         {
-            this.actions.AddRange(actions);
-            this.advanceConditions.AddRange(advanceConditions);
+            this.actions.AddRange(actionEvents);
+            this.advanceConditions.AddRange(conditions);
 
             this.nextStep = nextStep;
         }

@@ -163,7 +163,7 @@ namespace meldefen.Regiments.MissionScript
             RegimentsCameraController.active.CenterCameraOnPos(worldPos);
         }
 
-        protected void BlockControls(bool pause)
+        protected void BlockControls(bool pause = true)
         {
             InputStateController.active.BlockInput();
             if (pause)

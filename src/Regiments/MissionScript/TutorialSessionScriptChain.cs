@@ -555,7 +555,7 @@ namespace meldefen.Regiments.MissionScript
                 {
                     // The buy button is disabled until the TF_3 message has been read; step 5
                     // enables it again.
-                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(active: false);
+                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(isActive: false);
                 }
             }, new List<ICondition>
             {
@@ -580,7 +580,7 @@ namespace meldefen.Regiments.MissionScript
             {
                 delegate
                 {
-                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(active: true);
+                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(isActive: true);
                 },
                 delegate
                 {
@@ -621,7 +621,7 @@ namespace meldefen.Regiments.MissionScript
             RecurringMBCondition taDelayReset = new RecurringMBCondition(() => !taaa.isReady && taaa.timeLeft >= 10f);
             taDelayReset.Subscribe(delegate
             {
-                taaa.ResetDelay(5f, ignoreMinDelay: true);
+                taaa.ResetDelay(5f, force: true);
             });
             AddAndActiveRecurringMBCondition(taDelayReset);
             PlatoonCore enyTAplt = null;
@@ -633,7 +633,7 @@ namespace meldefen.Regiments.MissionScript
                 },
                 delegate
                 {
-                    BlockControls(useMask: false);
+                    BlockControls(pause: false);
                 },
                 delegate
                 {

@@ -175,7 +175,8 @@ namespace meldefen.Regiments.MissionScript
                                 // have started.
                                 ReleaseControls( );
                             }
-                        }
+                        },
+                        conditions: new List<ICondition>()
                          );
 
             return step1;

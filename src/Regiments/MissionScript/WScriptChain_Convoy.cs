@@ -67,9 +67,9 @@ namespace meldefen.Regiments.MissionScript
             // its owner.
             convoyManager = nexus.gameObject.AddComponent<WarfareConvoyManager>();
             convoyManager.Init( nexus.wfCmdrs.blueServ,
-                                parameters: parameters.convoyParams,
-                                convoyMPA: mpa,
-                                zones: nexus.zoneManager.allNodeZones
+                                convParams: parameters.convoyParams,
+                                spa: mpa,
+                                allNodeZones: nexus.zoneManager.allNodeZones
                                 );            
         }
 
@@ -188,7 +188,8 @@ namespace meldefen.Regiments.MissionScript
                             {
                                 ReleaseControls( );
                             }
-                        }
+                        },
+                        conditions: new System.Collections.Generic.List<ICondition>()
                          );
 
             // Returns step1, so the initial wait step is skipped by callers that start from the

@@ -39,7 +39,7 @@ namespace meldefen.Regiments.SaveStates
             PltSiteManager.PltSiteRecord site = new PltSiteManager.PltSiteRecord (this.type, this.position, this.rotation, false);
             // Placed instantly, so a site restored from a save does not go through construction
             // again.
-            PltSiteManager.active.Add (site, isInstant: true);
+            PltSiteManager.active.Add (site, adjustEPs: false);
         }
         #endregion Save & Load
 

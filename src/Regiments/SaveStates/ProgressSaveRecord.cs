@@ -38,7 +38,7 @@ namespace meldefen.Regiments.SaveStates
                 // existing file is never overwritten.
                 if (!SaveUtils.FileExists(fileName) && SaveUtils.FileExists(SaveUtils.legacyPSaveFileName))
                 {
-                    SaveUtils.CopyFile(SaveUtils.legacyPSaveFileName, fileName, sourceRequired: true);
+                    SaveUtils.CopyFile(SaveUtils.legacyPSaveFileName, fileName, overWrite: true);
                 }
 
                 if (!SaveUtils.FileExists(fileName))
