@@ -16,7 +16,7 @@ namespace meldefen.Regiments.GameModes
 	{
 		public static WarfareGMZoneManager active
 		{
-			get { return instance; }
+			get { return instance.instance; }
 		}
 
 		#region Private Fields

@@ -102,7 +102,7 @@ namespace meldefen.Regiments.Zones {
                             // DecapUpdate above still removes points, so pillaging strictly costs
                             // the defender.
                             if (!isEnemyPresent) {
-                                DrainUpdate(bank);
+                                DrainUpdate(this.bank);
                             }
                         }
                     }
