@@ -1,6 +1,7 @@
 using System.Collections;
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
+using PlayerGUI = meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Platoons;
 using UnityEngine;
 

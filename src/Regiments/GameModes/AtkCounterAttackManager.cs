@@ -5,6 +5,7 @@ using System.Linq;
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
+using meldefen.Regiments.Zones;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes {

@@ -2,6 +2,7 @@ using meldefen.Math3d;
 using MoreLinq;
 using System.Collections.Generic;
 using System.Linq;
+using meldefen.Regiments.Zones;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes

@@ -1,5 +1,6 @@
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI;
+using PlayerGUI = meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;

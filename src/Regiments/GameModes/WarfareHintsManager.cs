@@ -9,6 +9,7 @@ using meldefen.Regiments.GUI;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Settings;
 using meldefen.Localization;
+using static meldefen.Regiments.GameModes.OpGMZoneManagerBase;
 
 namespace meldefen.Regiments.GameModes
 {

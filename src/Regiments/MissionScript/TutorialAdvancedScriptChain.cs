@@ -1,6 +1,7 @@
 using meldefen.Math3d;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
+using meldefen.Regiments.TacticsMissions;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
+using meldefen.Regiments.GUI;
 
 namespace meldefen.Regiments.MissionScript {
 	public abstract class TutorialScriptChainBase : ScriptChainBase {

@@ -8,6 +8,7 @@ using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
+using PlayerGUI = meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Zones;

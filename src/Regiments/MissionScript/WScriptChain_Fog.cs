@@ -1,5 +1,6 @@
 using meldefen.Math3d;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GameModes.EventCards;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
+using PlayerGUI = meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.Platoons;
