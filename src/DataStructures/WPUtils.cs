@@ -12,9 +12,7 @@ using UnityEngine.UI.Extensions;
 using Random = UnityEngine.Random;
 using UnityEngine.EventSystems;
 using Debug = UnityEngine.Debug;
-using meldefen.Gameplay;
 using meldefen.Regiments.Units;
-using meldefen.Placeholders;
 using Geometry;
 using Sirenix.OdinInspector;
 using UnityEngine.PlayerLoop;
@@ -216,7 +214,7 @@ public static class WPUtils
         return Quaternion.LookRotation(direction, Vector3.up);
     }
 
-    public static Quaternion HorizontalLookAt(Vector3 direction)
+    public static Quaternion HorizontalLookAt(this Vector3 direction)
         {
         if (direction == Vector3.zero)
             return Quaternion.identity;
@@ -281,7 +279,7 @@ public static class WPUtils
     }
 
 
-    public static T SelectRandomElementWeighted<T>(IList<T> elements, IList<float> weigths)
+    public static T SelectRandomElementWeighted<T>(this IList<T> elements, IList<float> weigths)
     {
         return SelectRandomElementWeighted(elements, weigths, weigths.Count);
     }
@@ -339,7 +337,7 @@ public static class WPUtils
         return points;
     }
 
-    public static Vector3 RandomizePosition(Vector3 position, float rangeX, float rangeZ)
+    public static Vector3 RandomizePosition(this Vector3 position, float rangeX, float rangeZ)
     {
         return RandomizePosition(position, rangeX, 0, rangeZ);
     }
@@ -565,9 +563,9 @@ namespace DataStructures
     public class BVHBoundsAdapter : IBVHNodeAdapter<Bounds>
     {
         Dictionary<Bounds, BVHNode<Bounds>> gameObjectToLeafMap = new Dictionary<Bounds, BVHNode<Bounds>>();
-        private BVH<Bounds> _bvh;
+        private BVHTree<Bounds> _bvh;
 
-        BVH<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
+        BVHTree<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
 
         public BVHNode<Bounds> GetLeaf(Bounds bounds) => gameObjectToLeafMap[bounds];
 
