@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DevLocker;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.Tooltips;

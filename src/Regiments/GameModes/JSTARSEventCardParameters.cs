@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DevLocker;
 using Sirenix.OdinInspector;
 using meldefen.Mapping;
 using meldefen.Regiments.GUI.PlayerGUI;

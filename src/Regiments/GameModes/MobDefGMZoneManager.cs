@@ -1,4 +1,3 @@
-using GPBase;
 using System.Collections.Generic;
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.SceneManagement;

@@ -2,8 +2,6 @@ using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
-using GPBase;
-using GPGraphV2;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes

@@ -9,8 +9,6 @@ using meldefen.Regiments.Platoons.Damage;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Zones;
-using ECM2.Examples.SPG;
-using ECM2.Examples.Turret;
 using MoreLinq;
 using Sirenix.Serialization;
 using Sirenix.Utilities;
@@ -19,7 +17,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityUtils;
 
 namespace meldefen.Regiments.GameModes
 {

@@ -9,7 +9,6 @@ using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Zones;
-using Facepunch.Steamworks;
 using MoreLinq;
 using UnityEngine;
 

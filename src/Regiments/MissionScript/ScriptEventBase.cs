@@ -10,7 +10,6 @@ using meldefen.Regiments.Platoons;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Zones;
 using UnityEngine;
-using Utilities.LowLevel;
 using Vector3 = UnityEngine.Vector3;
 
 #endregion

@@ -3,7 +3,6 @@
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.Zones;
 using UnityEngine;
-using Utilities.LowLevel;
 
 #endregion
 

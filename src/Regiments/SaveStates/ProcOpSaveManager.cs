@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Steam;
-using Redcode.Extensions;
-using ExceptionReporter.Unity;
 
 using UnityEngine;
 using TMPro;

@@ -6,9 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Redcode.Extensions;
 
 namespace meldefen.Regiments.SaveStates
 {

@@ -5,10 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Redcode.Extensions;
-using ExceptionReporter.Unity;
 
 namespace meldefen.Regiments.SaveStates
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Redcode.Extensions;
 using UnityEngine;
 
 using meldefen.Regiments.Steam;

@@ -9,7 +9,6 @@ using System.Linq;
 using UnityEngine;
 using TMPro;
 
-using ExceptionReporter.Unity;
 using Sirenix.OdinInspector;
 
 namespace meldefen.Regiments.SaveStates

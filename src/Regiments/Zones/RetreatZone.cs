@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Navigation;
 using meldefen.Regiments.Platoons;
-using BitStrap;
 using UnityEngine;
 
 namespace meldefen.Regiments.Zones

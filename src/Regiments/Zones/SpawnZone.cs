@@ -3,7 +3,6 @@ using meldefen.Regiments.Navigation;
 using meldefen.Regiments.Platoons;
 using UnityEngine;
 using System.Collections.Generic;
-using BitStrap;
 
 namespace meldefen.Regiments.Zones
 {

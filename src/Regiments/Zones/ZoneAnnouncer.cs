@@ -1,6 +1,5 @@
 using meldefen.Regiments.Audio;
 using UnityEngine;
-using BitStrap;
 
 namespace meldefen.Regiments.Zones
 {

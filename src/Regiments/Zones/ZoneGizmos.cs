@@ -1,5 +1,4 @@
 using UnityEngine;
-using BitStrap;
 
 namespace meldefen.Regiments.Zones
 {

@@ -1,5 +1,4 @@
 using meldefen.Regiments.Platoons;
-using BitStrap;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

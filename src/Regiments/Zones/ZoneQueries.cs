@@ -1,7 +1,6 @@
 using System;
 using meldefen.Math3d;
 using meldefen.Regiments.Platoons;
-using BitStrap;
 using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;

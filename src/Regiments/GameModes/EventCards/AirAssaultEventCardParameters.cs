@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.SaveStates;
-using PathologicalGames;
 using UnityEngine;
 
 namespace meldefen.Regiments.GameModes.EventCards
