@@ -26,7 +26,7 @@ namespace meldefen.Regiments.Zones
 			IEnumerable<T> validZones = excludeContaining ? zones.Where(z => !z.core.queries.IsInside(refPoint)) : zones;
 
 			// Both Count calls enumerate the sequence again; MinBy runs only on a non-empty set.
-			return validZones.Count() == 0 ? null : MoreLinq.MoreEnumerable.MinBy(validZones, z => z.core.queries.GetDistanceTo(refPoint));
+			return validZones.Count() == 0 ? null : System.Linq.Enumerable.MinBy(validZones, z => z.core.queries.GetDistanceTo(refPoint));
 		}
 	}
 
