@@ -1,10 +1,8 @@
 using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.Factory;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -76,7 +74,7 @@ public class WarfareEnemySpawnManager : WarfareStageScriptBase<AttackRecord> {
             var adjVetPercs = nexus.gmSetup.stageDesc.GetAdjMobileVetPercentages(diffMult);
             // Record vetMult scales the shares after the difficulty scaling.
             var vetAssigner = new VeterancyAssigner(adjVetPercs.Mult(record.vetMult));
-            vetAssigner.Assign(spawned, shuffle: false);
+            vetAssigner.Assign(spawned, isAdditive: false);
 
             budgetLeft -= budgetUsed;
             yield return new WaitForSeconds(1);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.Utilities;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Units;
@@ -10,6 +9,7 @@ using meldefen.Regiments.GUI;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Settings;
 using meldefen.Localization;
+using static meldefen.Regiments.GameModes.OpGMZoneManagerBase;
 
 namespace meldefen.Regiments.GameModes
 {

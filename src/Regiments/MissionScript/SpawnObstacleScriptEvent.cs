@@ -1,10 +1,8 @@
 #region
 
 using meldefen.Mapping.GPPoints;
-using meldefen.Regiments.AI.Obstacles;
 using meldefen.Regiments.Zones;
 using UnityEngine;
-using Utilities.LowLevel;
 
 #endregion
 

@@ -6,8 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace meldefen.Regiments.SaveStates
 {
