@@ -4,7 +4,6 @@ using System;
 using meldefen.Regiments.GameModes;
 
 using meldefen.Regiments.PostBattleReports;
-using meldefen.Regiments.GameModes.Challenges;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.UserActions;
@@ -12,11 +11,6 @@ using meldefen.Regiments.UserActions;
 
 namespace meldefen.Regiments
 {
-public enum eSessionEndType
-{
-    EarlyExit, ProperFinish
-}
-
 
 
 public class GameController : MonoBehaviour

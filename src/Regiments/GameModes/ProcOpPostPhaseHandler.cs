@@ -2,27 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using meldefen.Mapping.GPPoints;
-using meldefen.Regiments.CmdrGeneration;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Missions;
 using meldefen.Regiments.Navigation;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Damage;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.SaveStates;
-using meldefen.Regiments.UI.HUD;
 using meldefen.Regiments.Zones;
-using ECM2.Examples.SPG;
-using ECM2.Examples.Turret;
 using MoreLinq;
-using Sirenix.Serialization;
-using Sirenix.Utilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityUtils;
 
 namespace meldefen.Regiments.GameModes
 {
