@@ -28,7 +28,6 @@ namespace UnityEngine
                 if (!s_entries.Contains(e) || e.due > Time.timeAsDouble) continue;
                 if (Object.IsNull(e.owner)) { s_entries.Remove(e); continue; }
                 if (e.repeat > 0f) e.due += e.repeat; else s_entries.Remove(e);
-                if (!e.owner.gameObject.activeInHierarchy) continue;
                 var m = Messages.Find(e.owner.GetType(), e.method, false);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
                 else Messages.Invoke(m, e.owner, null);

@@ -66,13 +66,20 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
         {
-            if (IsNull(obj)) return;
+            if (IsNull(obj) || IsTransform(obj)) return;
             EngineLoop.QueueDestroy(obj, t);
+        }
+
+        static bool IsTransform(Object obj)
+        {
+            if (!(obj is Transform)) return false;
+            Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
+            return true;
         }
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
-            if (IsNull(obj)) return;
+            if (IsNull(obj) || IsTransform(obj)) return;
             obj.DestroyNow();
         }
 

@@ -67,11 +67,10 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
             s_scenes.Clear();
             s_dontDestroy = null;
-            s_active = 0;
-            var first = Create(firstSceneName);
-            s_active = first.handle;
+            s_active = Create(firstSceneName).handle;
         }
 
         static Data Create(string name)
@@ -92,7 +91,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            if (s_scenes.Count == 0) Reset();
+            if (s_active == 0) s_active = Create(firstSceneName).handle;
             return new Scene(s_active);
         }
 
