@@ -32,10 +32,13 @@ namespace UnityEngine
         internal static void Unregister(Object o) => s_objects.Remove(o.GetInstanceID());
         internal static List<Object> LiveObjects() => s_objects.Values.Where(o => !o.m_destroyed).ToList();
 
-        /// <summary>Clears the world: every GameObject and component is destroyed (without messages), coroutines and
-        /// timers stop, time, input and scenes start over. Assets (materials, ScriptableObjects ...) stay.</summary>
+        /// <summary>Clears the world for a new run: every GameObject is destroyed (OnDisable/OnDestroy sent), the
+        /// loaded scenes are unloaded (sceneUnloaded raised) and a first empty scene made; coroutines and timers
+        /// stop; time and input start over. Assets (materials, ScriptableObjects ...) stay.</summary>
         public static void Reset()
         {
+            InFrame = false;
+            foreach (var go in LiveObjects().OfType<GameObject>().Where(g => g.transform.parent == null)) go.DestroyNow();
             foreach (var o in s_objects.Values.ToList())
                 if (o is GameObject || o is Component) { o.m_destroyed = true; Unregister(o); }
             s_behaviours.Clear();
@@ -47,7 +50,6 @@ namespace UnityEngine
             Input.Reset();
             Application.s_quitRequested = false;
             s_quitSent = false;
-            InFrame = false;
             SceneManager.Reset();
         }
 

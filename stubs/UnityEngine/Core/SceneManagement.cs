@@ -67,8 +67,9 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            var old = s_scenes.ToList();
             s_scenes.Clear();
+            foreach (var d in old) { d.loaded = false; sceneUnloaded?.Invoke(new Scene(d.handle)); }
             s_dontDestroy = null;
             s_active = Create(firstSceneName).handle;
         }
