@@ -91,11 +91,22 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Whether Unity's serializer writes the field: public or [SerializeField], of a type it can write.</summary>
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
-            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
-            return f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true);
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !f.IsDefined(typeof(SerializeReference), true)) return false;
+            return IsSerializableType(f.FieldType, true);
+        }
+
+        static bool IsSerializableType(Type t, bool allowContainer)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return allowContainer && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowContainer && IsSerializableType(t.GetGenericArguments()[0], false);
+            if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
+            if (t.IsValueType) return true;
+            return !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         /// <summary>The copy of a serialized value: Unity objects remapped, containers and serializable classes copied.</summary>

@@ -25,7 +25,28 @@ namespace UnityEngine
             {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                p.ValueProvider = new NoNulls(p.ValueProvider, p.PropertyType);
                 return p;
+            }
+
+            /// <summary>As Unity writes them, a null string is "", a null list or array is empty and a null
+            /// serializable class is a default instance.</summary>
+            sealed class NoNulls : IValueProvider
+            {
+                readonly IValueProvider m_inner;
+                readonly Type m_type;
+                public NoNulls(IValueProvider inner, Type type) { m_inner = inner; m_type = type; }
+                public void SetValue(object target, object value) => m_inner.SetValue(target, value);
+                public object GetValue(object target) => m_inner.GetValue(target) ?? Default(m_type);
+
+                static object Default(Type t)
+                {
+                    if (t == typeof(string)) return "";
+                    if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+                    if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+                    return null;
+                }
             }
 
             protected override JsonObjectContract CreateObjectContract(Type objectType)
