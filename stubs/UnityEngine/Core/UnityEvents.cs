@@ -14,7 +14,7 @@ namespace UnityEngine.Events
     public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
 
     [Serializable]
-    public abstract class UnityEventBase
+    public abstract partial class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> m_listeners = new List<Delegate>();
 
@@ -30,7 +30,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
+    public partial class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddDelegate(call);
         public void RemoveListener(UnityAction call) => RemoveDelegate(call);
@@ -38,7 +38,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public partial class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddDelegate(call);
         public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
@@ -46,7 +46,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
+    public partial class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddDelegate(call);
         public void RemoveListener(UnityAction<T0, T1> call) => RemoveDelegate(call);
@@ -54,7 +54,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
+    public partial class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) => AddDelegate(call);
         public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveDelegate(call);
@@ -62,7 +62,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+    public partial class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddDelegate(call);
         public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveDelegate(call);
