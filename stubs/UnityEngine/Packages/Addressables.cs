@@ -84,5 +84,6 @@ namespace UnityEngine.AddressableAssets
         public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false)
             => Addressables.InstantiateAsync(RuntimeKey, parent, instantiateInWorldSpace);
         public virtual void ReleaseAsset() => Asset = null;
+        public virtual void ReleaseInstance(GameObject obj) => Addressables.ReleaseInstance(obj);
     }
 }

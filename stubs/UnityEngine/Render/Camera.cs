@@ -56,6 +56,8 @@ namespace UnityEngine
             set => m_projection = value;
         }
         public void ResetProjectionMatrix() => m_projection = null;
+        // Nothing moves between rendered frames here, so the previous frame's matrix is the current one.
+        public Matrix4x4 previousViewProjectionMatrix => projectionMatrix * worldToCameraMatrix;
 
         // Camera-space point (x right, y up, z forward) to viewport coordinates, z kept as depth.
         Vector3 LocalToViewport(Vector3 l)

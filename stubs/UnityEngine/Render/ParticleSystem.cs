@@ -130,6 +130,7 @@ namespace UnityEngine
             internal EmissionModule(State s) { m_s = s; }
             public bool enabled { get => m_s.emissionEnabled; set => m_s.emissionEnabled = value; }
             public MinMaxCurve rateOverTime { get => m_s.rateOverTime; set => m_s.rateOverTime = value; }
+            public float rateOverTimeMultiplier { get => m_s.rateOverTime.constant; set { var c = m_s.rateOverTime; c.constant = value; m_s.rateOverTime = c; } }
         }
 
         public struct MinMaxCurve
