@@ -23,7 +23,7 @@ namespace meldefen
             return onlyPositive ? coarseHeight.OnlyPositive() : coarseHeight;
         }
 
-        public static Vector3 GetCoarseAlignedPosition(Vector3 position, bool onlyPositive = false)
+        public static Vector3 GetCoarseAlignedPosition(this Vector3 position, bool onlyPositive = false)
         {
             var height = GetCoarseHeightAt(position, onlyPositive);
             return new Vector3(position.x, height, position.z);
@@ -84,7 +84,7 @@ namespace meldefen
                 );
         }
 
-        public static MPath GetAlignedPath(MPath path, float yOffset = 0)
+        public static MPath GetAlignedPath(this MPath path, float yOffset = 0)
         {
             return new MPath(GetAlignedPath(path.points, yOffset));
         }

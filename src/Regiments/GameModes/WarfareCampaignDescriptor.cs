@@ -1,10 +1,8 @@
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

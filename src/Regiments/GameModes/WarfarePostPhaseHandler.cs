@@ -9,7 +9,6 @@ using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Zones;
-using Facepunch.Steamworks;
 using MoreLinq;
 using UnityEngine;
 
@@ -286,7 +285,7 @@ namespace meldefen.Regiments.GameModes
                     List<NodeZone> enemyZones = WarfareGMZoneManager.active.allNodeZones.Where(z => z.currentSide == plt.side.GetOppositeSide()).ToList();
 
                     if (alliedZones.Count == 0)
-                        plt.Remove(forceImmediate: true);
+                        plt.Remove(isServiceRemoval: true);
                     else if (enemyZones.Count != 0)
                     {
                         Vector3 pltPos = plt.GetPosition();

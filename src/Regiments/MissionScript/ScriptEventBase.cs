@@ -7,15 +7,9 @@ using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.Commands;
-using meldefen.Regiments.Platoons.Loadouts;
-using meldefen.Regiments.Platoons.Spawn;
-using meldefen.Regiments.Side;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Zones;
-using meldefen.Utils;
 using UnityEngine;
-using Utilities.LowLevel;
 using Vector3 = UnityEngine.Vector3;
 
 #endregion

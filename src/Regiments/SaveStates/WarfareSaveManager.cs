@@ -1,7 +1,6 @@
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Steam;
-using meldefen.Regiments.Textures;
 
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Linq;
 using UnityEngine;
 using TMPro;
 
-using ExceptionReporter.Unity;
 using Sirenix.OdinInspector;
 
 namespace meldefen.Regiments.SaveStates

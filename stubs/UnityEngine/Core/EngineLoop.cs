@@ -32,11 +32,12 @@ namespace UnityEngine
         internal static void Unregister(Object o) => s_objects.Remove(o.GetInstanceID());
         internal static List<Object> LiveObjects() => s_objects.Values.Where(o => !o.m_destroyed).ToList();
 
-        /// <summary>Clears the world: destroys every object, stops coroutines and timers, resets time, input and scenes.</summary>
+        /// <summary>Clears the world: every GameObject and component is destroyed (without messages), coroutines and
+        /// timers stop, time, input and scenes start over. Assets (materials, ScriptableObjects ...) stay.</summary>
         public static void Reset()
         {
-            foreach (var o in s_objects.Values.ToList()) o.m_destroyed = true;
-            s_objects.Clear();
+            foreach (var o in s_objects.Values.ToList())
+                if (o is GameObject || o is Component) { o.m_destroyed = true; Unregister(o); }
             s_behaviours.Clear();
             s_destroyQueue.Clear();
             s_nextFrame.Clear();
@@ -87,6 +88,19 @@ namespace UnityEngine
                 s_behaviours.RemoveAll(b => b.m_destroyed);
             }
             finally { InFrame = false; }
+        }
+
+        /// <summary>A GameObject that stands for a prefab asset: in no scene, never active in the hierarchy (so its
+        /// behaviours get no messages and queries don't find it); Instantiate makes live copies of it.</summary>
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name, components != null && components.Any(t => typeof(RectTransform).IsAssignableFrom(t)));
+            go.m_isPrefab = true;
+            go.m_scene = default;
+            if (components != null)
+                foreach (var t in components)
+                    if (!typeof(Transform).IsAssignableFrom(t)) go.AddComponent(t);
+            return go;
         }
 
         /// <summary>Runs frames until the predicate holds or maxFrames ran; returns whether it held.</summary>

@@ -4,12 +4,9 @@ using MoreLinq;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Sirenix.Serialization;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
-using meldefen.Core.External;
-using meldefen.Core.GUI;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {
