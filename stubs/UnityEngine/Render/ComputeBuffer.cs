@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Unity.Collections;
 
 namespace UnityEngine
 {
@@ -44,7 +45,27 @@ namespace UnityEngine
         public void SetData<T>(T[] data, int managedBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => Copy(data, managedBufferStartIndex, computeBufferStartIndex, count, true);
         public void SetData<T>(List<T> data) where T : struct => SetData(data.ToArray());
         public void SetData<T>(List<T> data, int managedBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => SetData(data.ToArray(), managedBufferStartIndex, computeBufferStartIndex, count);
+        public void SetData<T>(NativeArray<T> data) where T : struct => SetData(data.ToArray());
+        public void SetData<T>(NativeArray<T> data, int nativeBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => SetData(data.ToArray(), nativeBufferStartIndex, computeBufferStartIndex, count);
         public void GetData<T>(T[] data) where T : struct => Copy(data, 0, 0, data.Length, false);
+
+        // A write maps a range of the buffer to an array; EndWrite keeps the first elements written.
+        object m_mapped;
+        int m_mappedStart;
+        public NativeArray<T> BeginWrite<T>(int computeBufferStartIndex, int count) where T : struct
+        {
+            var values = new T[count];
+            Copy(values, 0, computeBufferStartIndex, count, false);
+            var mapped = new NativeArray<T>(values, Allocator.Persistent);
+            m_mapped = mapped;
+            m_mappedStart = computeBufferStartIndex;
+            return mapped;
+        }
+        public void EndWrite<T>(int countWritten) where T : struct
+        {
+            if (m_mapped is NativeArray<T> mapped && mapped.IsCreated) SetData(mapped.ToArray(), 0, m_mappedStart, Math.Min(countWritten, mapped.Length));
+            m_mapped = null;
+        }
 
         public void SetCounterValue(uint counterValue) => m_counter = counterValue;
         public static void CopyCount(ComputeBuffer src, ComputeBuffer dst, int dstOffsetBytes)
