@@ -24,7 +24,7 @@ namespace UnityEngine
     public partial class AudioSource : AudioBehaviour
     {
         bool m_playing, m_paused;
-        float m_started;
+        float m_playStart;
 
         public AudioClip clip { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
@@ -43,11 +43,11 @@ namespace UnityEngine
         public bool ignoreListenerPause { get; set; }
         public bool ignoreListenerVolume { get; set; }
 
-        float elapsed => (Time.unscaledTime - m_started) * Mathf.Abs(pitch);
+        float elapsed => (Time.unscaledTime - m_playStart) * Mathf.Abs(pitch);
         public float time => clip == null || clip.length <= 0f ? 0f : loop ? elapsed % clip.length : Mathf.Min(elapsed, clip.length);
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop ? clip.length > 0f : elapsed < clip.length);
 
-        public void Play() { m_playing = true; m_paused = false; m_started = Time.unscaledTime; }
+        public void Play() { m_playing = true; m_paused = false; m_playStart = Time.unscaledTime; }
         public void Stop() { m_playing = false; m_paused = false; }
         public void Pause() => m_paused = true;
         public void UnPause() => m_paused = false;

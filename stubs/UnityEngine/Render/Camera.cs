@@ -98,15 +98,26 @@ namespace UnityEngine
         public CommandBuffer[] GetCommandBuffers(CameraEvent evt) => m_buffers.TryGetValue(evt, out var list) ? list.ToArray() : new CommandBuffer[0];
         public int commandBufferCount => m_buffers.Values.Sum(l => l.Count);
 
-        // Rendering draws nothing, but the callbacks a render would raise are raised.
+        // Rendering draws nothing, but the callbacks a render raises are raised: the static events,
+        // and OnPreCull/OnPreRender/OnPostRender on the camera's own behaviours.
         public void Render()
         {
             var previous = current;
             current = this;
+            var own = GetComponents<MonoBehaviour>();
             onPreCull?.Invoke(this);
+            foreach (var b in own) if (b.isActiveAndEnabled) Messages.Call(b, "OnPreCull");
             onPreRender?.Invoke(this);
+            foreach (var b in own) if (b.isActiveAndEnabled) Messages.Call(b, "OnPreRender");
             onPostRender?.Invoke(this);
+            foreach (var b in own) if (b.isActiveAndEnabled) Messages.Call(b, "OnPostRender");
             current = previous;
+        }
+
+        // Renders every enabled camera in depth order, as a frame does after LateUpdate.
+        internal static void RenderAll()
+        {
+            foreach (var c in allCameras) c.Render();
         }
         public void RenderWithShader(Shader shader, string replacementTag) => Render();
     }
