@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract partial class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
