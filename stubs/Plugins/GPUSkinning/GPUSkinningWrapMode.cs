@@ -1,0 +1,6 @@
+// Stand-in for GPUSkinning's wrap mode of a clip.
+public enum GPUSkinningWrapMode
+{
+    Once,
+    Loop
+}
