@@ -1,7 +1,5 @@
 using meldefen;
 using meldefen.Regiments;
-using NGSS;
-using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,9 +10,7 @@ using UnityEngine.UI.Extensions;
 using Random = UnityEngine.Random;
 using UnityEngine.EventSystems;
 using Debug = UnityEngine.Debug;
-using meldefen.Gameplay;
 using meldefen.Regiments.Units;
-using meldefen.Placeholders;
 using Geometry;
 using Sirenix.OdinInspector;
 using UnityEngine.PlayerLoop;
@@ -204,19 +200,19 @@ public static class WPUtils
     }
 
 
-    public static float HorizontalAngle(Vector3 vecA, Vector3 vecB)
+    public static float HorizontalAngle(this Vector3 vecA, Vector3 vecB)
     {
         return Vector3.Angle(vecA._XZ(), vecB._XZ());
     }
 
-    public static Quaternion LookRotation(Vector3 direction)
+    public static Quaternion LookRotation(this Vector3 direction)
     {
         if (direction.sqrMagnitude == 0)
             return Quaternion.identity;
         return Quaternion.LookRotation(direction, Vector3.up);
     }
 
-    public static Quaternion HorizontalLookAt(Vector3 direction)
+    public static Quaternion HorizontalLookAt(this Vector3 direction)
         {
         if (direction == Vector3.zero)
             return Quaternion.identity;
@@ -235,7 +231,7 @@ public static class WPUtils
         return VerticalRotation(Quaternion.LookRotation(direction));
     }
 
-    public static float HorizontalDistance(Vector3 posA, Vector3 posB)
+    public static float HorizontalDistance(this Vector3 posA, Vector3 posB)
     {
         return Mathf.Sqrt(((posB.x - posA.x) * (posB.x - posA.x)) + ((posB.z - posA.z) * (posB.z - posA.z)));
     }
@@ -281,7 +277,7 @@ public static class WPUtils
     }
 
 
-    public static T SelectRandomElementWeighted<T>(IList<T> elements, IList<float> weigths)
+    public static T SelectRandomElementWeighted<T>(this IList<T> elements, IList<float> weigths)
     {
         return SelectRandomElementWeighted(elements, weigths, weigths.Count);
     }
@@ -339,7 +335,7 @@ public static class WPUtils
         return points;
     }
 
-    public static Vector3 RandomizePosition(Vector3 position, float rangeX, float rangeZ)
+    public static Vector3 RandomizePosition(this Vector3 position, float rangeX, float rangeZ)
     {
         return RandomizePosition(position, rangeX, 0, rangeZ);
     }
@@ -483,7 +479,7 @@ public static class WPUtils
         }
     }
 
-    public static Color SideToColor(eSides side)
+    public static Color SideToColor(this eSides side)
     {
         return SessionColors.active.GetSideColor(side);
     }
@@ -550,7 +546,7 @@ public static class WPUtils
         return (eAIDifficulty)d;
     }
 
-    public static void SubscribeDropdown(EventTrigger trigger, UnityEngine.Events.UnityAction<BaseEventData> handler)
+    public static void SubscribeDropdown(this EventTrigger trigger, UnityEngine.Events.UnityAction<BaseEventData> handler)
     {
         trigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerClick});
         trigger.triggers.Find(t => t.eventID == EventTriggerType.PointerClick).callback.AddListener(handler);
@@ -565,9 +561,9 @@ namespace DataStructures
     public class BVHBoundsAdapter : IBVHNodeAdapter<Bounds>
     {
         Dictionary<Bounds, BVHNode<Bounds>> gameObjectToLeafMap = new Dictionary<Bounds, BVHNode<Bounds>>();
-        private BVH<Bounds> _bvh;
+        private BVHTree<Bounds> _bvh;
 
-        BVH<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
+        BVHTree<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
 
         public BVHNode<Bounds> GetLeaf(Bounds bounds) => gameObjectToLeafMap[bounds];
 

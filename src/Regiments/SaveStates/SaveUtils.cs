@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Redcode.Extensions;
 using UnityEngine;
 
 using meldefen.Regiments.Steam;
@@ -71,7 +70,7 @@ namespace meldefen.Regiments.SaveStates
             }
         }
 
-        public static int slotToInt(eSaveSlot slot)
+        public static int slotToInt(this eSaveSlot slot)
         {
             switch (slot)
             {
@@ -92,7 +91,7 @@ namespace meldefen.Regiments.SaveStates
         {
             switch (type)
             {
-                case eSaveType.Warfare: return "RGTSave";
+                case eSaveType.FixedOp: return "RGTSave";
                 case eSaveType.ProcOp: return "POSave";
 
                 // Any unlisted save type falls back to the ProcOp prefix, so its files share names

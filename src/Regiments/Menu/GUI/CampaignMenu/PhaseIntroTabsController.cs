@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Sirenix.Serialization;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
-using meldefen.Core.GUI;
-using meldefen.Core.External;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {
