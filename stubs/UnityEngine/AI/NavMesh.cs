@@ -12,9 +12,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
         public bool hit { get; set; }
     }
 
@@ -23,7 +20,6 @@ namespace UnityEngine.AI
         float[] m_costs;
         public int areaMask { get; set; }
         public int agentTypeID { get; set; }
-        public float GetAreaCost(int areaIndex) => m_costs?[areaIndex] ?? 1f;
         public void SetAreaCost(int areaIndex, float cost)
         {
             if (m_costs == null) m_costs = Enumerable.Repeat(1f, 32).ToArray();
@@ -36,25 +32,13 @@ namespace UnityEngine.AI
         internal Vector3[] m_corners = new Vector3[0];
         public Vector3[] corners => (Vector3[])m_corners.Clone();
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { m_corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int n = System.Math.Min(results.Length, m_corners.Length);
-            System.Array.Copy(m_corners, results, n);
-            return n;
-        }
     }
 
-    public sealed partial class NavMeshData : Object
-    {
-        public Bounds sourceBounds { get; internal set; }
-    }
+    public sealed partial class NavMeshData : Object { }
 
     public struct NavMeshDataInstance
     {
         internal NavMeshData data;
-        public bool valid => data != null && NavMesh.s_data.Contains(data);
-        public void Remove() { if (data != null) NavMesh.s_data.Remove(data); }
     }
 
     public struct NavMeshBuildSource
@@ -64,7 +48,6 @@ namespace UnityEngine.AI
         public NavMeshBuildSourceShape shape { get; set; }
         public int area { get; set; }
         public Object sourceObject { get; set; }
-        public Component component { get; set; }
     }
 
     public struct NavMeshBuildSettings
@@ -82,12 +65,9 @@ namespace UnityEngine.AI
     public static partial class NavMeshBuilder
     {
         public static NavMeshData BuildNavMeshData(NavMeshBuildSettings buildSettings, List<NavMeshBuildSource> sources, Bounds localBounds, Vector3 position, Quaternion rotation)
-            => new NavMeshData { sourceBounds = localBounds };
+            => new NavMeshData();
         public static AsyncOperation UpdateNavMeshDataAsync(NavMeshData data, NavMeshBuildSettings buildSettings, List<NavMeshBuildSource> sources, Bounds localBounds)
-        {
-            data.sourceBounds = localBounds;
-            return new AsyncOperation { isDone = true, progress = 1f };
-        }
+            => new AsyncOperation { isDone = true, progress = 1f };
     }
 
     public static partial class NavMesh
@@ -101,39 +81,35 @@ namespace UnityEngine.AI
             s_data.Add(navMeshData);
             return new NavMeshDataInstance { data = navMeshData };
         }
-        public static void RemoveNavMeshData(NavMeshDataInstance handle) => handle.Remove();
         public static void RemoveAllNavMeshData() => s_data.Clear();
         public static void SetAreaCost(int areaIndex, float cost) => s_costs[areaIndex] = cost;
-        public static float GetAreaCost(int areaIndex) => s_costs[areaIndex];
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+            hit = new NavMeshHit { position = sourcePosition, hit = true };
             return true;
         }
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, NavMeshQueryFilter filter)
             => SamplePosition(sourcePosition, out hit, maxDistance, filter.areaMask);
 
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, NavMeshQueryFilter filter, NavMeshPath path)
         {
             path.m_corners = new[] { sourcePosition, targetPosition };
             path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, NavMeshQueryFilter filter, NavMeshPath path)
-            => CalculatePath(sourcePosition, targetPosition, filter.areaMask, path);
 
         // No edge lies between two points: the ray reaches its target unblocked.
         public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
         {
-            hit = new NavMeshHit { position = targetPosition, normal = Vector3.zero, distance = (targetPosition - sourcePosition).magnitude, mask = areaMask, hit = false };
+            hit = new NavMeshHit { position = targetPosition, hit = false };
             return false;
         }
 
         // An unbaked mesh has no edges.
         public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, mask = areaMask, hit = false };
+            hit = new NavMeshHit { position = sourcePosition, hit = false };
             return false;
         }
     }

@@ -5,7 +5,6 @@ namespace UnityEngine
     public partial class Animator : Behaviour
     {
         internal string m_state;
-        public float speed { get; set; } = 1f;
         public void Play(string stateName) => m_state = stateName;
         public void Update(float deltaTime) { }
     }

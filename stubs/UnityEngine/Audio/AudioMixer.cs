@@ -8,21 +8,14 @@ namespace UnityEngine.Audio
     {
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
         public bool SetFloat(string name, float value) { m_floats[name] = value; return true; }
         public bool GetFloat(string name, out float value) => m_floats.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => m_floats.Remove(name);
-        public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot { name = name, audioMixer = this };
     }
 
-    public partial class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
+    public partial class AudioMixerGroup : Object { }
 
     public partial class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; internal set; }
         public void TransitionTo(float timeToReach) { }
     }
 }

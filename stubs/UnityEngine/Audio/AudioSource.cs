@@ -10,13 +10,11 @@ namespace UnityEngine
 
     public partial class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; } = 44100;
-        public int channels { get; private set; } = 1;
+        int samples, frequency = 44100;
         public float length => frequency > 0 ? samples / (float)frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public partial class AudioBehaviour : Behaviour { }
@@ -31,7 +29,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public int priority { get; set; } = 128;
         public float spatialBlend { get; set; }
@@ -41,10 +38,8 @@ namespace UnityEngine
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
         public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
 
         float elapsed => (Time.unscaledTime - m_playStart) * Mathf.Abs(pitch);
-        public float time => clip == null || clip.length <= 0f ? 0f : loop ? elapsed % clip.length : Mathf.Min(elapsed, clip.length);
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop ? clip.length > 0f : elapsed < clip.length);
 
         public void Play() { m_playing = true; m_paused = false; m_playStart = Time.unscaledTime; }
@@ -53,15 +48,9 @@ namespace UnityEngine
         public void UnPause() => m_paused = false;
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
-    public partial class AudioListener : AudioBehaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public partial class AudioListener : AudioBehaviour { }
 
     public partial class AudioLowPassFilter : Behaviour
     {

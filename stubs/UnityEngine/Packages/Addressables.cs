@@ -52,7 +52,6 @@ namespace UnityEngine.AddressableAssets
         }
 
         // Nothing is loaded into memory, so releasing frees nothing.
-        public static void Release<TObject>(TObject obj) { }
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { }
         public static bool ReleaseInstance(GameObject instance)
         {
@@ -73,17 +72,10 @@ namespace UnityEngine.AddressableAssets
         public string AssetGUID => m_AssetGUID;
         public virtual object RuntimeKey => m_AssetGUID;
         public virtual bool RuntimeKeyIsValid() => !string.IsNullOrEmpty(m_AssetGUID);
-        public Object Asset { get; private set; }
 
-        public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
-        {
-            var handle = Addressables.LoadAssetAsync<TObject>(RuntimeKey);
-            Asset = handle.Result as Object;
-            return handle;
-        }
+        public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>() => Addressables.LoadAssetAsync<TObject>(RuntimeKey);
         public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false)
             => Addressables.InstantiateAsync(RuntimeKey, parent, instantiateInWorldSpace);
-        public virtual void ReleaseAsset() => Asset = null;
         public virtual void ReleaseInstance(GameObject obj) => Addressables.ReleaseInstance(obj);
     }
 }

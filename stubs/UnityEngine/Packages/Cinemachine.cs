@@ -2,7 +2,6 @@
 // smooth (Catmull-Rom) curve through its waypoints in the object's space, open or looped, and is
 // evaluated for real in path units, distance or normalised distance.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Cinemachine
@@ -20,10 +19,10 @@ namespace Cinemachine
         // Local-space point at a position in path units.
         protected abstract Vector3 EvaluateLocalPosition(float pos);
 
-        public virtual Vector3 EvaluatePosition(float pos) => transform.TransformPoint(EvaluateLocalPosition(StandardizePos(pos)));
+        protected Vector3 EvaluatePosition(float pos) => transform.TransformPoint(EvaluateLocalPosition(StandardizePos(pos)));
         public Vector3 EvaluatePositionAtUnit(float pos, PositionUnits units) => EvaluatePosition(ToNativePathUnits(pos, units));
 
-        public virtual float StandardizePos(float pos)
+        protected float StandardizePos(float pos)
         {
             float len = MaxPos - MinPos;
             if (Looped && len > 0f)
@@ -50,9 +49,7 @@ namespace Cinemachine
             return d;
         }
 
-        public float PathLength { get { var d = Distances(); return d[d.Length - 1]; } }
-
-        public float ToNativePathUnits(float pos, PositionUnits units)
+        float ToNativePathUnits(float pos, PositionUnits units)
         {
             if (units == PositionUnits.PathUnits) return pos;
             var d = Distances();

@@ -11,8 +11,6 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public bool overrideState;
         public T value;
-        public void Override(T x) { overrideState = true; value = x; }
-        public static implicit operator T(ParameterOverride<T> prop) => prop.value;
     }
 
     [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
@@ -20,7 +18,6 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public partial class PostProcessEffectSettings : ScriptableObject
     {
-        public bool active = true;
         public BoolParameter enabled = new BoolParameter { value = false };
     }
 
@@ -43,17 +40,13 @@ namespace UnityEngine.Rendering.PostProcessing
             settings.Add(s);
             return s;
         }
-        public bool HasSettings<T>() where T : PostProcessEffectSettings => settings.OfType<T>().Any();
         public T GetSetting<T>() where T : PostProcessEffectSettings => settings.OfType<T>().FirstOrDefault();
-        public bool TryGetSettings<T>(out T outSetting) where T : PostProcessEffectSettings => (outSetting = GetSetting<T>()) != null;
     }
 
     public sealed partial class PostProcessVolume : MonoBehaviour
     {
         PostProcessProfile m_profile;
         public PostProcessProfile sharedProfile;
-        public bool isGlobal;
-        public float weight = 1f, priority, blendDistance;
         public PostProcessProfile profile { get => m_profile ?? sharedProfile; set => m_profile = value; }
     }
 
@@ -65,7 +58,7 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public sealed partial class FastApproximateAntialiasing
     {
-        public bool fastMode, keepAlpha;
+        public bool fastMode;
     }
 
     public sealed partial class TemporalAntialiasing

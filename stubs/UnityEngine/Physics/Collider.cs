@@ -1,20 +1,12 @@
 // Stand-in for UnityEngine.Collider and its shapes: keep their settings and answer the physics
-// queries by geometry (box and sphere by their shape; capsule and mesh colliders by their bounds).
+// queries by geometry (box and sphere by their shape, capsule by its box, mesh by its bounds).
 namespace UnityEngine
 {
-    public partial class PhysicMaterial : Object
-    {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-    }
-
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public bool convex { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
-        public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         // The shape in local space; colliders without a shape of their own use their world bounds.
         internal virtual Bounds localBox => new Bounds(Vector3.zero, Vector3.zero);
@@ -37,9 +29,6 @@ namespace UnityEngine
             var local = m.inverse.MultiplyPoint3x4(position);
             return m.MultiplyPoint3x4(localBox.ClosestPoint(local));
         }
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Cast(ray, 0f, maxDistance, out hitInfo);
 
         // A sphere of the given radius (0 for a ray) swept along the ray, against this shape widened
         // by the radius; a cast that starts inside the shape does not hit it.

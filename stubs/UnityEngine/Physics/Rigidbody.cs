@@ -2,9 +2,6 @@
 // (forces change the velocity as an impulse would); there is no simulation, so no collisions.
 namespace UnityEngine
 {
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
-
     public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
@@ -17,15 +14,10 @@ namespace UnityEngine
         public bool detectCollisions { get; set; } = true;
         public float maxDepenetrationVelocity { get; set; } = 1e10f;
         public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 centerOfMass { get; set; }
         public Vector3 inertiaTensor { get; set; } = Vector3.one;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-        public void MovePosition(Vector3 position) => this.position = position;
-        public void MoveRotation(Quaternion rot) => rotation = rot;
         public void ResetCenterOfMass() => centerOfMass = Vector3.zero;
         public void ResetInertiaTensor() => inertiaTensor = Vector3.one;
 
@@ -50,13 +42,5 @@ namespace UnityEngine
         }
     }
 
-    public partial class Collision
-    {
-        public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => collider != null ? collider.transform : null;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Vector3 relativeVelocity { get; internal set; }
-        public Vector3 impulse { get; internal set; }
-    }
+    public partial class Collision { }
 }

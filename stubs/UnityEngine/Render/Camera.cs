@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Camera: keeps its state and draws nothing; the point conversions are
 // real projections from its transform, its viewport rect and the screen (or target texture) size.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Rendering;
 
@@ -8,7 +7,6 @@ namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
-    [System.Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
     public partial class Camera : Behaviour
     {
@@ -17,7 +15,6 @@ namespace UnityEngine
         public static Camera current { get; internal set; }
         public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
         public bool orthographic, allowHDR = true, allowMSAA = true, useOcclusionCulling = true, forceIntoRenderTexture;
@@ -27,35 +24,27 @@ namespace UnityEngine
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-        public DepthTextureMode depthTextureMode;
-        readonly Dictionary<CameraEvent, List<CommandBuffer>> m_buffers = new Dictionary<CameraEvent, List<CommandBuffer>>();
         float? m_aspect;
-        Matrix4x4? m_projection;
 
         public RenderTexture activeTexture => targetTexture;
         public float aspect { get => m_aspect ?? (pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1f); set => m_aspect = value; }
-        public void ResetAspect() => m_aspect = null;
-        public int pixelWidth => Mathf.RoundToInt(rect.width * (targetTexture != null ? targetTexture.width : Screen.width));
-        public int pixelHeight => Mathf.RoundToInt(rect.height * (targetTexture != null ? targetTexture.height : Screen.height));
-        public Rect pixelRect
+        int pixelWidth => Mathf.RoundToInt(rect.width * (targetTexture != null ? targetTexture.width : Screen.width));
+        int pixelHeight => Mathf.RoundToInt(rect.height * (targetTexture != null ? targetTexture.height : Screen.height));
+        Rect pixelRect
         {
             get { float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height; return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h); }
         }
 
         public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
         public Matrix4x4 projectionMatrix
         {
             get
             {
-                if (m_projection.HasValue) return m_projection.Value;
                 if (!orthographic) return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
                 float w = orthographicSize * aspect;
                 return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
             }
-            set => m_projection = value;
         }
-        public void ResetProjectionMatrix() => m_projection = null;
         // Nothing moves between rendered frames here, so the previous frame's matrix is the current one.
         public Matrix4x4 previousViewProjectionMatrix => projectionMatrix * worldToCameraMatrix;
 
@@ -78,8 +67,8 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 v) => transform.position + transform.rotation * ViewportToLocal(v);
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
-        public Vector3 ViewportToScreenPoint(Vector3 v) { var r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) { var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+        Vector3 ViewportToScreenPoint(Vector3 v) { var r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
+        Vector3 ScreenToViewportPoint(Vector3 s) { var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
         public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
         public Ray ViewportPointToRay(Vector3 v)
         {
@@ -87,16 +76,9 @@ namespace UnityEngine
             return new Ray(origin, orthographic ? transform.forward : (origin - transform.position).normalized);
         }
 
-        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer)
-        {
-            if (!m_buffers.TryGetValue(evt, out var list)) m_buffers[evt] = list = new List<CommandBuffer>();
-            list.Add(buffer);
-        }
-        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) { if (m_buffers.TryGetValue(evt, out var list)) list.Remove(buffer); }
-        public void RemoveCommandBuffers(CameraEvent evt) => m_buffers.Remove(evt);
-        public void RemoveAllCommandBuffers() => m_buffers.Clear();
-        public CommandBuffer[] GetCommandBuffers(CameraEvent evt) => m_buffers.TryGetValue(evt, out var list) ? list.ToArray() : new CommandBuffer[0];
-        public int commandBufferCount => m_buffers.Values.Sum(l => l.Count);
+        // Command buffers record nothing, so attaching one does nothing.
+        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { }
+        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) { }
 
         // Rendering draws nothing, but the callbacks a render raises are raised: the static events,
         // and OnPreCull/OnPreRender/OnPostRender on the camera's own behaviours.

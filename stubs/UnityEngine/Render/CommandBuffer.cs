@@ -4,28 +4,23 @@ using System;
 
 namespace UnityEngine.Rendering
 {
-    public enum CameraEvent { BeforeDepthTexture, AfterDepthTexture, BeforeDepthNormalsTexture, AfterDepthNormalsTexture, BeforeGBuffer, AfterGBuffer, BeforeLighting, AfterLighting, BeforeFinalPass, AfterFinalPass, BeforeForwardOpaque, AfterForwardOpaque, BeforeImageEffectsOpaque, AfterImageEffectsOpaque, BeforeSkybox, AfterSkybox, BeforeForwardAlpha, AfterForwardAlpha, BeforeImageEffects, AfterImageEffects, AfterEverything, BeforeReflections, AfterReflections, BeforeHaloAndLensFlares, AfterHaloAndLensFlares }
-    public enum BuiltinRenderTextureType { PropertyName = -4, BufferPtr = -3, RenderTexture = -2, BindableTexture = -1, None = 0, CurrentActive = 1, CameraTarget = 2, Depth = 3, DepthNormals = 4, ResolvedDepth = 5, PrepassNormalsSpec = 7, PrepassLight = 8, PrepassLightSpec = 9, GBuffer0 = 10, GBuffer1 = 11, GBuffer2 = 12, GBuffer3 = 13, Reflections = 14, MotionVectors = 15 }
+    public enum CameraEvent { BeforeLighting = 6, AfterLighting = 7 }
+    public enum BuiltinRenderTextureType { PropertyName = -4, RenderTexture = -2, None = 0, CameraTarget = 2, GBuffer0 = 10, GBuffer1 = 11, GBuffer2 = 12, MotionVectors = 15 }
 
     public struct RenderTargetIdentifier
     {
         readonly BuiltinRenderTextureType m_type;
         readonly int m_id;
-        readonly Texture m_texture;
 
-        public RenderTargetIdentifier(BuiltinRenderTextureType type) { m_type = type; m_id = 0; m_texture = null; }
-        public RenderTargetIdentifier(int nameID) { m_type = BuiltinRenderTextureType.PropertyName; m_id = nameID; m_texture = null; }
-        public RenderTargetIdentifier(Texture tex) { m_type = BuiltinRenderTextureType.RenderTexture; m_id = 0; m_texture = tex; }
+        RenderTargetIdentifier(BuiltinRenderTextureType type, int nameID) { m_type = type; m_id = nameID; }
 
-        public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) => new RenderTargetIdentifier(type);
-        public static implicit operator RenderTargetIdentifier(int nameID) => new RenderTargetIdentifier(nameID);
-        public static implicit operator RenderTargetIdentifier(Texture tex) => new RenderTargetIdentifier(tex);
+        public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) => new RenderTargetIdentifier(type, 0);
+        public static implicit operator RenderTargetIdentifier(int nameID) => new RenderTargetIdentifier(BuiltinRenderTextureType.PropertyName, nameID);
     }
 
     public partial class CommandBuffer : IDisposable
     {
         public string name { get; set; }
-        public int sizeInBytes => 0;
         public void Clear() { }
         public void Release() { }
         public void Dispose() { }
@@ -33,8 +28,7 @@ namespace UnityEngine.Rendering
         public void GetTemporaryRT(int nameID, int width, int height) { }
         public void ReleaseTemporaryRT(int nameID) { }
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { }
-        public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat) { }
-        public void SetRenderTarget(RenderTargetIdentifier rt) { }
+        public void SetRenderTarget(RenderTargetIdentifier color, RenderTargetIdentifier depth) { }
         public void SetRenderTarget(RenderTargetIdentifier[] colors, RenderTargetIdentifier depth) { }
         public void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, int shaderPass, Matrix4x4[] matrices, int count, MaterialPropertyBlock properties) { }
         public void DrawMeshInstancedProcedural(Mesh mesh, int submeshIndex, Material material, int shaderPass, int count, MaterialPropertyBlock properties) { }

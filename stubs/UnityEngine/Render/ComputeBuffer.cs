@@ -7,8 +7,8 @@ using Unity.Collections;
 
 namespace UnityEngine
 {
-    [Flags] public enum ComputeBufferType { Default = 0, Raw = 1, Append = 2, Counter = 4, Constant = 8, Structured = 16, IndirectArguments = 256 }
-    public enum ComputeBufferMode { Immutable, Dynamic, Circular, StreamOut, SubUpdates }
+    [Flags] public enum ComputeBufferType { Default = 0, Append = 2, IndirectArguments = 256 }
+    public enum ComputeBufferMode { Immutable, SubUpdates = 4 }
 
     public sealed partial class ComputeBuffer : IDisposable
     {
@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public int count { get; }
         public int stride { get; }
-        public string name { get; set; }
         public bool IsValid() => m_data != null;
         public void Release() => m_data = null;
         public void Dispose() => Release();
@@ -44,7 +43,6 @@ namespace UnityEngine
         public void SetData<T>(T[] data) where T : struct => Copy(data, 0, 0, data.Length, true);
         public void SetData<T>(T[] data, int managedBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => Copy(data, managedBufferStartIndex, computeBufferStartIndex, count, true);
         public void SetData<T>(List<T> data) where T : struct => SetData(data.ToArray());
-        public void SetData<T>(List<T> data, int managedBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => SetData(data.ToArray(), managedBufferStartIndex, computeBufferStartIndex, count);
         public void SetData<T>(NativeArray<T> data) where T : struct => SetData(data.ToArray());
         public void SetData<T>(NativeArray<T> data, int nativeBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => SetData(data.ToArray(), nativeBufferStartIndex, computeBufferStartIndex, count);
         public void GetData<T>(T[] data) where T : struct => Copy(data, 0, 0, data.Length, false);
@@ -84,23 +82,15 @@ namespace UnityEngine
             if (i < 0) { m_kernels.Add(name); i = m_kernels.Count - 1; }
             return i;
         }
-        public bool HasKernel(string name) => true;
         public void GetKernelThreadGroupSizes(int kernelIndex, out uint x, out uint y, out uint z) { x = 64; y = 1; z = 1; }
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
 
-        public void SetFloat(string name, float val) { }
         public void SetFloat(int nameID, float val) { }
-        public void SetInt(string name, int val) { }
         public void SetInt(int nameID, int val) { }
-        public void SetBool(string name, bool val) { }
         public void SetBool(int nameID, bool val) { }
-        public void SetVector(string name, Vector4 val) { }
         public void SetVector(int nameID, Vector4 val) { }
-        public void SetMatrix(string name, Matrix4x4 val) { }
         public void SetMatrix(int nameID, Matrix4x4 val) { }
-        public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) { }
         public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) { }
-        public void SetTexture(int kernelIndex, string name, Texture texture) { }
         public void SetTexture(int kernelIndex, int nameID, Texture texture) { }
     }
 }

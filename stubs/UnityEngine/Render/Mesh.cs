@@ -16,17 +16,7 @@ namespace UnityEngine
         public Matrix4x4 transform { get; set; }
     }
 
-    public struct BoneWeight
-    {
-        public float weight0 { get; set; }
-        public float weight1 { get; set; }
-        public float weight2 { get; set; }
-        public float weight3 { get; set; }
-        public int boneIndex0 { get; set; }
-        public int boneIndex1 { get; set; }
-        public int boneIndex2 { get; set; }
-        public int boneIndex3 { get; set; }
-    }
+    public struct BoneWeight { }
 
     public sealed partial class Mesh : Object
     {
@@ -37,7 +27,6 @@ namespace UnityEngine
         Color[] m_colors = new Color[0];
         readonly Vector2[][] m_uvs = { new Vector2[0], new Vector2[0], new Vector2[0], new Vector2[0] };
         BoneWeight[] m_boneWeights = new BoneWeight[0];
-        Matrix4x4[] m_bindposes = new Matrix4x4[0];
         List<SubMesh> m_subMeshes = new List<SubMesh> { new SubMesh() };
 
         public Mesh() { }
@@ -54,13 +43,11 @@ namespace UnityEngine
         public Vector3[] normals { get => Copy(m_normals); set => m_normals = Copy(value); }
         public Vector4[] tangents { get => Copy(m_tangents); set => m_tangents = Copy(value); }
         public Color[] colors { get => Copy(m_colors); set => m_colors = Copy(value); }
-        public Color32[] colors32 { get => m_colors.Select(c => (Color32)c).ToArray(); set => m_colors = Copy(value?.Select(c => (Color)c)); }
         public Vector2[] uv { get => Copy(m_uvs[0]); set => m_uvs[0] = Copy(value); }
         public Vector2[] uv2 { get => Copy(m_uvs[1]); set => m_uvs[1] = Copy(value); }
         public Vector2[] uv3 { get => Copy(m_uvs[2]); set => m_uvs[2] = Copy(value); }
         public Vector2[] uv4 { get => Copy(m_uvs[3]); set => m_uvs[3] = Copy(value); }
         public BoneWeight[] boneWeights { get => Copy(m_boneWeights); set => m_boneWeights = Copy(value); }
-        public Matrix4x4[] bindposes { get => Copy(m_bindposes); set => m_bindposes = Copy(value); }
 
         // Setting the triangles makes them the one sub-mesh, as in the engine.
         public int[] triangles
@@ -82,23 +69,12 @@ namespace UnityEngine
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
         public void SetNormals(List<Vector3> inNormals) => m_normals = inNormals.ToArray();
-        public void SetNormals(Vector3[] inNormals) => normals = inNormals;
         public void SetColors(List<Color> inColors) => m_colors = inColors.ToArray();
-        public void SetColors(Color[] inColors) => colors = inColors;
         public void SetUVs(int channel, List<Vector2> uvs) => m_uvs[channel] = uvs.ToArray();
-        public void SetUVs(int channel, Vector2[] uvs) => m_uvs[channel] = Copy(uvs);
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_vertices); }
-        public void GetNormals(List<Vector3> result) { result.Clear(); result.AddRange(m_normals); }
-        public void GetUVs(int channel, List<Vector2> result) { result.Clear(); result.AddRange(m_uvs[channel]); }
 
-        public void SetTriangles(int[] triangles, int submesh) => SetIndices(triangles, MeshTopology.Triangles, submesh, true, 0);
-        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds) => SetIndices(triangles, MeshTopology.Triangles, submesh, calculateBounds, 0);
-        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds, int baseVertex) => SetIndices(triangles, MeshTopology.Triangles, submesh, calculateBounds, baseVertex);
-        public void SetTriangles(List<int> triangles, int submesh) => SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh, true, 0);
-        public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds) => SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh, calculateBounds, 0);
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh) => SetIndices(indices, topology, submesh, true, 0);
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds) => SetIndices(indices, topology, submesh, calculateBounds, 0);
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds, int baseVertex)
+        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetIndices(triangles, MeshTopology.Triangles, submesh, calculateBounds, baseVertex);
+        public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh, calculateBounds, baseVertex);
+        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0)
         {
             if (submesh >= m_subMeshes.Count) subMeshCount = submesh + 1;
             m_subMeshes[submesh] = new SubMesh { indices = Copy(indices), topology = topology, baseVertex = baseVertex };
@@ -106,20 +82,9 @@ namespace UnityEngine
         }
         public int[] GetTriangles(int submesh) => m_subMeshes[submesh].topology == MeshTopology.Triangles ? GetIndices(submesh) : new int[0];
         public int[] GetIndices(int submesh) => m_subMeshes[submesh].indices.Select(i => i + m_subMeshes[submesh].baseVertex).ToArray();
-        public MeshTopology GetTopology(int submesh) => m_subMeshes[submesh].topology;
         public uint GetIndexCount(int submesh) => (uint)m_subMeshes[submesh].indices.Length;
         public uint GetIndexStart(int submesh) => (uint)m_subMeshes.Take(submesh).Sum(s => s.indices.Length);
         public uint GetBaseVertex(int submesh) => (uint)m_subMeshes[submesh].baseVertex;
-
-        public void Clear() => Clear(true);
-        public void Clear(bool keepVertexLayout)
-        {
-            m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_tangents = new Vector4[0]; m_colors = new Color[0];
-            for (int i = 0; i < m_uvs.Length; i++) m_uvs[i] = new Vector2[0];
-            m_boneWeights = new BoneWeight[0];
-            m_subMeshes = new List<SubMesh> { new SubMesh() };
-            bounds = default;
-        }
 
         public void RecalculateBounds()
         {
@@ -180,10 +145,7 @@ namespace UnityEngine
         public void MarkDynamic() { }
         public void UploadMeshData(bool markNoLongerReadable) { if (markNoLongerReadable) isReadable = false; }
 
-        public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true, false);
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) => CombineMeshes(combine, mergeSubMeshes, true, false);
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) => CombineMeshes(combine, mergeSubMeshes, useMatrices, false);
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices, bool hasLightmapData)
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true, bool hasLightmapData = false)
         {
             var parts = combine.Where(c => c.mesh != null).ToArray();
             bool hasNormals = parts.Any(c => c.mesh.m_normals.Length > 0), hasTangents = parts.Any(c => c.mesh.m_tangents.Length > 0), hasColors = parts.Any(c => c.mesh.m_colors.Length > 0);

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.RenderTexture: keeps its size, format and flags; never rendered into.
 namespace UnityEngine
 {
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
     public enum RenderTextureReadWrite { Default, Linear, sRGB }
 
     public partial class RenderTexture : Texture
@@ -26,12 +26,11 @@ namespace UnityEngine
             filterMode = textureToCopy.filterMode;
         }
 
-        public static RenderTexture active { get; set; }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
         public static void ReleaseTemporary(RenderTexture temp) => temp?.Release();
 
         public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
+        RenderTextureFormat format;
         public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; } = true;
         public int antiAliasing { get; set; } = 1;

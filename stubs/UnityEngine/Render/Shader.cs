@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Shader: a named shader with no code; property ids, global properties
-// and global keywords are kept.
+// Stand-in for UnityEngine.Shader: a shader with no code; property ids, global properties and
+// global keywords are kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,14 +9,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
         static readonly Dictionary<int, object> s_globals = new Dictionary<int, object>();
         static readonly HashSet<string> s_keywords = new HashSet<string>();
-
-        public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; } = int.MaxValue;
-        public bool isSupported => true;
-        public int renderQueue { get; set; } = 2000;
-
-        // No shader assets exist here: any name gives a shader of that name.
-        public static Shader Find(string name) => new Shader { name = name };
 
         public static int PropertyToID(string name)
         {
@@ -34,36 +26,18 @@ namespace UnityEngine
         public static void SetGlobalFloat(string name, float value) => s_globals[PropertyToID(name)] = value;
         public static void SetGlobalFloat(int id, float value) => s_globals[id] = value;
         public static void SetGlobalInt(string name, int value) => s_globals[PropertyToID(name)] = (float)value;
-        public static void SetGlobalInt(int id, int value) => s_globals[id] = (float)value;
         public static void SetGlobalColor(string name, Color value) => s_globals[PropertyToID(name)] = value;
-        public static void SetGlobalColor(int id, Color value) => s_globals[id] = value;
         public static void SetGlobalVector(string name, Vector4 value) => s_globals[PropertyToID(name)] = value;
         public static void SetGlobalVector(int id, Vector4 value) => s_globals[id] = value;
-        public static void SetGlobalMatrix(string name, Matrix4x4 value) => s_globals[PropertyToID(name)] = value;
-        public static void SetGlobalMatrix(int id, Matrix4x4 value) => s_globals[id] = value;
         public static void SetGlobalTexture(string name, Texture value) => s_globals[PropertyToID(name)] = value;
         public static void SetGlobalTexture(int id, Texture value) => s_globals[id] = value;
-        public static void SetGlobalBuffer(string name, ComputeBuffer value) => s_globals[PropertyToID(name)] = value;
         public static void SetGlobalBuffer(int id, ComputeBuffer value) => s_globals[id] = value;
         public static void SetGlobalFloatArray(string name, float[] values) => s_globals[PropertyToID(name)] = values;
-        public static void SetGlobalFloatArray(int id, float[] values) => s_globals[id] = values;
         public static void SetGlobalFloatArray(string name, List<float> values) => s_globals[PropertyToID(name)] = values.ToArray();
-        public static void SetGlobalFloatArray(int id, List<float> values) => s_globals[id] = values.ToArray();
-        public static void SetGlobalVectorArray(string name, Vector4[] values) => s_globals[PropertyToID(name)] = values;
-        public static void SetGlobalVectorArray(int id, Vector4[] values) => s_globals[id] = values;
         public static void SetGlobalVectorArray(string name, List<Vector4> values) => s_globals[PropertyToID(name)] = values.ToArray();
-        public static void SetGlobalVectorArray(int id, List<Vector4> values) => s_globals[id] = values.ToArray();
 
         public static float GetGlobalFloat(string name) => Get<float>(s_globals, PropertyToID(name));
-        public static float GetGlobalFloat(int id) => Get<float>(s_globals, id);
-        public static int GetGlobalInt(string name) => (int)GetGlobalFloat(name);
-        public static int GetGlobalInt(int id) => (int)GetGlobalFloat(id);
-        public static Color GetGlobalColor(string name) => Get<Color>(s_globals, PropertyToID(name));
-        public static Color GetGlobalColor(int id) => Get<Color>(s_globals, id);
         public static Vector4 GetGlobalVector(string name) => Get<Vector4>(s_globals, PropertyToID(name));
-        public static Vector4 GetGlobalVector(int id) => Get<Vector4>(s_globals, id);
-        public static Matrix4x4 GetGlobalMatrix(string name) => Get<Matrix4x4>(s_globals, PropertyToID(name));
         public static Texture GetGlobalTexture(string name) => Get<Texture>(s_globals, PropertyToID(name));
-        public static Texture GetGlobalTexture(int id) => Get<Texture>(s_globals, id);
     }
 }

@@ -5,8 +5,8 @@ using System;
 namespace UnityEngine
 {
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, BC7 = 25, R8 = 63 }
+    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17, RGBAFloat = 20 }
 
     public partial class Texture : Object
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
         public int anisoLevel { get; set; } = 1;
         public float mipMapBias { get; set; }
         public virtual int mipmapCount => 1;
-        public Vector2 texelSize => new Vector2(1f / width, 1f / height);
     }
 
     public partial class Texture2D : Texture
@@ -34,7 +33,6 @@ namespace UnityEngine
         readonly int m_mipCount;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true, false) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             this.width = width;
@@ -43,11 +41,6 @@ namespace UnityEngine
             m_mipCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
         }
 
-        static Texture2D s_white, s_black;
-        public static Texture2D whiteTexture => s_white ?? (s_white = Filled(Color.white));
-        public static Texture2D blackTexture => s_black ?? (s_black = Filled(Color.black));
-        static Texture2D Filled(Color c) { var t = new Texture2D(4, 4); t.SetPixels(Array.ConvertAll(new Color[16], _ => c)); return t; }
-
         public TextureFormat format { get; private set; }
         public override int mipmapCount => m_mipCount;
         public bool streamingMipmaps { get; set; }
@@ -55,7 +48,6 @@ namespace UnityEngine
         public int loadedMipmapLevel => requestedMipmapLevel;
         public int loadingMipmapLevel => requestedMipmapLevel;
         public bool IsRequestedMipmapLevelLoaded() => true;
-        public void ClearRequestedMipmapLevel() => requestedMipmapLevel = 0;
 
         Color[] Pixels => m_pixels ?? (m_pixels = new Color[width * height]);
 
@@ -69,25 +61,10 @@ namespace UnityEngine
         {
             if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color;
         }
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
-        public void SetPixels(Color[] colors) => Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height) => Reinitialize(width, height);
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Reinitialize(width, height); }
-        public bool Reinitialize(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-            m_pixels = null;
-            return true;
-        }
+        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
         // Nothing is rendered, so a render texture holds no pixels to read: the area reads as clear.
-        public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        public void ReadPixels(Rect source, int destX, int destY)
         {
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++)
@@ -135,11 +112,7 @@ namespace UnityEngine
 
         public int depth { get; }
         public TextureFormat format { get; }
-        public void SetPixels(Color[] colors, int arrayElement) => SetPixels(colors, arrayElement, 0);
-        public void SetPixels(Color[] colors, int arrayElement, int miplevel) { if (miplevel == 0) m_slices[arrayElement] = (Color[])colors.Clone(); }
-        public Color[] GetPixels(int arrayElement) => (Color[])(m_slices[arrayElement] ?? new Color[width * height]).Clone();
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+        public void SetPixels(Color[] colors, int arrayElement) => m_slices[arrayElement] = (Color[])colors.Clone();
+        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
     }
 }
