@@ -65,6 +65,7 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public float widthMultiplier { get; set; } = 1f;
+        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
         public bool loop { get; set; }
         public bool useWorldSpace { get; set; } = true;
         public LineTextureMode textureMode { get; set; }
@@ -80,6 +81,7 @@ namespace UnityEngine
         public Color endColor { get; set; } = Color.white;
         public Gradient colorGradient { get; set; } = new Gradient();
         public float widthMultiplier { get; set; } = 1f;
+        public bool emitting { get; set; } = true;
         public void Clear() { }
     }
 }
