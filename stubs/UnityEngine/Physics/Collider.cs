@@ -1,9 +1,25 @@
 // Stand-in for UnityEngine.Collider and its shapes: keep their settings and answer the physics
 // queries by geometry (box and sphere by their shape, capsule by its box, mesh by its bounds).
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
     public partial class Collider : Component
     {
+        // The colliders that exist, so that queries need not search every object.
+        static readonly HashSet<Collider> s_all = new HashSet<Collider>();
+        internal static IEnumerable<Collider> Live()
+        {
+            s_all.RemoveWhere(c => c.m_destroyed);
+            return s_all.Where(c => c.IsFindable(false)).ToList();
+        }
+        internal override void Attach(GameObject go)
+        {
+            base.Attach(go);
+            s_all.Add(this);
+        }
+
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public bool convex { get; set; }

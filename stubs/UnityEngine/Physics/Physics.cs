@@ -28,7 +28,7 @@ namespace UnityEngine
         static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction q)
         {
             bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && ((1 << c.gameObject.layer) & layerMask) != 0 && (triggers || !c.isTrigger));
+            return Collider.Live().Where(c => c.enabled && ((1 << c.gameObject.layer) & layerMask) != 0 && (triggers || !c.isTrigger));
         }
 
         // Every hit of a sphere of the given radius (0 for a ray) moving along the ray, nearest first.
