@@ -24,20 +24,20 @@ namespace UnityEngine
         bool m_playing, m_paused;
         float m_playStart;
 
-        public AudioClip clip { get; set; }
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
-        public float spatialBlend { get; set; }
-        public float spread { get; set; }
-        public float dopplerLevel { get; set; } = 1f;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioRolloffMode rolloffMode { get; set; }
-        public bool ignoreListenerPause { get; set; }
+        [field: SerializeField] public AudioClip clip { get; set; }
+        [field: SerializeField] public AudioMixerGroup outputAudioMixerGroup { get; set; }
+        [field: SerializeField] public float volume { get; set; } = 1f;
+        [field: SerializeField] public float pitch { get; set; } = 1f;
+        [field: SerializeField] public bool loop { get; set; }
+        [field: SerializeField] public bool playOnAwake { get; set; } = true;
+        [field: SerializeField] public int priority { get; set; } = 128;
+        [field: SerializeField] public float spatialBlend { get; set; }
+        [field: SerializeField] public float spread { get; set; }
+        [field: SerializeField] public float dopplerLevel { get; set; } = 1f;
+        [field: SerializeField] public float minDistance { get; set; } = 1f;
+        [field: SerializeField] public float maxDistance { get; set; } = 500f;
+        [field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
+        [field: SerializeField] public bool ignoreListenerPause { get; set; }
 
         float elapsed => (Time.unscaledTime - m_playStart) * Mathf.Abs(pitch);
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop ? clip.length > 0f : elapsed < clip.length);
@@ -54,17 +54,17 @@ namespace UnityEngine
 
     public partial class AudioLowPassFilter : Behaviour
     {
-        public float cutoffFrequency { get; set; } = 5000f;
-        public float lowpassResonanceQ { get; set; } = 1f;
+        [field: SerializeField] public float cutoffFrequency { get; set; } = 5000f;
+        [field: SerializeField] public float lowpassResonanceQ { get; set; } = 1f;
     }
 
     public partial class AudioDistortionFilter : Behaviour
     {
-        public float distortionLevel { get; set; } = 0.5f;
+        [field: SerializeField] public float distortionLevel { get; set; } = 0.5f;
     }
 
     public partial class AudioReverbFilter : Behaviour
     {
-        public AudioReverbPreset reverbPreset { get; set; } = AudioReverbPreset.User;
+        [field: SerializeField] public AudioReverbPreset reverbPreset { get; set; } = AudioReverbPreset.User;
     }
 }

@@ -20,9 +20,9 @@ namespace UnityEngine
             s_all.Add(this);
         }
 
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public bool convex { get; set; }
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public bool isTrigger { get; set; }
+        [field: SerializeField] public bool convex { get; set; }
 
         // The shape in local space; colliders without a shape of their own use their world bounds.
         internal virtual Bounds localBox => new Bounds(Vector3.zero, Vector3.zero);
@@ -84,16 +84,16 @@ namespace UnityEngine
 
     public partial class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public Vector3 size { get; set; } = Vector3.one;
         internal override Bounds localBox => new Bounds(center, size);
         internal override bool hasShape => true;
     }
 
     public partial class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public float radius { get; set; } = 0.5f;
         Vector3 worldCenter => transform.TransformPoint(center);
         float worldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
         public override Bounds bounds => new Bounds(worldCenter, Vector3.one * worldRadius * 2f);
@@ -122,17 +122,17 @@ namespace UnityEngine
 
     public partial class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public float radius { get; set; } = 0.5f;
+        [field: SerializeField] public float height { get; set; } = 2f;
+        [field: SerializeField] public int direction { get; set; } = 1;
         internal override Bounds localBox { get { var s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(center, s); } }
         internal override bool hasShape => true;
     }
 
     public partial class MeshCollider : Collider
     {
-        public Mesh sharedMesh { get; set; }
+        [field: SerializeField] public Mesh sharedMesh { get; set; }
         public override Bounds bounds => sharedMesh != null ? WorldBox(transform.localToWorldMatrix, sharedMesh.bounds) : base.bounds;
     }
 }

@@ -4,18 +4,18 @@ namespace UnityEngine
 {
     public partial class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public bool detectCollisions { get; set; } = true;
-        public float maxDepenetrationVelocity { get; set; } = 1e10f;
-        public RigidbodyConstraints constraints { get; set; }
-        public Vector3 centerOfMass { get; set; }
-        public Vector3 inertiaTensor { get; set; } = Vector3.one;
+        [field: SerializeField] public Vector3 velocity { get; set; }
+        [field: SerializeField] public Vector3 angularVelocity { get; set; }
+        [field: SerializeField] public float mass { get; set; } = 1f;
+        [field: SerializeField] public float drag { get; set; }
+        [field: SerializeField] public float angularDrag { get; set; } = 0.05f;
+        [field: SerializeField] public bool isKinematic { get; set; }
+        [field: SerializeField] public bool useGravity { get; set; } = true;
+        [field: SerializeField] public bool detectCollisions { get; set; } = true;
+        [field: SerializeField] public float maxDepenetrationVelocity { get; set; } = 1e10f;
+        [field: SerializeField] public RigidbodyConstraints constraints { get; set; }
+        [field: SerializeField] public Vector3 centerOfMass { get; set; }
+        [field: SerializeField] public Vector3 inertiaTensor { get; set; } = Vector3.one;
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
         public void ResetCenterOfMass() => centerOfMass = Vector3.zero;

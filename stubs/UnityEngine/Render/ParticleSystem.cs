@@ -9,6 +9,7 @@ namespace UnityEngine
 
     public partial class ParticleSystem : Component
     {
+        [System.Serializable]
         internal sealed class State
         {
             public float duration = 5f, startLifetime = 5f;
@@ -18,7 +19,7 @@ namespace UnityEngine
             public MinMaxCurve rateOverTime = new MinMaxCurve(10f);
         }
 
-        readonly State m_state = new State();
+        [SerializeField] State m_state = new State();
         readonly List<Particle> m_particles = new List<Particle>();
         bool m_playing;
 

@@ -9,11 +9,12 @@ namespace UnityEngine
 
     public partial class Renderer : Component
     {
-        Material m_shared, m_instance;
+        [SerializeField] Material m_shared;
+        Material m_instance;
         MaterialPropertyBlock m_block;
 
-        public bool enabled { get; set; } = true;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public Material sharedMaterial { get => m_shared; set { m_shared = value; m_instance = null; } }
         // Reading material gives this renderer its own copy, as the engine does.
         public Material material
@@ -35,19 +36,19 @@ namespace UnityEngine
 
     public partial class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
+        [field: SerializeField] public Mesh sharedMesh { get; set; }
         public override Bounds bounds => sharedMesh != null ? Collider.WorldBox(transform.localToWorldMatrix, sharedMesh.bounds) : base.bounds;
     }
 
     public partial class MeshFilter : Component
     {
-        public Mesh sharedMesh { get; set; }
+        [field: SerializeField] public Mesh sharedMesh { get; set; }
         public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public partial class LineRenderer : Renderer
     {
-        Vector3[] m_positions = new Vector3[0];
+        [SerializeField] Vector3[] m_positions = new Vector3[0];
 
         public int positionCount { get => m_positions.Length; set => System.Array.Resize(ref m_positions, value); }
         public void SetPosition(int index, Vector3 position) => m_positions[index] = position;
@@ -59,29 +60,29 @@ namespace UnityEngine
             return n;
         }
 
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
-        public bool loop { get; set; }
-        public bool useWorldSpace { get; set; } = true;
-        public LineTextureMode textureMode { get; set; }
-        public LineAlignment alignment { get; set; }
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
+        [field: SerializeField] public Color startColor { get; set; } = Color.white;
+        [field: SerializeField] public Color endColor { get; set; } = Color.white;
+        [field: SerializeField] public Gradient colorGradient { get; set; } = new Gradient();
+        [field: SerializeField] public float startWidth { get; set; } = 1f;
+        [field: SerializeField] public float endWidth { get; set; } = 1f;
+        [field: SerializeField] public float widthMultiplier { get; set; } = 1f;
+        [field: SerializeField] public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
+        [field: SerializeField] public bool loop { get; set; }
+        [field: SerializeField] public bool useWorldSpace { get; set; } = true;
+        [field: SerializeField] public LineTextureMode textureMode { get; set; }
+        [field: SerializeField] public LineAlignment alignment { get; set; }
+        [field: SerializeField] public int numCornerVertices { get; set; }
+        [field: SerializeField] public int numCapVertices { get; set; }
     }
 
     public partial class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public float widthMultiplier { get; set; } = 1f;
-        public bool emitting { get; set; } = true;
+        [field: SerializeField] public float time { get; set; } = 5f;
+        [field: SerializeField] public Color startColor { get; set; } = Color.white;
+        [field: SerializeField] public Color endColor { get; set; } = Color.white;
+        [field: SerializeField] public Gradient colorGradient { get; set; } = new Gradient();
+        [field: SerializeField] public float widthMultiplier { get; set; } = 1f;
+        [field: SerializeField] public bool emitting { get; set; } = true;
         public void Clear() { }
     }
 }
