@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem: keeps its modules' settings, its play state and the
-// particles emitted into it (aged only by Simulate); nothing is drawn.
+// particles emitted into it, which age with the game time (or by Simulate) and die after their
+// lifetime; a non-looping system stops once its duration has passed. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,7 +14,7 @@ namespace UnityEngine
         internal sealed class State
         {
             public float duration = 5f, startLifetime = 5f;
-            public bool playOnAwake = true, emissionEnabled = true;
+            public bool loop = true, playOnAwake = true, emissionEnabled = true;
             public int maxParticles = 1000;
             public ParticleSystemSimulationSpace simulationSpace;
             public MinMaxCurve rateOverTime = new MinMaxCurve(10f);
@@ -22,36 +23,62 @@ namespace UnityEngine
         [SerializeField] State m_state = new State();
         readonly List<Particle> m_particles = new List<Particle>();
         bool m_playing;
+        float m_clock = -1f, m_time;
 
         public MainModule main => new MainModule(m_state);
         public EmissionModule emission => new EmissionModule(m_state);
-        public bool isPlaying => m_playing;
-        public int particleCount => m_particles.Count;
-        public float time { get; set; }
+        public bool isPlaying { get { Advance(); return m_playing; } }
+        public int particleCount { get { Advance(); return m_particles.Count; } }
+        public float time { get { Advance(); return m_time; } set => m_time = value; }
+
+        // Brings the system up to the game time: particles age, and a non-looping system whose
+        // duration has passed stops once its particles are gone.
+        void Advance()
+        {
+            float now = Time.time;
+            if (m_clock >= 0f && now > m_clock) Age(now - m_clock);
+            m_clock = now;
+        }
+
+        void Age(float t)
+        {
+            if (m_playing) m_time += t;
+            for (int i = m_particles.Count - 1; i >= 0; i--)
+            {
+                var p = m_particles[i];
+                p.remainingLifetime -= t;
+                if (p.remainingLifetime <= 0f) m_particles.RemoveAt(i);
+                else m_particles[i] = p;
+            }
+            if (m_playing && !m_state.loop && m_time >= m_state.duration && m_particles.Count == 0) m_playing = false;
+        }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
         public void Play() => Play(true);
-        public void Play(bool withChildren) { foreach (var s in Systems(withChildren)) s.m_playing = true; }
+        public void Play(bool withChildren) { foreach (var s in Systems(withChildren)) { s.Advance(); if (!s.m_playing) s.m_time = 0f; s.m_playing = true; } }
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             foreach (var s in Systems(withChildren))
             {
+                s.Advance();
                 s.m_playing = false;
-                s.time = 0f;
+                s.m_time = 0f;
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) s.m_particles.Clear();
             }
         }
 
         public void Emit(EmitParams emitParams, int count)
         {
+            Advance();
             for (int i = 0; i < count && m_particles.Count < m_state.maxParticles; i++)
                 m_particles.Add(new Particle { position = emitParams.position, remainingLifetime = m_state.startLifetime });
         }
 
         public int GetParticles(Particle[] particles)
         {
+            Advance();
             int n = System.Math.Min(particles.Length, m_particles.Count);
             m_particles.CopyTo(0, particles, 0, n);
             return n;
@@ -63,16 +90,11 @@ namespace UnityEngine
         {
             foreach (var s in Systems(withChildren))
             {
-                if (restart) { s.m_particles.Clear(); s.time = 0f; }
-                s.time += t;
-                for (int i = s.m_particles.Count - 1; i >= 0; i--)
-                {
-                    var p = s.m_particles[i];
-                    p.remainingLifetime -= t;
-                    if (p.remainingLifetime <= 0f) s.m_particles.RemoveAt(i);
-                    else s.m_particles[i] = p;
-                }
+                s.Advance();
+                if (restart) { s.m_particles.Clear(); s.m_time = 0f; }
                 s.m_playing = false;
+                s.m_time += t;
+                s.Age(t);
             }
         }
 
@@ -81,6 +103,7 @@ namespace UnityEngine
             readonly State m_s;
             internal MainModule(State s) { m_s = s; }
             public float duration { get => m_s.duration; set => m_s.duration = value; }
+            public bool loop { get => m_s.loop; set => m_s.loop = value; }
             public bool playOnAwake { get => m_s.playOnAwake; set => m_s.playOnAwake = value; }
             public int maxParticles { get => m_s.maxParticles; set => m_s.maxParticles = value; }
             public ParticleSystemSimulationSpace simulationSpace { get => m_s.simulationSpace; set => m_s.simulationSpace = value; }
