@@ -18,7 +18,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityUtils;
 
 namespace meldefen.Regiments.GameModes
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using meldefen.Regiments.MissionScript;
 using UnityEngine;
-using UnityUtils;
 
 namespace meldefen.Regiments.GameModes
 {

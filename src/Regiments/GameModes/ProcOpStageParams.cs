@@ -5,7 +5,6 @@ using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
 using UnityEngine;
 using UnityEngine.Rendering;
-using UnityUtils;
 
 namespace meldefen.Regiments.GameModes
 {

@@ -2,7 +2,6 @@
 using Regiments.Utils.Native;
 
 
-using Unity.ArtemisFramework.Tools;
 using Unity.Burst;
 using Unity.Collections;
 using Unity.Jobs;
