@@ -7,6 +7,7 @@ namespace UnityEngine.UI.Extensions
     {
         public Vector2[] Points { get; set; } = new Vector2[0];
         public bool RelativeSize { get; set; }
+        public float LineThickness { get; set; } = 2f;
         public bool drivenExternally;
     }
 }
