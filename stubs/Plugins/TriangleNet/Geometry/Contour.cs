@@ -29,6 +29,13 @@ namespace TriangleNet.Geometry
         /// </summary>
         public Point FindInteriorPoint()
         {
+            TryFindInteriorPoint(out Point point);
+            return point;
+        }
+
+        // False when the ring encloses no area.
+        internal bool TryFindInteriorPoint(out Point point)
+        {
             double minY = double.MaxValue, maxY = double.MinValue;
             foreach (var p in Points)
             {
@@ -55,7 +62,8 @@ namespace TriangleNet.Geometry
                     bestX = (xs[i] + xs[i + 1]) / 2;
                 }
             }
-            return new Point(bestX, y);
+            point = new Point(bestX, y);
+            return bestWidth > 0;
         }
     }
 }

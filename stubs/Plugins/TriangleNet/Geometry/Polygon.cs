@@ -26,12 +26,13 @@ namespace TriangleNet.Geometry
             }
         }
 
-        // A hole contour gets a seed inside it, from which the triangles are removed.
+        // A hole contour gets a seed inside it, from which the triangles are removed; a ring with no
+        // inside gets none.
         public void Add(Contour contour, bool hole = false)
         {
             Points.AddRange(contour.Points);
             Segments.AddRange(contour.GetSegments());
-            if (hole && contour.Points.Count >= 3) Holes.Add(contour.FindInteriorPoint());
+            if (hole && contour.TryFindInteriorPoint(out Point seed)) Holes.Add(seed);
         }
     }
 }
