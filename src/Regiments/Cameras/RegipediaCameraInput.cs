@@ -1,4 +1,3 @@
-using _ASSETS.Scripts.CameraScripts;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 using meldefen.Mapping;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.UnitControl;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Audio;
 

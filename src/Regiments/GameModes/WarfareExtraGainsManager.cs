@@ -1,12 +1,9 @@
 using meldefen.Localization;
 using meldefen.Regiments.AI.Skitter;
-using meldefen.Regiments.GCPackage;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Zones;
-using GUIController = meldefen.Regiments.GUI.GUIController;
-using GameController = meldefen.Regiments.GCPackage.GameController;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +25,7 @@ namespace meldefen.Regiments.GameModes {
         /// <summary>
         /// Persistent singleton, so active can outlive a scene.
         /// </summary>
-        private static SingletonAccessor<WarfareExtraGainsManager> ia = new SingletonAccessor<WarfareExtraGainsManager>(persistent: true);
+        private static SingletonAccessor<WarfareExtraGainsManager> ia = new SingletonAccessor<WarfareExtraGainsManager>(true);
         public static WarfareExtraGainsManager active => ia.instance;
 
         public void Setup(WarfareInitNexus nexus) {

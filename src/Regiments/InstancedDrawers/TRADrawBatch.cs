@@ -2,7 +2,6 @@
 
 
 
-using Regiments.Utils.Native;
 
 using System;
 

@@ -1,5 +1,4 @@
 
-using Regiments.Utils.Native;
 
 
 using Unity.Burst;
@@ -10,7 +9,6 @@ using Unity.Mathematics;
 
 using UnityEngine;
 using UnityEngine.Jobs;
-using UnityEngine.XR;
 
 namespace meldefen.Regiments.InstancedDrawers
 {

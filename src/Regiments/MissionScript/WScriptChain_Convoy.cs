@@ -6,7 +6,6 @@ using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.PlatoonSpawning;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 
@@ -68,9 +67,9 @@ namespace meldefen.Regiments.MissionScript
             // its owner.
             convoyManager = nexus.gameObject.AddComponent<WarfareConvoyManager>();
             convoyManager.Init( nexus.wfCmdrs.blueServ,
-                                parameters: parameters.convoyParams,
-                                convoyMPA: mpa,
-                                zones: nexus.zoneManager.allNodeZones
+                                convParams: parameters.convoyParams,
+                                spa: mpa,
+                                allNodeZones: nexus.zoneManager.allNodeZones
                                 );            
         }
 
@@ -189,7 +188,8 @@ namespace meldefen.Regiments.MissionScript
                             {
                                 ReleaseControls( );
                             }
-                        }
+                        },
+                        conditions: new System.Collections.Generic.List<ICondition>()
                          );
 
             // Returns step1, so the initial wait step is skipped by callers that start from the

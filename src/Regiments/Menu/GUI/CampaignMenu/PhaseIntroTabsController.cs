@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
-using meldefen.Core.GUI;
-using meldefen.Core.External;
 
 namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 {
