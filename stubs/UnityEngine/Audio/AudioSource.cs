@@ -10,13 +10,11 @@ namespace UnityEngine
 
     public partial class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; } = 44100;
-        public int channels { get; private set; } = 1;
+        int samples, frequency = 44100;
         public float length => frequency > 0 ? samples / (float)frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public partial class AudioBehaviour : Behaviour { }
@@ -24,58 +22,49 @@ namespace UnityEngine
     public partial class AudioSource : AudioBehaviour
     {
         bool m_playing, m_paused;
-        float m_started;
+        float m_playStart;
 
-        public AudioClip clip { get; set; }
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
-        public float spatialBlend { get; set; }
-        public float spread { get; set; }
-        public float dopplerLevel { get; set; } = 1f;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioRolloffMode rolloffMode { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
+        [field: SerializeField] public AudioClip clip { get; set; }
+        [field: SerializeField] public AudioMixerGroup outputAudioMixerGroup { get; set; }
+        [field: SerializeField] public float volume { get; set; } = 1f;
+        [field: SerializeField] public float pitch { get; set; } = 1f;
+        [field: SerializeField] public bool loop { get; set; }
+        [field: SerializeField] public bool playOnAwake { get; set; } = true;
+        [field: SerializeField] public int priority { get; set; } = 128;
+        [field: SerializeField] public float spatialBlend { get; set; }
+        [field: SerializeField] public float spread { get; set; }
+        [field: SerializeField] public float dopplerLevel { get; set; } = 1f;
+        [field: SerializeField] public float minDistance { get; set; } = 1f;
+        [field: SerializeField] public float maxDistance { get; set; } = 500f;
+        [field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
+        [field: SerializeField] public bool ignoreListenerPause { get; set; }
 
-        float elapsed => (Time.unscaledTime - m_started) * Mathf.Abs(pitch);
-        public float time => clip == null || clip.length <= 0f ? 0f : loop ? elapsed % clip.length : Mathf.Min(elapsed, clip.length);
+        float elapsed => (Time.unscaledTime - m_playStart) * Mathf.Abs(pitch);
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop ? clip.length > 0f : elapsed < clip.length);
 
-        public void Play() { m_playing = true; m_paused = false; m_started = Time.unscaledTime; }
+        public void Play() { m_playing = true; m_paused = false; m_playStart = Time.unscaledTime; }
         public void Stop() { m_playing = false; m_paused = false; }
         public void Pause() => m_paused = true;
         public void UnPause() => m_paused = false;
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
-    public partial class AudioListener : AudioBehaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public partial class AudioListener : AudioBehaviour { }
 
     public partial class AudioLowPassFilter : Behaviour
     {
-        public float cutoffFrequency { get; set; } = 5000f;
-        public float lowpassResonanceQ { get; set; } = 1f;
+        [field: SerializeField] public float cutoffFrequency { get; set; } = 5000f;
+        [field: SerializeField] public float lowpassResonanceQ { get; set; } = 1f;
     }
 
     public partial class AudioDistortionFilter : Behaviour
     {
-        public float distortionLevel { get; set; } = 0.5f;
+        [field: SerializeField] public float distortionLevel { get; set; } = 0.5f;
     }
 
     public partial class AudioReverbFilter : Behaviour
     {
-        public AudioReverbPreset reverbPreset { get; set; } = AudioReverbPreset.User;
+        [field: SerializeField] public AudioReverbPreset reverbPreset { get; set; } = AudioReverbPreset.User;
     }
 }

@@ -1,20 +1,28 @@
 // Stand-in for UnityEngine.Collider and its shapes: keep their settings and answer the physics
-// queries by geometry (box and sphere by their shape; capsule and mesh colliders by their bounds).
+// queries by geometry (box and sphere by their shape, capsule by its box, mesh by its bounds).
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
-    public partial class PhysicMaterial : Object
-    {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-    }
-
     public partial class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public bool convex { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
-        public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+        // The colliders that exist, so that queries need not search every object.
+        static readonly HashSet<Collider> s_all = new HashSet<Collider>();
+        internal static IEnumerable<Collider> Live()
+        {
+            s_all.RemoveWhere(c => c.m_destroyed);
+            return s_all.Where(c => c.IsFindable(false)).ToList();
+        }
+        internal override void Attach(GameObject go)
+        {
+            base.Attach(go);
+            s_all.Add(this);
+        }
+
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public bool isTrigger { get; set; }
+        [field: SerializeField] public bool convex { get; set; }
 
         // The shape in local space; colliders without a shape of their own use their world bounds.
         internal virtual Bounds localBox => new Bounds(Vector3.zero, Vector3.zero);
@@ -37,9 +45,6 @@ namespace UnityEngine
             var local = m.inverse.MultiplyPoint3x4(position);
             return m.MultiplyPoint3x4(localBox.ClosestPoint(local));
         }
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Cast(ray, 0f, maxDistance, out hitInfo);
 
         // A sphere of the given radius (0 for a ray) swept along the ray, against this shape widened
         // by the radius; a cast that starts inside the shape does not hit it.
@@ -79,16 +84,16 @@ namespace UnityEngine
 
     public partial class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public Vector3 size { get; set; } = Vector3.one;
         internal override Bounds localBox => new Bounds(center, size);
         internal override bool hasShape => true;
     }
 
     public partial class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public float radius { get; set; } = 0.5f;
         Vector3 worldCenter => transform.TransformPoint(center);
         float worldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
         public override Bounds bounds => new Bounds(worldCenter, Vector3.one * worldRadius * 2f);
@@ -117,17 +122,17 @@ namespace UnityEngine
 
     public partial class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public float radius { get; set; } = 0.5f;
+        [field: SerializeField] public float height { get; set; } = 2f;
+        [field: SerializeField] public int direction { get; set; } = 1;
         internal override Bounds localBox { get { var s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(center, s); } }
         internal override bool hasShape => true;
     }
 
     public partial class MeshCollider : Collider
     {
-        public Mesh sharedMesh { get; set; }
+        [field: SerializeField] public Mesh sharedMesh { get; set; }
         public override Bounds bounds => sharedMesh != null ? WorldBox(transform.localToWorldMatrix, sharedMesh.bounds) : base.bounds;
     }
 }
