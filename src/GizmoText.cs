@@ -2,12 +2,12 @@ using UnityEngine;
 
 public static class GizmoText
 {
-    public static void DrawText(string text, Vector3 position, Color? color = null, int fontSize = 0, float yOffset = 0)
+    public static void DrawText(string text, Vector3 position, Color? color = null, int fontSize = 0, float order = 0)
     {
-        DrawText(GUI.skin, text, position, color, fontSize, yOffset);
+        DrawText(GUI.skin, text, position, color, fontSize, order);
     }
 
-    public static void DrawText(GUISkin guiSkin, string text, Vector3 position, Color? color = null, int fontSize = 0, float yOffset = 0)
+    public static void DrawText(GUISkin guiSkin, string text, Vector3 position, Color? color = null, int fontSize = 0, float order = 0)
     {
 #if UNITY_EDITOR
         GUIStyle labelStyle = new GUIStyle(GUI.skin.label);
@@ -20,7 +20,7 @@ public static class GizmoText
         var style = GUI.skin;
         GUI.skin = guiSkin;
 
-        UnityEditor.Handles.Label(new Vector3(position.x, position.y + yOffset, position.z), text, labelStyle);
+        UnityEditor.Handles.Label(new Vector3(position.x, position.y + order, position.z), text, labelStyle);
 
         GUI.skin = style;
 #endif

@@ -149,7 +149,7 @@ public static class WPUtils
         return newObj;
     }
 
-    public static GameObject Instantiate(GameObject prefab)
+    public static GameObject Instantiate(this GameObject prefab)
     {
         var newObj = MonoBehaviour.Instantiate(prefab);
         newObj.name = prefab.name;
