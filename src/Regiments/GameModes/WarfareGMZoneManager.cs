@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using meldefen.Localization;
-using meldefen.Utilities;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Units;
@@ -17,7 +16,7 @@ namespace meldefen.Regiments.GameModes
 	{
 		public static WarfareGMZoneManager active
 		{
-			get { return instance; }
+			get { return instance.instance; }
 		}
 
 		#region Private Fields
