@@ -88,7 +88,7 @@ public static class ColorExtensions {
         return new Color(newColor.r, newColor.g, newColor.b, color.a);
     }
 
-    public static Color _SwitchAlpha(this Color color, float a) {
+    public static Color _SwitchAlpha(this Color color, float a = 1f) {
         return new Color(color.r, color.g, color.b, a);
     }
 
