@@ -11,9 +11,7 @@ using Random = UnityEngine.Random;
 using UnityEngine.EventSystems;
 using Debug = UnityEngine.Debug;
 using meldefen.Regiments.Units;
-using Geometry;
 using Sirenix.OdinInspector;
-using UnityEngine.PlayerLoop;
 using meldefen.Regiments.Platoons;
 using MoreLinq;
 
