@@ -18,7 +18,7 @@ namespace meldefen.Formations
         /// <summary>
         /// Artillery, HQ, AA and helicopter platoons count as rear.
         /// </summary>
-        public static bool IsRearPlatoon(PlatoonCore platoon)
+        public static bool IsRearPlatoon(this PlatoonCore platoon)
         {
             return platoon.parameters.isArtillery || platoon.parameters.isHQ || platoon.parameters.isAA || platoon.parameters.isHelicopter;
         }

@@ -10,7 +10,7 @@ namespace meldefen.Localization
         /// Maps a unit display type to the loc ID of its platoon type label; SAM shares the
         /// anti-air label.
         /// </summary>
-        public static string GetPlatoonTypeLocID(eDisplayType displayType)
+        public static string GetPlatoonTypeLocID(this eDisplayType displayType)
         {
             switch (displayType)
             {

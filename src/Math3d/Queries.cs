@@ -431,7 +431,7 @@ namespace meldefen.Math3d
         /// Starts as a zero-size box at the object's position, so that position is always included.
         /// foreach over a Transform visits only direct children.
         /// </summary>
-        public static Bounds GetBoundsForMeshHierarchy (GameObject gameObject) {
+        public static Bounds GetBoundsForMeshHierarchy (this GameObject gameObject) {
             Bounds bounds = new Bounds(gameObject.transform.position, Vector3.zero);
             bounds.Encapsulate(BoundsFromTransform(gameObject.transform));
             foreach (Transform t in gameObject.transform) {
