@@ -11,9 +11,7 @@ using Random = UnityEngine.Random;
 using UnityEngine.EventSystems;
 using Debug = UnityEngine.Debug;
 using meldefen.Regiments.Units;
-using Geometry;
 using Sirenix.OdinInspector;
-using UnityEngine.PlayerLoop;
 using meldefen.Regiments.Platoons;
 using MoreLinq;
 
@@ -147,7 +145,7 @@ public static class WPUtils
         return newObj;
     }
 
-    public static GameObject Instantiate(GameObject prefab)
+    public static GameObject Instantiate(this GameObject prefab)
     {
         var newObj = MonoBehaviour.Instantiate(prefab);
         newObj.name = prefab.name;
