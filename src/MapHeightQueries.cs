@@ -40,12 +40,12 @@ namespace meldefen
             return GetRaycastedPosition(coarsePos, out hit, onlyPositive).y;
         }
 
-        public static Matrix4x4 GetAlignedPosition(Matrix4x4 trs, bool onlyPositive = false)
+        public static Matrix4x4 GetAlignedPosition(this Matrix4x4 trs, bool onlyPositive = false)
         {
             return trs.CopySetT(GetAlignedPosition(trs._T(), onlyPositive));
         }
 
-        public static Vector3 GetAlignedPosition(Vector3 position, bool onlyPositive = false)
+        public static Vector3 GetAlignedPosition(this Vector3 position, bool onlyPositive = false)
         {
             var coarsePos = GetCoarseAlignedPosition(position);
             if (coarsePos.y == 0) return coarsePos;

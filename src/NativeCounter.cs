@@ -17,6 +17,10 @@ namespace meldefen {
                 // counter's Count.
                 return new Concurrent { m_Counter = cnt.m_Counter };
             }
+
+            public void Increment() {
+                System.Threading.Interlocked.Increment(ref *m_Counter);
+            }
         }
 
         [NativeDisableUnsafePtrRestriction]

@@ -77,7 +77,7 @@ namespace meldefen.Regiments
             // call.
             position += Vector3.up * 10f;
 
-            FloatingMessage chosenPopUp = PoolsManager.active.floatMessagesPool.Instantiate(popUpPrefab, position+Vector3.up*20f);
+            FloatingMessage chosenPopUp = PoolsManager.active.floatMessagesPool.Instantiate(popUpPrefab, position+Vector3.up*20f, Quaternion.identity);
 
             chosenPopUp.SetMessage(locID, color, fontSize, longevity01);
             activeMessages.Add(chosenPopUp);

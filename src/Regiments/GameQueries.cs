@@ -44,7 +44,7 @@ namespace meldefen.Regiments {
         /// Is player a red coalition commander
         /// </summary>
         public static bool IsPlayerRed
-            => SettingsManager.active.gameSettings.UseCoalitionColors && GameController.active.gmSetup.GetPlayerCoalition() != eSides.Blue;
+            => SettingsManager.active.gameSettings.UseCoalitionColors && GameController.active.gmSetup.GetPlayerCoalition() != eCoalitions.NATO;
 
 
 

@@ -203,7 +203,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
                 if ( slotRecord.campSaveState.isFinished )
                 {
                     highlight.enabled = true;
-                    highlight.color = slotRecord.campSaveState.result == WarfareBattleResult.Defeat ? failCol : completionCol;
+                    highlight.color = slotRecord.campSaveState.result == eOpResult.Defeat ? failCol : completionCol;
 
                     timeLabel.SetID( "LS_WF_ToResults" );
                 }

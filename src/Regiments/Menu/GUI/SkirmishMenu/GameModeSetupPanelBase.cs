@@ -130,7 +130,7 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
             return GameModeSelectionPanel.active.selectedGMData.panel.allSlots.Exists(delegate (CmdrSlot s) { return s.slotType == eCommanderSlotType.Player; });
         }
 
-        protected virtual OptionsController CreatePresetForceOptions(Transform parent, string locID, List<PresetForceSetup> forceSetups, int initVal)
+        protected virtual OptionsController CreatePresetForceOptions(Transform parent, string locID, List<PresetForceSetup> forceSetups, int initVal = 0)
         {
             var locIDs = forceSetups.Select(fs => fs.locID).ToList();
             var sprites = forceSetups.Select(fs => fs.sprite).ToList();
