@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DevLocker;
 using Sirenix.OdinInspector;
 using meldefen.Mapping;
 using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.UnitControl;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.Audio;
 

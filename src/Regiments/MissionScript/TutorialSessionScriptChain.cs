@@ -8,6 +8,7 @@ using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
+using PlayerGUI = meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Zones;
@@ -555,7 +556,7 @@ namespace meldefen.Regiments.MissionScript
                 {
                     // The buy button is disabled until the TF_3 message has been read; step 5
                     // enables it again.
-                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(active: false);
+                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(isActive: false);
                 }
             }, new List<ICondition>
             {
@@ -580,7 +581,7 @@ namespace meldefen.Regiments.MissionScript
             {
                 delegate
                 {
-                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(active: true);
+                    PlayerGUI.Regiment.TaskForceShopPanel.active.SetButtonState(isActive: true);
                 },
                 delegate
                 {
@@ -621,7 +622,7 @@ namespace meldefen.Regiments.MissionScript
             RecurringMBCondition taDelayReset = new RecurringMBCondition(() => !taaa.isReady && taaa.timeLeft >= 10f);
             taDelayReset.Subscribe(delegate
             {
-                taaa.ResetDelay(5f, ignoreMinDelay: true);
+                taaa.ResetDelay(5f, force: true);
             });
             AddAndActiveRecurringMBCondition(taDelayReset);
             PlatoonCore enyTAplt = null;
@@ -633,7 +634,7 @@ namespace meldefen.Regiments.MissionScript
                 },
                 delegate
                 {
-                    BlockControls(useMask: false);
+                    BlockControls(pause: false);
                 },
                 delegate
                 {

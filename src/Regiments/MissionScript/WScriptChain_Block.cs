@@ -1,4 +1,3 @@
-using meldefen.AssetManagement.PrefabPools;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
 using UnityEngine;
@@ -7,7 +6,6 @@ using System.Linq;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Units;
 using meldefen.Math3d;
-using meldefen.Regiments.PlatoonSpawning;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Localization;
 using meldefen.Regiments.Audio.SoundModules;
@@ -55,6 +53,14 @@ namespace meldefen.Regiments.MissionScript
             nexus.gameObject.AddComponent<WarfareEscapeManager>();
 
             PlatoonEvents.UnitRemoved += UnitRemovedHandler;
+        }
+
+        /// <summary>
+        /// This chain pays no VPs itself (the escape manager settles its own), so none remain.
+        /// </summary>
+        public int GetRemainingVPs()
+        {
+            return 0;
         }
 
         private void SpawnGroup( NodeZone zone, WScriptChain_Block_Parameters.EvacGroupRecord record  )
@@ -169,7 +175,8 @@ namespace meldefen.Regiments.MissionScript
                                 // have started.
                                 ReleaseControls( );
                             }
-                        }
+                        },
+                        conditions: new List<ICondition>()
                          );
 
             return step1;

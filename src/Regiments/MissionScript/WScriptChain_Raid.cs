@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI;
+using PlayerGUI = meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
-using meldefen.Utils;
 using UnityEngine;
 
 namespace meldefen.Regiments.MissionScript {

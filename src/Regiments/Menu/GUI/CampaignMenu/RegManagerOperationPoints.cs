@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using meldefen.Regiments.SaveStates;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
 using meldefen.Regiments.Commanders;

@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 using meldefen.Regiments.SaveStates;
-using Sirenix.Utilities;
 using meldefen.Regiments;
 using meldefen.Regiments.GameModes;
 using meldefen.Localization;
