@@ -10,7 +10,6 @@ using Unity.Profiling;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
-using UnityEngine.U2D;
 
 
 namespace meldefen.Regiments.InstancedDrawers
