@@ -99,7 +99,7 @@ namespace meldefen
             return alignedPoints;
         }
 
-        public static void AlignPoints(List<Vector3> path, float yOffset = 0)
+        public static void AlignPoints(this List<Vector3> path, float yOffset = 0)
         {
             for (int ii = 0; ii<path.Count;ii++)
             {
