@@ -9,7 +9,7 @@ namespace meldefen.Regiments
         protected ITargetable target;
         protected float assaultRangeDiv;
 
-        public AssaultOrder(PlatoonCore platoon, ITargetable target, float assaultRangeDiv, bool additiveCommand) : base(platoon, additiveCommand)
+        public AssaultOrder(PlatoonCore platoon, ITargetable target, float assaultRangeDiv, bool additiveCommand = false) : base(platoon, additiveCommand)
         {
             this.target = target;
             this.assaultRangeDiv = assaultRangeDiv;

@@ -5,7 +5,7 @@ namespace meldefen.Regiments
     {
         protected ITargetable target;
 
-        public AttackOrder(PlatoonCore platoon, ITargetable target, bool additiveCommand) : base(platoon, additiveCommand)
+        public AttackOrder(PlatoonCore platoon, ITargetable target, bool additiveCommand = false) : base(platoon, additiveCommand)
         {
             this.target = target;
         }
