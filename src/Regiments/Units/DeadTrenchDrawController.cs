@@ -39,7 +39,7 @@ namespace meldefen.Regiments.Units
 
         public void Start()
         {
-            mainCamTr = CameraMarkerManager.GetCamera(eCameraMarkers.Main, throwException: false).transform;
+            mainCamTr = CameraMarkerManager.GetCamera(eCameraMarkers.Main, allowFail: true).transform;
             // Runs the distance check at once, so isDrawing is right before the first frame's
             // Update.
             Update();

@@ -50,7 +50,7 @@ namespace meldefen.Regiments.Units
 
         public void Start()
         {
-            mainCamTr = CameraMarkerManager.GetCamera(eCameraMarkers.Main, throwException: false).transform;
+            mainCamTr = CameraMarkerManager.GetCamera(eCameraMarkers.Main, allowFail: true).transform;
 
             this.drawModels = true;
 

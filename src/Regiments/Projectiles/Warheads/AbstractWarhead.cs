@@ -94,7 +94,7 @@ namespace meldefen.Regiments.Projectiles.Warheads
     {
       for (int ii = 0; ii < extraEffects.Count; ii++)
       {
-        PoolsManager.Instantiate(extraEffects[ii], pos, rot, parent: null, defaultToMaster: true);
+        PoolsManager.Instantiate(extraEffects[ii], pos, rot, parent: null);
       }
     }
 

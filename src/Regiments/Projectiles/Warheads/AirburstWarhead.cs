@@ -21,7 +21,7 @@ namespace meldefen.Regiments.Projectiles.Warheads
     {
       if (airburstEffect)
       {
-        PoolsManager.Instantiate(airburstEffect, projectile.position, projectile.rotation._Y(), parent:null, defaultToMaster:true);
+        PoolsManager.Instantiate(airburstEffect, projectile.position, projectile.rotation._Y(), parent:null);
       }
       // The base call only plays hit sounds, so the delay holds back the sound, not the payload,
       // which this override never spawns.
@@ -62,7 +62,7 @@ namespace meldefen.Regiments.Projectiles.Warheads
       if (!ShouldDrawEffects(projectile.position)) { return; }
 
       var rot = GetHitEffectRotation(projectile);
-      PoolsManager.Instantiate(hitEffect, projectile.initialTargetPosition, rot, parent: null, defaultToMaster: true);
+      PoolsManager.Instantiate(hitEffect, projectile.initialTargetPosition, rot, parent: null);
 
       SpawnExtraEffects(projectile.initialTargetPosition, rot);
     }

@@ -39,7 +39,7 @@ namespace meldefen.Regiments.Projectiles.Warheads
       // Always true here because ShouldDrawEffects already returned false without a hit effect.
       if (hasHitEffect)
       {
-        PoolsManager.Instantiate(overrideAirHitEffect && projectile.assignment.isTargetInAir ? airHitEffect : hitEffect, pos, rot, parent: null, defaultToMaster: true);
+        PoolsManager.Instantiate(overrideAirHitEffect && projectile.assignment.isTargetInAir ? airHitEffect : hitEffect, pos, rot, parent: null);
       }
       SpawnExtraEffects(pos, rot);
     }

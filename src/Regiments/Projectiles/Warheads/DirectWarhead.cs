@@ -125,7 +125,7 @@ namespace meldefen.Regiments.Projectiles.Warheads
       var effectPrefab = SelectEffectPrefab(projectile, dmgData);
       if (hasHitEffect)
       {
-        PoolsManager.Instantiate(effectPrefab, pos, rot, parent: null, defaultToMaster: true);
+        PoolsManager.Instantiate(effectPrefab, pos, rot, parent: null);
       }
       SpawnExtraEffects(pos, rot);
     }

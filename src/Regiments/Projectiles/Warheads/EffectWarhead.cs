@@ -29,7 +29,7 @@ namespace meldefen.Regiments.Projectiles.Warheads
 
       var rot = GetHitEffectRotation(projectile);
       var pos = projectile.position;
-      PoolsManager.Instantiate(overrideAirHitEffect && projectile.assignment.isTargetInAir ? airHitEffect : hitEffect, pos, rot, parent:null, defaultToMaster:true);
+      PoolsManager.Instantiate(overrideAirHitEffect && projectile.assignment.isTargetInAir ? airHitEffect : hitEffect, pos, rot, parent:null);
       SpawnExtraEffects(pos, rot);
     }
   }
