@@ -67,11 +67,11 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            var old = s_scenes.ToList();
             s_scenes.Clear();
+            foreach (var d in old) { d.loaded = false; sceneUnloaded?.Invoke(new Scene(d.handle)); }
             s_dontDestroy = null;
-            s_active = 0;
-            var first = Create(firstSceneName);
-            s_active = first.handle;
+            s_active = Create(firstSceneName).handle;
         }
 
         static Data Create(string name)
@@ -92,7 +92,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            if (s_scenes.Count == 0) Reset();
+            if (s_active == 0) s_active = Create(firstSceneName).handle;
             return new Scene(s_active);
         }
 
