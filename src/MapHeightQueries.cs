@@ -40,7 +40,7 @@ namespace meldefen
             return GetRaycastedPosition(coarsePos, out hit, onlyPositive).y;
         }
 
-        public static Matrix4x4 GetAlignedPosition(Matrix4x4 trs, bool onlyPositive = false)
+        public static Matrix4x4 GetAlignedPosition(this Matrix4x4 trs, bool onlyPositive = false)
         {
             return trs.CopySetT(GetAlignedPosition(trs._T(), onlyPositive));
         }

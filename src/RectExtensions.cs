@@ -22,7 +22,7 @@ public static class RectExtensions
     /// <summary>
     /// Create a rect from center and size
     /// </summary>
-    public static Rect RectByCenter(Vector2 center, Vector2 size)
+    public static Rect RectByCenter(this Vector2 center, Vector2 size)
     {
         // For example, center (5, 5) with size (2, 4) gives min (4, 3).
         return new Rect(center - size / 2, size);

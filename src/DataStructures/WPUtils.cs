@@ -149,14 +149,14 @@ public static class WPUtils
         return newObj;
     }
 
-    public static GameObject Instantiate(GameObject prefab)
+    public static GameObject Instantiate(this GameObject prefab)
     {
         var newObj = MonoBehaviour.Instantiate(prefab);
         newObj.name = prefab.name;
         return newObj;
     }
 
-    public static GameObject Instantiate(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent = null)
+    public static GameObject Instantiate(this GameObject prefab, Vector3 pos, Quaternion rot, Transform parent = null)
     {
         var newObj = MonoBehaviour.Instantiate(prefab, pos, rot, parent);
         newObj.name = prefab.name;

@@ -266,7 +266,7 @@ namespace meldefen.Math3d
         /// <param name="refPoint">The point in space to calculus the closest point to</param>
         /// <param name="path">The polyline path to find the closest point</param>
         /// <returns></returns>
-        public static Vector3 GetClosestPoint(Vector3 refPoint, IList<Vector3> path, bool isLooped = true)
+        public static Vector3 GetClosestPoint(this Vector3 refPoint, IList<Vector3> path, bool isLooped = true)
         {
             var hasFound = false;
             var minDistance = float.PositiveInfinity;

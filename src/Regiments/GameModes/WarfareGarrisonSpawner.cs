@@ -270,7 +270,7 @@ namespace meldefen.Regiments.GameModes
                 pltData.maxUnitCount.value = cpcount;
                 pltData.pltMode = (pp.isMechanized ? ePltMode.Standard : ePltMode.Special);
 
-                Transform spawnedPlt = skitter.commander.platoonFactory.SpawnPlatoon(pltData);
+                PlatoonCore spawnedPlt = skitter.commander.platoonFactory.SpawnPlatoon(pltData);
                 RoachAI tokenAI = spawnedPlt.GetComponent<RoachAI>();
                 SwarmAI tokenSwarm = skitter.swarmLister.FormSwarm(eSwarmType.Combat, tokenAI.AsList());
 

@@ -37,7 +37,7 @@ namespace meldefen.Regiments.MissionScript {
             if (parray == null || tacAid == null) return;
 
             parray.color = WPUtils.SideToColor(side);
-            Visualizer.primitives().Point(parray.point.worldPos, parray.color);
+            Visualizer.primitives().Point(parray.point.worldPos, parray.color, 1f);
 
             GizmoText.DrawText(tacAid.name, parray.point.worldPos, parray.color);
         }

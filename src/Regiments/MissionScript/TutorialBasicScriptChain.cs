@@ -206,7 +206,7 @@ namespace meldefen.Regiments.MissionScript {
 				() => {RenameLabelZone (targetZone, "LS_TutZone_RotateHere", Color.green);},
 				() => {DisplayTutorialMessage("LS_TutBasic_Rotate", "LS_TutBasic_Rotate_Hint");},
 				() => {SelectPlatoon (plt1);},
-				() => {UIFocusMask.active.Focus (eFocusMarkers.RotateButton, rotateIngItemsDependOnCurrentTutorialMessage: false);}
+				() => {UIFocusMask.active.Focus (eFocusMarkers.RotateButton, hideMask: false);}
 			}, 
 			new List <ICondition>() {
 				new MBCondition (() => {
@@ -226,7 +226,7 @@ namespace meldefen.Regiments.MissionScript {
 				() => {RenameLabelZone (targetZone, "LS_TutZone_MoveHere", Color.green);},
 				() => {DisplayTutorialMessage("LS_TutBasic_Reverse", "LS_TutBasic_Reverse_Hint");},
 				() => {SelectPlatoon (plt1);},
-				() => {UIFocusMask.active.Focus (eFocusMarkers.ReverseButton, rotateIngItemsDependOnCurrentTutorialMessage: false);}
+				() => {UIFocusMask.active.Focus (eFocusMarkers.ReverseButton, hideMask: false);}
 			}, 
 			new List <ICondition>() {
 				new MBCondition (() => {
@@ -331,7 +331,7 @@ namespace meldefen.Regiments.MissionScript {
 				() => {FocusCamOn (mpa.waypoint4.worldPos);}, 
 				() => {SelectPlatoon (player.subordinatePlatoons.Find (plt => NullChecks.isNotNull (plt)));},
 				() => {HideZone (targetZone);},
-				() => {UIFocusMask.active.Focus (eFocusMarkers.RetreatButton, rotateIngItemsDependOnCurrentTutorialMessage: false);},
+				() => {UIFocusMask.active.Focus (eFocusMarkers.RetreatButton, hideMask: false);},
 			}, 
 			new List <ICondition>() {
 				new UIFocusButtonCondition()
@@ -379,7 +379,7 @@ namespace meldefen.Regiments.MissionScript {
 
 			startStep_Deploy.Init (new List <Action>() {
 				() => {PlayNextStepSound();},
-				() => {UIFocusMask.active.Focus (eFocusMarkers.RegimentsPanel, rotateIngItemsDependOnCurrentTutorialMessage: true);},
+				() => {UIFocusMask.active.Focus (eFocusMarkers.RegimentsPanel, hideMask: true);},
 				() => {BlockControls(true);},
 				() => {DisplayTutorialMessage("LS_TutBasic_Deploy_1");},
 				() => {MoveZone (startZone, mpa.plrSpawnPoint.worldPos);},
@@ -393,7 +393,7 @@ namespace meldefen.Regiments.MissionScript {
 			
 			stepDeploy_1.Init (new List <Action>() {
 				() => {PlayNextStepSound();},
-				() => {UIFocusMask.active.Focus (eFocusMarkers.RegimentsPanel, rotateIngItemsDependOnCurrentTutorialMessage: false);},
+				() => {UIFocusMask.active.Focus (eFocusMarkers.RegimentsPanel, hideMask: false);},
 				() => {ReleaseControls();},
 				() => {DisplayTutorialMessage("LS_TutBasic_Deploy_2", "LS_TutBasic_Deploy_Hint");}
 			}, 

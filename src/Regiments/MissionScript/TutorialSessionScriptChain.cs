@@ -291,7 +291,7 @@ namespace meldefen.Regiments.MissionScript
             ZoneCore hintLabel_1 = MakeLabelZone("LS_Settings_Controls_BuildPltSite_Garrison", Color.green, mpa.deployPoint1.worldPos, 50f);
             ZoneCore hintLabel_2 = MakeLabelZone("LS_Settings_Controls_BuildPltSite_Garrison", Color.green, mpa.deployPoint2.worldPos, 50f);
             ZoneCore hintLabel_3 = MakeLabelZone("LS_Settings_Controls_BuildPltSite_Mortar", Color.green, mpa.deployPoint3.worldPos, 50f);
-            ZoneCore hintLabel_Face = MakeLabelZone("LS_TutZone_RotateHere", Color.green, mpa.deployFace.worldPos, 50f, hideText: true);
+            ZoneCore hintLabel_Face = MakeLabelZone("LS_TutZone_RotateHere", Color.green, mpa.deployFace.worldPos, 50f, borderless: true);
             HideZone(hintLabel_1.core);
             HideZone(hintLabel_2.core);
             HideZone(hintLabel_3.core);
@@ -740,9 +740,9 @@ namespace meldefen.Regiments.MissionScript
             ChainStep chainStep5 = AddChainStep("Session5");
             BranchStep firstChainWave1 = AddBranchStep("Session_Wave1");
             BranchStep branchStep = AddBranchStep("Session_Wave2");
-            ZoneCore enySpawnLabel_1 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint1.worldPos, 50f, hideText: true);
-            ZoneCore enySpawnLabel_2 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint2.worldPos, 50f, hideText: true);
-            ZoneCore enySpawnLabel_3 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint3.worldPos, 50f, hideText: true);
+            ZoneCore enySpawnLabel_1 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint1.worldPos, 50f, borderless: true);
+            ZoneCore enySpawnLabel_2 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint2.worldPos, 50f, borderless: true);
+            ZoneCore enySpawnLabel_3 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint3.worldPos, 50f, borderless: true);
             HideZone(enySpawnLabel_1);
             HideZone(enySpawnLabel_2);
             HideZone(enySpawnLabel_3);

@@ -202,7 +202,8 @@ namespace meldefen.Regiments.MissionScript
                             {
                                 ReleaseControls( );
                             },
-                        } );
+                        },
+                        new System.Collections.Generic.List<ICondition>() );
             return wait0;
         }
 
@@ -241,7 +242,8 @@ namespace meldefen.Regiments.MissionScript
                                 // sirenFader is null.
                                 sirenFader.Stop();
                             },
-                        }
+                        },
+                        new System.Collections.Generic.List<ICondition>()
                     );
 
             return start;

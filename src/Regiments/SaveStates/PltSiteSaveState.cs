@@ -30,7 +30,7 @@ namespace meldefen.Regiments.SaveStates
         {
             // A saved site that is no longer a valid build place, or lies in an enemy zone, is
             // dropped without notice.
-            bool success = DeployUtils.IsValidBuildPlace(this.position, checkEnemyZones:true);
+            bool success = DeployUtils.IsValidBuildPlace(this.position, checkForDeploymentArea:true);
 	        if(!success)
             {
 		        return;

@@ -22,7 +22,7 @@ namespace meldefen.Regiments.Zones
         /// Objective zones use a rotatable rectangle with the standard border width of 7, and are
         /// filed under their own folder.
         /// </summary>
-        public ObjectiveZone MakeObjectiveZone(string zoneName, Vector3 position, float size, float capTime) {
+        public ObjectiveZone MakeObjectiveZone(string zoneName, Vector3 position, float size = 150f, float capTime = 45f) {
             GameObject folder = LazyInit.FindOrInitObjectByName("_Objective Zones");
 
             // Uses the name as the loc ID; ToLocID is applied later in MakeBasicZone.
@@ -49,7 +49,7 @@ namespace meldefen.Regiments.Zones
             return c;
         }
 
-        public ZoneCore MakeLabelZone(string zoneName, string locID, Color textColor, Vector3 position, float size, bool borderless = false) {
+        public ZoneCore MakeLabelZone(string zoneName, string locID, Color textColor, Vector3 position, float size = 50f, bool borderless = false) {
             return MakeLabelZone(zoneName, new string[] { locID }, textColor, position, size, borderless);
         }
 
@@ -90,7 +90,7 @@ namespace meldefen.Regiments.Zones
             string zoneName,
             MobDefParameters parameters,
             Vector3 position,
-            float size
+            float size = 150f
         ) {
             var folder = LazyInit.FindOrInitObjectByName("_Evac Zones");
 

@@ -91,13 +91,13 @@ namespace meldefen.Regiments.Zones
             GizmoText.DrawText("Ally Reach: " + allyReach,
                 position,
                 Color.cyan,
-                size: 12,
-                spacing: 170f);
+                fontSize: 12,
+                yOffset: 170f);
             GizmoText.DrawText("Eny Reach: " + enyReach,
                 position,
                 Color.red,
-                size: 12,
-                spacing: 140f);
+                fontSize: 12,
+                yOffset: 140f);
         }
 
         #endregion

@@ -62,7 +62,7 @@ namespace meldefen.Regiments.Zones
                     SetLocalPath(squarePath.points);
                     break;
                 case eZoneShape.Circular:
-                    SetLocalPath(Construct.MakeCircleXZ(Vector3.zero, size));
+                    SetLocalPath(Construct.MakeCircleXZ(Vector3.zero, size, 120));
                     break;
             }
         }

@@ -41,7 +41,7 @@ namespace meldefen.Regiments.AI.Roach
       return IsCombatRoach(roach.platoon.parameters);
     }
 
-    public static bool IsCombatRoach(PlatoonParameters platoon)
+    public static bool IsCombatRoach(this PlatoonParameters platoon)
     {
       return
         platoon.displayType == eDisplayType.Tank ||
