@@ -1,7 +1,5 @@
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Modifiers;
 using UnityEngine;
-using static meldefen.Regiments.AmmoController;
 
 namespace meldefen.Regiments
 {

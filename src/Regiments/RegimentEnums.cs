@@ -362,6 +362,7 @@ namespace meldefen.Regiments
     {
         EarlyExit,
         ProperFinish,
+        Reset,
     }
 
     public enum eSides

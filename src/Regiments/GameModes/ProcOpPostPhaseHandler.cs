@@ -10,8 +10,6 @@ using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.Zones;
 using MoreLinq;
-using Sirenix.Serialization;
-using Sirenix.Utilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -3,7 +3,6 @@ using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

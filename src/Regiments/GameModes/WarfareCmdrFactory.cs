@@ -4,7 +4,6 @@ using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Units;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
 namespace meldefen.Regiments.GameModes {
 /// <summary>
