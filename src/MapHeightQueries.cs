@@ -45,7 +45,7 @@ namespace meldefen
             return trs.CopySetT(GetAlignedPosition(trs._T(), onlyPositive));
         }
 
-        public static Vector3 GetAlignedPosition(Vector3 position, bool onlyPositive = false)
+        public static Vector3 GetAlignedPosition(this Vector3 position, bool onlyPositive = false)
         {
             var coarsePos = GetCoarseAlignedPosition(position);
             if (coarsePos.y == 0) return coarsePos;
@@ -99,7 +99,7 @@ namespace meldefen
             return alignedPoints;
         }
 
-        public static void AlignPoints(List<Vector3> path, float yOffset = 0)
+        public static void AlignPoints(this List<Vector3> path, float yOffset = 0)
         {
             for (int ii = 0; ii<path.Count;ii++)
             {
