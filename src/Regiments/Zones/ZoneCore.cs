@@ -92,12 +92,12 @@ namespace meldefen.Regiments.Zones
                 position,
                 Color.cyan,
                 fontSize: 12,
-                yOffset: 170f);
+                order: 170f);
             GizmoText.DrawText("Eny Reach: " + enyReach,
                 position,
                 Color.red,
                 fontSize: 12,
-                yOffset: 140f);
+                order: 140f);
         }
 
         #endregion
