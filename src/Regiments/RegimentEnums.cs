@@ -133,7 +133,6 @@ namespace meldefen.Regiments
     {
         Selectable,
         Random,
-        Strict,
     }
 
     public enum eFormationSize

@@ -209,7 +209,7 @@ namespace meldefen.Regiments.GameModes
 
         /// <summary>
         /// Slots past the end of the hand are hidden. In Random mode every card but the selected
-        /// one is veiled; Strict mode always passes true to Init.
+        /// one is veiled; Selectable mode always passes true to Init.
         /// </summary>
         public void UpdateVisuals() {
             for (int i = 0; i < RegManagerEventCards.handSize; i++) {
@@ -218,7 +218,7 @@ namespace meldefen.Regiments.GameModes
                     if (cardMode == eEventCardMode.Random && selectedCard != card) 
                         cardVisuals[i].Veil();
                     else 
-                        cardVisuals[i].Init(card, cardMode == eEventCardMode.Strict || selectedCard == card);
+                        cardVisuals[i].Init(card, cardMode == eEventCardMode.Selectable || selectedCard == card);
                 }
                 else {
                     cardVisuals[i].Hide();
