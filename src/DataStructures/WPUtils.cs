@@ -152,7 +152,7 @@ public static class WPUtils
         return newObj;
     }
 
-    public static GameObject Instantiate(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent = null)
+    public static GameObject Instantiate(this GameObject prefab, Vector3 pos, Quaternion rot, Transform parent = null)
     {
         var newObj = MonoBehaviour.Instantiate(prefab, pos, rot, parent);
         newObj.name = prefab.name;
