@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using meldefen.Math3d;
 using Sirenix.OdinInspector;
-using meldefen.MapUtils;
 using meldefen.Mapping.Markup;
 
 

@@ -1,8 +1,6 @@
 using meldefen.Meshing;
-using meldefen.Utils;
 using System.Collections.Generic;
 using UnityEngine;
-using Utils;
 
 namespace meldefen.Mapping
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sirenix.OdinInspector;
-using meldefen.Vehicles;
 using meldefen.Math3d;
 using UnityEngine.SceneManagement;
 using TMPro;

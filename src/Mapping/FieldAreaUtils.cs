@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MoreLinq;
 using UnityEngine;
-using meldefen.Mapping.MapPathProcessing;
 using meldefen.Math3d;
 
 namespace meldefen.Mapping

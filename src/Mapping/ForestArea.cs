@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Meshing;
-using meldefen.Mapping.MapPathProcessing;
 using meldefen.Math3d;
 
 namespace meldefen.Mapping

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.Mapping.MapPathProcessing;
 using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Math3d;
 using meldefen.Meshing;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using meldefen.MapUtils;
 using UnityEngine;
 using meldefen.Math3d;
 

@@ -1,5 +1,4 @@
 using meldefen.Regiments;
-using meldefen.Utilities;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using meldefen.Meshing;
 using meldefen.Regiments;
-using meldefen.Utilities;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;

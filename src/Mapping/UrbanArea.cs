@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using meldefen.Meshing;
 using Priority_Queue;
-using meldefen.Utilities;
 using meldefen.Math3d;
 using meldefen.Regiments;
 using meldefen.Mapping.PropAreaConstruction;

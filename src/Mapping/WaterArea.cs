@@ -5,8 +5,6 @@ using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Math3d;
 using meldefen.Meshing;
 using meldefen.Regiments;
-using meldefen.Sky;
-using meldefen.Utilities;
 using Priority_Queue;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using meldefen.Utility;
 
 namespace meldefen.Mapping.GPPoints
 {

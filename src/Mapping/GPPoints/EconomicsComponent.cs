@@ -1,5 +1,4 @@
 using UnityEngine;
-using meldefen.Utility;
 using meldefen.Regiments.Zones;
 
 namespace meldefen.Mapping.GPPoints

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using meldefen.Utility;
 
 namespace meldefen.Mapping.GPPoints
 {

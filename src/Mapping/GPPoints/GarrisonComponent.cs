@@ -1,7 +1,6 @@
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Platoons;
-using meldefen.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using meldefen.Utility;
 using System;
 using UnityEngine;
 

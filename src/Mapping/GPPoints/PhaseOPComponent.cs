@@ -1,5 +1,4 @@
 using meldefen.Regiments.Zones;
-using meldefen.Utility;
 using UnityEngine;
 
 namespace meldefen.Mapping.GPPoints

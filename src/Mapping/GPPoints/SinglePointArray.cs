@@ -1,4 +1,3 @@
-using meldefen.Utility;
 using UnityEngine;
 
 namespace meldefen.Mapping.GPPoints

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using meldefen.Math3d ;
-using meldefen.Mapping.PropAreaConstruction.Core;
 using UnityEngine;
 
 namespace meldefen.Mapping.PropAreaConstruction

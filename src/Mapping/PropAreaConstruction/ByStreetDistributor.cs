@@ -5,7 +5,6 @@ using UnityEngine;
 namespace meldefen.Mapping.PropAreaConstruction
 {
 	using Math3d;
-	using Extensions;
 
 	/// <summary>
 	/// Lines both sides of every road inside the given shapes with rows of objects. Any object that

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace meldefen.Mapping.PropAreaConstruction
 {
-	using Extensions;
 	public class DistributorPoint
 	{
 		public Matrix4x4 trs;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Mathening;
 using meldefen.Meshing;
 
 namespace meldefen.Mapping.PropAreaConstruction

@@ -1,6 +1,5 @@
 using meldefen.Mapping.Markup.MapPaths;
 using meldefen.Math3d;
-using MapPathAreaGenerator;
 using UnityEngine;
 
 namespace meldefen.Mapping.PropAreaConstruction

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.AI.Swarm;
-using meldefen.Regiments.Missions;
 using meldefen.Regiments.MissionScript;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using meldefen.Regiments.AI.Swarm;
-using meldefen.Regiments.Missions;
 using meldefen.Regiments.Zones;
 using MoreLinq;
 using UnityEngine;

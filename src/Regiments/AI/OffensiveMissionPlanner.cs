@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using meldefen.Regiments.CommandConsole;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Zones;
 

@@ -4,8 +4,6 @@ using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Swarm;
 using meldefen.Mapping.GPPoints;
 using UnityEngine;
-using meldefen.Regiments.AI.Tracking;
-using meldefen.Regiments.AI.Threats;
 
 
 namespace meldefen.Regiments.AI

@@ -5,7 +5,6 @@ using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.AI.Swarm;
 
 using meldefen.Regiments.Zones;
-using meldefen.Regiments.CommandConsole;
 using meldefen.Regiments.GameModes;
 
 namespace meldefen.Regiments.AI

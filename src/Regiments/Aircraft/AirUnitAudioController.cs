@@ -1,6 +1,5 @@
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.Audio.SoundModules;
-using meldefen.Regiments.Platoons.Sensing;
 using UnityEngine;
 
 namespace meldefen.Regiments.Aircraft

@@ -1,7 +1,6 @@
 using meldefen.Regiments.TacAids;
 using System;
 using UnityEngine;
-using World_Point;
 
 namespace meldefen.Regiments.Aircraft
 {

@@ -1,7 +1,6 @@
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Damage;
-using meldefen.Regiments.Platoons.Sensing;
 using meldefen.Regiments.Projectiles;
 using meldefen.Regiments.TacAids;
 using System;

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 
-using meldefen.Regiments.Units.Ballistics;
 using Sirenix.OdinInspector;
 using meldefen.Regiments.Units;
 using System.Dynamic;

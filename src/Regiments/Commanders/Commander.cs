@@ -1,25 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
-using meldefen.UI;
-using meldefen.MissionSetup;
-using meldefen.Regiments.DeathMachine;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Projectiles;
 using System;
-using meldefen.Rendering;
-using meldefen.Observation;
-using meldefen.Regiments.Platoons.UI;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.Units;
-using meldefen.Regiments.Units.Damage;
 using meldefen;
 using meldefen.Regiments.Platoons.Status;
-using meldefen.Regiments.Projectiles.Effects;
 using meldefen.Regiments.Zones;
-using meldefen.Regiments.Platoons.Modules.Camo;
-using meldefen.Regiments.Platoons.Modules.Sight;
-using meldefen.Regiments.Platoons.Modules.RadarModule;
-using meldefen.Regiments.Platoons.Modules.UI;
 using UnityEngine.UI.Extensions;
 
 namespace meldefen.Regiments.Commanders

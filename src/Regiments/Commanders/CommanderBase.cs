@@ -1,17 +1,11 @@
 using UnityEngine;
-using meldefen.Regiments.DeathMachine;
 using meldefen.Regiments.Projectiles;
 using meldefen.Regiments.Platoons.Status;
-using meldefen.Regiments.Platoons.UI;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.Platoons;
 using meldefen.Localization;
 using meldefen.Regiments.Units;
-using meldefen.Regiments.Units.Damage;
-using meldefen.Observation;
-using meldefen.Regiments.Commanders.Waypoints;
-using meldefen.Regiments.Commanders.Sensors;
 
 namespace meldefen.Regiments.Commanders
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using meldefen.Regiments.Containers;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.GUI.WorldGUI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using meldefen.Common;
 using meldefen.Mapping;
 
 namespace meldefen.Regiments.Navigation

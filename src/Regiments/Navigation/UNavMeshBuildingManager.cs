@@ -1,5 +1,4 @@
 using UnityEngine;
-using meldefen.Common;
 
 namespace meldefen.Regiments.Navigation
 {

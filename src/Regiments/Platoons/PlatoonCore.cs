@@ -1,7 +1,6 @@
 using meldefen.Formations;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.Dismounts.Rigging;
-using meldefen.Regiments.Platoons.Components;
 using meldefen.Regiments.Platoons.Modules;
 using meldefen.Regiments.Projectiles;
 using meldefen.Regiments.SceneManagement;

@@ -2,7 +2,6 @@ using UnityEngine;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Platoons.Damage;
 using meldefen.Regiments.Projectiles;
-using meldefen.Regiments.Units.Resupply;
 using meldefen.Regiments.Units.Rigging;
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.Commanders;

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Enemies.Proxies;
 using UnityEngine;
 
 namespace meldefen.Regiments.Platoons

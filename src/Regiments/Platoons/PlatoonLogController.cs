@@ -1,6 +1,5 @@
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.HMI;
 using meldefen.Regiments.Units;
 
 namespace meldefen.Regiments.Platoons

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using meldefen.Math3d;
-using meldefen.Pathing.Phoenix;
-using meldefen.Regiments.Pulsating;
 
 namespace meldefen.Regiments.Platoons
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.HMI.Commands;
 
 namespace meldefen.Regiments.Platoons
 {

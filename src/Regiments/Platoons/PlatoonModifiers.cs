@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System;
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.Data;
-using meldefen.Regiments.Misc.Extentions;
 
 namespace meldefen.Regiments.Platoons
 {

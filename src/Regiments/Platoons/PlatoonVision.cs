@@ -1,7 +1,6 @@
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.Vision;
 using UnityEngine;
-using VisLib;
 
 namespace meldefen.Regiments.Platoons
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Vision;
-using ModifierUtillities;
 
 namespace meldefen.Regiments.Platoons
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using meldefen.Formations;
-using meldefen.Regiments.Platoons.Arguments;
 
 namespace meldefen.Regiments.PositionTrackers
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LOD;
 using meldefen.Regiments.Platoons;
 namespace meldefen.Regiments.Units
 {

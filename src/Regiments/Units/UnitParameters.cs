@@ -1,7 +1,5 @@
 using UnityEngine;
-using meldefen.Regiments.Units.Effects;
 using meldefen.Regiments.InstancedDrawers;
-using meldefen.Regiments.Units.Weapons;
 using meldefen.Regiments.Units.Rigging;
 using meldefen.Regiments.Vision;
 

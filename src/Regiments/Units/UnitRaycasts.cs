@@ -1,5 +1,4 @@
 using UnityEngine;
-using LOD.Rendering;
 namespace meldefen.Regiments.Units
 {
     public static class UnitRaycasts

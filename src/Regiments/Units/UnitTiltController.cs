@@ -1,4 +1,3 @@
-using LOD;
 using System.Collections;
 using UnityEngine;
 using meldefen.Regiments.Platoons;

@@ -1,4 +1,3 @@
-using LOD;
 using UnityEngine;
 using meldefen.Regiments.Units.Rigging;
 namespace meldefen.Regiments.Units

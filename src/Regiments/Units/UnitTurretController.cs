@@ -1,5 +1,4 @@
 using UnityEngine;
-using LOD;
 namespace meldefen.Regiments.Units
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using meldefen.Commons;
 using meldefen.Math3d;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.Platoons;

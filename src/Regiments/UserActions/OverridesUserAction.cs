@@ -1,5 +1,4 @@
 using System;
-using meldefen.Regiments.Entrenching;
 using UnityEngine;
 
 namespace meldefen.Regiments.UserActions

@@ -1,7 +1,6 @@
 using meldefen.Localization;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Menu.GUI;
-using meldefen.Regiments.UI;
 using UnityEngine;
 
 namespace meldefen.Regiments.UserActions

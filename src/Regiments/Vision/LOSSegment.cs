@@ -1,6 +1,5 @@
 using UnityEngine;
 using meldefen;
-using meldefen.Settings;
 
 namespace meldefen.Regiments.Vision
 {

@@ -1,11 +1,8 @@
 using UnityEngine;
-using meldefen.Battle.Environment.Obscurants;
-using meldefen.Settings;
 using Unity.Jobs;
 using Unity.Collections;
 using meldefen.Mapping;
 using Unity.Mathematics;
-using meldefen.ModernWarfare;
 using meldefen.Regiments.Platoons;
 
 namespace meldefen.Regiments.Vision

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using data.unit.weaponSystems;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.Platoons;
 

@@ -2,7 +2,6 @@ using meldefen.Regiments.Aircraft;
 using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.UserActions.Move;
-using meldefen.Regiments.Util;
 using UnityEngine;
 
 namespace meldefen.Regiments.AI.Roach

@@ -1,4 +1,3 @@
-using meldefen.Regiments.Destructibles;
 using meldefen.Regiments.InfluenceMap;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.UserActions.Move;

@@ -1,5 +1,4 @@
 using meldefen.Regiments.AI.Swarm;
-using meldefen.Regiments.Entities;
 using meldefen.Regiments.InfluenceMap;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.UserActions;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using meldefen.Regiments.AI.Swarm;
-using meldefen.Regiments.Entities;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Status;
 using meldefen.Regiments.UserActions;

@@ -1,5 +1,4 @@
 using meldefen.Regiments;
-using meldefen.Regiments.AI.Roach.Structure;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.Navigation;

@@ -3,7 +3,6 @@ using meldefen.Regiments.Commanders;
 using UnityEngine.Events;
 using meldefen.Regiments.Shopping;
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.Interfaces;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
 

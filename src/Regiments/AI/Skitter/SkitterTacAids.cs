@@ -1,5 +1,4 @@
 using meldefen.Regiments.Commanders;
-using meldefen.Regiments.MainMenuGame;
 using meldefen.Regiments.TacAids;
 using System.Collections;
 using System.Collections.Generic;

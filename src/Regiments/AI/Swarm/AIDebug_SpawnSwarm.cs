@@ -1,4 +1,3 @@
-using meldefen.AOP.Aspects;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments.AI.Skitter;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using meldefen.Regiments.Aircraft;
 using meldefen.Regiments.Platoons;
-using meldefen.Strategy.SceneIndication;
-using meldefen.Strategy.SceneIndication.GIndis;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

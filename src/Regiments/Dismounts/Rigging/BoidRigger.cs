@@ -1,5 +1,4 @@
 using UnityEngine;
-using meldefen.Common;
 using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Units.Rigging;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using meldefen.Common;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Units.Rigging;
 using meldefen.Regiments.InstancedDrawers;

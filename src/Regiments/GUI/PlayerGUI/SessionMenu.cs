@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using meldefen.Regiments;
-using meldefen.Regiments.GameModes.SkirmishGameModes;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 

@@ -3,7 +3,6 @@ using meldefen.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using meldefen.Windows;
 using meldefen.Fadeables;
 
 namespace meldefen.Regiments.GUI.WorldGUI

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using meldefen.Regiments.Platoons;
-using meldefen.Regiments.Platoons.Weapons;
 
 namespace meldefen.Regiments.GUI.WorldGUI
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using meldefen.Huds.MapLegend;
 using meldefen.Regiments.Platoons;
 
 namespace meldefen.Regiments.GUI.WorldGUI

@@ -2,7 +2,6 @@
 
 using UnityEngine;
 using UnityEngine.UI;
-using meldefen.Regiments.Utilities;
 #endregion
 
 namespace meldefen.Regiments.GUI.WorldGUI

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using TMPro;
 
-using meldefen.Regiments.Utilities;
 
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Modules;

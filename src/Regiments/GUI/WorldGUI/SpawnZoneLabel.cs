@@ -2,7 +2,6 @@ using meldefen.Regiments.Zones;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using meldefen.Windows;
 using meldefen.Localization;
 
 namespace meldefen.Regiments.GUI.WorldGUI

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using meldefen.Shared.Utilities;
 #endregion
 
 namespace meldefen.Regiments.GUI.WorldGUI

@@ -1,4 +1,3 @@
-using meldefen.Generic.Alpha;
 using meldefen.Regiments.Zones;
 using UnityEngine;
 

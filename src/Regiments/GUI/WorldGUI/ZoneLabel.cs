@@ -1,9 +1,7 @@
-using meldefen.Core.MapManagement;
 using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Localization;
 using meldefen.Regiments.Zones;
 
-using Rendering.FOW;
 
 using TMPro;
 

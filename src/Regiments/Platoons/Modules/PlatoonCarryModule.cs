@@ -1,11 +1,8 @@
 using System.Collections;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using meldefen.Modifiers;
-using meldefen.Orders;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.WorldGUI;
-using meldefen.Regiments.Weapons;
 
 namespace meldefen.Regiments.Platoons.Modules
 {

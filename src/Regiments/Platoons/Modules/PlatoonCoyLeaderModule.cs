@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using ZALVITRO_ICONS.Regiments;
 using meldefen.Math3d;
 using meldefen.Formations;
-using meldefen.Modifiers;
 using meldefen.Regiments.Navigation;
 
 

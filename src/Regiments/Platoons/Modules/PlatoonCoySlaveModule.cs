@@ -2,9 +2,6 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.WorldGUI;
-using meldefen.Orders;
-using meldefen.Regiments.UI;
-using meldefen.Regiments.Platoons.ZALVITRO_AI;
 
 namespace meldefen.Regiments.Platoons.Modules
 {

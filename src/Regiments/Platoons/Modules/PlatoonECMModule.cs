@@ -1,7 +1,5 @@
 using UnityEngine;
-using meldefen.Objects;
 using meldefen.Regiments.Units;
-using meldefen.Regiments.Weapons;
 using meldefen.Regiments.GUI;
 
 namespace meldefen.Regiments.Platoons.Modules

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using meldefen.Regiments.GUI.WorldGUI;
-using meldefen.Icons;
 
 namespace meldefen.Regiments.Platoons.Modules
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using meldefen.Meshing;
 using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Dismounts;
-using meldefen.Regiments.Dismounts.Boids.DamageBoid;
 using meldefen.Regiments.Dismounts.Rigging;
 
 namespace meldefen.Regiments.Units.Rigging {

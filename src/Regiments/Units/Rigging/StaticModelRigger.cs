@@ -1,6 +1,4 @@
 using System.Linq;
-using meldefen.Regiments.NewTowerControls;
-using meldefen.Regiments.ProxyUnits.Propagators;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
 using meldefen.Regiments.Dismounts.Rigging;
-using MPS;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

@@ -1,5 +1,4 @@
 using meldefen.Regiments.Dismounts.Rigging;
-using MPS;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Linq;
 using meldefen.Regiments.Aircraft;
 using meldefen.Regiments.Dismounts.Rigging;
 using meldefen.Regiments.InstancedDrawers;
-using meldefen.Regiments.Scene;
 using meldefen.Regiments.Steam;
 using UnityEngine;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using meldefen.Regiments.Dismounts.Rigging;
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using meldefen.Regiments.Dismounts.Flocking;
 using meldefen.Regiments.InstancedDrawers;
 using UnityEngine.AddressableAssets;
 

@@ -1,4 +1,3 @@
-using meldefen.Multiplayer;
 using meldefen.Regiments.Platoons;
 
 namespace meldefen.Regiments.Units.WeaponSystems

@@ -1,4 +1,3 @@
-using meldefen.Regiments.GUI.PlayerGUI.Scenarios.Conditions;
 using meldefen.Regiments.UserActions;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using meldefen.Regiments.GUI.PlayerGUI.Shared;
 
 using UnityEngine;
 

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using meldefen.Regiments.Aircraft;
-using meldefen.Regiments.Dismounts.Arbitration;
 using meldefen.Regiments.Dismounts.Rigging;
-using meldefen.Regiments.GUI.PlayerGUI.MiniMap;
-using meldefen.Utility;
 using UnityEngine;
 
 namespace meldefen.Regiments.GUI.PlayerGUI.Regipedia

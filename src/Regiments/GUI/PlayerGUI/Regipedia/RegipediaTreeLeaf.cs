@@ -1,7 +1,6 @@
 using System;
 using meldefen.Localization;
 using meldefen.Regiments.Dismounts;
-using meldefen.Regiments.Structures;
 using UnityEngine;
 using UnityEngine.UI;
 
