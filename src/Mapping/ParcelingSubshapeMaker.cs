@@ -4,7 +4,6 @@ using meldefen.Mapping.Parceling;
 using Kino;
 using UnityEngine;
 using UnityEngine.Assertions;
-using static meldefen.Mapping.MapUtilsN;
 
 namespace meldefen.Mapping
 {

@@ -3,7 +3,6 @@ using meldefen.Mapping.Markup;
 using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Regiments;
 using UnityEngine;
-using static meldefen.Mapping.MapUtilsN;
 
 namespace meldefen.Mapping
 {

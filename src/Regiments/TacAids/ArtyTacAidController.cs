@@ -4,9 +4,7 @@ using meldefen.Regiments.Projectiles;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using static meldefen.Regiments.InfluenceMap.InfluenceLayer;
 using static meldefen.Regiments.TacAids.ArtyTacAidParameters;
-using static meldefen.Regiments.Units.UnitTargetingController;
 
 namespace meldefen.Regiments.TacAids
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI.WorldGUI;

@@ -1,6 +1,5 @@
 using System.Linq;
 using meldefen.Math3d;
-using meldefen.Regiments.Command.Artillery;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Platoons;
 using meldefen.Fadeables;

@@ -10,10 +10,10 @@ namespace meldefen.Regiments.AI.Skitter
     {
         public Vector3 position;
         public float rating;
-        public TacAids.TacAidArticleInstance taai;
+        public TacAidArticleInstance taai;
         public float reluctanceMod;
 
-        public TATargetingProposal(TacAids.TacAidArticleInstance taai, Vector3 position, float rating, float reluctanceMod)
+        public TATargetingProposal(TacAidArticleInstance taai, Vector3 position, float rating, float reluctanceMod)
         {
             this.taai = taai ?? throw new System.ArgumentNullException(nameof(taai));
             this.position = position;

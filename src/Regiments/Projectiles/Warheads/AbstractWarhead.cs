@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Sirenix.OdinInspector;
 using meldefen.Regiments.GFX;
-using static meldefen.Regiments.GFX.ParticleConverter;
 using meldefen.Regiments.Platoons.Damage;
 using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Audio;
