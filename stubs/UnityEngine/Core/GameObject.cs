@@ -202,7 +202,6 @@ namespace UnityEngine
 
         public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
 
-        public override string name { get => base.name; set => base.name = value; }
 
         internal override void OnDestroyInternal()
         {
