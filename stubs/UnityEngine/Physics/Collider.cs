@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Collider and its shapes: keep their settings and answer the physics
-// queries by geometry (box and sphere by their shape, capsule by its box, mesh by its bounds).
+// queries by geometry (box and sphere by their shape, capsule by its box; a mesh collider is cast
+// against by its triangles and overlapped by its bounds).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -132,7 +133,52 @@ namespace UnityEngine
 
     public partial class MeshCollider : Collider
     {
-        [field: SerializeField] public Mesh sharedMesh { get; set; }
+        [SerializeField] Mesh m_mesh;
+        Vector3[] m_vertices;
+        int[] m_triangles;
+
+        // As in the engine, the collider takes the mesh's shape when the mesh is assigned.
+        public Mesh sharedMesh { get => m_mesh; set { m_mesh = value; m_vertices = null; } }
         public override Bounds bounds => sharedMesh != null ? WorldBox(transform.localToWorldMatrix, sharedMesh.bounds) : base.bounds;
+
+        // Casts meet the mesh's triangles (either face); a sphere cast is the ray stopped short by
+        // the radius along the surface normal.
+        internal override bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            if (sharedMesh == null) return false;
+            if (m_vertices == null) { m_vertices = sharedMesh.vertices; m_triangles = sharedMesh.triangles; }
+            var m = transform.localToWorldMatrix;
+            var inv = m.inverse;
+            Vector3 o = inv.MultiplyPoint3x4(ray.origin), d = inv.MultiplyVector(ray.direction);
+            var box = sharedMesh.bounds;
+            box.Expand(0.001f);
+            if (!box.Contains(o) && (!box.IntersectRay(new Ray(o, d), out float enter) || enter / d.magnitude > maxDistance + radius)) return false;
+            float best = float.PositiveInfinity;
+            Vector3 bestNormal = Vector3.zero;
+            for (int i = 0; i + 2 < m_triangles.Length; i += 3)
+            {
+                Vector3 a = m_vertices[m_triangles[i]], e1 = m_vertices[m_triangles[i + 1]] - a, e2 = m_vertices[m_triangles[i + 2]] - a;
+                var p = Vector3.Cross(d, e2);
+                float det = Vector3.Dot(e1, p);
+                if (Mathf.Abs(det) < 1e-12f) continue;
+                var tv = o - a;
+                float u = Vector3.Dot(tv, p) / det;
+                if (u < 0f || u > 1f) continue;
+                var q = Vector3.Cross(tv, e1);
+                float v = Vector3.Dot(d, q) / det, t = Vector3.Dot(e2, q) / det;
+                if (v < 0f || u + v > 1f || t < 0f || t >= best) continue;
+                best = t;
+                bestNormal = Vector3.Cross(e1, e2);
+            }
+            if (float.IsPositiveInfinity(best)) return false;
+            var normal = inv.transpose.MultiplyVector(bestNormal).normalized;
+            if (Vector3.Dot(normal, ray.direction) > 0f) normal = -normal;
+            var point = ray.GetPoint(best);
+            float distance = radius > 0f ? Mathf.Max(0f, best - radius / Mathf.Max(-Vector3.Dot(normal, ray.direction), 0.1f)) : best;
+            if (distance > maxDistance) return false;
+            hit = new RaycastHit { distance = distance, normal = normal, point = point, collider = this };
+            return true;
+        }
     }
 }
