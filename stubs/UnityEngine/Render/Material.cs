@@ -51,7 +51,5 @@ namespace UnityEngine
         public void SetMatrix(string name, Matrix4x4 value) => m_props[Shader.PropertyToID(name)] = value;
         public void SetBuffer(int id, ComputeBuffer value) => m_props[id] = value;
         public void SetVectorArray(int id, Vector4[] values) => m_props[id] = values.Clone();
-        public float GetFloat(int id) => Shader.Get<float>(m_props, id);
-        public Vector4 GetVector(int id) => Shader.Get<Vector4>(m_props, id);
     }
 }

@@ -37,7 +37,6 @@ namespace UnityEngine
         public static void SetGlobalVectorArray(string name, List<Vector4> values) => s_globals[PropertyToID(name)] = values.ToArray();
 
         public static float GetGlobalFloat(string name) => Get<float>(s_globals, PropertyToID(name));
-        public static Vector4 GetGlobalVector(string name) => Get<Vector4>(s_globals, PropertyToID(name));
         public static Texture GetGlobalTexture(string name) => Get<Texture>(s_globals, PropertyToID(name));
     }
 }
