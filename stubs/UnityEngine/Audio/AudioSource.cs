@@ -44,6 +44,9 @@ namespace UnityEngine
 
         public void Play() { m_playing = true; m_paused = false; m_playStart = Time.unscaledTime; }
         public void Stop() { m_playing = false; m_paused = false; }
+        // A source set to play on awake starts when it is enabled, and stops when disabled.
+        void OnEnable() { if (playOnAwake && clip != null) Play(); }
+        void OnDisable() => Stop();
         public void Pause() => m_paused = true;
         public void UnPause() => m_paused = false;
         public void PlayOneShot(AudioClip clip) { }
