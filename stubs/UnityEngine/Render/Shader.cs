@@ -40,15 +40,3 @@ namespace UnityEngine
         public static Texture GetGlobalTexture(string name) => Get<Texture>(s_globals, PropertyToID(name));
     }
 }
-
-namespace UnityEngine
-{
-    // Stand-in for UnityEngine.ShaderVariantCollection: nothing is compiled, so warming up only
-    // marks the collection warmed up.
-    public partial class ShaderVariantCollection : Object
-    {
-        public bool isWarmedUp { get; private set; }
-
-        public void WarmUp() { isWarmedUp = true; }
-    }
-}
