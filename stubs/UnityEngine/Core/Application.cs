@@ -6,7 +6,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
 
     public partial class Application
     {
@@ -19,7 +18,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
         public static event Func<bool> wantsToQuit;
-        public static event Action<bool> focusChanged;
 
         /// <summary>Settable by the run; defaults to a folder under the system's temporary folder.</summary>
         public static string persistentDataPath
@@ -50,7 +48,6 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.company.game";
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static bool isQuitRequested => s_quitRequested;
 
         /// <summary>Asks to end: the host loop stops and OnApplicationQuit is sent at the end of the frame.</summary>

@@ -5,7 +5,6 @@ using System;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Event)] public sealed class HideInInspector : Attribute { }
 
     public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
@@ -46,28 +45,6 @@ namespace UnityEngine
         public MultilineAttribute(int lines) { this.lines = lines; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public sealed class DelayedAttribute : PropertyAttribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class ColorUsageAttribute : PropertyAttribute
-    {
-        public readonly bool showAlpha, hdr;
-        public ColorUsageAttribute(bool showAlpha) { this.showAlpha = showAlpha; }
-        public ColorUsageAttribute(bool showAlpha, bool hdr) { this.showAlpha = showAlpha; this.hdr = hdr; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class GradientUsageAttribute : PropertyAttribute { public readonly bool hdr; public GradientUsageAttribute(bool hdr) { this.hdr = hdr; } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class InspectorNameAttribute : PropertyAttribute { public readonly string displayName; public InspectorNameAttribute(string displayName) { this.displayName = displayName; } }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class ContextMenuItemAttribute : PropertyAttribute
-    {
-        public readonly string name, function;
-        public ContextMenuItemAttribute(string name, string function) { this.name = name; this.function = function; }
-    }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
@@ -89,22 +66,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class SelectionBaseAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ImageEffectOpaque : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ImageEffectAllowedInSceneView : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DefaultExecutionOrder : Attribute { public int order { get; } public DefaultExecutionOrder(int order) { this.order = order; } }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
-        public AddComponentMenu(string menuName, int order) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class HelpURLAttribute : Attribute { public HelpURLAttribute(string url) { } }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
@@ -113,16 +74,6 @@ namespace UnityEngine
         public ContextMenu(string itemName) { menuItem = itemName; }
         public ContextMenu(string itemName, bool isValidateFunction) { menuItem = itemName; }
         public ContextMenu(string itemName, bool isValidateFunction, int priority) { menuItem = itemName; }
-    }
-
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
-    {
-        public RuntimeInitializeLoadType loadType { get; }
-        public RuntimeInitializeOnLoadMethodAttribute() { loadType = RuntimeInitializeLoadType.AfterSceneLoad; }
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { this.loadType = loadType; }
     }
 }
 
@@ -134,9 +85,4 @@ namespace UnityEngine.Serialization
         public string oldName { get; }
         public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
     }
-}
-
-namespace UnityEngine.Scripting
-{
-    [AttributeUsage(AttributeTargets.All)] public class PreserveAttribute : Attribute { }
 }

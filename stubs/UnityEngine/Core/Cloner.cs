@@ -68,7 +68,6 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.isStatic = src.isStatic;
-            go.hideFlags = src.hideFlags;
             var st = src.transform;
             var t = go.transform;
             map[st] = t;
@@ -95,7 +94,7 @@ namespace UnityEngine
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
-            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !f.IsDefined(typeof(SerializeReference), true)) return false;
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
             return IsSerializableType(f.FieldType, true);
         }
 

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
     public enum CursorLockMode { None, Locked, Confined }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public struct Resolution
     {
@@ -40,8 +39,6 @@ namespace UnityEngine
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => (Resolution[])s_resolutions.Clone();
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
         public static DisplayInfo mainWindowDisplayInfo => Main;
 
         static DisplayInfo Main => new DisplayInfo { width = 1920, height = 1080, refreshRate = 60, name = "Display 1" };

@@ -10,9 +10,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
-    public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
-
     [Serializable]
     public abstract partial class UnityEventBase
     {
@@ -22,10 +19,6 @@ namespace UnityEngine.Events
         protected void AddDelegate(Delegate d) { if (d != null) Listeners.Add(d); }
         protected void RemoveDelegate(Delegate d) { int i = Listeners.LastIndexOf(d); if (i >= 0) Listeners.RemoveAt(i); }
         public void RemoveAllListeners() => Listeners.Clear();
-        public int GetPersistentEventCount() => 0;
-        public string GetPersistentMethodName(int index) => "";
-        public Object GetPersistentTarget(int index) => null;
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         protected Delegate[] Snapshot() => Listeners.ToArray();
     }
 
