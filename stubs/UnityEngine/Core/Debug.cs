@@ -49,7 +49,7 @@ namespace UnityEngine
             if (printToConsole)
             {
                 if (type == LogType.Log) Console.WriteLine(text);
-                else Console.WriteLine(type + ": " + text);
+                else Console.WriteLine(type + ": " + text + (stackTrace.Length > 0 ? "\n" + stackTrace : ""));
             }
             Application.RaiseLog(text, stackTrace, type);
         }
