@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Light, ReflectionProbe, WindZone, Skybox and RenderSettings: keep their
+// Stand-in for UnityEngine.Light, ReflectionProbe, WindZone and RenderSettings: keep their
 // settings; nothing is lit or rendered.
 using UnityEngine.Rendering;
 

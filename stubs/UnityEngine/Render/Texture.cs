@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17, RGBAFloat = 20 }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17 }
 
     public partial class Texture : Object
     {
@@ -71,7 +71,7 @@ namespace UnityEngine
                     SetPixel(destX + x, destY + y, default);
         }
 
-        // Raw data in RGBAHalf/RGBAFloat/RGBA32 layouts becomes the kept pixels.
+        // Raw data in the texture's layout (RGBAHalf, ARGB32 or RGBA32) becomes the kept pixels.
         public void LoadRawTextureData(byte[] data)
         {
             var px = Pixels;
@@ -83,9 +83,9 @@ namespace UnityEngine
                         if (data.Length < (i + 1) * 8) return;
                         px[i] = new Color((float)BitConverter.ToHalf(data, i * 8), (float)BitConverter.ToHalf(data, i * 8 + 2), (float)BitConverter.ToHalf(data, i * 8 + 4), (float)BitConverter.ToHalf(data, i * 8 + 6));
                         break;
-                    case TextureFormat.RGBAFloat:
-                        if (data.Length < (i + 1) * 16) return;
-                        px[i] = new Color(BitConverter.ToSingle(data, i * 16), BitConverter.ToSingle(data, i * 16 + 4), BitConverter.ToSingle(data, i * 16 + 8), BitConverter.ToSingle(data, i * 16 + 12));
+                    case TextureFormat.ARGB32:
+                        if (data.Length < (i + 1) * 4) return;
+                        px[i] = new Color(data[i * 4 + 1] / 255f, data[i * 4 + 2] / 255f, data[i * 4 + 3] / 255f, data[i * 4] / 255f);
                         break;
                     default:
                         if (data.Length < (i + 1) * 4) return;
