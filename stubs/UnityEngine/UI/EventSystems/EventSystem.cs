@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem: keeps the selection and the current instance;
-// RaycastAll asks the active GraphicRaycasters.
+// RaycastAll asks the active raycasters (GraphicRaycaster), topmost hit first.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
