@@ -8,9 +8,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
 
         /// <summary>The topmost Canvas among this one and its parents.</summary>
         public Canvas rootCanvas
@@ -22,7 +19,5 @@ namespace UnityEngine
                 return root;
             }
         }
-
-        public bool isRootCanvas => rootCanvas == this;
     }
 }

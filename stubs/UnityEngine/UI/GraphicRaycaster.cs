@@ -7,8 +7,6 @@ namespace UnityEngine.UI
 {
     public partial class GraphicRaycaster : BaseRaycaster
     {
-        public bool ignoreReversedGraphics { get; set; } = true;
-
         public override Camera eventCamera
         {
             get
@@ -29,8 +27,7 @@ namespace UnityEngine.UI
                 if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam)) continue;
                 resultAppendList.Add(new RaycastResult
                 {
-                    gameObject = g.gameObject, module = this, depth = i, screenPosition = eventData.position,
-                    worldPosition = g.transform.position, distance = 0
+                    gameObject = g.gameObject, module = this, depth = i
                 });
             }
         }

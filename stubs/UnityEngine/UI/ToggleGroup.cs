@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 {
     public partial class ToggleGroup : UIBehaviour
     {
-        private readonly List<Toggle> m_Toggles = new List<Toggle>();
+        [System.NonSerialized] private readonly List<Toggle> m_Toggles = new List<Toggle>();
 
         public bool allowSwitchOff { get; set; }
 
@@ -25,19 +25,5 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-        public Toggle GetFirstActiveToggle() { return ActiveToggles().FirstOrDefault(); }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            allowSwitchOff = old;
-        }
     }
 }

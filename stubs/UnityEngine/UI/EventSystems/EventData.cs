@@ -6,8 +6,6 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
         public EventSystem eventSystem { get; }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public partial class PointerEventData : BaseEventData
@@ -17,7 +15,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public InputButton button { get; set; }
         public GameObject pointerEnter { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
@@ -30,10 +27,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public BaseRaycaster module;
-        public float distance;
         public int depth;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-        public bool isValid => module != null && gameObject != null;
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
 
         public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
 
         protected override void OnEnable() { if (current == null) current = this; }

@@ -7,7 +7,7 @@ namespace UnityEngine.EventSystems
 {
     public abstract partial class BaseInputModule : UIBehaviour
     {
-        protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
+        [System.NonSerialized] protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         protected EventSystem eventSystem => GetComponent<EventSystem>();
         public abstract void Process();
     }
@@ -15,10 +15,8 @@ namespace UnityEngine.EventSystems
     public abstract partial class PointerInputModule : BaseInputModule
     {
         public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
 
-        protected Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
+        [System.NonSerialized] protected Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
 
         protected override void Awake() { base.Awake(); GetPointerData(kMouseLeftId, out _, true); }
 
@@ -42,7 +40,6 @@ namespace UnityEngine.EventSystems
         {
             GetPointerData(kMouseLeftId, out var data, true);
             Vector2 pos = Input.mousePosition;
-            data.delta = pos - data.position;
             data.position = pos;
             eventSystem.RaycastAll(data, m_RaycastResultCache);
             data.pointerCurrentRaycast = m_RaycastResultCache.Count > 0 ? m_RaycastResultCache[0] : default;
