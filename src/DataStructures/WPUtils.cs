@@ -138,7 +138,7 @@ public static class WPUtils
         return Instantiate(prefab, parent.transform, worldPosStays);
     }
 
-    public static GameObject Instantiate(GameObject prefab, Transform parent, bool worldPosStays = false)
+    public static GameObject Instantiate(this GameObject prefab, Transform parent, bool worldPosStays = false)
     {
         var newObj = MonoBehaviour.Instantiate(prefab, parent, worldPosStays);
         newObj.name = prefab.name;

@@ -78,7 +78,7 @@ namespace meldefen.Regiments.Dismounts.Rigging
             // InGame.
             readiness = (readiness == UnitVisualRigBase.eVisRigReadiness.InGame || addedInGame) ?
                 UnitVisualRigBase.eVisRigReadiness.InGame :
-                UnitVisualRigBase.eVisRigReadiness.InMemory;
+                UnitVisualRigBase.eVisRigReadiness.OnDisplay;
         }
 
         public void DegradeReadiness(bool forceHard)
@@ -95,10 +95,10 @@ namespace meldefen.Regiments.Dismounts.Rigging
                 skinSets.Where(s => s.isSet).ForEach(s => s.RequestLowestMip());
             }
 
-            // Degrading never lifts None to LowRes, so an unprepared rig stays unprepared.
+            // Degrading never lifts None to Cold, so an unprepared rig stays unprepared.
             readiness = readiness == UnitVisualRigBase.eVisRigReadiness.None ?
                 UnitVisualRigBase.eVisRigReadiness.None :
-                UnitVisualRigBase.eVisRigReadiness.LowRes;
+                UnitVisualRigBase.eVisRigReadiness.Cold;
         }
 
         private void PrepareAssets()

@@ -10,7 +10,7 @@ namespace meldefen.Regiments.Units.Rigging {
         public ClutterMeshBaker(GameObject sourceObject) : base(sourceObject) {
             sourceBounds = Queries.GetBoundsForMeshHierarchy(sourceObject);
             // The source root and inactive children are left out of the bake.
-            childObjects = sourceObject.transform.GetAllChildGOs(includeParent:false, includeInactives:false);}
+            childObjects = sourceObject.transform.GetAllChildGOs(includeInactive:false, addSource:false);}
 
         protected override void AssignVertices(Mesh processedMesh, ModelPart part, Vector3[] vertices) { }
         protected override void AssignColors(Mesh processedMesh, ModelPart part, Vector3[] vertices, GameObject targetObj) { }

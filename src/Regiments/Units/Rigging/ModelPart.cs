@@ -126,6 +126,8 @@ namespace meldefen.Regiments.Units.Rigging
         {
             return FindGOs(objects, part.nameVariants, part.nameWildcards);
         }
+        public GameObject FindGO(List<GameObject> objects) => FindGO(this, objects);
+        public List<GameObject> FindGOs(List<GameObject> objects) => FindGOs(this, objects);
         /// <summary>
         /// Each object is added at most once. A match on an exact name skips the wildcard check,
         /// and the wildcard loop stops at its first hit. Null or empty name lists are skipped.

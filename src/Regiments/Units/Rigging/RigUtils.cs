@@ -31,12 +31,12 @@ namespace meldefen.Regiments.Units.Rigging {
             texture.requestedMipmapLevel = 12;
         }
 
-        public static void RequestHighestMip(TextureSet set) {
+        public static void RequestHighestMip(this TextureSet set) {
             RequestHighestMip(set.albedo);
             RequestHighestMip(set.normal);
             RequestHighestMip(set.mask);
         }
-        public static void RequestLowestMip(TextureSet set) {
+        public static void RequestLowestMip(this TextureSet set) {
             RequestLowestMip(set.albedo);
             RequestLowestMip(set.normal);
             RequestLowestMip(set.mask);

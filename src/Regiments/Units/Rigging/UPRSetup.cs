@@ -17,12 +17,12 @@ namespace meldefen.Regiments.Units.Rigging
         public int subMeshID;
         public bool doMotionPass;
 
-        public UPRSetup(eUPRLODFlags lodMask, Material mat, bool isOutline, int subMeshID = 0,
-            bool doMotionPass = false)
+        public UPRSetup(eUPRLODFlags usedFlags, Material material, bool isOutliner = false, int subMeshID = 0,
+            bool doMotionPass = false, bool canBeCutByTurretMask = false)
         {
-            this.lodMask = lodMask;
-            this.mat = mat;
-            this.isOutline = isOutline;
+            this.lodMask = usedFlags;
+            this.mat = material;
+            this.isOutline = isOutliner;
             this.subMeshID = subMeshID;
             this.doMotionPass = doMotionPass;
         }

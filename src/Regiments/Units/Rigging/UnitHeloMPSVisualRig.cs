@@ -49,7 +49,7 @@ namespace meldefen.Regiments.Units.Rigging {
     /// the state to InGame or AssetsReady.
     /// </summary>
     public override void UpgradeReadiness(bool addedInGame) {
-      if (readiness == eVisRigReadiness.Undone) {
+      if (readiness == eVisRigReadiness.None) {
         //ステートがundone　-> insceneに移行するときには必ずundoneから呼ばれる
         try {
           PrepareAssets();
@@ -70,7 +70,7 @@ namespace meldefen.Regiments.Units.Rigging {
 
       // Unlike the land rig, this sets AssetsReady whenever addedInGame is false, even if the rig
       // was InGame before.
-      readiness = (addedInGame ? eVisRigReadiness.InGame : eVisRigReadiness.AssetsReady);
+      readiness = (addedInGame ? eVisRigReadiness.InGame : eVisRigReadiness.OnDisplay);
     }
 
     public override void DegradeReadiness(bool forceHard) {
@@ -88,7 +88,7 @@ namespace meldefen.Regiments.Units.Rigging {
       RigUtils.RequestLowestMip(tailRotorTex);
 
       // Undone stays Undone, so a rig that never loaded is not marked as holding low-mip assets.
-      readiness = (readiness == eVisRigReadiness.Undone ? eVisRigReadiness.Undone : eVisRigReadiness.AssetsLowMip);
+      readiness = (readiness == eVisRigReadiness.None ? eVisRigReadiness.None : eVisRigReadiness.Cold);
     }
 
     public override void UnloadAssets() {

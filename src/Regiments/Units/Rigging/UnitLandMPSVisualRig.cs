@@ -157,7 +157,7 @@ namespace meldefen.Regiments.Units.Rigging {
         throw new UnityException("VisualRig Exception: " + name + " has no main TexSet");
       }
 
-      if (readiness == eVisRigReadiness.Undone) {
+      if (readiness == eVisRigReadiness.None) {
         //ステートがundone　-> insceneに移行するときには必ずundoneから呼ばれる
         try {
           PrepareAssets();
@@ -173,7 +173,7 @@ namespace meldefen.Regiments.Units.Rigging {
       readiness =
         readiness == eVisRigReadiness.InGame || addedInGame
         ? eVisRigReadiness.InGame
-        : eVisRigReadiness.AssetsReady;
+        : eVisRigReadiness.OnDisplay;
     }
 
     public override void DegradeReadiness(bool forceHard) {
@@ -184,9 +184,9 @@ namespace meldefen.Regiments.Units.Rigging {
       DegradeTextures();
 
       readiness =
-        readiness == eVisRigReadiness.Undone
-        ? eVisRigReadiness.Undone
-        : eVisRigReadiness.AssetsLowMip;
+        readiness == eVisRigReadiness.None
+        ? eVisRigReadiness.None
+        : eVisRigReadiness.Cold;
     }
 
     public override void UnloadAssets() {
