@@ -182,7 +182,7 @@ namespace meldefen.Regiments.Platoons
                 return false;
             if (platoon.isRetreating)
                 return false;
-            if (fireMode.currentMode != ePltFireMode.Attack)
+            if (fireMode.currentMode != eFireMode.FireAtWill)
                 return false;
             if (GLOBALOVERRIDES.DISABLE_ATTACKS || forceDisableAttacks)
                 return false;

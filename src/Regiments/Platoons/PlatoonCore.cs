@@ -242,9 +242,9 @@ namespace meldefen.Regiments.Platoons
             // A side's own sensors never spot or flag its platoons.
             if (sensorSide == side) return;
             // Spotted fires once per transition from unspotted, for any LOS besides NoLOS; only
-            // FullLOS actually activates spotted status.
+            // DirectLOS actually activates spotted status.
             if (visibility != eVisibility.NoLOS && !IsSpotted()) Spotted?.Invoke();
-            if (visibility == eVisibility.FullLOS) status.spottedStatus.Activate();
+            if (visibility == eVisibility.DirectLOS) status.spottedStatus.Activate();
         }
         public void SetIdentification(eIdentification identification)
         {
@@ -307,7 +307,7 @@ namespace meldefen.Regiments.Platoons
         }
         public void Remove(bool isServiceRemoval = true)
         {
-            var pded = new PlatoonDeathEventData(isServiceRemoval ? ePltEOLState.Service : ePltEOLState.Remove, platoon);
+            var pded = new PlatoonDeathEventData(isServiceRemoval ? ePltEOLState.Removed : ePltEOLState.Retreated, platoon);
             RemovePlt(pded);
         }
         public void Undeploy()

@@ -116,7 +116,7 @@ namespace meldefen.Regiments.Platoons
                 DrawType();
                 return;
             }
-            if (ident == eIdentification.Detection)
+            if (ident == eIdentification.None)
             {
                 DrawNone();
                 return;

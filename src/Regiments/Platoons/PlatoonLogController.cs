@@ -15,8 +15,8 @@ namespace meldefen.Regiments.Platoons
             base.PltRemovedHandler(plt, pded);
             if (!IsEventApplicable(plt)) return;
             if (!platoon.isPlayerPlatoon) return;
-            // Only Fragged and Retreated end states are logged; any other state adds no message.
-            if (pded.eolState == ePltEOLState.Fragged)
+            // Only Destroyed and Retreated end states are logged; any other state adds no message.
+            if (pded.eolState == ePltEOLState.Destroyed)
             {
                 GameLogManager.AddMessage(new GameLogMessage(eLogActionTypes.Destroyed, parameters.displayName, platoon.side, positionXZ));
             }

@@ -32,7 +32,7 @@ namespace meldefen.Regiments.Platoons
 		/// </summary>
 		public bool IsReachable(Vector3 targetPosition)
 		{
-			return pathfinder.TryGetPath(positionXZ, targetPosition, out _);
+			return pathfinder.TryGetPath(positionXZ, targetPosition, out _, ePathfindingMode.Direct);
 		}
 
 		public bool TryGetPathTo(Vector3 targetPosition, out List<Vector3> path, ePathfindingMode pfMode = ePathfindingMode.Direct)

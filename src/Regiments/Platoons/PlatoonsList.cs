@@ -91,7 +91,7 @@ namespace meldefen.Regiments.Platoons
 
         public void UpdateCenterOfMass()
         {
-            centerOfMass = Math3d.GetCenterOfMass(list);
+            centerOfMass = Math3d.Queries.GetCenterOfMass(list);
         }
 
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }

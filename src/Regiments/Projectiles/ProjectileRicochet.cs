@@ -42,7 +42,7 @@ namespace meldefen.Regiments.Projectiles
             if (core.isHit)
                 return;
 
-            if (onlyForHardType && core.assignment.indivSubtype != eTargetSubtypes.Hard)
+            if (onlyForHardType && core.assignment.indivSubtype != eIndivTargetSubtype.Hard)
                 return;
 
             Vector3 forwardBasis = Vector3.Normalize(core.initialTargetPosition - core.spawnPosition);

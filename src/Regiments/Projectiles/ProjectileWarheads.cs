@@ -40,7 +40,7 @@ namespace meldefen.Regiments.Projectiles
             base.OnTargetReached();
 
             // Any subtype other than Hard uses the soft warhead.
-            if (core.assignment.indivSubtype == eTargetSubtypes.Hard)
+            if (core.assignment.indivSubtype == eIndivTargetSubtype.Hard)
                 hardWarhead.OnTargetReached(core);
             else
                 softWarhead.OnTargetReached(core);

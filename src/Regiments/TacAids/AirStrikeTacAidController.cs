@@ -68,7 +68,7 @@ namespace meldefen.Regiments.TacAids
             if (presentAirUnits.Count == 0 || presentAirUnits.All(a => a.isEvacing))
             {
                 // Total damage above 1 counts as a hit. A total of 0.5 reports a miss.
-                eVoiceReportTypes report = totalDmgData.damage > 1 ? eVoiceReportTypes.TAAirstrikeHit : eVoiceReportTypes.TAAirstrikeMiss;
+                eVoiceReportTypes report = totalDmgData.damage > 1 ? eVoiceReportTypes.TAHit : eVoiceReportTypes.TAMiss;
                 Audio.VoiceReportsManager.active.AddVoiceReport(report, caller, caller.taskForces[0].parameters.voiceReportNationality);
                 audioPlayed = true;
             }

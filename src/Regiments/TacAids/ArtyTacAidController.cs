@@ -1,6 +1,7 @@
 using meldefen.Regiments.GUI.WorldGUI.TacAid;
 using meldefen.Regiments.Platoons.Damage;
 using meldefen.Regiments.Projectiles;
+using meldefen.Regiments.Zones;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,7 +68,7 @@ namespace meldefen.Regiments.TacAids
                 {
                     if (parameters.hasHitMissVoiceReport)
                     {
-                        eVoiceReportTypes report = totalDmgData.damage > 1 ? eVoiceReportTypes.TAAirstrikeHit : eVoiceReportTypes.TAAirstrikeMiss;
+                        eVoiceReportTypes report = totalDmgData.damage > 1 ? eVoiceReportTypes.TAHit : eVoiceReportTypes.TAMiss;
                         Audio.VoiceReportsManager.active.AddVoiceReport(report, caller, caller.taskForces[0].parameters.voiceReportNationality);
                     }
 
@@ -150,7 +151,7 @@ namespace meldefen.Regiments.TacAids
             // within 25.
             Vector3 intialPos = targetPos + direction * parameters.spawnOffset + Vector3.up * initHeight;
 
-            intialPos = WPUtils.RandomizePosition(intialPos, 25);
+            intialPos = WPUtils.RandomizePosition(intialPos, 25, 25);
             return intialPos;
         }
 

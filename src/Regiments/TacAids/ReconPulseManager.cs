@@ -91,9 +91,9 @@ namespace meldefen.Regiments.TacAids
                     }
 
                     PlatoonCore plt = currentActivePlts[ii];
-                    // Marks only BLUFOR platoons that are alive, unspotted and in range. Each also
+                    // Marks only Blue platoons that are alive, unspotted and in range. Each also
                     // has a nonDetectChance of being skipped.
-                    if (plt.isNull() || plt.side != TaskForce.eSide.BLUFOR ||
+                    if (plt.isNull() || plt.side != eSides.Blue ||
                         Random.value < nonDetectChance || !isInfiniteRange && plt.DistanceTo(transform.position) > range || plt.IsSpotted())
                     {
                         signaturesList[ii].gameObject.SetActiveLazy(false);

@@ -49,7 +49,7 @@ namespace meldefen.Regiments.Vision
         public virtual bool IsVisTypeViable(eTargetType type)
         {
             return
-                type == eTargetType.Vehicle ||
+                type == eTargetType.Land ||
                 type == eTargetType.Helo ||
                 type == eTargetType.Aircraft ||
                 type == eTargetType.Infantry;

@@ -43,7 +43,7 @@ namespace meldefen.Regiments.Vision
         {
             // Helicopters start already identified by type.
             eIDRecordState startingState = (visEnt.spottable is PlatoonCore plt && plt.parameters.isHelicopter)
-                                                                ? eIDRecordState.TypeID : eIDRecordState.None;
+                                                                ? eIDRecordState.TypeID : eIDRecordState.SeenID;
 
             // If no report exists, the record is built with a null report.
             sensor.reports.TryGetValue(visEnt.spottable.instanceID, out VisibilityReport report);
@@ -101,15 +101,15 @@ namespace meldefen.Regiments.Vision
 
                 if (record.idState == eIDRecordState.FullID)
                 {
-                    record.spottable.SetIdentification(ModernWarfare.eIdentification.Full);
+                    record.spottable.SetIdentification(eIdentification.Full);
                 }
                 else if (record.idState == eIDRecordState.TypeID)
                 {
-                    record.spottable.SetIdentification(ModernWarfare.eIdentification.Type);
+                    record.spottable.SetIdentification(eIdentification.Type);
                 }
                 else
                 {
-                    record.spottable.SetIdentification(ModernWarfare.eIdentification.None);
+                    record.spottable.SetIdentification(eIdentification.None);
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.TacAids;
 using System.Collections;

@@ -122,16 +122,16 @@ namespace meldefen.Regiments.Platoons.Modules
         public Vector3 GetFormPos(PlatoonCore slavePlt)
         {
             var pos = formationShape.GetPoint(slavePlt).position;
-            // Fast terrain-aware movement snaps points with TerrainAware queries; otherwise open
+            // Fast terrain-aware movement snaps points with Land queries; otherwise open
             // ground is preferred.
-            return GetPositionInFormation(pos, isFastMoving ? eNavQueryType.TerrainAware : eNavQueryType.PreferOpen);
+            return GetPositionInFormation(pos, isFastMoving ? eNavQueryType.Land : eNavQueryType.PreferOpen);
         }
 
 
         public Vector3 GetFormPos(PlatoonCore slavePlt, Matrix4x4 customTRS)
         {
             var pos = formationShape.GetPoint(slavePlt, customTRS).position;
-            return GetPositionInFormation(pos, isFastMoving ? eNavQueryType.TerrainAware : eNavQueryType.PreferOpen);
+            return GetPositionInFormation(pos, isFastMoving ? eNavQueryType.Land : eNavQueryType.PreferOpen);
         }
 
 

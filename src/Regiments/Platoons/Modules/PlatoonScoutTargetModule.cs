@@ -28,8 +28,8 @@ namespace meldefen.Regiments.Platoons.Modules
             if (!IsEventApplicable(plt))
                 return;
 
-            // Removal with a Null EoL state also counts as scouted.
-            if (!wasScouted && pded.eolState == EoLState.Null)
+            // A plain removal (not a kill or retreat) also counts as scouted.
+            if (!wasScouted && pded.eolState == ePltEOLState.Removed)
             {
                 wasScouted = true;
                 WasScouted?.Invoke();

@@ -43,8 +43,8 @@ namespace meldefen.Regiments.Platoons.Modules
         public void TryConsumeRefitPoints(PlatoonCore requestor, float requested, out float actualConsume)
         {
             // A player supply platoon only gives to non-player requestors while it is in attack
-            // mode; player requestors are always served.
-            if (platoon.isPlayerPlatoon && platoon.mode.currentMode != ePltMode.Attack && !requestor.isPlayerPlatoon)
+            // (special) mode; player requestors are always served.
+            if (platoon.isPlayerPlatoon && platoon.mode.currentMode != ePltMode.Special && !requestor.isPlayerPlatoon)
             {
                 actualConsume = 0f;
                 return;
@@ -58,7 +58,7 @@ namespace meldefen.Regiments.Platoons.Modules
         {
             initWait = TimerManager.active.GetTimer(1f);
             // One zone per module, built at the origin and kept hidden until the platoon deploys.
-            RefitZone zonePrefab = MapZoneFactory.active.MakeRefitZone(commander.side, Vector3.zero, 150f);
+            var zonePrefab = MapZoneFactory.active.MakeRefitZone(commander.side, Vector3.zero, 150f);
             refitZone = zonePrefab.GetComponent<RefitZone>();
             refitZone.pltSupply = this;
             refitZone.core.SetActive(false);

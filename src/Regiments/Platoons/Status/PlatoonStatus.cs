@@ -185,7 +185,7 @@ namespace meldefen.Regiments.Platoons.Status
         protected float standardEventLength;
         protected bool smoothFade;
 
-        public PltValueStatus(float standardEventLength, bool smoothFade)
+        public PltValueStatus(float standardEventLength, bool smoothFade = false)
         {
             this.standardEventLength = standardEventLength;
             this.smoothFade = smoothFade;
