@@ -78,8 +78,17 @@ namespace TriangleNet.Meshing
             }
             AddTri(0, 1, 2);
 
+            // Points go in in a shuffled (but fixed) order, which keeps the cavities small on
+            // regular grids.
             var index = new Dictionary<Vertex, int>();
-            foreach (var v in input)
+            var order = new List<Vertex>(input);
+            var random = new Random(17);
+            for (int i = order.Count - 1; i > 0; i--)
+            {
+                int j = random.Next(i + 1);
+                var tmp = order[i]; order[i] = order[j]; order[j] = tmp;
+            }
+            foreach (var v in order)
                 if (!index.ContainsKey(v)) index[v] = Insert(v.X, v.Y, v);
             foreach (var s in polygon.Segments)
             {
