@@ -36,7 +36,7 @@ namespace meldefen.DebugVisualization
 
     public interface IDrawer
     {
-        void Point(Vector3 position, Color color, float length);
+        void Point(Vector3 position, Color color, float length = 1f);
         void Point(Matrix4x4 trs, Color color, float length);
         void Point(Matrix4x4 trs, Color color);
         void Line(Vector3 from, Vector3 to, Color color);

@@ -84,7 +84,7 @@ namespace meldefen.Regiments {
         /// Parse adds to the lists without clearing them, so parsing the same object twice lists
         /// components twice.
         /// </summary>
-        public void Parse(GameObject go, bool searchInChildren) {
+        public void Parse(GameObject go, bool searchInChildren = true) {
             InitLists(false);
 
             canvases.AddRange(GetVisComponents<Canvas>(go, searchInChildren));

@@ -1,3 +1,4 @@
+using meldefen.Localization;
 using System.Collections.Generic;
 using UnityEngine;
 using meldefen.Regiments.Platoons;

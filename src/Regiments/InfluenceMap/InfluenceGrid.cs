@@ -16,11 +16,11 @@ namespace meldefen.Regiments.InfluenceMap {
 			if (!Application.isPlaying) return;
 
 			var bounds = MapInfo.GetBounds();
-			// With min and max step both 100, nodes are spaced 100 units apart across the map
+			// With x and z step both 100, nodes are spaced 100 units apart across the map
 			// bounds.
 			var rGrid = new RegularGrid(bounds, 
-				minStep: 100f,
-				maxStep: 100f);
+				xStep: 100f,
+				zStep: 100f);
 			var gridNodePositions = rGrid.GetNodes();
 			
 			nodes = new InfluenceNode[
@@ -61,9 +61,9 @@ namespace meldefen.Regiments.InfluenceMap {
 						b: data.controlAA / 10f
 					);
 					Visualizer.primitives(eVisType.Gizmo).Point(
-						point: nodes[i, j].position, 
-						col: col,
-						lifetimeMs: 100f				
+						position: nodes[i, j].position, 
+						color: col,
+						length: 100f				
 					);
 				}				
 			}			

@@ -68,7 +68,7 @@ namespace meldefen.Regiments.Units {
             // Unit visualisation
             parameters.visualRig.UpgradeReadiness(true);
             GameObject visInst = USE_VISRIG_POOLS
-                ? PoolsManager.Instantiate(parameters.visualRig.template, deactivated: true)
+                ? PoolsManager.Instantiate(parameters.visualRig.template)
                 : GameObject.Instantiate(parameters.visualRig.template);
             // The pool hands out deactivated instances, so the rig has to be switched on here
             // before it is renamed and parented.

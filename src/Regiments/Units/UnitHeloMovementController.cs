@@ -70,7 +70,7 @@ namespace meldefen.Regiments.Units {
             float terrainHeight = MapHeightQueries.GetCoarseHeightAt(mover.cleanPos);
             
             bool prtCarrierDropoff = hasCarryModule && carryModule.state == PlatoonCarryModule.eState.Unloading;
-            bool supplyHeloDropoff = hasSupplyModule && (supplyModule.state != PlatoonSupplyModule.eState.Idle);
+            bool supplyHeloDropoff = hasSupplyModule && (supplyModule.state != PlatoonSupplyModule.eState.Mobile);
 
             // While unloading or supplying the target height is 3 m; for refit-capable helos it is
             // 8 m; otherwise tree-top level.
@@ -101,7 +101,7 @@ namespace meldefen.Regiments.Units {
             var wfs = new WaitForSeconds(0.033f);
             while(true) {
                 if(platoon.IsVisibleToPlr()) {
-                    MapDamageManager.active.ApplyMapDamage(position, mapDmgData, printInsufficientRadius: false);
+                    MapDamageManager.active.ApplyMapDamage(position, mapDmgData);
                 }
 
                 yield return wfs;

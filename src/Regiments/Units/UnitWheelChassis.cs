@@ -89,7 +89,7 @@ namespace meldefen.Regiments.Units
         List<GameObject> FindRotWheels(List<GameObject> objects, UnitLandMPSVisualRig.eChassisType chassisType)
         {
             // Treads and wheels without axle animation never steer, so the list is empty.
-            if (chassisType == UnitLandMPSVisualRig.eChassisType.Treads || chassisType == UnitLandMPSVisualRig.eChassisType.Wheel_NoAxleAnims)
+            if (chassisType == UnitLandMPSVisualRig.eChassisType.Tracked || chassisType == UnitLandMPSVisualRig.eChassisType.Wheel_NoAxleAnims)
             {
                 return new List<GameObject>();
             }

@@ -120,7 +120,7 @@ namespace meldefen.Regiments.Units.Rigging {
             // this count.
             int wheelsPerSection = sourceLeftGOs.Count;
             // Jeeps always take the per-position branch even when all wheels match.
-            if(visualRig.wheeled_allWheelsAreSame && visualRig.chassisType != UnitLandMPSVisualRig.eRigType.Jeep) {
+            if(visualRig.wheeled_allWheelsAreSame && visualRig.chassisType != UnitLandMPSVisualRig.eChassisType.Jeep) {
                 //If all the wheels are the same, it means that we can just bake 1 mesh per side, rather than re-use 2/3 of the meshes for no reason.
                 var leftMesh = meshBaker.BakePart(sourceLeftGOs[0], ModelPart.wheel);
                 var rightMesh = meshBaker.BakePart(sourceRightGOs[0], ModelPart.wheel);

@@ -15,7 +15,7 @@ namespace meldefen.Regiments.Units.Rigging
         /// </summary>
         public void AddRigsComponents(UnitCore unitCore, UnitConstructor.UnitNexus nexus, ref List<UnitBaseClass> componentsToLink, UnitParameters.eUnitArchetype archetype)
         {
-            if (archetype == UnitParameters.eUnitArchetype.Vehicle)
+            if (archetype == UnitParameters.eUnitArchetype.Land)
             {
                 var core = unitCore.gameObject.AddComponent<UnitDeathController>();
                 // Each added controller is also listed for linking by the caller.

@@ -48,7 +48,8 @@ namespace meldefen.Regiments.Units.Rigging {
       Wheel_Anim1Axle,
       Wheel_Anim2Axle,
       Wheel_Anim3Axle,
-      Wheel_NoAxleAnims
+      Wheel_NoAxleAnims,
+      Jeep
     }
 
     /// <summary>
