@@ -14,7 +14,7 @@ namespace meldefen.Regiments
 
         public AbstractMoveOrder() { }
 
-        public void Init(PlatoonCore platoon, Vector3 movePoint, bool additiveCommand, MoveCommandParameters mcp = null)
+        public void Init(PlatoonCore platoon, Vector3 movePoint, bool additiveCommand = false, MoveCommandParameters mcp = null)
         {
             this.platoons = new List<PlatoonCore>();
             AddPlatoon(platoon);

@@ -36,6 +36,25 @@ namespace meldefen.Regiments.InfluenceMap {
 		}
 			
 		/// <summary>
+		/// The side's total influence at the grid node nearest to the position on the XZ plane.
+		/// </summary>
+		public InfluenceData GetDataForPosition(Vector3 position, eSides side) {
+			InfluenceNode nearest = null;
+			float bestSqrDist = float.MaxValue;
+			for (int i = 0; i < nodes.GetLength(0); i++) {
+				for (int j = 0; j < nodes.GetLength(1); j++) {
+					Vector3 offset = nodes[i, j].position - position;
+					float sqrDist = offset.x * offset.x + offset.z * offset.z;
+					if (sqrDist < bestSqrDist) {
+						bestSqrDist = sqrDist;
+						nearest = nodes[i, j];
+					}
+				}
+			}
+			return nearest.GetTotalData(side);
+		}
+
+		/// <summary>
 		/// Every record on every node ages by the frame time and is dropped once it has reached its
 		/// fade-out period.
 		/// </summary>

@@ -28,7 +28,7 @@ namespace meldefen.Regiments.AI.Roach
         
         public virtual bool IsSuitable()
         {
-            PlatoonCtrlVars info = InfluenceGrid.active.GetDataForPosition(roach.position,
+            InfluenceData info = InfluenceGrid.active.GetDataForPosition(roach.position,
                 roach.side.GetOppositeSide());
             return info.controlAA > fleeThreshold;
         }

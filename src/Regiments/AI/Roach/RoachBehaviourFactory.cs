@@ -205,7 +205,7 @@ namespace meldefen.Regiments.AI.Roach
             return new RoachBehaviour(loops);
         }
 
-        public static RoachBehaviour ArtilleryBehaviour(RoachAI roach, SwarmAI swarmToFollow)
+        public static RoachBehaviour ArtilleryBehaviour(RoachAI roach, SwarmAI swarmToFollow = null)
         {
             List<IRoachLoop> loops = new List<IRoachLoop>();
             loops.Add(new RoachRetreatLoop(roach));
@@ -215,7 +215,7 @@ namespace meldefen.Regiments.AI.Roach
             {
                 // Follow at half the longest artillery range, so a range of 4000 keeps the guns
                 // about 2000 from the swarm.
-                float followRange = roach.platoon.weaponQueries.GetViableMaximumRange(data.unit.weaponSystems.eTargetType.ArtyTarget) / 2f;
+                float followRange = roach.platoon.weaponQueries.GetViableMaximumRange(eTargetType.ArtyTarget) / 2f;
                 loops.Add(new RoachFollowSwarmLoop(roach, swarmToFollow, followRange));
             }
             loops.Add(new RoachFireSupportLoop(roach));

@@ -90,9 +90,9 @@ namespace meldefen.Regiments.AI.Roach
             // Slows the platoon to 0.35 to 0.6 of normal speed while closing in.
             roach.platoon.movement.AISpeedMod.value = GetAISpeedMod();
 
-            // Infantry, engineer armor and anti-tank platoons follow terrain; others drive
+            // Mechanized infantry, engineer armor and anti-tank platoons follow terrain; others drive
             // directly.
-            if (platoon.displayType == eDisplayType.Infantry || platoon.displayType == eDisplayType.EngArmor ||
+            if (platoon.displayType == eDisplayType.Mechanized || platoon.displayType == eDisplayType.EngArmor ||
                 platoon.displayType == eDisplayType.AntiTank)
             {
                 mparams.pfMode = ePathfindingMode.TerrainAware;
@@ -135,7 +135,7 @@ namespace meldefen.Regiments.AI.Roach
                 // within 300, or from any side within 150, both scaled by the global range
                 // modifier.
                 if (Projectiles.ProjectileQueries.DetermineHitDirection(currentThreat.threatPlatoon,
-                        (currentThreat.threatPlatoon.position - platoon.position).HorizontalLookAt()) != eHitDirection.Front &&
+                        (currentThreat.threatPlatoon.position - platoon.position).HorizontalLookAt()) != eHitDirection.Frontal &&
                     distToThreat <= 300 * GLOBALOVERRIDES.RANGE_MOD)
                 {
                     closeToMovePos = true;

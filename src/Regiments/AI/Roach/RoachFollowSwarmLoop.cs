@@ -28,7 +28,7 @@ namespace meldefen.Regiments.AI.Roach
             ranger = new BasicRanger(0, followDist);
             // The timer is shared by tag, so Reset and Stop here also affect other loops using
             // "artypos".
-            repathTimer = TimerManager.active.GetPersistentTimer(1, tag: "artypos"); // We can share a timer since it's pretty generic - and they'll always refersh because realtime sense disappeared
+            repathTimer = TimerManager.active.GetPersistentTimer(1, hint: "artypos"); // We can share a timer since it's pretty generic - and they'll always refersh because realtime sense disappeared
         }
 
         public virtual bool IsSuitable()

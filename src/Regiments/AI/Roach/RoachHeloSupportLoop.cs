@@ -19,7 +19,7 @@ namespace meldefen.Regiments.AI.Roach
 
             // Shared by tag across the roach AI swarm; Stop in OnCompletion affects every loop
             // using "helosup".
-            retargetTimer = TimerManager.active.GetPersistentTimer(10, tag: "helosup"); //Share the tag for the whole roach AI swarm.
+            retargetTimer = TimerManager.active.GetPersistentTimer(10, hint: "helosup"); //Share the tag for the whole roach AI swarm.
         }
 
         #region IRoachLoop
@@ -216,7 +216,7 @@ namespace meldefen.Regiments.AI.Roach
             if (!threat.IsAware)
                 return false;
 
-            if (platoon.weaponQueries.IsViableVsTarget(threat.threatPlatoon, showFails: false) == false)
+            if (platoon.weaponQueries.IsViableVsTarget(threat.threatPlatoon) == false)
                 return false;
 
             // Example: danger 2.5 with readiness 2 gives 5.0, which is too low to engage.

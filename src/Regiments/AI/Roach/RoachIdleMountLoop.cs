@@ -32,7 +32,7 @@ namespace meldefen.Regiments.AI.Roach
         {
             base.OnStart();
             state = eState.Active;            
-            targetMode = platoon.mode.currentMode == ePltMode.Mounted ? ePltMode.Standard : ePltMode.Mounted;
+            targetMode = platoon.mode.currentMode == ePltMode.Special ? ePltMode.Standard : ePltMode.Special;
             platoon.mode.SwitchTo(targetMode);
         }
 

@@ -46,7 +46,7 @@ namespace meldefen.Regiments.AI.Roach
                 return -0.55f + cqc_penalty;
 
             // Also huge fan of this one - Mechs should be getting inside to move around, no?
-            if(platoon.trench.state != eTrenchState.Exposed)
+            if(platoon.trench.state != eTrenchState.None)
                 return -0.55f + cqc_penalty;
 
             return 0 + cqc_penalty;

@@ -19,7 +19,7 @@ namespace meldefen.Regiments.AI.Roach
             this.roach = roach;
             state = eState.Idle;
             // Every two seconds the follower re-paths to its current formation slot.
-            repathTimer = TimerManager.active.GetPersistentTimer(2, tag: "follower");
+            repathTimer = TimerManager.active.GetPersistentTimer(2, hint: "follower");
         }
 
         #region IRoachLoop
@@ -97,7 +97,7 @@ namespace meldefen.Regiments.AI.Roach
             MoveCommandParameters moveParams = new MoveCommandParameters();
             // Copies the leader's pathfinding mode so followers route the same way.
             moveParams.pfMode = swarm.roachLister.leaderRoach.platoon.movement.pfMode;
-            move.Init(platoon, targetPosition, customMoveParameters: moveParams);
+            move.Init(platoon, targetPosition, mcp: moveParams);
             AddLoopStep(move, OnLegCompleted);
         }
 

@@ -35,7 +35,7 @@ namespace meldefen.Regiments.AI.Roach
                 return false;
             if (ZoneManager.active.spawnZones.IsNullOrEmpty())
                 return false;
-            if (platoon.trench.state != eTrenchState.Exposed)
+            if (platoon.trench.state != eTrenchState.None)
                 return false;
 
             var potentialFrontlines = ZoneManager.active.spawnZones.Where(s => s.core.allegiance.BelongsTo(roach.side));
@@ -105,7 +105,7 @@ namespace meldefen.Regiments.AI.Roach
                 var randPos = Vector3Extensions.RandomizeCircular(closestZone.position, offsetRange * 0.5f, offsetRange * 1.2f);
                 // Ten land navmesh samples within 100 units of the random point; if all fail, the
                 // loop ends.
-                if (UNavMeshManager.active.TryGetPosition(randPos, out alignedPoint, maxSearchRadius: 100, queryType: eNavQueryType.Land) == false)
+                if (UNavMeshManager.active.TryGetPosition(randPos, out alignedPoint, searchRadius: 100, queryType: eNavQueryType.Land) == false)
                     {
                         tries++;
                         continue;

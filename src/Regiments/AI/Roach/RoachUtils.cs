@@ -14,7 +14,7 @@ namespace meldefen.Regiments.AI.Roach
     public static bool IsTankRoach(PlatoonParameters platoon)
     {
       return
-        platoon.displayType == eDisplayType.Tank ||
+        platoon.displayType == eDisplayType.Armored ||
         platoon.displayType == eDisplayType.EngArmor ||
         platoon.displayType == eDisplayType.ArmorCompany;
     }
@@ -27,7 +27,7 @@ namespace meldefen.Regiments.AI.Roach
     public static bool IsCombatKernelRoach(PlatoonParameters platoon)
     {
       return
-        platoon.displayType == eDisplayType.Tank ||
+        platoon.displayType == eDisplayType.Armored ||
         platoon.displayType == eDisplayType.EngArmor ||
         platoon.displayType == eDisplayType.Motorized ||
         platoon.displayType == eDisplayType.Mechanized ||
@@ -44,7 +44,7 @@ namespace meldefen.Regiments.AI.Roach
     public static bool IsCombatRoach(this PlatoonParameters platoon)
     {
       return
-        platoon.displayType == eDisplayType.Tank ||
+        platoon.displayType == eDisplayType.Armored ||
         platoon.displayType == eDisplayType.EngArmor ||
         platoon.displayType == eDisplayType.Motorized ||
         platoon.displayType == eDisplayType.Mechanized ||
@@ -122,7 +122,7 @@ namespace meldefen.Regiments.AI.Roach
       }
       else if (platoon.mode.currentMode == ePltMode.Special &&
                atkCmd != null &&
-               atkCmd.state == AttackCommand.eCmdStates.Seek &&
+               atkCmd.state == AttackCommand.eCmdStates.Follow &&
                !situationsAllowTrench)
       {
         platoon.mode.SwitchTo(ePltMode.Standard);
@@ -138,7 +138,7 @@ namespace meldefen.Regiments.AI.Roach
       PlatoonCore platoon = roach.platoon;
       
       // Unlike the combat check, being in a trench counts as cover here even when not under fire.
-      bool platoonInCover = platoon.mobility.isInCover || platoon.trench.state != eIsInTrench.None;
+      bool platoonInCover = platoon.mobility.isInCover || platoon.trench.state != eTrenchState.None;
       bool obstacleTooRough = platoon.mobility.obstacleVal > 0.1f;
       
       targetMode = ePltMode.Standard;
@@ -175,7 +175,7 @@ namespace meldefen.Regiments.AI.Roach
       float closestEnemy = 10000f;
       for (int i= 0; i < swarmAI.threats.reports.Count; i++)
       {
-        ThreatReport threat = swarmAI.threats.reports[i];
+        SwarmThreatReport threat = swarmAI.threats.reports[i];
         float enemyDist = threat.threatPlatoon.DistanceTo(pos);
         if (enemyDist <= closestEnemy)
         {

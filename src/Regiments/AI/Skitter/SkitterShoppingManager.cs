@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
+using meldefen.Regiments.AI.Roach;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Shopping;
