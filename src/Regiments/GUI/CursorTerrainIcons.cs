@@ -55,11 +55,12 @@ namespace meldefen.Regiments.GUI {
 						coverIcon.color = negCoverColor;
 						break;
 
-					case eCover.Normal:
+					case eCover.None:
 						// Don't draw anything
 						break;
 
-					case eCover.Positive:
+					case eCover.Forest:
+					case eCover.Urban:
 						coverIcon.enabled = true;
 						coverIcon.sprite = posCoverSprite;
 						coverIcon.color = posCoverColor;

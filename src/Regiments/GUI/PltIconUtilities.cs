@@ -13,7 +13,7 @@ namespace meldefen.Regiments.GUI
         /// True when the platoon is under the cursor, or is inside an active drag selection.
         /// onlyPlayer picks the player platoon instead of the first one under the cursor.
         /// </summary>
-        public static bool IsFocused(PlatoonCore platoon, bool onlyPlayer = true)
+        public static bool IsFocused(this PlatoonCore platoon, bool onlyPlayer = true)
         {
             if (onlyPlayer && CursorData.active.playerPlatoon == platoon)
                 return true;
@@ -37,7 +37,7 @@ namespace meldefen.Regiments.GUI
             return ColorExtensions._Mult(sourceCol, isSelected ? 1.1f : 0.7f);
         }
 
-        public static Color GetShadowSelectionColor(Color sourceCol, bool isSelected)
+        public static Color GetShadowSelectionColor(this Color sourceCol, bool isSelected)
         {
             if(isSelected)
                 return ColorExtensions._AdjHSV(sourceCol, 1, 0.9f, 1.2f);

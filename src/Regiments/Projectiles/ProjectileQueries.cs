@@ -12,7 +12,7 @@ namespace meldefen.Regiments.Projectiles
         /// Picks the warhead with the higher AP at this range; a tie or two missing warheads return
         /// the hard one.
         /// </summary>
-        public static DirectWarhead GetBestWarhead(ProjectileCore projectile, float range)
+        public static DirectWarhead GetBestWarhead(this ProjectileCore projectile, float range)
         {
             DirectWarhead soft = projectile.warheads.softWarhead as DirectWarhead;
             DirectWarhead hard = projectile.warheads.hardWarhead as DirectWarhead;
@@ -26,7 +26,7 @@ namespace meldefen.Regiments.Projectiles
             return hard;
         }
 
-        public static int APAtRange(ProjectileCore projectile, float range)
+        public static int APAtRange(this ProjectileCore projectile, float range)
         {
             return Mathf.Max(APAtRange(projectile, projectile.warheads.softWarhead, range), APAtRange(projectile, projectile.warheads.hardWarhead, range));
         }

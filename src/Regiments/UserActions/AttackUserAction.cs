@@ -42,7 +42,7 @@ namespace meldefen.Regiments.UserActions
       // are shown; the voice uses the first selected platoon's nationality.
       if (list1.Count == 0 && list2.Count == 0)
       {
-        PoolsManager.Instantiate(declineObjPrefab, CursorData.active.enemyPlatoon.GetPosition());
+        PoolsManager.Instantiate(declineObjPrefab, CursorData.active.enemyPlatoon.GetPosition(), Quaternion.identity);
         Audio.VoiceReportsManager.active.AddVoiceReport(eVoiceReportTypes.Negative, this.selection.list[0].voiceNationality);
       }
       else
@@ -50,7 +50,7 @@ namespace meldefen.Regiments.UserActions
         // Both orders are always issued, even when one list is empty.
         new ArtilleryAttackOrder(list1, target.GetPosition(), isAdditive).Issue();
         new AttackOrder(list2, (ITargetable) target, isAdditive).Issue();
-        PoolsManager.Instantiate(confirmObjPrefab, target.GetPosition());
+        PoolsManager.Instantiate(confirmObjPrefab, target.GetPosition(), Quaternion.identity);
         Audio.VoiceReportsManager.active.AddVoiceReport(eVoiceReportTypes.Affirmative, this.selection.list[0].voiceNationality);
       }
     }

@@ -46,7 +46,7 @@ namespace meldefen.Regiments.UserActions
 				PltSiteManager.active.activeUA = this;
 				// An existing site within 30 units of the cursor blocks a new one; a click there
 				// removes only the sites marked new.
-				var sitesAtPos = PltSiteManager.active.GetSitesAt(CursorData.active.terrainPosition, 30);
+				var sitesAtPos = PltSiteManager.active.GetSitesAt(CursorData.active.terrainPosition, 30, false);
 				isDrawing = sitesAtPos.Count == 0;
 				if (Input.GetMouseButtonDown(0))
 				{

@@ -20,7 +20,7 @@ namespace meldefen.Regiments.UserActions
         /// platoons; if they already have a password. No need to show the window.
         /// </summary>
         /// <param name="decision"></param>
-        public void BypassWindow(bool decision)
+        public void BypassWindow(bool decision = true)
         {
             // Goes through the same handler as a clicked answer, so the window is hidden and
             // unsubscribed the same way.

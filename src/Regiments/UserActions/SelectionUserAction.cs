@@ -70,7 +70,7 @@ namespace meldefen.Regiments.UserActions
             {
                 player.refOnlySelection = null;
                 if (!wasRefSelectNull)
-                    player.selection.OnSelectionChanged();
+                    player.selection.OnSelectionChanged.Invoke();
             }
             wasRefSelectNull = NullChecks.isNull(player.refOnlySelection);
 
@@ -168,7 +168,7 @@ namespace meldefen.Regiments.UserActions
                 {
                     selection.Clear();
                     player.refOnlySelection = CursorData.active.firstPlatoon;
-                    selection.OnSelectionChanged();
+                    selection.OnSelectionChanged.Invoke();
                     return;
                 }
                 // if nothing was selected - empty the previous selection

@@ -35,8 +35,8 @@ public class AttackInfoTooltip : TooltipBase
 
     public void Show( PlatoonCore targetPlt )
     {
-        // Hidden when there is no target, nothing is selected, or the GUI is in tactical aid mode.
-        if( targetPlt.IsNull() || GameQueries.activePlayer.selection.Count == 0 || ToggleGUIUserAction.active.currentMode == ToggleGUIUserAction.GUIMode.TacAid )
+        // Hidden when there is no target, nothing is selected, or the GUI is toggled off.
+        if( targetPlt.IsNull() || GameQueries.activePlayer.selection.Count == 0 || ToggleGUIUserAction.active.currentMode == ToggleGUIUserAction.eGUIToggleModes.None )
         {
             Hide();
             return;

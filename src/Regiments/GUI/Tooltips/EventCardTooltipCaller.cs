@@ -88,7 +88,7 @@ namespace meldefen.Regiments.GUI.Tooltips
         {
             // While the mouse is in TacAid placement mode inside a scene the card panel stays
             // hidden.
-            if (GameQueries.isInScene && InputStateController.active.state == eMouseInputState.TacAid)
+            if (GameQueries.isInScene && InputStateController.active.state == InputStateController.eInputState.Attaching)
             {
                 // do not show in this state
                 return;

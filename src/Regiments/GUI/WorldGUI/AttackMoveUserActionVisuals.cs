@@ -23,9 +23,9 @@ namespace meldefen.Regiments.GUI.WorldGUI
 
 			if (moveUserAction.hasContext && CursorData.active.isInPlayField && moveUserAction.ShouldDrawVisuals())
 			{
-				// Immediate orders start at the cursor; other states use the point where the drag
+				// Simple (click) orders start at the cursor; other states use the point where the drag
 				// began.
-				var start = moveUserAction.moveState == MoveUserActionBase.eMoveState.Immediate ?
+				var start = moveUserAction.moveState == MoveUserActionBase.eMoveState.Simple ?
 					CursorData.active.terrainPosition :
 					moveUserAction.terrainStartPosition;
 

@@ -107,7 +107,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
 
             // Blue is used for the first coalition, or for everyone when coalition colours are
             // off; only other coalitions with the setting on get red.
-            Material useMat = GameQueries.activePlayer.coalition == eCoalitions.First || !SettingsManager.active.gameSettings.UseCoalitionColors ? blueAreaMat : redAreaMat;
+            Material useMat = GameQueries.activePlayer.coalition == eCoalitions.NATO || !SettingsManager.active.gameSettings.UseCoalitionColors ? blueAreaMat : redAreaMat;
 
             MeshObjectGenerator mog = new MeshObjectGenerator("DeploymentAreaMesh", 19, result, useMat);
 

@@ -24,8 +24,8 @@ namespace meldefen.Regiments.GUI.WorldGUI
 
 			if (moveUserAction.hasContext && CursorData.active.isInPlayField)
 			{
-				// Immediate orders start at the cursor; otherwise the drag start is used.
-				var start = moveUserAction.moveState == MoveUserActionBase.eMoveState.Immediate ?
+				// Simple (click) orders start at the cursor; otherwise the drag start is used.
+				var start = moveUserAction.moveState == MoveUserActionBase.eMoveState.Simple ?
 					CursorData.active.terrainPosition :
 					moveUserAction.terrainStartPosition;
 

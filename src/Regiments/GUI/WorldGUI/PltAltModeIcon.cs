@@ -18,7 +18,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
 
         private void Update() 
         {
-            bool isPlatooninSIDPV = platoon.side == GameQueries.activePlayer.side || platoon.status.identifiedStatus.ident != eIdentState.Unidentified;
+            bool isPlatooninSIDPV = platoon.side == GameQueries.activePlayer.side || platoon.status.identifiedStatus.ident != eIdentification.None;
             bool specialMode = platoon.mode.currentMode == ePltMode.Special;
 
             image.enabled = (specialMode && isPlatooninSIDPV);

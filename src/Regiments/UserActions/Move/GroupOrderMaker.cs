@@ -52,14 +52,14 @@ namespace meldefen.Regiments.UserActions.Move {
         protected virtual void ParseReachableDestinations(IEnumerable<PltDestination> destinations,
             MoveCommandParameters mcp) {
             if (confirmObjPrefab != null)
-                destinations.ForEach(d => PoolsManager.Instantiate(confirmObjPrefab, d.point));
+                destinations.ForEach(d => PoolsManager.Instantiate(confirmObjPrefab, d.point, Quaternion.identity));
             ReachableParser(destinations, mcp);
         }
 
         protected virtual void ParseUnreachableDestinations(IEnumerable<PltDestination> destinations,
             MoveCommandParameters mcp) {
             if (declineObjPrefab != null)
-                destinations.ForEach(d => PoolsManager.Instantiate(declineObjPrefab, d.point));
+                destinations.ForEach(d => PoolsManager.Instantiate(declineObjPrefab, d.point, Quaternion.identity));
             UnreachableParser(destinations, mcp);
         }
 

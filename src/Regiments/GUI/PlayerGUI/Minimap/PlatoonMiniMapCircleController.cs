@@ -53,7 +53,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Minimap
 			transform.rotation = platoon.movement.mover.rotation;
 			var plColor = platoon.commander.color;
 			// Selected units get an HSV-adjusted tint of the commander colour.
-			icon.color = platoon.isSelected ? plColor._AdjHSV(hue3: 0.75f, sat3: 2f) : plColor;
+			icon.color = platoon.isSelected ? plColor._AdjHSV(h: 0.75f, s: 2f, v: 1f) : plColor;
             if (platoon.isPlayerPlatoon)
             {
                 float targetValue = platoon.status.IsUnderFire ? 1 : 0;

@@ -26,7 +26,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.PostBattleStats
             foreach (var cmdr in GameQueries.commanders)
             {
                 // Commanders without a slot, on the White side or marked hidden get no row.
-                if (cmdr.slot == eCommanderSlots.None ||
+                if (cmdr.slot == eCommanderSlots.Dummy ||
                     cmdr.side == eSides.White ||
                     cmdr.hideInResults)
                 {
