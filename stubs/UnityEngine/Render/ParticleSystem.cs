@@ -76,6 +76,8 @@ namespace UnityEngine
                 m_particles.Add(new Particle { position = emitParams.position, remainingLifetime = m_state.startLifetime });
         }
 
+        public void Emit(int count) => Emit(new EmitParams(), count);
+
         public int GetParticles(Particle[] particles)
         {
             Advance();
@@ -86,7 +88,7 @@ namespace UnityEngine
 
         // Advances the system by t seconds: particles age and the dead ones go; the system is left
         // paused, as the engine leaves it.
-        public void Simulate(float t, bool withChildren, bool restart)
+        public void Simulate(float t, bool withChildren = true, bool restart = true)
         {
             foreach (var s in Systems(withChildren))
             {
