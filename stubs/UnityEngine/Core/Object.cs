@@ -6,6 +6,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    [Flags]
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
     [Serializable]
     public partial class Object
     {
@@ -29,6 +32,7 @@ namespace UnityEngine
         }
 
         public virtual string name { get => m_name; set => m_name = value; }
+        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => m_id;
         public override int GetHashCode() => m_id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
