@@ -300,7 +300,7 @@ namespace meldefen.Mapping
 		/// Each area's open paths use that area's own width. The other overload applies one setting
 		/// to all areas.
 		/// </summary>
-		public List<MShape> GetAllShapes<T>(List<T> areas, MapPathProcessFunc mapShapeProcessFunc) where T : AreaBase
+		public List<MShape> GetAllShapes<T>(List<T> areas, MapPathProcessFunc mapShapeProcessFunc = null) where T : AreaBase
 		{
 			var shapes = new List<MShape>();
 			foreach (var a in areas)

@@ -9,7 +9,7 @@ namespace meldefen.Mapping
         /// <summary>
         /// Returns true if point lies within path defined in XZ plane
         /// </summary>
-        public static bool IsPointInPathXZ(Vector3 testPoint, NativeArray<Vector3> path, int pathLength)
+        public static bool IsPointInPathXZ(this Vector3 testPoint, NativeArray<Vector3> path, int pathLength)
         {
             // Even-odd ray crossing test on X and Z only; Y is ignored. The half-open z comparison
             // counts a vertex lying on the ray once, and the division is reached only when the two
@@ -36,7 +36,7 @@ namespace meldefen.Mapping
             return c;
         }
 
-        public static bool IsPointCloseToPath(Vector3 testPoint, float checkDist, NativeArray<Vector3> path, int pathLength)
+        public static bool IsPointCloseToPath(this Vector3 testPoint, float checkDist, NativeArray<Vector3> path, int pathLength)
         {
             // Unlike the inside test, this checks open segments only, so the last-to-first edge is
             // skipped. A path shorter than 2 points returns false.

@@ -64,7 +64,7 @@ namespace meldefen.Mapping
         public byte ToByte(eMobility mobility, eCover cover)
         {
             // Cover values above 15 would overflow out of the byte when shifted.
-            return (byte)((byte)eMobility.None | (byte)mobility | ((byte)cover << 4));
+            return (byte)((byte)eMobility.Normal | (byte)mobility | ((byte)cover << 4));
         }
 
         public byte GetByte(Vector3 position)

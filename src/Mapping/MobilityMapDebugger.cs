@@ -56,7 +56,7 @@ namespace meldefen.Mapping
                 eCover cellCover;
                 MobilityMap.active.GetData(pos, out cellMobility, out cellCover);
 
-                if (cellMobility != eMobility.None)
+                if (cellMobility != eMobility.Normal)
                 {
                     var quadMesh = MeshGenerator.MakeQuadXZMesh(MobilityMap.step, MobilityMap.step);
                     var mobilityColors = new Color[4];

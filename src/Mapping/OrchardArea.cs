@@ -34,7 +34,7 @@ namespace meldefen.Mapping {
                 // Spacing varies by ±20% per shape, e.g. 5 becomes a value between 4 and 6.
                 float dist = Random.Range(.8f, 1.2f) * parameters.distBetweenHedges;
                 float distRow = Random.Range(.8f, 1.2f) * parameters.distBetweenRows;
-                var rs = new RegularStrips(s, angle, distRow, maxCompenseBoundaryDistance: 500);
+                var rs = new RegularStrips(s, angle, distRow, segmentLength: 500);
                 List<MPath> strips = rs.strips;
                 IDistributable randTreeType = parameters.treeParameters.GetRandom();
                 // Min and max spacing are equal, so trees along a row are evenly spaced before

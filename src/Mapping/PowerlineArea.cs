@@ -25,7 +25,7 @@ namespace meldefen.Mapping
       {
         var name = open.name;
 
-        List<Vector3> cpts = open.GetControlPoints(snapAddToEnds: true);
+        List<Vector3> cpts = open.GetControlPoints();
         List<Matrix4x4> trses = GetTRSes(cpts);
         // Pylon matrices are aligned to the ground before the pull-up, so wires start from the
         // ground-aligned pylon poses while props use the raised copies.

@@ -39,7 +39,7 @@ namespace meldefen.Mapping
         public List<MPath> GetStreamlinedPaths()
         {
             var roadParams = parameters.roadParameters;
-            return GetMapPaths<MapOpenPath>().Select(op => new MPath(op.GetControlPoints(snapAddToEnds: true)))
+            return GetMapPaths<MapOpenPath>().Select(op => new MPath(op.GetControlPoints()))
                                .Select(p => meldefen.Math3d.PathUtils.MakeStreamlinedPath(p, roadParams.maxAngleDiff, roadParams.segLength))
                                .ToList();
         }
@@ -126,7 +126,7 @@ namespace meldefen.Mapping
                 if (roadParam.bkgMaterial != null)
                 {
                     var bkgGen = new MeshObjectGenerator(prefix + "Bkg", 11, bkgMesh, roadParam.bkgMaterial);
-                    var bkgGOs = bkgGen.Generate(outPutData : MeshObjectGenerator.mogType.Renderer);
+                    var bkgGOs = bkgGen.Generate(type: MeshObjectGenerator.mogType.Renderer);
                     goOut.AddRange(bkgGOs);
                 }
 
@@ -139,7 +139,7 @@ namespace meldefen.Mapping
             {
                 var markMesh = new RoadMeshGenerator(roadParam).GenerateMesh(exclPaths, roadParam.mainWidth);
                 var markGen = new MeshObjectGenerator(prefix + "Markings", 11, markMesh, roadParam.markingsMat);
-                var markGOs = markGen.Generate(outPutData : MeshObjectGenerator.mogType.Renderer);
+                var markGOs = markGen.Generate(type: MeshObjectGenerator.mogType.Renderer);
                 goOut.AddRange(markGOs);
             }
             return goOut;

@@ -23,7 +23,7 @@ namespace meldefen.Mapping
         /// </summary>
         public static List<RoadData> ParseRoadNetwork(RoadArea area)
         {
-            List<RoadArea> relevantAreas = RoadAreaUtils.GetRelevantRoadAreas(area, includeSelf: false);
+            List<RoadArea> relevantAreas = RoadAreaUtils.GetRelevantRoadAreas(area, includeThisArea: false);
             List<RoadData> datas = new List<RoadData>();
 
             List<MPath> sPaths = area.GetStreamlinedPaths();

@@ -104,6 +104,21 @@ namespace meldefen.Mapping
         }
 
         /// <summary>
+        /// Heights come from the far height map at each vertex's UV, blended from the map's own
+        /// height at the nearest point of the map bounds, over one map extent beyond its edge.
+        /// </summary>
+        public void AlignVertices(Vector3[] verts, Vector2[] uv)
+        {
+            Bounds mapBounds = MapInfo.GetBounds();
+            for (int i = 0; i < verts.Length; i++)
+            {
+                float farHeight = heightMap.GetPixelBilinear(uv[i].x, uv[i].y).r * maxHeight;
+                float mapHeight = MapHeightQueries.GetHeightAt(mapBounds.ClosestPoint(verts[i]));
+                verts[i].y = Mathf.Lerp(mapHeight, farHeight, GetBlendT(verts[i], mapBounds.extents, 1f));
+            }
+        }
+
+        /// <summary>
         /// Returns 0 inside the extents, rising linearly to 1 at distDivisor extents beyond them.
         /// Example: extents.x 100, x 150, divisor 1 gives (150-100)/100 = 0.5.
         /// </summary>

@@ -34,9 +34,9 @@ namespace meldefen.Mapping
 
       List<GameObject> goOut = new List<GameObject>();
 
-      // Shapes are made distinct and inverted against secondary tree processing, and the same
+      // Shapes go through secondary tree processing, and the same
       // shapes feed the mesh, trees, bushes and navigation so all cover one footprint.
-      var treeShapes = GetMShapes(AreaDataAggregator.active.ProcessSecondaryTrees, distinct: true, invert: true);
+      var treeShapes = GetMShapes(AreaDataAggregator.active.ProcessSecondaryTrees);
 
       var amc = new MeshAreaConstructor();
       // Blending uses blendOffset with a single iteration.
@@ -45,7 +45,7 @@ namespace meldefen.Mapping
       var treeMeshes = amc.Generate();
 
       var treeToverlayGen = new MeshObjectGenerator(prefix + "Mesh", 9, treeMeshes, parameters.areaMat);
-      goOut.AddRange(treeToverlayGen.Generate(outPutData : MeshObjectGenerator.mogType.Renderer));
+      goOut.AddRange(treeToverlayGen.Generate(type: MeshObjectGenerator.mogType.Renderer));
 
       // Always true after the throw above; it is kept for symmetry with the bush block.
       if (!parameters.treeParameters.IsNullOrEmpty())

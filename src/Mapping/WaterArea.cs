@@ -124,9 +124,9 @@ namespace meldefen.Mapping
             }
 
 
-            // Passable water is registered as open plus swamp ground; otherwise it counts as
-            // water.
-            gos.Add(NavShapes.Make(parameters.isLandPassable ? eNavType.Open | eNavType.Swamp : eNavType.Water, waterShapes).gameObject);
+            // Passable water is registered as open ground; otherwise it counts as no-land
+            // (water).
+            gos.Add(NavShapes.Make(parameters.isLandPassable ? eNavType.Open : eNavType.NoLand, waterShapes).gameObject);
 
             return gos;
         }

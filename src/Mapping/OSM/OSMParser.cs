@@ -1,6 +1,8 @@
 using UnityEngine;
 using CsvHelper;
 using System;
+using System.Collections.Generic;
+using meldefen.Mapping.Markup;
 
 namespace meldefen.Mapping.OSM
 {
@@ -83,6 +85,16 @@ namespace meldefen.Mapping.OSM
             AddShapes(farmArea, osm.GetUrbanShapes(eOSMUrbanTypes.Farm), null);
             AddShapes(waterArea, osm.GetWaterShapes(), null);
             AddShapes(treeArea, osm.GetForestShapes(), null);
+        }
+
+        /// <summary>
+        /// Each shape becomes a closed path and each path an open path of the area; a null list
+        /// adds nothing.
+        /// </summary>
+        private void AddShapes(MapPathHolder area, List<MShape> shapes, List<MPath> paths)
+        {
+            shapes?.ForEach(shape => area.AddClosedPath(shape));
+            paths?.ForEach(path => area.AddOpenPath(path));
         }
 
 

@@ -124,7 +124,7 @@ namespace meldefen.Mapping.OSM
         }
 
 
-        public static List<MPath> GetWaysByTag(OSMRawData data, string kTag, string vTag, bool allowClosed, bool allowOpen)
+        public static List<MPath> GetWaysByTag(OSMRawData data, string kTag, string vTag, bool allowClosed = true, bool allowOpen = true)
         {
             Dictionary<string, XmlNode> nodes = data.nodes;
             Dictionary<string, XmlNode> ways = data.ways;

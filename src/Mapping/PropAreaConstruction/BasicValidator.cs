@@ -15,7 +15,7 @@ namespace meldefen.Mapping.PropAreaConstruction
 
 		protected virtual bool CheckValidity(Matrix4x4 trsMatrix)
 		{
-			if (!trsMatrix._T().IsPointOnMap()) return false;
+			if (!MapInfo.IsPointOnMap(trsMatrix._T())) return false;
 			
 			
 			return true;

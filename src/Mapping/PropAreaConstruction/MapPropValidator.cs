@@ -29,10 +29,10 @@ namespace meldefen.Mapping.PropAreaConstruction
 			Vector3 topLeft = pos + rot * (Vector3.forward * length - Vector3.right * width);
 
 			// check all vertix points are on map
-			if (!topRight.IsPointOnMap()) return false;
-			if (!bottomRight.IsPointOnMap()) return false;
-			if (!bottomLeft.IsPointOnMap()) return false;
-			if (!topLeft.IsPointOnMap()) return false;
+			if (!MapInfo.IsPointOnMap(topRight)) return false;
+			if (!MapInfo.IsPointOnMap(bottomRight)) return false;
+			if (!MapInfo.IsPointOnMap(bottomLeft)) return false;
+			if (!MapInfo.IsPointOnMap(topLeft)) return false;
 
 			return true;
 		}
@@ -41,7 +41,7 @@ namespace meldefen.Mapping.PropAreaConstruction
 		{
 			// The half-extents are half the scale. Any collider matching layer mask 16 inside the
 			// box blocks the placement.
-			bool isOverlap = Physics.CheckBox(pos, extents:extents, orientation:rot, layerMask:16);
+			bool isOverlap = Physics.CheckBox(pos, halfExtents:extents, orientation:rot, layerMask:16);
 			
 			return !isOverlap;
 		}

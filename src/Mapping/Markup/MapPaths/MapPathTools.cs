@@ -117,7 +117,7 @@ namespace meldefen.Mapping.Markup.MapPaths {
             int iterations = Mathf.CeilToInt( path.GetLength() / lengthPerIteration );
 
             ShapeClip clip = new ShapeClip();
-            clip.AddPath( path, ClipperShapeBase.PathType.Subject, closed: true );
+            clip.AddPath( path, ClipperShapeBase.PathType.Subject, isClosed: true );
 
             for ( int i = 0; i < iterations; i++ ) {
                 float percent = (float)i / iterations;
@@ -137,7 +137,7 @@ namespace meldefen.Mapping.Markup.MapPaths {
                     rectangle[j] = Matrix4x4.TRS( pointOnPath, Quaternion.identity, Vector3.one ).MultiplyPoint3x4( rectangle[j] );
                 }
 
-                clip.AddPath( rectangle, ClipperShapeBase.PathType.Clip, closed: true );
+                clip.AddPath( rectangle, ClipperShapeBase.PathType.Clip, isClosed: true );
             }
 
             clip.Execute( ShapeClip.CutType.Diff );
