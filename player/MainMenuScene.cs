@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using meldefen.Fadeables;
+using meldefen.Localization;
+using meldefen.Regiments;
+using meldefen.Regiments.Menu;
+using meldefen.Regiments.Audio;
+using meldefen.Regiments.GUI;
+using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.SettingsMenu;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Steam;
+using TMPro;
+using UnityEngine;
+
+namespace meldefen.Player
+{
+    /// <summary>
+    /// The objects that the first scene, ServScene_MainMenu, holds, with the fields the scene sets.
+    /// Unity would load them from the scene file; here they are made in code, inactive until their
+    /// fields are set, as a loaded scene wakes its objects.
+    /// </summary>
+    public class MainMenuScene
+    {
+        public const string SceneName = "ServScene_MainMenu";
+
+        public GameObject root;
+        public SteamManager steamManager;
+        public MapLoadingController mapLoadingController;
+        public LogoSequenceManager logoSequence;
+        public Dictionary<eCanvasMarkers, FadeGroup> menuGroups = new Dictionary<eCanvasMarkers, FadeGroup>();
+
+        /// <summary>
+        /// Builds the scene; configure runs on the scene's objects before they wake (a test uses it
+        /// to set SteamManager's own DISABLE_STEAMSTUFF).
+        /// </summary>
+        public static MainMenuScene Build(Action<MainMenuScene> configure = null)
+        {
+            var scene = new MainMenuScene();
+            scene.Make();
+            configure?.Invoke(scene);
+            SceneFields.Fill(scene.root);
+            scene.root.SetActive(true);
+            return scene;
+        }
+
+        void Make()
+        {
+            UnityEngine.SceneManagement.SceneManager.SetActiveScene(
+                UnityEngine.SceneManagement.SceneManager.CreateScene(SceneName));
+            root = new GameObject(SceneName);
+            root.SetActive(false);
+
+            // First in the scene, as its script order puts it: its OnEnable makes the scene events
+            // that the other managers subscribe to in their Awake.
+            mapLoadingController = Add<MapLoadingController>("MapLoadingController");
+            mapLoadingController.gameManager = EngineLoop.CreatePrefab("GameManager",
+                typeof(GameController), typeof(InputStateController));
+            mapLoadingController.soundManager = EngineLoop.CreatePrefab("SoundManager");
+
+            Add<MBCoroutineManager>("MBCoroutineManager");
+            Add<MBUpdateManager>("MBUpdateManager");
+            Add<TimerManager>("TimerManager");
+
+            steamManager = Add<SteamManager>("SteamManager");
+            Add<GLOBALOVERRIDES>("GLOBALOVERRIDES");
+            Add<SettingsManager>("SettingsManager");
+            Add<LocalizationManager>("LocalizationManager").LOAD_FROM_STEAMINGASSETS = true;
+            Add<AudioVolumeManager>("AudioVolumeManager");
+
+            // The settings menu's tabs: each fills its list from the element prefabs when the
+            // settings are read.
+            Add<KeyPollManager>("KeyPollManager");
+            var settingsMenu = new GameObject("SettingsMenu", typeof(RectTransform));
+            settingsMenu.transform.SetParent(root.transform, false);
+            foreach (var tabType in new[] { typeof(VideoSettingsTab), typeof(AudioSettingsTab), typeof(ControlsSettingsTab) })
+            {
+                var tab = (AbstractSettingsTab)Add(tabType, tabType.Name, settingsMenu);
+                tab.parentForElements = tab.transform;
+                tab.EnumPrefab = Prefab<OptionsController>("OptionsElement");
+                tab.SliderPrefab = Prefab<FloatController>("SliderElement");
+                tab.KeyCodePrefab = Prefab<KeyCodeController>("KeyCodeElement");
+                tab.HeaderPrefab = Prefab<L10NTextReplacer>("HeaderElement", typeof(TextMeshProUGUI));
+                tab.HintPrefab = Prefab<L10NTextReplacer>("HintElement", typeof(TextMeshProUGUI));
+            }
+
+            Add<FadeGroupMarkerManager>("FadeGroupMarkerManager");
+            Add<FadeGroupTransitionManager>("FadeGroupTransitionManager");
+            foreach (eCanvasMarkers marker in new[] { eCanvasMarkers.MainMenu, eCanvasMarkers.Skirmish })
+                menuGroups[marker] = MakeFadeGroup(marker);
+
+            logoSequence = Add<LogoSequenceManager>("LogoSequenceManager");
+            logoSequence.canvasToTransition = eCanvasMarkers.MainMenu;
+            logoSequence.canvasesToDisplay = new List<IndependentFadeableCanvasGroup> { AddCanvasGroup("Logo") };
+            logoSequence.blackBkg = AddCanvasGroup("BlackBackground");
+
+            var cursor = Add<CursorController>("CursorController");
+            cursor.cursorGO = new GameObject("Cursor", typeof(RectTransform));
+            cursor.cursorGO.transform.SetParent(cursor.transform, false);
+
+            Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
+                new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
+        }
+
+        T Add<T>(string name, GameObject parent = null) where T : Component => (T)Add(typeof(T), name, parent);
+
+        Component Add(Type type, string name, GameObject parent = null)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent((parent ?? root).transform, false);
+            return go.AddComponent(type);
+        }
+
+        /// <summary>
+        /// A prefab asset holding the component on a child, as the UI element prefabs do.
+        /// </summary>
+        static GameObject Prefab<T>(string name, params Type[] alongside) where T : Component
+        {
+            var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform));
+            var child = new GameObject(typeof(T).Name, alongside.Prepend(typeof(RectTransform)).ToArray());
+            child.transform.SetParent(prefab.transform, false);
+            child.AddComponent<T>();
+            SceneFields.Fill(prefab);
+            return prefab;
+        }
+
+        IndependentFadeableCanvasGroup AddCanvasGroup(string name)
+        {
+            var go = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup));
+            go.transform.SetParent(root.transform, false);
+            return go.AddComponent<IndependentFadeableCanvasGroup>();
+        }
+
+        FadeGroup MakeFadeGroup(eCanvasMarkers marker)
+        {
+            var go = new GameObject(marker + "Group", typeof(RectTransform), typeof(CanvasGroup));
+            go.transform.SetParent(root.transform, false);
+            var group = go.AddComponent<FadeGroup>();
+            go.AddComponent<FadeGroupMarker>().markerType = marker;
+            return group;
+        }
+    }
+}
