@@ -103,7 +103,7 @@ namespace UnityEngine
                 if (y is AsyncOperation op && op.isDone) continue;
                 c.m_wait = y;
                 c.m_frame = Time.frameCount;
-                if (y is WaitForSeconds w) c.m_resumeAt = Time.timeAsDouble + w.m_Seconds;
+                if (y is WaitForSeconds w) c.m_resumeAt = Time.timeAsDouble + w.m_Seconds - Time.Tolerance;
                 return;
             }
         }

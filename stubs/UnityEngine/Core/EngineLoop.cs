@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static readonly SortedDictionary<int, Object> s_objects = new SortedDictionary<int, Object>();
         static readonly List<Behaviour> s_behaviours = new List<Behaviour>();
-        static readonly List<(Object obj, float time)> s_destroyQueue = new List<(Object, float)>();
+        static readonly List<(Object obj, double time)> s_destroyQueue = new List<(Object, double)>();
         static readonly List<Action> s_nextFrame = new List<Action>();
         static bool s_quitSent;
 
@@ -211,12 +211,12 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void QueueDestroy(Object obj, float t) => s_destroyQueue.Add((obj, Time.time + t));
+        internal static void QueueDestroy(Object obj, float t) => s_destroyQueue.Add((obj, Time.timeAsDouble + t - Time.Tolerance));
 
         static void ProcessDestroyQueue()
         {
-            var due = s_destroyQueue.Where(d => d.time <= Time.time).ToList();
-            s_destroyQueue.RemoveAll(d => d.time <= Time.time);
+            var due = s_destroyQueue.Where(d => d.time <= Time.timeAsDouble).ToList();
+            s_destroyQueue.RemoveAll(d => d.time <= Time.timeAsDouble);
             foreach (var d in due) if (!Object.IsNull(d.obj)) d.obj.DestroyNow();
         }
     }

@@ -13,7 +13,7 @@ namespace UnityEngine
         public static void Clear() => s_entries.Clear();
 
         public static void Add(MonoBehaviour owner, string method, float time, float repeat) =>
-            s_entries.Add(new Entry { owner = owner, method = method, due = Time.timeAsDouble + time, repeat = repeat });
+            s_entries.Add(new Entry { owner = owner, method = method, due = Time.timeAsDouble + time - Time.Tolerance, repeat = repeat });
 
         public static void Cancel(MonoBehaviour owner, string method) =>
             s_entries.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));

@@ -30,6 +30,9 @@ namespace UnityEngine
         public static float captureDeltaTime { get => captureFramerate > 0 ? 1f / captureFramerate : 0f; set => captureFramerate = value > 0 ? Mathf.RoundToInt(1f / value) : 0; }
         public static bool inFixedTimeStep => s_inFixed;
 
+        /// <summary>Float steps add up a little short: a wait of n steps ends on the n-th step.</summary>
+        internal const double Tolerance = 1e-5;
+
         internal static void Reset()
         {
             s_time = s_unscaledTime = s_fixedTime = s_realtime = s_levelLoadTime = 0;
