@@ -40,20 +40,20 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        float m_waitUntil = -1f;
+        double m_waitUntil = -1;
         public float waitTime { get; set; }
         public WaitForSecondsRealtime(float time) { waitTime = time; }
         public override bool keepWaiting
         {
             get
             {
-                if (m_waitUntil < 0f) m_waitUntil = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_waitUntil;
-                if (!wait) m_waitUntil = -1f;
+                if (m_waitUntil < 0) m_waitUntil = Time.realtimeSinceStartupAsDouble + waitTime - Time.Tolerance;
+                bool wait = Time.realtimeSinceStartupAsDouble < m_waitUntil;
+                if (!wait) m_waitUntil = -1;
                 return wait;
             }
         }
-        public override void Reset() => m_waitUntil = -1f;
+        public override void Reset() => m_waitUntil = -1;
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
