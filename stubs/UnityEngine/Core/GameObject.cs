@@ -52,6 +52,8 @@ namespace UnityEngine
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => !m_destroyed && m_activeSelf && (transform.parent == null ? !m_isPrefab : transform.parent.gameObject.activeInHierarchy);
         internal bool isPrefab => transform.root.gameObject.m_isPrefab;
+        /// <summary>activeInHierarchy, except that a prefab's own objects count as active for component queries.</summary>
+        bool activeForQueries => !m_destroyed && m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeForQueries);
         public bool CompareTag(string tag) => m_tag == tag;
 
         public void SetActive(bool value)
@@ -120,7 +122,7 @@ namespace UnityEngine
 
         IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
+            if (!includeInactive && !activeForQueries) yield break;
             yield return this;
             foreach (var child in transform.m_children.ToList())
                 foreach (var g in child.gameObject.SelfAndDescendants(includeInactive)) yield return g;
@@ -129,14 +131,12 @@ namespace UnityEngine
         IEnumerable<GameObject> SelfAndAncestors(bool includeInactive)
         {
             for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject;
+                if (includeInactive || t.gameObject.activeForQueries) yield return t.gameObject;
         }
 
-        // Unity returns the object's own component from GetComponentInChildren even when the object is inactive.
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) =>
-            (includeInactive || activeInHierarchy ? SelfAndDescendants(true).Where(g => includeInactive || g.activeInHierarchy) : Enumerable.Empty<GameObject>())
-                .Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+            SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
