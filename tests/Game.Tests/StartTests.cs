@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using meldefen.Player;
 using meldefen.Regiments.Steam;
 using UnityEngine;
@@ -9,12 +8,7 @@ namespace meldefen.Tests
 {
     public class StartTests : IDisposable
     {
-        public StartTests()
-        {
-            EngineLoop.Reset();
-            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "meldefen-tests-" + Guid.NewGuid().ToString("N"));
-        }
+        public StartTests() => GameRestart.Run();
 
         public void Dispose() => EngineLoop.Reset();
 

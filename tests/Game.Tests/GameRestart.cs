@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using meldefen.Regiments.SceneManagement;
+using UnityEngine;
+
+namespace meldefen.Tests
+{
+    /// <summary>
+    /// A test starts the game as a new launch would: the world is emptied, and the statics that a
+    /// new process would start without (cached singletons, the scene events) are cleared.
+    /// </summary>
+    public static class GameRestart
+    {
+        public static string Run()
+        {
+            EngineLoop.Reset();
+            foreach (var type in typeof(MapLoadingController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (typeof(ISingleton).IsAssignableFrom(field.FieldType) || field.GetValue(null) is ISingleton)
+                        (field.GetValue(null) as ISingleton)?.Clear();
+            foreach (var field in typeof(MapLoadingController).GetFields(BindingFlags.Static | BindingFlags.Public)
+                         .Where(f => f.FieldType.Name.StartsWith("EventList")))
+                field.SetValue(null, null);
+
+            var folder = Path.Combine(Path.GetTempPath(), "meldefen-tests-" + Guid.NewGuid().ToString("N"));
+            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            Application.persistentDataPath = folder;
+            return folder;
+        }
+    }
+}
