@@ -21,7 +21,7 @@ namespace meldefen.Player
     /// Unity would load them from the scene file; here they are made in code, inactive until their
     /// fields are set, as a loaded scene wakes its objects.
     /// </summary>
-    public class MainMenuScene
+    public partial class MainMenuScene
     {
         public const string SceneName = "ServScene_MainMenu";
 
@@ -98,6 +98,8 @@ namespace meldefen.Player
             var cursor = Add<CursorController>("CursorController");
             cursor.cursorGO = new GameObject("Cursor", typeof(RectTransform));
             cursor.cursorGO.transform.SetParent(cursor.transform, false);
+
+            MakeSkirmishMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using meldefen.Localization;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -21,6 +23,15 @@ namespace meldefen.Player
         {
             foreach (var component in root.GetComponentsInChildren<Component>(true).ToList())
                 FillObject(component, component.gameObject, 0);
+            // A component's dropdown is the one that its dropdown translator translates.
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                var fields = component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var dropdown = fields.FirstOrDefault(f => f.FieldType == typeof(TMP_Dropdown))?.GetValue(component);
+                var translator = fields.FirstOrDefault(f => f.FieldType == typeof(L10NDropdownReplacer))?.GetValue(component);
+                if (dropdown != null && translator != null)
+                    typeof(L10NDropdownReplacer).GetField("dropdown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(translator, dropdown);
+            }
         }
 
         public static void Fill(Component component) => FillObject(component, component.gameObject, 0);
