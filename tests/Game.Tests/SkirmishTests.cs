@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using meldefen.Player;
+using meldefen.Regiments;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Settings;
+using UnityEngine;
+using Xunit;
+
+namespace meldefen.Tests
+{
+    public class SkirmishTests : IDisposable
+    {
+        readonly List<string> errors = new List<string>();
+
+        public SkirmishTests()
+        {
+            GameRestart.Run();
+            Application.logMessageReceived += Log;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Log;
+            EngineLoop.Reset();
+        }
+
+        void Log(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
+        }
+
+        /// <summary>
+        /// The skirmish path for each mode (Attack, MeetingEngagement, MobileDefense, StaticDefense),
+        /// chosen as the saved last mode: the menu wakes, the start button loads the map and the
+        /// mode's factory starts making the mode. The path stops there for now: the zone manager's
+        /// zones snap to the navmesh, which is built from the map's contents, and the map's scene
+        /// loads empty.
+        /// </summary>
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        [InlineData(2)]
+        [InlineData(3)]
+        public void TheStartButtonLoadsTheMapAndTheFactoryMakesTheMode(int mode)
+        {
+            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
+            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            bool finished = false;
+            scene.logoSequence.LogoSequenceFinished += () => finished = true;
+            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
+            EngineLoop.RunFrames(10);
+            Assert.Empty(errors);
+
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+
+            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+            Assert.Same(scene.modes[mode], GameController.active.gmParams);
+            Assert.NotNull(GameController.active.transform.Find(scene.modes[mode].name));
+        }
+    }
+}
