@@ -13,7 +13,10 @@ namespace meldefen.Tests
     /// </summary>
     public static class GameRestart
     {
-        public static string Run()
+        /// <summary>
+        /// Starts over with a new save folder, or with the given one (a relaunch on the same machine).
+        /// </summary>
+        public static string Run(string saveFolder = null)
         {
             EngineLoop.Reset();
             foreach (var type in typeof(MapLoadingController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
@@ -24,7 +27,7 @@ namespace meldefen.Tests
                          .Where(f => f.FieldType.Name.StartsWith("EventList")))
                 field.SetValue(null, null);
 
-            var folder = Path.Combine(Path.GetTempPath(), "meldefen-tests-" + Guid.NewGuid().ToString("N"));
+            var folder = saveFolder ?? Path.Combine(Path.GetTempPath(), "meldefen-tests-" + Guid.NewGuid().ToString("N"));
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             Application.persistentDataPath = folder;
             return folder;
