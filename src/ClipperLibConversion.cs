@@ -69,7 +69,7 @@ namespace meldefen {
 		}
 		
 
-		public static MPath CPathToUPath(List<IntPoint> CPath, bool loop = false) {
+		public static MPath CPathToUPath(List<IntPoint> CPath, bool loop = true) {
 			var UPath = new List<Vector3>();
 			CPath.ForEach(pt => UPath.Add(IntPointToVector3(pt)));
 			// When loop is set, the path is closed before validation so the check sees the closed
