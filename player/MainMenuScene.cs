@@ -6,6 +6,9 @@ using meldefen.Localization;
 using meldefen.Regiments;
 using meldefen.Regiments.Menu;
 using meldefen.Regiments.Audio;
+using meldefen.Regiments.Commanders;
+using meldefen.Regiments.Platoons;
+using meldefen.Regiments.Zones;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
@@ -55,13 +58,19 @@ namespace meldefen.Player
             // First in the scene, as its script order puts it: its OnEnable makes the scene events
             // that the other managers subscribe to in their Awake.
             mapLoadingController = Add<MapLoadingController>("MapLoadingController");
+            // The game's managers, made in each session's infrastructure.
             mapLoadingController.gameManager = EngineLoop.CreatePrefab("GameManager",
-                typeof(GameController), typeof(InputStateController));
+                typeof(GameController), typeof(InputStateController), typeof(PlatoonEvents),
+                typeof(CommandersManager), typeof(CommanderFactory), typeof(MapZoneFactory));
+            foreach (var field in typeof(MapZoneFactory).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                field.SetValue(mapLoadingController.gameManager.GetComponent<MapZoneFactory>(),
+                    EngineLoop.CreatePrefab(field.Name, typeof(RectTransform)));
             mapLoadingController.soundManager = EngineLoop.CreatePrefab("SoundManager");
 
             Add<MBCoroutineManager>("MBCoroutineManager");
             Add<MBUpdateManager>("MBUpdateManager");
             Add<TimerManager>("TimerManager");
+            Add<StructMarkerManager>("StructMarkerManager");
 
             steamManager = Add<SteamManager>("SteamManager");
             Add<GLOBALOVERRIDES>("GLOBALOVERRIDES");
