@@ -51,6 +51,7 @@ namespace meldefen.Tests
             Assert.True(EngineLoop.RunUntil(() => finished, 2000));
             EngineLoop.RunFrames(10);
             Assert.Empty(errors);
+            Assert.True(scene.startButton.interactable);
 
             scene.startButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
