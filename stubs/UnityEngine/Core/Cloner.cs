@@ -104,7 +104,7 @@ namespace UnityEngine
             if (t.IsArray) return allowContainer && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowContainer && IsSerializableType(t.GetGenericArguments()[0], false);
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            if (t.IsValueType) return true;
+            if (t.IsValueType || typeof(Events.UnityEventBase).IsAssignableFrom(t)) return true;
             return !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
         }
 
@@ -171,6 +171,19 @@ namespace UnityEngine
 
         /// <summary>Copies the serialized fields; the engine's own components (declared in this assembly) keep their
         /// state in plain fields, so theirs are all copied, except the object model's bookkeeping.</summary>
+        /// <summary>What Unity's serializer puts in a null serialized field: "" for a string, an empty list or
+        /// array, a new event or serializable class.</summary>
+        internal static object SerializerDefault(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null
+                && (t.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(t)))
+                return Activator.CreateInstance(t);
+            return null;
+        }
+
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth, bool allFields)
         {
             for (var type = src.GetType(); type != null && type != typeof(Object) && type != typeof(object); type = type.BaseType)
@@ -178,8 +191,10 @@ namespace UnityEngine
                 if (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) continue;
                 bool all = allFields || type.Assembly == typeof(Object).Assembly;
                 foreach (var f in type.GetFields(Fields))
-                    if ((all ? !f.IsStatic && !f.IsLiteral && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType) : IsSerialized(f)) && TryCopy(f.GetValue(src), f.FieldType, map, depth, out var v))
-                        f.SetValue(dst, v);
+                {
+                    if (all ? f.IsStatic || f.IsLiteral || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType) : !IsSerialized(f)) continue;
+                    if (TryCopy(f.GetValue(src), f.FieldType, map, depth, out var v)) f.SetValue(dst, v ?? (all ? null : SerializerDefault(f.FieldType)));
+                }
             }
         }
     }

@@ -37,16 +37,7 @@ namespace UnityEngine
                 readonly Type m_type;
                 public NoNulls(IValueProvider inner, Type type) { m_inner = inner; m_type = type; }
                 public void SetValue(object target, object value) => m_inner.SetValue(target, value);
-                public object GetValue(object target) => m_inner.GetValue(target) ?? Default(m_type);
-
-                static object Default(Type t)
-                {
-                    if (t == typeof(string)) return "";
-                    if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-                    if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
-                    return null;
-                }
+                public object GetValue(object target) => m_inner.GetValue(target) ?? Cloner.SerializerDefault(m_type);
             }
 
             protected override JsonObjectContract CreateObjectContract(Type objectType)
