@@ -43,13 +43,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => s_keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_keys.Contains(key) && !s_prevKeys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !s_keys.Contains(key) && s_prevKeys.Contains(key);
-        public static bool GetKey(string name) => KeyFromName(name, out var k) && GetKey(k);
-        public static bool GetKeyDown(string name) => KeyFromName(name, out var k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => KeyFromName(name, out var k) && GetKeyUp(k);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string buttonName) => GetAxisRaw(buttonName) != 0f;
         public static float GetAxis(string axisName) => s_axes.TryGetValue(axisName, out var v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
@@ -58,15 +54,5 @@ namespace UnityEngine
         public static string inputString => s_string;
         public static bool anyKey => s_keys.Count > 0;
         public static bool anyKeyDown { get { foreach (var k in s_keys) if (!s_prevKeys.Contains(k)) return true; return false; } }
-        public static bool mousePresent => true;
-
-        static bool KeyFromName(string name, out KeyCode key)
-        {
-            key = KeyCode.None;
-            if (string.IsNullOrEmpty(name)) return false;
-            if (name.Length == 1 && char.IsLetterOrDigit(name[0]))
-                return System.Enum.TryParse(char.IsDigit(name[0]) ? "Alpha" + name : name.ToUpperInvariant(), out key);
-            return System.Enum.TryParse(name.Replace(" ", ""), true, out key);
-        }
     }
 }
