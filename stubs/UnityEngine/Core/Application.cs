@@ -15,9 +15,7 @@ namespace UnityEngine
         static string s_persistentDataPath, s_streamingAssetsPath, s_dataPath;
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
 
         /// <summary>Settable by the run; defaults to a folder under the system's temporary folder.</summary>
         public static string persistentDataPath
@@ -27,7 +25,6 @@ namespace UnityEngine
         }
         public static string streamingAssetsPath { get => s_streamingAssetsPath ??= Folder("StreamingAssets"); set => s_streamingAssetsPath = value; }
         public static string dataPath { get => s_dataPath ??= Folder("Data"); set => s_dataPath = value; }
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "UnityStandIn");
 
         static string Folder(string name)
         {
@@ -38,27 +35,13 @@ namespace UnityEngine
 
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
-        public static bool runInBackground { get; set; } = true;
         public static string version { get; set; } = "1.0";
-        public static string unityVersion => "2021.3.0f1";
-        public static string productName { get; set; } = "Game";
         public static string companyName { get; set; } = "Company";
-        public static string identifier { get; set; } = "com.company.game";
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isQuitRequested => s_quitRequested;
 
         /// <summary>Asks to end: the host loop stops and OnApplicationQuit is sent at the end of the frame.</summary>
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
-        {
-            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
-            s_quitRequested = true;
-            ExitCode = exitCode;
-        }
-        public static int ExitCode { get; private set; }
+        public static void Quit() => s_quitRequested = true;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
@@ -67,7 +50,6 @@ namespace UnityEngine
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
     }
 }
