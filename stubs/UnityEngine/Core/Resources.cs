@@ -32,30 +32,11 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object =>
-            s_assets.Where(p => (p.Key == path || p.Key.StartsWith(path.TrimEnd('/') + "/") || path == "") && p.Value is T && !Object.IsNull(p.Value))
-                .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => (T)p.Value).ToArray();
-
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { asset = Load(path, type) };
-            r.Complete();
-            return r;
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Complete();
             return op;
         }
-    }
-
-    public partial class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 }

@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public static int width { get; internal set; } = 1920;
         public static int height { get; internal set; } = 1080;
-        public static float dpi => 96f;
-        public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => (Resolution[])s_resolutions.Clone();
@@ -69,13 +67,8 @@ namespace UnityEngine
     public partial class Display
     {
         public static Display[] displays { get; } = { new Display() };
-        public static Display main => displays[0];
         public int systemWidth => 1920;
         public int systemHeight => 1080;
-        public int renderingWidth => Screen.width;
-        public int renderingHeight => Screen.height;
-        public bool active { get; private set; } = true;
-        public void Activate() => active = true;
     }
 
     public partial class Cursor
@@ -92,11 +85,5 @@ namespace UnityEngine
         public static bool softParticles { get; set; }
         public static int masterTextureLimit { get; set; }
         public static float streamingMipmapsMemoryBudget { get; set; } = 512f;
-        public static int antiAliasing { get; set; }
-        public static float lodBias { get; set; } = 1f;
-        public static int GetQualityLevel() => s_level;
-        public static void SetQualityLevel(int index) => s_level = index;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_level = index;
-        static int s_level;
     }
 }

@@ -12,22 +12,17 @@ namespace UnityEngine
         public static double timeAsDouble => s_inFixed ? s_fixedTime : s_time;
         public static float deltaTime => s_inFixed ? fixedDeltaTime : s_deltaTime;
         public static float unscaledTime => (float)s_unscaledTime;
-        public static double unscaledTimeAsDouble => s_unscaledTime;
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
         public static float fixedTime => (float)s_fixedTime;
-        public static float fixedUnscaledTime => (float)s_fixedTime;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => (float)s_realtime;
         public static double realtimeSinceStartupAsDouble => s_realtime;
         public static int frameCount => s_frameCount;
-        public static int renderedFrameCount => s_frameCount;
         public static float timeSinceLevelLoad => (float)(s_time - s_levelLoadTime);
         public static float smoothDeltaTime => s_smoothDeltaTime;
         public static int captureFramerate { get; set; }
-        public static float captureDeltaTime { get => captureFramerate > 0 ? 1f / captureFramerate : 0f; set => captureFramerate = value > 0 ? Mathf.RoundToInt(1f / value) : 0; }
         public static bool inFixedTimeStep => s_inFixed;
 
         /// <summary>Float steps add up a little short: a wait of n steps ends on the n-th step.</summary>
