@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public Component GetComponent(string type) => m_gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => m_gameObject.TryGetComponent(out component);
         public bool TryGetComponent(Type type, out Component component) => m_gameObject.TryGetComponent(type, out component);
         public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
@@ -56,7 +55,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => m_gameObject.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_gameObject.SendMessageUpwards(methodName, value, options);
         public void BroadcastMessage(string methodName) => m_gameObject.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object parameter) => m_gameObject.BroadcastMessage(methodName, parameter);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => m_gameObject.BroadcastMessage(methodName, options);

@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed partial class GameObject : Object
@@ -109,7 +108,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type) => m_components.FirstOrDefault(c => !IsNull(c) && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
 
@@ -168,10 +166,6 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in SelfAndAncestors(true).ToList()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
         public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
@@ -195,12 +189,7 @@ namespace UnityEngine
             }
             return EngineLoop.LiveObjects().OfType<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.LiveObjects().OfType<GameObject>().Where(g => g.m_tag == tag && g.activeInHierarchy).ToArray();
         internal static IEnumerable<GameObject> RootObjects() => EngineLoop.LiveObjects().OfType<GameObject>().Where(g => g.transform.parent == null);
-
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
 
 
         internal override void OnDestroyInternal()

@@ -8,11 +8,6 @@ namespace UnityEngine
 {
     public partial class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
-
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine) => routine == null ? null : Coroutines.Start(this, routine, null);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);

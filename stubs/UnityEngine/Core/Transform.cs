@@ -31,13 +31,10 @@ namespace UnityEngine
             old.m_parent = null;
         }
 
-        public bool hasChanged { get; set; } = true;
-        public int hierarchyCapacity { get; set; }
-        public int hierarchyCount { get { int n = 1; foreach (var c in m_children) n += c.hierarchyCount; return n; } }
 
-        public Vector3 localPosition { get => m_localPosition; set { m_localPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get => m_localRotation; set { m_localRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get => m_localScale; set { m_localScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
+        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value; }
+        public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
         public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
@@ -70,8 +67,6 @@ namespace UnityEngine
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation) { this.localPosition = localPosition; this.localRotation = localRotation; }
-        public void GetPositionAndRotation(out Vector3 position, out Quaternion rotation) { position = this.position; rotation = this.rotation; }
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
@@ -82,7 +77,6 @@ namespace UnityEngine
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
         public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
-        public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
@@ -126,8 +120,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
-        public int GetSiblingIndex() => m_parent == null ? RootIndex() : m_parent.m_children.IndexOf(this);
-        int RootIndex() { int i = 0; foreach (var g in GameObject.RootObjects()) { if (g.transform == this) return i; i++; } return 0; }
 
         public void SetSiblingIndex(int index)
         {
@@ -137,7 +129,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public bool IsChildOf(Transform parent)
         {
@@ -164,7 +155,6 @@ namespace UnityEngine
                 var ps = p == null ? Vector3.one : p.lossyScale;
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            hasChanged = true;
             SendParentChanged();
             bool isActive = go.activeInHierarchy;
             if (wasActive != isActive) EngineLoop.HierarchyActivationChanged(go, isActive);
@@ -199,11 +189,6 @@ namespace UnityEngine
             m_parent = null;
         }
 
-        public void DetachChildren()
-        {
-            foreach (var c in m_children.ToArray()) c.SetParent(null, true);
-        }
-
         public Transform Find(string n)
         {
             Transform t = this;
@@ -217,7 +202,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
 
         public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
     }
