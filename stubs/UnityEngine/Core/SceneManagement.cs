@@ -15,13 +15,9 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
 
         internal SceneManager.Data data => SceneManager.DataOf(m_Handle);
-        public int handle => m_Handle;
         public string name => data?.name;
-        public string path => data == null ? "" : "Assets/Scenes/" + data.name + ".unity";
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
-        public bool isDirty => false;
-        public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() => data != null;
 
         public GameObject[] GetRootGameObjects()
@@ -29,7 +25,6 @@ namespace UnityEngine.SceneManagement
             int h = m_Handle;
             return !IsValid() ? new GameObject[0] : GameObject.RootObjects().Where(g => g.m_scene.m_Handle == h).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
 
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
@@ -79,7 +74,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => s_scenes.Count;
-        public static int sceneCountInBuildSettings => EngineLoop.BuildScenes.Count;
 
         public static Scene GetActiveScene()
         {
@@ -98,7 +92,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) => new Scene(s_scenes[index].handle);
         public static Scene GetSceneByName(string name) => new Scene(s_scenes.FirstOrDefault(d => d.name == name || d.name == System.IO.Path.GetFileNameWithoutExtension(name))?.handle ?? 0);
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_scenes.FirstOrDefault(d => d.buildIndex == buildIndex && buildIndex >= 0)?.handle ?? 0);
 
         static string NameOf(int buildIndex) => buildIndex >= 0 && buildIndex < EngineLoop.BuildScenes.Count ? EngineLoop.BuildScenes[buildIndex] : "Scene" + buildIndex;
 
@@ -130,7 +123,6 @@ namespace UnityEngine.SceneManagement
         });
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var d = scene.data;
@@ -151,11 +143,6 @@ namespace UnityEngine.SceneManagement
                 activeSceneChanged?.Invoke(scene, new Scene(s_active));
             }
             sceneUnloaded?.Invoke(scene);
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent == null && scene.IsValid()) go.m_scene = scene;
         }
 
         public static Scene CreateScene(string sceneName)
