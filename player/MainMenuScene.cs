@@ -6,6 +6,9 @@ using meldefen.Localization;
 using meldefen.Regiments;
 using meldefen.Regiments.Menu;
 using meldefen.Regiments.Audio;
+using meldefen.Regiments.Commanders;
+using meldefen.Regiments.Platoons;
+using meldefen.Regiments.Zones;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
@@ -21,7 +24,7 @@ namespace meldefen.Player
     /// Unity would load them from the scene file; here they are made in code, inactive until their
     /// fields are set, as a loaded scene wakes its objects.
     /// </summary>
-    public class MainMenuScene
+    public partial class MainMenuScene
     {
         public const string SceneName = "ServScene_MainMenu";
 
@@ -55,13 +58,19 @@ namespace meldefen.Player
             // First in the scene, as its script order puts it: its OnEnable makes the scene events
             // that the other managers subscribe to in their Awake.
             mapLoadingController = Add<MapLoadingController>("MapLoadingController");
+            // The game's managers, made in each session's infrastructure.
             mapLoadingController.gameManager = EngineLoop.CreatePrefab("GameManager",
-                typeof(GameController), typeof(InputStateController));
+                typeof(GameController), typeof(InputStateController), typeof(PlatoonEvents),
+                typeof(CommandersManager), typeof(CommanderFactory), typeof(MapZoneFactory));
+            foreach (var field in typeof(MapZoneFactory).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                field.SetValue(mapLoadingController.gameManager.GetComponent<MapZoneFactory>(),
+                    EngineLoop.CreatePrefab(field.Name, typeof(RectTransform)));
             mapLoadingController.soundManager = EngineLoop.CreatePrefab("SoundManager");
 
             Add<MBCoroutineManager>("MBCoroutineManager");
             Add<MBUpdateManager>("MBUpdateManager");
             Add<TimerManager>("TimerManager");
+            Add<StructMarkerManager>("StructMarkerManager");
 
             steamManager = Add<SteamManager>("SteamManager");
             Add<GLOBALOVERRIDES>("GLOBALOVERRIDES");
@@ -98,6 +107,8 @@ namespace meldefen.Player
             var cursor = Add<CursorController>("CursorController");
             cursor.cursorGO = new GameObject("Cursor", typeof(RectTransform));
             cursor.cursorGO.transform.SetParent(cursor.transform, false);
+
+            MakeSkirmishMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
