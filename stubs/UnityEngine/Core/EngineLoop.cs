@@ -54,7 +54,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame: input, Start, FixedUpdate at the fixed step, Update, Invoke,
-        /// coroutines, LateUpdate, scene loads, end of frame, Destroy.</summary>
+        /// coroutines, LateUpdate, camera rendering callbacks, scene loads, end of frame, Destroy.</summary>
         public static void RunFrame()
         {
             InFrame = true;
@@ -79,6 +79,7 @@ namespace UnityEngine
                 Invokes.Run();
                 Coroutines.Run(Coroutines.Phase.Update);
                 CallAll("LateUpdate");
+                Camera.RenderAll();
                 Coroutines.Run(Coroutines.Phase.EndOfFrame);
                 ProcessDestroyQueue();
                 if (Application.s_quitRequested && !s_quitSent)
