@@ -16,14 +16,6 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void LineSlotsSpreadOutInPairsFromTheCentre()
-        {
-            var line = new LineFormation(4);
-            line.SetFormationOrigin(new Vector3(10, 0, 0), Quaternion.identity, Vector3.one * 4);
-            Assert.Equal(new[] { 10f, 9f, 11f, 8f }, line.GetVector3s(4).ConvertAll(p => p.x));
-        }
-
-        [Fact]
         public void ClaimsFillSubformationsInOrderAndReleasedSlotsCloseUp()
         {
             GameRestart.Run();

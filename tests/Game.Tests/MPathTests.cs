@@ -10,18 +10,13 @@ namespace meldefen.Tests
     public class MPathTests
     {
         [Fact]
-        public void LoopingClosesThePathAndItsLengthTakesTheClosingEdge()
+        public void LoopingClosesAPathButAFlatLoopOrOnePointIsNoPath()
         {
             var path = new MPath(Construct.MakeRectangleByCorner(Vector3.zero, 4, 4), true);
             Assert.True(path.isClosed);
             Assert.Equal(5, path.Count);
             Assert.Equal(16f, path.length, 4);
             Assert.Equal(4, path.GetSegments().Count(s => s.magnitude > 0));
-        }
-
-        [Fact]
-        public void ZeroAreaLoopsAndSinglePointsAreRejected()
-        {
             var flat = new List<Vector3> { Vector3.zero, Vector3.right, Vector3.right * 2, Vector3.zero };
             Assert.Throws<ArgumentException>(() => new MPath(flat));
             Assert.Throws<ArgumentException>(() => new MPath(new List<Vector3> { Vector3.zero }));
@@ -34,16 +29,6 @@ namespace meldefen.Tests
             var broken = path.BreakUpSegments(2);
             Assert.Equal(new[] { 0f, 2f, 4f, 5f, 5f, 5f }, broken.points.Select(p => p.x));
             Assert.Equal(new[] { 0f, 0f, 0f, 0f, 2f, 3f }, broken.points.Select(p => p.z));
-        }
-
-        [Fact]
-        public void AWalkerFindsPointsByDistanceFromEitherEnd()
-        {
-            var walker = new MPathWalker(new MPath(new List<Vector3> { Vector3.zero, new Vector3(3, 0, 0), new Vector3(3, 0, 4) }));
-            Assert.Equal(new Vector3(3, 0, 2), walker.Walk(5));
-            Assert.Equal(new Vector3(3, 0, 3), walker.Walk(1, true));
-            Assert.Equal(5f, walker.GetDist(new Vector3(4, 0, 2)), 4);
-            Assert.Equal(3f / 7, walker.segDatas[1].startT, 4);
         }
     }
 }

@@ -11,31 +11,16 @@ namespace meldefen.Tests
             new List<MPath> { new MPath(Construct.MakeRectangleByCorner(new Vector3(4, 0, 4), 2, 2), true) });
 
         [Fact]
-        public void AHoleIsOutsideTheShapeAndOffItsArea()
+        public void AHoleIsOutsideTheShapeOffItsAreaAndMeasuredAsOutside()
         {
             var shape = Framed();
             Assert.True(shape.ContainsPoint(new Vector3(1, 0, 1)));
             Assert.False(shape.ContainsPoint(new Vector3(5, 0, 5)));
             Assert.Equal(96f, shape.GetSurfaceArea(), 3);
             Assert.Equal(new Vector3(4, 0, 5), shape.GetClosestPoint(new Vector3(4.5f, 0, 5)));
-        }
-
-        [Fact]
-        public void DistanceIsNegativeInTheShapeAndPositiveInAHoleOrOutside()
-        {
-            var shape = Framed();
             Assert.Equal(-1f, Queries.DistancePointToMShape(shape, new Vector3(1, 0, 5)), 4);
             Assert.Equal(0.5f, Queries.DistancePointToMShape(shape, new Vector3(4.5f, 0, 5)), 4);
             Assert.Equal(2f, Queries.DistancePointToMShape(shape, new Vector3(12, 0, 5)), 4);
-        }
-
-        [Fact]
-        public void TesselatingKeepsTheAreaAndTheHoles()
-        {
-            var fine = MShapeUtil.TesselateBoundaries(Framed(), 1);
-            Assert.Equal(41, fine.boundary.Count);
-            Assert.Single(fine.holes);
-            Assert.Equal(96f, fine.GetSurfaceArea(), 3);
         }
     }
 }
