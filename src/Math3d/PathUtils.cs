@@ -97,9 +97,10 @@ namespace meldefen.Math3d
         /// <returns></returns>
         public static Vector3 GetPointAlongPath_Invert(IList<Vector3> path, float offset)
         {
+            // Offsets at or past the total length stop at the first point, where the walk ends.
             if (GetLength(path) <= offset)
             {
-                return path.Last();
+                return path.First();
             }
             
             // Walks from the last point back toward the first, so offset is measured from the end

@@ -7,6 +7,15 @@ namespace meldefen.Tests
     public class PathUtilsTests
     {
         [Fact]
+        public void AWalkBackFromTheEndStopsAtTheFirstPoint()
+        {
+            var bend = new[] { Vector3.zero, new Vector3(3, 0, 0), new Vector3(3, 0, 4) };
+            Assert.Equal(new Vector3(3, 0, 0), PathUtils.GetPointAlongPath_Invert(bend, 4));
+            Assert.Equal(new Vector3(1, 0, 0), PathUtils.GetPointAlongPath_Invert(bend, 6));
+            Assert.Equal(Vector3.zero, PathUtils.GetPointAlongPath_Invert(bend, 9));
+        }
+
+        [Fact]
         public void DistanceToALoopIsNegativeInsideAndCountsTheClosingEdge()
         {
             var square = Construct.MakeRectangleByCorner(Vector3.zero, 10, 10);
