@@ -480,7 +480,8 @@ namespace meldefen.Math3d
             // add up until their total since the last kept point reaches maxAngleDiff.
             Vector3 lastSegment = (path.points[1] - path.points[0]).normalized;
 
-            for (int i = 1; i < path.IterCount - 1; i++)
+            // Every point between the first and the last is weighed, open path or closed.
+            for (int i = 1; i < path.Count - 1; i++)
             {
                 Vector3 currPoint = path.points[i];
                 Vector3 currSegment = (path.points[i + 1] - currPoint).normalized;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using meldefen.Math3d;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,14 @@ namespace meldefen.Tests
             Assert.Equal(new Vector3(3, 0, 0), PathUtils.GetPointAlongPath_Invert(bend, 4));
             Assert.Equal(new Vector3(1, 0, 0), PathUtils.GetPointAlongPath_Invert(bend, 6));
             Assert.Equal(Vector3.zero, PathUtils.GetPointAlongPath_Invert(bend, 9));
+        }
+
+        [Fact]
+        public void StreamliningKeepsTurnsUpToTheLastCornerAndDropsStraightPoints()
+        {
+            var l = new List<Vector3> { Vector3.zero, new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(20, 0, 10) };
+            Assert.Equal(new[] { l[0], l[2], l[3] }, PathUtils.StreamlinePath(l, false, 45, 100).points);
+            Assert.Equal(l, PathUtils.StreamlinePath(l, false, 45, 10).points);
         }
 
         [Fact]
