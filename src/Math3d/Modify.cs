@@ -119,7 +119,8 @@ namespace meldefen.Math3d
 
             // A closed path gets one more edge, from the last point back to the first through the
             // modulo below. Each edge adds only its start point and the inserted points, so a
-            // closed result does not repeat the first point at the end.
+            // closed result does not repeat the first point at the end; an open one gets its last
+            // point after the loop.
             var coundOfEdges = isClosed ? path.Count : path.Count - 1;
             for (int i = 0; i < coundOfEdges; i++)
             {
@@ -141,6 +142,7 @@ namespace meldefen.Math3d
 
                 }
             }
+            if (!isClosed) newPoints.Add(path[path.Count - 1]);
 
             //return the path points with the new inserted ones
             return newPoints;

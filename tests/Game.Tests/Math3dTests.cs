@@ -25,5 +25,13 @@ namespace meldefen.Tests
             Assert.True(Intersections.AreLineSegmentsCrossing(Vector3.zero, new Vector3(4, 0, 4), new Vector3(0, 0, 4), new Vector3(4, 0, 0)));
             Assert.False(Intersections.AreLineSegmentsCrossing(Vector3.zero, new Vector3(1, 0, 1), new Vector3(0, 0, 4), new Vector3(4, 0, 0)));
         }
+
+        [Fact]
+        public void InsertingPointsKeepsEveryOriginalPointOfAnOpenPath()
+        {
+            var line = new List<Vector3> { Vector3.zero, new Vector3(4, 0, 0), new Vector3(4, 0, 4) };
+            Assert.Equal(new[] { 0f, 2f, 4f, 4f, 4f }, Modify.InsertPointsAlongPath(line, 1, false).ConvertAll(p => p.x));
+            Assert.Equal(6, Modify.InsertPointsAlongPath(line, 1).Count);
+        }
     }
 }
