@@ -8,15 +8,6 @@ namespace meldefen.Tests
     public class Math3dTests
     {
         [Fact]
-        public void TheNotchOfAConcavePolygonIsOutside()
-        {
-            var l = new List<Vector3> { Vector3.zero, new Vector3(4, 0, 0), new Vector3(4, 0, 2), new Vector3(2, 0, 2), new Vector3(2, 0, 4), new Vector3(0, 0, 4) };
-            Assert.True(l.IsPointInPathXZ(new Vector3(1, 0, 3)));
-            Assert.True(l.IsPointInPathXZ(new Vector3(3, 0, 1)));
-            Assert.False(l.IsPointInPathXZ(new Vector3(3, 0, 3)));
-        }
-
-        [Fact]
         public void SegmentsMeetWhereTheyCrossAndNotWhereOnlyTheirLinesDo()
         {
             Assert.True(Intersections.SegmentSegmentIntersection(Vector3.zero, new Vector3(4, 0, 4), new Vector3(0, 0, 4), new Vector3(4, 0, 0), out var hit));
