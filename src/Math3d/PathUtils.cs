@@ -97,9 +97,10 @@ namespace meldefen.Math3d
         /// <returns></returns>
         public static Vector3 GetPointAlongPath_Invert(IList<Vector3> path, float offset)
         {
+            // Offsets at or past the total length stop at the first point, where the walk ends.
             if (GetLength(path) <= offset)
             {
-                return path.Last();
+                return path.First();
             }
             
             // Walks from the last point back toward the first, so offset is measured from the end
@@ -479,7 +480,8 @@ namespace meldefen.Math3d
             // add up until their total since the last kept point reaches maxAngleDiff.
             Vector3 lastSegment = (path.points[1] - path.points[0]).normalized;
 
-            for (int i = 1; i < path.IterCount - 1; i++)
+            // Every point between the first and the last is weighed, open path or closed.
+            for (int i = 1; i < path.Count - 1; i++)
             {
                 Vector3 currPoint = path.points[i];
                 Vector3 currSegment = (path.points[i + 1] - currPoint).normalized;
