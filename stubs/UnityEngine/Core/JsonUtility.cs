@@ -43,7 +43,11 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var c = base.CreateObjectContract(objectType);
-                if (c.DefaultCreator == null && !objectType.IsAbstract) c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                // Like Unity, a type without a parameterless constructor is made without running one.
+                if (c.DefaultCreator == null && !objectType.IsAbstract)
+                    c.DefaultCreator = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                        ? () => Activator.CreateInstance(objectType, true)
+                        : () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
                 return c;
             }
         }
