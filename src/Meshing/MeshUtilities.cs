@@ -85,8 +85,10 @@ namespace meldefen.Meshing
             for (int i = 0; i < vertices.Length; i++)
             {
                 float dist = float.MaxValue;
-                for (int j = 0; j < boundary.Count; j++)
-                    dist = Mathf.Min(dist, DistanceToSegmentXZ(vertices[i], boundary[j], boundary[(j + 1) % boundary.Count]));
+                // A shape's boundary is a closed path: its last point repeats the first.
+                for (int j = 0; j + 1 < boundary.Count; j++)
+                    dist = Mathf.Min(dist, Math3d.Queries.DistancePointToLineSegment(
+                        boundary[j]._XZ(), boundary[j + 1]._XZ(), vertices[i]._XZ()));
                 colors[i].a = width > 0f ? Mathf.Clamp01(dist / width) : 1f;
             }
             mesh.colors = colors;
@@ -134,13 +136,6 @@ namespace meldefen.Meshing
         {
             float s = method == eAxisSizeMethod.ByMax ? Mathf.Max(size.x, size.y) : Mathf.Min(size.x, size.y);
             return s > 0f ? s : 1f;
-        }
-
-        private static float DistanceToSegmentXZ(Vector3 p, Vector3 a, Vector3 b)
-        {
-            Vector2 p2 = new Vector2(p.x, p.z), a2 = new Vector2(a.x, a.z), ab = new Vector2(b.x, b.z) - a2;
-            float t = ab.sqrMagnitude > 0f ? Mathf.Clamp01(Vector2.Dot(p2 - a2, ab) / ab.sqrMagnitude) : 0f;
-            return Vector2.Distance(p2, a2 + ab * t);
         }
     }
 }
