@@ -81,8 +81,7 @@ namespace meldefen.Player
             // The settings menu's tabs: each fills its list from the element prefabs when the
             // settings are read.
             Add<KeyPollManager>("KeyPollManager");
-            var settingsMenu = new GameObject("SettingsMenu", typeof(RectTransform));
-            settingsMenu.transform.SetParent(root.transform, false);
+            var settingsMenu = Child(root, "SettingsMenu").gameObject;
             foreach (var tabType in new[] { typeof(VideoSettingsTab), typeof(AudioSettingsTab), typeof(ControlsSettingsTab) })
             {
                 var tab = (AbstractSettingsTab)Add(tabType, tabType.Name, settingsMenu);
@@ -105,8 +104,7 @@ namespace meldefen.Player
             logoSequence.blackBkg = AddCanvasGroup("BlackBackground");
 
             var cursor = Add<CursorController>("CursorController");
-            cursor.cursorGO = new GameObject("Cursor", typeof(RectTransform));
-            cursor.cursorGO.transform.SetParent(cursor.transform, false);
+            cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
 
@@ -118,9 +116,7 @@ namespace meldefen.Player
 
         Component Add(Type type, string name, GameObject parent = null)
         {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent((parent ?? root).transform, false);
-            return go.AddComponent(type);
+            return Child(parent ?? root, name).gameObject.AddComponent(type);
         }
 
         /// <summary>
@@ -129,24 +125,19 @@ namespace meldefen.Player
         static GameObject Prefab<T>(string name, params Type[] alongside) where T : Component
         {
             var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform));
-            var child = new GameObject(typeof(T).Name, alongside.Prepend(typeof(RectTransform)).ToArray());
-            child.transform.SetParent(prefab.transform, false);
-            child.AddComponent<T>();
+            Child(prefab, typeof(T).Name, alongside).gameObject.AddComponent<T>();
             SceneFields.Fill(prefab);
             return prefab;
         }
 
         IndependentFadeableCanvasGroup AddCanvasGroup(string name)
         {
-            var go = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup));
-            go.transform.SetParent(root.transform, false);
-            return go.AddComponent<IndependentFadeableCanvasGroup>();
+            return Child(root, name, typeof(CanvasGroup)).gameObject.AddComponent<IndependentFadeableCanvasGroup>();
         }
 
         FadeGroup MakeFadeGroup(eCanvasMarkers marker)
         {
-            var go = new GameObject(marker + "Group", typeof(RectTransform), typeof(CanvasGroup));
-            go.transform.SetParent(root.transform, false);
+            var go = Child(root, marker + "Group", typeof(CanvasGroup)).gameObject;
             var group = go.AddComponent<FadeGroup>();
             go.AddComponent<FadeGroupMarker>().markerType = marker;
             return group;
