@@ -48,6 +48,15 @@ namespace ClipperLib
       }
       var tree = new C2.PolyTree64();
       offset.Execute(delta, tree);
+      // Clipper2 fills no tree for a delta under half a unit; the closed polygons come back as
+      // they were given, as an offset of nothing leaves them.
+      if (System.Math.Abs(delta) < 0.5)
+      {
+        var union = new C2.Clipper64();
+        for (int i = 0; i < paths.Count; i++)
+          if (endTypes[i] == EndType.etClosedPolygon) union.AddSubject(IntPoint.ToPath64(paths[i]));
+        union.Execute(C2.ClipType.Union, C2.FillRule.NonZero, tree);
+      }
       if (solution == null) solution = new PolyTree();
       solution.Fill(tree, null);
     }

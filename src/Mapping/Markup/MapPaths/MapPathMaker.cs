@@ -107,11 +107,9 @@ namespace meldefen.Mapping.Markup.MapPaths
 	        //build path
 	        var go = MakeBasicGO("MapPath " + WPUtils.GetRandomID("0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ"),parentTr);
 	        mapPath = go.AddComponent<MapClosedPath>();
-	        // Points are set before simplification and interpolation, so the first rebuild uses
-	        // the component's defaults and later ones use these values.
-	        mapPath.SetControlPoints(points);
 	        mapPath.simplification = simplification;
 	        mapPath.interpolation = easeType;
+	        mapPath.SetControlPoints(points);
 	        
 	        //Add path tools
             go.AddComponent<MapPathTools>();
@@ -129,9 +127,9 @@ namespace meldefen.Mapping.Markup.MapPaths
 	        //build path
 	        var go = MakeBasicGO("MapHole " + WPUtils.GetRandomID("0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ"),parentPath.transform);
 	        mapHole = go.AddComponent<MapHole>();
-	        mapHole.SetControlPoints(points);
 	        mapHole.simplification = simplification;
 	        mapHole.interpolation = easeType;
+	        mapHole.SetControlPoints(points);
 	        
 	        //Add path tools
             go.AddComponent<MapPathTools>();
@@ -153,9 +151,9 @@ namespace meldefen.Mapping.Markup.MapPaths
 	        //build path
 	        var go = MakeBasicGO("MapOpenPath " + WPUtils.GetRandomID("0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ"),parentTr);
 	        mapPath = go.AddComponent<MapOpenPath>();
-	        mapPath.SetControlPoints(points);
 	        mapPath.simplification = simplification;
 	        mapPath.interpolation = easeType;
+	        mapPath.SetControlPoints(points);
 	        
 	        //Add path tools
 	        go.AddComponent<MapPathTools>();

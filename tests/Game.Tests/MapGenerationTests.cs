@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using meldefen.Mapping;
+using meldefen.Mapping.HeightLayout;
+using meldefen.Math3d;
+using meldefen.Regiments;
+using UnityEngine;
+using Xunit;
+
+namespace meldefen.Tests
+{
+    /// <summary>
+    /// The map-making step as its tools run it: the test places areas with its own shapes under a
+    /// small map's markup, calls what the tools call, and reads what the game's code made.
+    /// </summary>
+    public class MapGenerationTests : IDisposable
+    {
+        readonly List<string> errors = new List<string>();
+
+        public MapGenerationTests()
+        {
+            GameRestart.Run();
+            Application.logMessageReceived += Log;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Log;
+            EngineLoop.Reset();
+        }
+
+        void Log(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error) errors.Add(condition + "\n" + stackTrace);
+        }
+
+        /// <summary>
+        /// The markup of a map of the given size, as its scene holds it: MapInfo, the area data,
+        /// the background area and the baked maps' holders.
+        /// </summary>
+        static GameObject Markup(int size)
+        {
+            new GameObject("MapLoadingController").AddComponent<Regiments.SceneManagement.MapLoadingController>();
+            var root = new GameObject("Markup");
+            root.SetActive(false);
+            var info = root.AddComponent<MapInfo>();
+            foreach (var f in new[] { "_width", "_length", "_playWidth", "_playLength" })
+                typeof(MapInfo).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, f.StartsWith("_play") ? size / 2 : size);
+            root.AddComponent<AreaDataAggregator>();
+            root.AddComponent<MapHeightArray>();
+            root.AddComponent<LOSMap>().map = new byte[0];
+            root.AddComponent<MobilityMap>();
+            root.SetActive(true);
+            var bkg = Area<BkgArea>("Bkg");
+            bkg.parameters = ScriptableObject.CreateInstance<BkgAreaParameters>();
+            return root;
+        }
+
+        static T Area<T>(string name, params List<Vector3>[] shapes) where T : AreaBase
+        {
+            var area = new GameObject(name).AddComponent<T>();
+            foreach (var shape in shapes)
+                area.AddClosedPath(new MShape(shape), 0);
+            return area;
+        }
+
+        static float GroundAt(float x, float z) => MapHeightQueries.GetHeightAt(new Vector3(x, 0, z));
+
+        /// <summary>
+        /// The ground: the background area covers the map with meshes and colliders on layer 9,
+        /// flat at 0; a hill raises its top to its height in the height bake, and the background
+        /// mesh, cut by the hill's slope, follows it there.
+        /// </summary>
+        [Fact]
+        public void BackgroundAndHillMakeGroundAtTheirHeights()
+        {
+            Markup(512);
+            var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
+            hill.height = 15; hill.slope = 40; hill.blend = 5;
+            hill.parameters = ScriptableObject.CreateInstance<HillAreaParameters>();
+            hill.parameters.genRocks = false;
+            hill.parameters.addTopFlora = false;
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+            var made = hill.PreGen();
+            made.AddRange(hill.Generate());
+            made.AddRange(AreaDataAggregator.active.bkgArea.Generate());
+
+            Assert.Equal(15f, MapHeightArray.active.GetHeight(Vector3.zero), 1);
+            Assert.Equal(0f, MapHeightArray.active.GetHeight(new Vector3(200, 0, 200)));
+            Assert.Contains(made, go => go.name == "Bkg_Mesh" && go.layer == 9 && go.GetComponent<MeshCollider>() != null);
+            Assert.Contains(made, go => go.name == "HillSlope_Mesh" && go.GetComponent<MeshCollider>() != null);
+            Assert.Equal(15f, GroundAt(10, -20), 1);
+            Assert.Equal(0f, GroundAt(-200, 220), 1);
+            float onSlope = GroundAt(0, 85);
+            Assert.InRange(onSlope, 1f, 14f);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// The LOS and mobility bakes over a map with a forest, a road and a hill: the forest's
+        /// cells take the forest type and its mobility and cover, the road's its override, the
+        /// hill top its height level, open ground none of these.
+        /// </summary>
+        [Fact]
+        public void LosAndMobilityBakesGiveEachAreaItsCellValues()
+        {
+            var markup = Markup(256);
+            var forest = Area<ForestArea>("Forest", Construct.MakeRectangle(new Vector3(-60, 0, -60), 80, 80));
+            forest.parameters = ScriptableObject.CreateInstance<ForestAreaParameters>();
+            var road = new GameObject("Road").AddComponent<RoadArea>();
+            road.parameters = ScriptableObject.CreateInstance<RoadAreaParameters>();
+            road.parameters.roadParameters = ScriptableObject.CreateInstance<RoadParameters>();
+            road.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-120, 0, 60), new Vector3(120, 0, 60) }), 0);
+            var hill = Area<HillArea>("Hill", Construct.MakeRectangle(new Vector3(60, 0, -60), 100, 100));
+            hill.height = 15; hill.slope = 20; hill.blend = 5;
+            foreach (var debugger in new[] { typeof(LOSMapDebugger), typeof(MobilityMapDebugger) })
+            {
+                var go = new GameObject(debugger.Name, typeof(MeshFilter), typeof(MeshRenderer), debugger);
+                debugger.GetField("mf").SetValue(go.GetComponent(debugger), go.GetComponent<MeshFilter>());
+                debugger.GetField("mr").SetValue(go.GetComponent(debugger), go.GetComponent<MeshRenderer>());
+            }
+            var los = markup.GetComponent<LOSMap>();
+            var mobility = markup.GetComponent<MobilityMap>();
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+            los.Recache();
+            mobility.Recache();
+
+            LOSCell Los(float x, float z) { var c = new LOSCell(); c.ApplyByte(los.GetByte(new Vector3(x, 0, z))); return c; }
+            Assert.Equal((1, 0), (Los(-60, -60).cellType, Los(-60, -60).heightLevel));
+            Assert.Equal((0, 3), (Los(60, -60).cellType, Los(60, -60).heightLevel));
+            Assert.Equal((0, 0), (Los(0, 60).cellType, Los(0, 60).heightLevel));
+            Assert.Equal((0, 0), (Los(60, 60).cellType, Los(60, 60).heightLevel));
+
+            (eMobility, eCover) Mob(float x, float z) { mobility.GetData(new Vector3(x, 0, z), out var m, out var c); return (m, c); }
+            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-60, -60));
+            Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(0, 60));
+            Assert.Equal((eMobility.Normal, eCover.None), Mob(60, 20));
+            Assert.NotEmpty(LOSMapDebugger.active.mf.sharedMesh.vertices);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+    }
+}
