@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using meldefen.Mapping;
 using meldefen.Mapping.HeightLayout;
+using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Math3d;
 using meldefen.Regiments;
 using UnityEngine;
@@ -142,6 +143,68 @@ namespace meldefen.Tests
             Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(0, 60));
             Assert.Equal((eMobility.Normal, eCover.None), Mob(60, 20));
             Assert.NotEmpty(LOSMapDebugger.active.mf.sharedMesh.vertices);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// A tree kind: one level whose placeholder mesh stands 2 by 10 by 2. Made in code, the
+        /// asset wakes before its mesh is set (a loaded one has it), so what that logs is dropped.
+        /// </summary>
+        List<IDistributable> Trees()
+        {
+            int logged = errors.Count;
+            var tree = ScriptableObject.CreateInstance<AmpTreeParameters>();
+            tree.ampMesh = new Mesh { vertices = new[] { new Vector3(-1, 0, -1), new Vector3(1, 10, 1) } };
+            var lod = ScriptableObject.CreateInstance<LODPropParameters>();
+            lod.lodLevels = new List<MapPropLODLevel> { new MapPropLODLevel(tree, 500) };
+            errors.RemoveRange(logged, errors.Count - logged);
+            return new List<IDistributable> { lod };
+        }
+
+        /// <summary>The positions that the prop arrays under the given objects hold.</summary>
+        static List<Vector3> Placed(IEnumerable<GameObject> made) => made.Where(g => g != null)
+            .SelectMany(g => g.GetComponentsInChildren<MapPropLODArray>())
+            .SelectMany(a => (Matrix4x4[])typeof(MapPropLODArray).GetField("allProps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a))
+            .Select(m => (Vector3)m.GetColumn(3)).ToList();
+
+        static bool Inside(Vector3 p, Vector3 center, float size) => Mathf.Abs(p.x - center.x) <= size / 2 && Mathf.Abs(p.z - center.z) <= size / 2;
+
+        /// <summary>
+        /// Forest, shrub and orchard areas place their trees inside their shapes and none outside
+        /// (an orchard's rows may scatter by its own scatter); a hedge places its trees along its
+        /// path.
+        /// </summary>
+        [Fact]
+        public void TreeAreasPlaceTheirTreesInsideTheirShapes()
+        {
+            Markup(512);
+            var forest = Area<ForestArea>("Forest", Construct.MakeRectangle(new Vector3(-100, 0, -100), 80, 80));
+            forest.parameters = ScriptableObject.CreateInstance<ForestAreaParameters>();
+            forest.parameters.treeParameters = Trees();
+            var shrub = Area<ShrubArea>("Shrub", Construct.MakeRectangle(new Vector3(100, 0, -100), 60, 60));
+            shrub.parameters = ScriptableObject.CreateInstance<ShrubAreaParameters>();
+            shrub.parameters.treeParameters = Trees();
+            var orchard = Area<OrchardArea>("Orchard", Construct.MakeRectangle(new Vector3(100, 0, 100), 60, 60));
+            orchard.parameters = ScriptableObject.CreateInstance<OrchardAreaParameters>();
+            orchard.parameters.treeParameters = Trees();
+            var hedge = new GameObject("Hedge").AddComponent<HedgeArea>();
+            hedge.parameters = ScriptableObject.CreateInstance<HedgeAreaParameters>();
+            hedge.parameters.treeParameters = Trees();
+            hedge.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-150, 0, 100), new Vector3(-50, 0, 100) }), 0);
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+
+            foreach (var (area, center, size) in new (AreaBase, Vector3, float)[] {
+                (forest, new Vector3(-100, 0, -100), 80), (shrub, new Vector3(100, 0, -100), 60), (orchard, new Vector3(100, 0, 100), 60 + 2 * orchard.parameters.scatter) })
+            {
+                var trees = Placed(area.Generate());
+                Assert.True(trees.Count > size * size / 400, area.name + " placed " + trees.Count);
+                Assert.All(trees, t => Assert.True(Inside(t, center, size), area.name + " tree at " + t));
+            }
+            var hedgeTrees = Placed(hedge.Generate());
+            Assert.True(hedgeTrees.Count >= 100 / 16, "hedge placed " + hedgeTrees.Count);
+            Assert.All(hedgeTrees, t => Assert.True(Mathf.Abs(t.z - 100) <= 4 && t.x >= -152 && t.x <= -48, "hedge tree at " + t));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
     }
