@@ -207,5 +207,35 @@ namespace meldefen.Tests
             Assert.All(hedgeTrees, t => Assert.True(Mathf.Abs(t.z - 100) <= 4 && t.x >= -152 && t.x <= -48, "hedge tree at " + t));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
+
+        /// <summary>
+        /// A field large enough to be subdivided is parcelled: each parcel's mesh carries its own
+        /// field data in its vertex colours, the parcels stay inside the field, dividers run
+        /// between them, and its trees and divider bushes (by their scatter) stand inside it.
+        /// </summary>
+        [Fact]
+        public void FieldIsParcelledInsideItsShape()
+        {
+            Markup(2048);
+            var field = Area<FieldArea>("Field", Construct.MakeRectangle(Vector3.zero, 1000, 600));
+            field.parameters = ScriptableObject.CreateInstance<FieldAreaParameters>();
+            field.parameters.fieldMat = field.parameters.drapeMat = new Material((Shader)null);
+            field.parameters.dividerMat = field.parameters.dividerDrapeMat = new Material((Shader)null);
+            field.parameters.treeParameters = Trees();
+            field.parameters.bushParameters = Trees();
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+            var made = field.Generate();
+
+            var fieldMesh = made.Single(g => g != null && g.name.StartsWith("Field_Mesh")).GetComponent<MeshFilter>().sharedMesh;
+            var parcels = fieldMesh.colors.Select(c => (c.r, c.g, c.b)).Distinct().Count();
+            Assert.InRange(parcels, 4, 16);
+            Assert.All(fieldMesh.vertices, v => Assert.True(Inside(v, Vector3.zero, 1000.01f) && Mathf.Abs(v.z) <= 300.01f, "field vertex at " + v));
+            Assert.Contains(made, g => g != null && g.name.StartsWith("Field_DividerMesh") && g.GetComponent<MeshFilter>().sharedMesh.vertexCount > 0);
+            float scatter = field.parameters.bushPathScatter;
+            Assert.All(Placed(made), t => Assert.True(Mathf.Abs(t.x) <= 500 + scatter && Mathf.Abs(t.z) <= 300 + scatter, "field tree at " + t));
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
     }
 }
