@@ -237,5 +237,46 @@ namespace meldefen.Tests
             Assert.All(Placed(made), t => Assert.True(Mathf.Abs(t.x) <= 500 + scatter && Mathf.Abs(t.z) <= 300 + scatter, "field tree at " + t));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
+
+        static T Road<T>(string name, params Vector3[] path) where T : RoadArea
+        {
+            var road = new GameObject(name).AddComponent<T>();
+            road.parameters = ScriptableObject.CreateInstance<RoadAreaParameters>();
+            road.parameters.roadParameters = ScriptableObject.CreateInstance<RoadParameters>();
+            road.parameters.roadParameters.material = new Material((Shader)null);
+            road.AddOpenPath(new MPath(path.ToList()), 0);
+            return road;
+        }
+
+        /// <summary>
+        /// Two crossing roads are meshed along their paths, as wide as their settings; a highway
+        /// lays its two lanes either side of its path, a lane width and the gap apart.
+        /// </summary>
+        [Fact]
+        public void RoadsAndHighwaysAreMeshedAlongTheirPaths()
+        {
+            Markup(512);
+            var across = Road<RoadArea>("Across", new Vector3(-200, 0, 0), new Vector3(200, 0, 0));
+            var along = Road<RoadArea>("Along", new Vector3(0, 0, -200), new Vector3(0, 0, 200));
+            var highway = Road<HighwayArea>("Highway", new Vector3(-200, 0, 150), new Vector3(200, 0, 150));
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+            var width = across.parameters.roadParameters.mainWidth;
+            foreach (var (road, axis) in new[] { (across, 0), (along, 2) })
+            {
+                var made = road.PreGen();
+                made.AddRange(road.Generate());
+                var mesh = made.Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
+                Assert.Equal(200f, mesh.bounds.extents[axis], 1);
+                Assert.All(mesh.vertices, v => Assert.True(Mathf.Abs(v[2 - axis]) <= width + 0.01f, road.name + " vertex at " + v));
+            }
+            var lanes = highway.Generate().Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
+            float laneOffset = HighwayArea.twinPathOffset + highway.parameters.roadParameters.totalWidth;
+            Assert.All(lanes.vertices, v => Assert.True(Mathf.Abs(Mathf.Abs(v.z - 150) - laneOffset) <= width + 0.01f, "highway vertex at " + v));
+            Assert.Contains(lanes.vertices, v => v.z > 150 + laneOffset - 1);
+            Assert.Contains(lanes.vertices, v => v.z < 150 - laneOffset + 1);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
     }
 }
