@@ -278,5 +278,35 @@ namespace meldefen.Tests
             Assert.Contains(lanes.vertices, v => v.z < 150 - laneOffset + 1);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
+
+        /// <summary>
+        /// An urban area lines the road through it with buildings, in rows either side, off the
+        /// road and inside the area, and places its trees among them.
+        /// </summary>
+        [Fact]
+        public void UrbanAreaLinesItsRoadWithBuildings()
+        {
+            Markup(512);
+            var urban = Area<UrbanArea>("Urban", Construct.MakeRectangle(Vector3.zero, 200, 200));
+            urban.parameters = ScriptableObject.CreateInstance<UrbanAreaParameters>();
+            urban.parameters.buildings = Trees();
+            urban.parameters.treeParameters = Trees();
+            urban.parameters.debris = Trees()[0];
+            urban.parameters.urbanDecalMats = new List<Material> { new Material((Shader)null) };
+            var road = Road<RoadArea>("Street", new Vector3(-250, 0, 0), new Vector3(250, 0, 0));
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+            var made = urban.Generate();
+
+            var buildings = Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Buildings")));
+            float roadEdge = road.totalWidth;
+            Assert.True(buildings.Count >= 2 * 200 / 45, "buildings " + buildings.Count);
+            Assert.All(buildings, b => Assert.True(Inside(b, Vector3.zero, 200) && Mathf.Abs(b.z) > roadEdge, "building at " + b));
+            Assert.Contains(buildings, b => b.z > 0);
+            Assert.Contains(buildings, b => b.z < 0);
+            Assert.NotEmpty(Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Trees"))));
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
     }
 }

@@ -103,6 +103,8 @@ namespace meldefen.Mapping.PropAreaConstruction
 				// Progress advances even when the roll or validation fails. A skipped slot
 				// therefore leaves a gap instead of shifting the later objects.
 				currPos += len;
+				// A slot past the road's end has no road beside it to face.
+				if (currPos >= roadLength) break;
 				
 				if(UnityEngine.Random.value >= passParams.chance) continue;
 					
