@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using meldefen.Mapping;
 using meldefen.Mapping.HeightLayout;
+using meldefen.Mapping.Markup.MapPaths;
+using meldefen.Mapping.OSM;
 using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Math3d;
 using meldefen.Regiments;
@@ -306,6 +308,61 @@ namespace meldefen.Tests
             Assert.Contains(buildings, b => b.z > 0);
             Assert.Contains(buildings, b => b.z < 0);
             Assert.NotEmpty(Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Trees"))));
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// An OSM file's ways and relations convert, through the map-making tool's parse, into the
+        /// areas' shapes and road paths, its bounds stretched over the map.
+        /// </summary>
+        [Fact]
+        public void OsmFileConvertsIntoTheAreasShapesAndRoads()
+        {
+            var markup = Markup(1000);
+            markup.AddComponent<OSMConverter>();
+            var parser = markup.AddComponent<OSMParser>();
+            // The file spans 0.01 degrees each way: a thousandth of a degree is 100 m on the map.
+            string Node(int id, int lon, int lat) => $"<node id='{id}' lat='0.00{lat}' lon='0.00{lon}'/>";
+            string Way(int id, string k, string v, params int[] nds) => $"<way id='{id}'>{string.Concat(nds.Select(n => $"<nd ref='{n}'/>"))}<tag k='{k}' v='{v}'/></way>";
+            parser.osmFile = new TextAsset("<osm><bounds minlat='0' minlon='0' maxlat='0.01' maxlon='0.01'/>"
+                + Node(1, 2, 2) + Node(2, 4, 2) + Node(3, 4, 4) + Node(4, 2, 4)
+                + Node(5, 1, 5) + Node(6, 9, 5)
+                + Node(7, 6, 6) + Node(8, 9, 6) + Node(9, 9, 9) + Node(10, 6, 9)
+                + Node(11, 7, 7) + Node(12, 8, 7) + Node(13, 8, 8) + Node(14, 7, 8)
+                + Node(15, 6, 1) + Node(16, 8, 1) + Node(17, 8, 3) + Node(18, 6, 3)
+                + Way(100, "landuse", "forest", 1, 2, 3, 4, 1) + Way(101, "highway", "primary", 5, 6)
+                + Way(102, "area", "yes", 7, 8, 9, 10, 7) + Way(103, "area", "yes", 11, 12, 13, 14, 11)
+                + Way(104, "landuse", "residential", 15, 16, 17, 18, 15)
+                + "<relation id='200'><member type='way' ref='102' role='outer'/><member type='way' ref='103' role='inner'/>"
+                + "<tag k='type' v='multipolygon'/><tag k='natural' v='wood'/></relation></osm>");
+            parser.highwayArea = Area<HighwayArea>("Highways");
+            parser.roadArea = Area<RoadArea>("Roads");
+            parser.roadArea.parameters = ScriptableObject.CreateInstance<RoadAreaParameters>();
+            parser.roadArea.parameters.roadParameters = ScriptableObject.CreateInstance<RoadParameters>();
+            parser.fieldArea = Area<FieldArea>("Fields");
+            parser.orchardArea = Area<OrchardArea>("Orchards");
+            parser.urbanArea_Res = Area<UrbanArea>("Residential");
+            parser.urbanArea_Ind = Area<UrbanArea>("Industrial");
+            parser.farmArea = Area<UrbanArea>("Farms");
+            parser.waterArea = Area<WaterArea>("Water");
+            parser.treeArea = Area<ForestArea>("Forests");
+
+            parser.ParseOSM();
+
+            Bounds Box(MPath p) => new Bounds(p.bounds.center, new Vector3(p.bounds.size.x, 0, p.bounds.size.z));
+            void Near(Bounds expected, Bounds actual) { Assert.Equal(expected.min.x, actual.min.x, 0); Assert.Equal(expected.min.z, actual.min.z, 0); Assert.Equal(expected.max.x, actual.max.x, 0); Assert.Equal(expected.max.z, actual.max.z, 0); }
+            List<MShape> Shapes(AreaBase area) => area.GetMapPaths<MapClosedPath>().Select(area.ClosedPathToMShape).ToList();
+            var forests = Shapes(parser.treeArea).OrderBy(f => f.bounds.center.x).ToList();
+            Assert.Equal(2, forests.Count);
+            Near(new Bounds(new Vector3(-200, 0, -200), new Vector3(200, 0, 200)), Box(forests[0].boundaryPath));
+            Near(new Bounds(new Vector3(250, 0, 250), new Vector3(300, 0, 300)), Box(forests[1].boundaryPath));
+            Near(new Bounds(new Vector3(250, 0, 250), new Vector3(100, 0, 100)), Box(forests[1].holes.Single()));
+            var road = parser.roadArea.GetOpenPaths().Single();
+            Assert.Equal(new Vector3(-400, 0, 0).x, road.points.First().x, 0);
+            Assert.Equal(400f, road.points.Last().x, 0);
+            Assert.All(road.points, p => Assert.Equal(0f, p.z, 0));
+            Near(new Bounds(new Vector3(200, 0, -300), new Vector3(200, 0, 200)), Box(Shapes(parser.urbanArea_Res).Single().boundaryPath));
+            Assert.Empty(Shapes(parser.fieldArea));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
     }
