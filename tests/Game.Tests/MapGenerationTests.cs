@@ -73,23 +73,30 @@ namespace meldefen.Tests
 
         /// <summary>
         /// The ground: the background area covers the map with meshes and colliders on layer 9,
-        /// flat at 0; a hill raises its top to its height in the height bake, and the background
-        /// mesh, cut by the hill's slope, follows it there.
+        /// flat at 0; a hill raises its top to its height in the height bake, the background mesh,
+        /// cut by the hill's slope, follows it there, its slope mesh joins the two, rocks lie on
+        /// the slope and trees on the top; a lake sinks its bed to its bottom height (less its
+        /// noise) under a water surface at its offset.
         /// </summary>
         [Fact]
-        public void BackgroundAndHillMakeGroundAtTheirHeights()
+        public void GroundHillAndLakeMakeGroundAtTheirHeights()
         {
             Markup(512);
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
             hill.height = 15; hill.slope = 40; hill.blend = 5;
             hill.parameters = ScriptableObject.CreateInstance<HillAreaParameters>();
-            hill.parameters.genRocks = false;
-            hill.parameters.addTopFlora = false;
+            hill.parameters.rocksParameters = Trees();
+            hill.parameters.rocksPer100m = 5;
+            hill.parameters.treeParameters = Trees();
+            var lake = Area<WaterArea>("Lake", Construct.MakeRectangle(new Vector3(-170, 0, -170), 100, 100));
+            lake.parameters = ScriptableObject.CreateInstance<WaterAreaParameters>();
+            lake.parameters.treeParameters = Trees();
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
             var made = hill.PreGen();
-            made.AddRange(hill.Generate());
+            var flora = hill.Generate();
+            made.AddRange(lake.Generate());
             made.AddRange(AreaDataAggregator.active.bkgArea.Generate());
 
             Assert.Equal(15f, MapHeightArray.active.GetHeight(Vector3.zero), 1);
@@ -98,8 +105,19 @@ namespace meldefen.Tests
             Assert.Contains(made, go => go.name == "HillSlope_Mesh" && go.GetComponent<MeshCollider>() != null);
             Assert.Equal(15f, GroundAt(10, -20), 1);
             Assert.Equal(0f, GroundAt(-200, 220), 1);
-            float onSlope = GroundAt(0, 85);
-            Assert.InRange(onSlope, 1f, 14f);
+            Assert.InRange(GroundAt(0, 85), 1f, 14f);
+            float top = 200 - 2 * (hill.slope + hill.blend) + hill.blend;
+            var rocks = Placed(flora.Where(g => g != null && g.name.StartsWith("HillSlope_Rocks")));
+            Assert.NotEmpty(rocks);
+            Assert.All(rocks, r => Assert.True(Inside(r, Vector3.zero, 200) && !Inside(r, Vector3.zero, top - 1), "rock at " + r));
+            var trees = Placed(flora.Where(g => g != null && g.name.StartsWith("HillSlope_HillTopTrees")));
+            Assert.NotEmpty(trees);
+            Assert.All(trees, t => Assert.True(Inside(t, Vector3.zero, top + 2 * hill.parameters.treePathScatter), "tree at " + t));
+
+            Assert.InRange(GroundAt(-170, -170), lake.parameters.bottomHeight + lake.parameters.heightNoiseVal - 0.5f, lake.parameters.bottomHeight + 0.5f);
+            var surface = made.Single(go => go.name == "Water_Mesh");
+            Assert.Equal(lake.parameters.waterYOffset, surface.transform.position.y);
+            Assert.All(surface.GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.True(Inside(v, new Vector3(-170, 0, -170), 100.01f) && v.y == 0, "water at " + v));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
