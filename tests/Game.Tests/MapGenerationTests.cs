@@ -167,14 +167,16 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// A tree kind: one level whose placeholder mesh stands 2 by 10 by 2. Made in code, the
-        /// asset wakes before its mesh is set (a loaded one has it), so what that logs is dropped.
+        /// A tree kind: one level whose placeholder mesh stands 2 by 10 by 2, with no materials.
+        /// Made in code, the asset wakes before its mesh is set (a loaded one has it), so what that
+        /// logs is dropped.
         /// </summary>
         List<IDistributable> Trees()
         {
             int logged = errors.Count;
             var tree = ScriptableObject.CreateInstance<AmpTreeParameters>();
             tree.ampMesh = new Mesh { vertices = new[] { new Vector3(-1, 0, -1), new Vector3(1, 10, 1) } };
+            typeof(AmpTreeParameters).GetField("_materials", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tree, new List<Material>());
             var lod = ScriptableObject.CreateInstance<LODPropParameters>();
             lod.lodLevels = new List<MapPropLODLevel> { new MapPropLODLevel(tree, 500) };
             errors.RemoveRange(logged, errors.Count - logged);
@@ -183,8 +185,8 @@ namespace meldefen.Tests
 
         /// <summary>The positions that the prop arrays under the given objects hold.</summary>
         static List<Vector3> Placed(IEnumerable<GameObject> made) => made.Where(g => g != null)
-            .SelectMany(g => g.GetComponentsInChildren<MapPropLODArray>())
-            .SelectMany(a => (Matrix4x4[])typeof(MapPropLODArray).GetField("allProps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a))
+            .SelectMany(g => g.GetComponentsInChildren<Component>().Where(c => c is MapPropLODArray || c is MapPropArray))
+            .SelectMany(a => (Matrix4x4[])a.GetType().GetField("allProps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a))
             .Select(m => (Vector3)m.GetColumn(3)).ToList();
 
         static bool Inside(Vector3 p, Vector3 center, float size) => Mathf.Abs(p.x - center.x) <= size / 2 && Mathf.Abs(p.z - center.z) <= size / 2;
@@ -231,10 +233,12 @@ namespace meldefen.Tests
         /// <summary>
         /// A field large enough to be subdivided is parcelled: each parcel's mesh carries its own
         /// field data in its vertex colours, the parcels stay inside the field, dividers run
-        /// between them, and its trees and divider bushes (by their scatter) stand inside it.
+        /// between them, and its trees and divider bushes (by their scatter) stand inside it; a
+        /// haystack field stacks its haystacks in rows inside it, a meadow lays its decal and
+        /// scatters its trees and rocks inside its own.
         /// </summary>
         [Fact]
-        public void FieldIsParcelledInsideItsShape()
+        public void FieldsAreParcelledAndFilledInsideTheirShapes()
         {
             Markup(2048);
             var field = Area<FieldArea>("Field", Construct.MakeRectangle(Vector3.zero, 1000, 600));
@@ -243,10 +247,21 @@ namespace meldefen.Tests
             field.parameters.dividerMat = field.parameters.dividerDrapeMat = new Material((Shader)null);
             field.parameters.treeParameters = Trees();
             field.parameters.bushParameters = Trees();
+            var haystacks = Area<HaystackFieldArea>("Haystacks", Construct.MakeRectangle(new Vector3(0, 0, 600), 400, 300));
+            haystacks.parameters = ScriptableObject.CreateInstance<HaystackFieldAreaParameters>();
+            haystacks.parameters.fieldMat = haystacks.parameters.drapeMat = field.parameters.fieldMat;
+            haystacks.parameters.dividerMat = haystacks.parameters.dividerDrapeMat = field.parameters.dividerMat;
+            haystacks.parameters.haystackParameters = Trees().Select(t => (IDistributable)((LODPropParameters)t).lodLevels[0].chunkable).ToList();
+            var meadow = Area<MeadowArea>("Meadow", Construct.MakeRectangle(new Vector3(0, 0, -600), 600, 300));
+            meadow.parameters = ScriptableObject.CreateInstance<MeadowAreaParameters>();
+            meadow.parameters.decalMaterial = field.parameters.fieldMat;
+            meadow.parameters.treeParameters = meadow.parameters.rocksParameters = Trees();
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
             var made = field.Generate();
+            var stacks = Placed(haystacks.Generate());
+            var meadowMade = meadow.Generate();
 
             var fieldMesh = made.Single(g => g != null && g.name.StartsWith("Field_Mesh")).GetComponent<MeshFilter>().sharedMesh;
             var parcels = fieldMesh.colors.Select(c => (c.r, c.g, c.b)).Distinct().Count();
@@ -255,6 +270,11 @@ namespace meldefen.Tests
             Assert.Contains(made, g => g != null && g.name.StartsWith("Field_DividerMesh") && g.GetComponent<MeshFilter>().sharedMesh.vertexCount > 0);
             float scatter = field.parameters.bushPathScatter;
             Assert.All(Placed(made), t => Assert.True(Mathf.Abs(t.x) <= 500 + scatter && Mathf.Abs(t.z) <= 300 + scatter, "field tree at " + t));
+            float disturb = Mathf.Min(haystacks.parameters.distBetweenRows, haystacks.parameters.distBetweenStacks) / 5;
+            Assert.True(stacks.Count >= 400 * 300 / (2 * 50 * 25), "haystacks " + stacks.Count);
+            Assert.All(stacks, h => Assert.True(Mathf.Abs(h.x) <= 200 + disturb && Mathf.Abs(h.z - 600) <= 150 + disturb, "haystack at " + h));
+            Assert.Contains(meadowMade, g => g.name.StartsWith("Meadow_Mesh") && g.GetComponent<MeshFilter>().sharedMesh.vertexCount > 0);
+            Assert.All(Placed(meadowMade), t => Assert.True(Mathf.Abs(t.x) <= 300 && Mathf.Abs(t.z + 600) <= 150, "meadow tree at " + t));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
