@@ -122,9 +122,10 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The LOS and mobility bakes over a map with a forest, a road and a hill: the forest's
-        /// cells take the forest type and its mobility and cover, the road's its override, the
-        /// hill top its height level, open ground none of these.
+        /// The LOS and mobility bakes over a map with a forest, a road, a hill and a map block: the
+        /// forest's cells take the forest type and its mobility and cover, the road's its
+        /// override, the hill top its height level, the block's LOS area the urban type and cover,
+        /// open ground none of these.
         /// </summary>
         [Fact]
         public void LosAndMobilityBakesGiveEachAreaItsCellValues()
@@ -138,6 +139,7 @@ namespace meldefen.Tests
             road.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-120, 0, 60), new Vector3(120, 0, 60) }), 0);
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(new Vector3(60, 0, -60), 100, 100));
             hill.height = 15; hill.slope = 20; hill.blend = 5;
+            Blocks((new Vector3(60, 0, 25), 0));
             foreach (var debugger in new[] { typeof(LOSMapDebugger), typeof(MobilityMapDebugger) })
             {
                 var go = new GameObject(debugger.Name, typeof(MeshFilter), typeof(MeshRenderer), debugger);
@@ -157,11 +159,13 @@ namespace meldefen.Tests
             Assert.Equal((0, 3), (Los(60, -60).cellType, Los(60, -60).heightLevel));
             Assert.Equal((0, 0), (Los(0, 60).cellType, Los(0, 60).heightLevel));
             Assert.Equal((0, 0), (Los(60, 60).cellType, Los(60, 60).heightLevel));
+            Assert.Equal((4, 0), (Los(60, 25).cellType, Los(60, 25).heightLevel));
 
             (eMobility, eCover) Mob(float x, float z) { mobility.GetData(new Vector3(x, 0, z), out var m, out var c); return (m, c); }
             Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-60, -60));
             Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(0, 60));
-            Assert.Equal((eMobility.Normal, eCover.None), Mob(60, 20));
+            Assert.Equal((eMobility.Normal, eCover.None), Mob(-60, 20));
+            Assert.Equal((eMobility.Difficult, eCover.Urban), Mob(60, 25));
             Assert.NotEmpty(LOSMapDebugger.active.mf.sharedMesh.vertices);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
@@ -188,6 +192,29 @@ namespace meldefen.Tests
             .SelectMany(g => g.GetComponentsInChildren<Component>().Where(c => c is MapPropLODArray || c is MapPropArray))
             .SelectMany(a => (Matrix4x4[])a.GetType().GetField("allProps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a))
             .Select(m => (Vector3)m.GetColumn(3)).ToList();
+
+        /// <summary>
+        /// Map blocks placed at the given points and turns: the block's prefab holds its 20 m
+        /// bounds, a prop 5 m off its centre each way and a LOS area over its bounds.
+        /// </summary>
+        MapBlockArea Blocks(params (Vector3 at, float turn)[] blocks)
+        {
+            var prefab = EngineLoop.CreatePrefab("Block", typeof(MapBlockBounds));
+            prefab.GetComponent<MapBlockBounds>().size = new Vector3(20, 10, 20);
+            var prop = new GameObject("Prop");
+            prop.transform.SetParent(prefab.transform, false);
+            prop.transform.localPosition = new Vector3(5, 0, 5);
+            prop.AddComponent<PreplacedLODProp>().parameters = (LODPropParameters)Trees()[0];
+            var los = new GameObject("LOS");
+            los.transform.SetParent(prefab.transform, false);
+            los.AddComponent<PreplacedLOSArea>().size = new Vector3(20, 10, 20);
+            var kind = ScriptableObject.CreateInstance<MapBlockParameters>();
+            kind.blockPrefab = prefab;
+            var area = new GameObject("Blocks").AddComponent<MapBlockArea>();
+            foreach (var (at, turn) in blocks)
+                kind.MakeBlock(at, Quaternion.Euler(0, turn, 0)).transform.SetParent(area.transform);
+            return area;
+        }
 
         static bool Inside(Vector3 p, Vector3 center, float size) => Mathf.Abs(p.x - center.x) <= size / 2 && Mathf.Abs(p.z - center.z) <= size / 2;
 
@@ -321,7 +348,8 @@ namespace meldefen.Tests
 
         /// <summary>
         /// An urban area lines the road through it with buildings, in rows either side, off the
-        /// road and inside the area, and places its trees among them.
+        /// road and inside the area, and places its trees among them; map blocks place their
+        /// prefab's props where each block stands, turned with it.
         /// </summary>
         [Fact]
         public void UrbanAreaLinesItsRoadWithBuildings()
@@ -334,10 +362,12 @@ namespace meldefen.Tests
             urban.parameters.debris = Trees()[0];
             urban.parameters.urbanDecalMats = new List<Material> { new Material((Shader)null) };
             var road = Road<RoadArea>("Street", new Vector3(-250, 0, 0), new Vector3(250, 0, 0));
+            var blocks = Blocks((new Vector3(180, 0, 180), 0), (new Vector3(-180, 0, 180), 90));
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
             var made = urban.Generate();
+            var blockProps = Placed(blocks.Generate()).OrderBy(p => p.x).ToList();
 
             var buildings = Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Buildings")));
             float roadEdge = road.totalWidth;
@@ -346,6 +376,9 @@ namespace meldefen.Tests
             Assert.Contains(buildings, b => b.z > 0);
             Assert.Contains(buildings, b => b.z < 0);
             Assert.NotEmpty(Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Trees"))));
+            Assert.Equal(2, blockProps.Count);
+            Assert.True((blockProps[0] - new Vector3(-175, 0, 175)).magnitude < 0.01f, "turned block's prop at " + blockProps[0]);
+            Assert.True((blockProps[1] - new Vector3(185, 0, 185)).magnitude < 0.01f, "block's prop at " + blockProps[1]);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
