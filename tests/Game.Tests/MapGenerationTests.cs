@@ -317,15 +317,25 @@ namespace meldefen.Tests
 
         /// <summary>
         /// Two crossing roads are meshed along their paths, as wide as their settings; a highway
-        /// lays its two lanes either side of its path, a lane width and the gap apart.
+        /// lays its two lanes either side of its path, a lane width and the gap apart; a powerline
+        /// stands a pylon on each of its points with a wire sagging between them.
         /// </summary>
         [Fact]
-        public void RoadsAndHighwaysAreMeshedAlongTheirPaths()
+        public void RoadsHighwaysAndPowerlinesFollowTheirPaths()
         {
             Markup(512);
             var across = Road<RoadArea>("Across", new Vector3(-200, 0, 0), new Vector3(200, 0, 0));
             var along = Road<RoadArea>("Along", new Vector3(0, 0, -200), new Vector3(0, 0, 200));
             var highway = Road<HighwayArea>("Highway", new Vector3(-200, 0, 150), new Vector3(200, 0, 150));
+            var powerline = new GameObject("Powerline").AddComponent<PowerlineArea>();
+            powerline.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-200, 0, -150), new Vector3(0, 0, -150), new Vector3(200, 0, -150) }), 0);
+            powerline.parameters = ScriptableObject.CreateInstance<PowerlineAreaParameters>();
+            powerline.parameters.propParams = (LODPropParameters)Trees()[0];
+            powerline.parameters.wireRig = EngineLoop.CreatePrefab("Rig");
+            var hook = new GameObject("Hook");
+            hook.transform.SetParent(powerline.parameters.wireRig.transform, false);
+            hook.transform.localPosition = Vector3.up * 10;
+            hook.AddComponent<PowerlineWirePoint>();
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
@@ -343,6 +353,17 @@ namespace meldefen.Tests
             Assert.All(lanes.vertices, v => Assert.True(Mathf.Abs(Mathf.Abs(v.z - 150) - laneOffset) <= width + 0.01f, "highway vertex at " + v));
             Assert.Contains(lanes.vertices, v => v.z > 150 + laneOffset - 1);
             Assert.Contains(lanes.vertices, v => v.z < 150 - laneOffset + 1);
+
+            var lines = powerline.Generate();
+            var pylons = Placed(lines).OrderBy(p => p.x).ToList();
+            Assert.Equal(new[] { -200f, 0f, 200f }, pylons.Select(p => p.x));
+            Assert.All(pylons, p => Assert.Equal(-150f, p.z));
+            var wire = lines.SelectMany(g => g.GetComponentsInChildren<LineRenderer>()).Single();
+            var span = new Vector3[wire.positionCount];
+            wire.GetPositions(span);
+            Assert.Equal(10f, span.First().y, 2);
+            Assert.Equal(10f - powerline.parameters.wireSag, span.Where(p => Mathf.Abs(p.x - 100) < 1).Min(p => p.y), 1);
+            Assert.Equal(200f, span.Last().x, 1);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
