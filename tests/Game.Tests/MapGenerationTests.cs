@@ -75,11 +75,12 @@ namespace meldefen.Tests
         /// The ground: the background area covers the map with meshes and colliders on layer 9,
         /// flat at 0; a hill raises its top to its height in the height bake, the background mesh,
         /// cut by the hill's slope, follows it there, its slope mesh joins the two, rocks lie on
-        /// the slope and trees on the top; a lake sinks its bed to its bottom height (less its
+        /// the slope and trees on the top; a mountain rises to its height (less its noise) with
+        /// its trees, bushes and rocks on it; a lake sinks its bed to its bottom height (less its
         /// noise) under a water surface at its offset.
         /// </summary>
         [Fact]
-        public void GroundHillAndLakeMakeGroundAtTheirHeights()
+        public void GroundHillMountainAndLakeMakeGroundAtTheirHeights()
         {
             Markup(512);
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
@@ -91,16 +92,23 @@ namespace meldefen.Tests
             var lake = Area<WaterArea>("Lake", Construct.MakeRectangle(new Vector3(-170, 0, -170), 100, 100));
             lake.parameters = ScriptableObject.CreateInstance<WaterAreaParameters>();
             lake.parameters.treeParameters = Trees();
+            var mountain = Area<MountainArea>("Mountain", Construct.MakeRectangle(new Vector3(170, 0, 170), 120, 120));
+            mountain.height = 30; mountain.slope = 40; mountain.blend = 5;
+            mountain.parameters = ScriptableObject.CreateInstance<MountainAreaParameters>();
+            mountain.parameters.treeParameters = mountain.parameters.bushParameters = Trees();
+            mountain.parameters.bushDistribStep = 10;
+            mountain.parameters.rockParameters = Trees().Select(t => (IDistributable)((LODPropParameters)t).lodLevels[0].chunkable).ToList();
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
             var made = hill.PreGen();
             var flora = hill.Generate();
             made.AddRange(lake.Generate());
+            var rocky = mountain.Generate();
             made.AddRange(AreaDataAggregator.active.bkgArea.Generate());
 
             Assert.Equal(15f, MapHeightArray.active.GetHeight(Vector3.zero), 1);
-            Assert.Equal(0f, MapHeightArray.active.GetHeight(new Vector3(200, 0, 200)));
+            Assert.Equal(0f, MapHeightArray.active.GetHeight(new Vector3(200, 0, -200)));
             Assert.Contains(made, go => go.name == "Bkg_Mesh" && go.layer == 9 && go.GetComponent<MeshCollider>() != null);
             Assert.Contains(made, go => go.name == "HillSlope_Mesh" && go.GetComponent<MeshCollider>() != null);
             Assert.Equal(15f, GroundAt(10, -20), 1);
@@ -114,6 +122,10 @@ namespace meldefen.Tests
             Assert.NotEmpty(trees);
             Assert.All(trees, t => Assert.True(Inside(t, Vector3.zero, top + 2 * hill.parameters.treePathScatter), "tree at " + t));
 
+            Assert.InRange(GroundAt(170, 170), mountain.height + mountain.parameters.heightNoiseVal - 0.5f, mountain.height + 0.5f);
+            Assert.Contains(rocky, go => go != null && go.name == "Mountain_Mesh" && go.GetComponent<MeshCollider>() != null);
+            Assert.NotEmpty(Placed(rocky));
+            Assert.All(Placed(rocky), t => Assert.True(Inside(t, new Vector3(170, 0, 170), 120 + 2 * mountain.parameters.rockDisturb01 * mountain.parameters.rockDistribStep), "mountain prop at " + t));
             Assert.InRange(GroundAt(-170, -170), lake.parameters.bottomHeight + lake.parameters.heightNoiseVal - 0.5f, lake.parameters.bottomHeight + 0.5f);
             var surface = made.Single(go => go.name == "Water_Mesh");
             Assert.Equal(lake.parameters.waterYOffset, surface.transform.position.y);
@@ -261,8 +273,8 @@ namespace meldefen.Tests
         /// A field large enough to be subdivided is parcelled: each parcel's mesh carries its own
         /// field data in its vertex colours, the parcels stay inside the field, dividers run
         /// between them, and its trees and divider bushes (by their scatter) stand inside it; a
-        /// haystack field stacks its haystacks in rows inside it, a meadow lays its decal and
-        /// scatters its trees and rocks inside its own.
+        /// haystack field stacks its haystacks in rows inside it, a meadow and a forest clearing
+        /// lay their decals and scatter their trees, rocks and clutter inside their own.
         /// </summary>
         [Fact]
         public void FieldsAreParcelledAndFilledInsideTheirShapes()
@@ -283,12 +295,19 @@ namespace meldefen.Tests
             meadow.parameters = ScriptableObject.CreateInstance<MeadowAreaParameters>();
             meadow.parameters.decalMaterial = field.parameters.fieldMat;
             meadow.parameters.treeParameters = meadow.parameters.rocksParameters = Trees();
+            var clearing = Area<ForestClearingArea>("Clearing", Construct.MakeRectangle(new Vector3(700, 0, 0), 300, 300));
+            clearing.parameters = ScriptableObject.CreateInstance<ForestClearingAreaParameters>();
+            clearing.parameters.decalMaterials = new List<Material> { field.parameters.fieldMat };
+            clearing.parameters.drapeMat = field.parameters.fieldMat;
+            clearing.parameters.treeParameters = Trees();
+            clearing.parameters.clutterParameters = haystacks.parameters.haystackParameters;
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
             var made = field.Generate();
             var stacks = Placed(haystacks.Generate());
             var meadowMade = meadow.Generate();
+            var clearingMade = clearing.Generate();
 
             var fieldMesh = made.Single(g => g != null && g.name.StartsWith("Field_Mesh")).GetComponent<MeshFilter>().sharedMesh;
             var parcels = fieldMesh.colors.Select(c => (c.r, c.g, c.b)).Distinct().Count();
@@ -302,6 +321,10 @@ namespace meldefen.Tests
             Assert.All(stacks, h => Assert.True(Mathf.Abs(h.x) <= 200 + disturb && Mathf.Abs(h.z - 600) <= 150 + disturb, "haystack at " + h));
             Assert.Contains(meadowMade, g => g.name.StartsWith("Meadow_Mesh") && g.GetComponent<MeshFilter>().sharedMesh.vertexCount > 0);
             Assert.All(Placed(meadowMade), t => Assert.True(Mathf.Abs(t.x) <= 300 && Mathf.Abs(t.z + 600) <= 150, "meadow tree at " + t));
+            Assert.Contains(clearingMade, g => g != null && g.layer == 9 && g.name.StartsWith("Clearing_Mesh"));
+            float clutter = clearing.parameters.clutterStep * clearing.parameters.clutterDisturb01;
+            Assert.True(Placed(clearingMade).Count >= 300 * 300 / (50 * 50) / 2, "clearing props " + Placed(clearingMade).Count);
+            Assert.All(Placed(clearingMade), t => Assert.True(Inside(t, new Vector3(700, 0, 0), 300 + 2 * clutter), "clearing prop at " + t));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
