@@ -5,6 +5,7 @@ using System.Reflection;
 using meldefen.Mapping;
 using meldefen.Mapping.HeightLayout;
 using meldefen.Mapping.Markup.MapPaths;
+using meldefen.Mapping.Markup.Stamp;
 using meldefen.Mapping.OSM;
 using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Math3d;
@@ -478,6 +479,37 @@ namespace meldefen.Tests
             Assert.All(road.points, p => Assert.Equal(0f, p.z, 0));
             Near(new Bounds(new Vector3(200, 0, -300), new Vector3(200, 0, 200)), Box(Shapes(parser.urbanArea_Res).Single().boundaryPath));
             Assert.Empty(Shapes(parser.fieldArea));
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// A stamp parceler splits its stamp's shape into parcels no smaller than its limit, with
+        /// the split lines between them, and writes them under its target area, inside the stamp.
+        /// </summary>
+        [Fact]
+        public void StampParcelerSplitsItsStampIntoTheTargetsParcels()
+        {
+            Markup(1024);
+            var field = Area<FieldArea>("Field");
+            var stamp = new GameObject("Stamp");
+            stamp.AddComponent<MapPathStamp>();
+            var outline = stamp.AddComponent<MapClosedPath>();
+            outline.interpolation = eInterpolation.None;
+            outline.SetControlPoints(new MShape(Construct.MakeRectangle(Vector3.zero, 400, 300)).boundary);
+            var parceler = stamp.AddComponent<StampParceler>();
+            parceler.prevGen = new List<GameObject>();
+            parceler.prevGenFolders = new List<GameObject>();
+            parceler.targetArea = field;
+
+            parceler.Generate();
+
+            var parcels = field.GetMapPaths<MapClosedPath>().Select(p => p.GetActualPath()).ToList();
+            var lines = field.GetMapPaths<MapOpenPath>();
+            Assert.InRange(parcels.Count, 2, 400 * 300 / parceler.minArea);
+            Assert.NotEmpty(lines);
+            Assert.All(parcels, p => Assert.True(Queries.GetSurfaceArea(p.points) >= parceler.minArea / 2, "parcel of " + Queries.GetSurfaceArea(p.points)));
+            Assert.All(parcels.SelectMany(p => p.points), v => Assert.True(Mathf.Abs(v.x) <= 200.01f && Mathf.Abs(v.z) <= 150.01f, "parcel corner at " + v));
+            Assert.InRange(parcels.Sum(p => Queries.GetSurfaceArea(p.points)), 400 * 300 * 0.7f, 400 * 300);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
     }

@@ -52,6 +52,9 @@ namespace meldefen.Mapping.Parceling
             // Resampling leaving fewer than two points marks the line degenerate. In that case
             // shape stays null.
             List<Vector3> interpolatedPoints = intersected[0].GetRegularPoints(10f);
+            // The resampling walks back from the end and leaves out the start, where the line
+            // meets the parcel's edge; without it the cut stops short and divides nothing.
+            interpolatedPoints.Add(intersected[0].points[0]);
             
             if (interpolatedPoints.Count < 2)
             {
