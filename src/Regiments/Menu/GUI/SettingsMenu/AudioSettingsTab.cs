@@ -24,7 +24,7 @@ namespace meldefen.Regiments.Menu.GUI.SettingsMenu
         protected override void OnSettingsInitialized()
         {
             liveSettings = ScriptableObject.CreateInstance<AudioSettings>();
-            liveSettings = SettingsManager.active.audioSettings;
+            liveSettings = Object.Instantiate(SettingsManager.active.audioSettings);
 
             CreateHeaderElement("LS_Settings_Audio_AudioVolumeOptions");
             // All volume sliders share the range 0 to 2, so a value above 1 is allowed. A slider

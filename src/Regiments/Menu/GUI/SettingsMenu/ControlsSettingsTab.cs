@@ -72,7 +72,7 @@ namespace meldefen.Regiments.Menu.GUI.SettingsMenu
         protected override void OnSettingsInitialized()
         {
             liveSettings = ScriptableObject.CreateInstance<ControlsSettings>();
-            liveSettings = SettingsManager.active.controlsSettings;
+            liveSettings = Object.Instantiate(SettingsManager.active.controlsSettings);
 
             CreateHeaderElement("LS_Settings_Controls_ScrollSpeedOptions");
 

@@ -44,7 +44,7 @@ namespace meldefen.Regiments.Menu.GUI.SettingsMenu
         protected override void OnSettingsInitialized()
         {
             liveSettings = ScriptableObject.CreateInstance<GameSettings>();
-            liveSettings = SettingsManager.active.gameSettings;
+            liveSettings = Object.Instantiate(SettingsManager.active.gameSettings);
 
             CreateHeaderElement("LS_Settings_Game_GameplayOptions");
             // The language option uses the index into LocalizationManager.GetLanguageKeys(), so

@@ -44,9 +44,8 @@ namespace meldefen.Regiments.Menu.GUI.SettingsMenu
 		{
 		
 			liveSettings = ScriptableObject.CreateInstance<VideoSettings>();
-			// This replaces the new instance, so edits act on the manager's own object until
-			// ReadBackSettings swaps in a copy.
-			liveSettings = SettingsManager.active.videoSettings;
+			// A working copy, as ReadBackSettings makes: edits reach the stored settings only on Apply.
+			liveSettings = Object.Instantiate(SettingsManager.active.videoSettings);
 
 			CreateHeaderElement("LS_Settings_Video_ScreenOptions");
 
