@@ -9,8 +9,8 @@ namespace meldefen.Regiments.Menu.GUI
 {
 /// <summary>
 /// Static builders that instantiate a settings-row prefab under the given parent and configure the
-/// component found on it or its children. Each prefab must carry the named component, or the lookup
-/// returns null and the next call throws.
+/// component found on it or its children, also under a tab that is hidden. Each prefab must carry
+/// the named component, or the lookup returns null and the next call throws.
 /// </summary>
 public class SettingElementsUtils : MonoBehaviour
 {
@@ -21,7 +21,7 @@ public class SettingElementsUtils : MonoBehaviour
 		GameObject prefab, Transform parentForElements, string locIdentifier
 	) {
 		GameObject newElement = Instantiate( prefab, parentForElements );
-		L10NTextReplacer locTR = newElement.GetComponentInChildren<L10NTextReplacer>();
+		L10NTextReplacer locTR = newElement.GetComponentInChildren<L10NTextReplacer>(true);
 		locTR.SetID( locIdentifier );
 		return locTR;
 	}
@@ -30,7 +30,7 @@ public class SettingElementsUtils : MonoBehaviour
 		GameObject prefab, Transform parentForElements, string locIdentifier
 	) {
 		GameObject newElement = Instantiate( prefab, parentForElements );
-		L10NTextReplacer locTR = newElement.GetComponentInChildren<L10NTextReplacer>();
+		L10NTextReplacer locTR = newElement.GetComponentInChildren<L10NTextReplacer>(true);
 		locTR.SetID( locIdentifier );
 		return locTR;
 	}
@@ -44,7 +44,7 @@ public class SettingElementsUtils : MonoBehaviour
 	) {
 		GameObject newElement = Instantiate( prefab, parentForElements );
 
-		OptionsController OC = newElement.GetComponentInChildren<OptionsController>();
+		OptionsController OC = newElement.GetComponentInChildren<OptionsController>(true);
 		OC.Init( nameLocID, locIDs, initVal );
 		// An empty popUp string is passed straight through to SetPopUpHint.
 		OC.SetPopUpHint( popUp );
@@ -58,7 +58,7 @@ public class SettingElementsUtils : MonoBehaviour
 	) {
 		GameObject newElement = Instantiate( prefab, parentForElements );
 
-		ToggleController TC = newElement.GetComponentInChildren<ToggleController>();
+		ToggleController TC = newElement.GetComponentInChildren<ToggleController>(true);
 		TC.Init( nameLocID, initVal );
 		TC.SetPopUpHint( popUp );
 
@@ -74,7 +74,7 @@ public class SettingElementsUtils : MonoBehaviour
 	) {
 		GameObject newElement = Instantiate( prefab, parentForElements );
 
-		FloatController FC = newElement.GetComponentInChildren<FloatController>();
+		FloatController FC = newElement.GetComponentInChildren<FloatController>(true);
 		FC.Init( locID, minVal, maxVal, initVal, useWholeNumbers, 0.1f );
 		FC.SetPopUpHint( popUp );
 
@@ -86,7 +86,7 @@ public class SettingElementsUtils : MonoBehaviour
 	) {
 		GameObject newElement = Instantiate( prefab, parentForElements );
 
-		KeyCodeController KCC = newElement.GetComponentInChildren<KeyCodeController>();
+		KeyCodeController KCC = newElement.GetComponentInChildren<KeyCodeController>(true);
 		KCC.Init( locID, initVal );
 		KCC.SetPopUpHint( popUp );
 
