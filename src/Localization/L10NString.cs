@@ -39,7 +39,10 @@ namespace meldefen.Localization
 
         ~L10NString()
         {
-            LocalizationManager.active.LanguageChanged -= LanguageChangedHandler;
+            // Runs off the main thread once the manager that held the subscription is gone, where
+            // the lookup can fail; an exception thrown by a finalizer would end the process.
+            try { LocalizationManager.active.LanguageChanged -= LanguageChangedHandler; }
+            catch (System.Exception) { }
         }
 
         void UpdateString()
