@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application: paths the run can set, a version string, Quit() that ends
-// the host loop, and the log callbacks.
+// the host loop, OpenURL that records the address (nothing is opened), and the log callbacks.
 using System;
 using System.IO;
 
@@ -43,7 +43,10 @@ namespace UnityEngine
         /// <summary>Asks to end: the host loop stops and OnApplicationQuit is sent at the end of the frame.</summary>
         public static void Quit() => s_quitRequested = true;
 
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
+        /// <summary>The last address that OpenURL was given.</summary>
+        public static string openedURL { get; internal set; }
+
+        public static void OpenURL(string url) { openedURL = url; Debug.Log("OpenURL " + url); }
 
         internal static void RaiseQuitting() => quitting?.Invoke();
 

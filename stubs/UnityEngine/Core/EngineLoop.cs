@@ -49,6 +49,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.s_quitRequested = false;
+            Application.openedURL = null;
             s_quitSent = false;
             SceneManager.Reset();
         }
