@@ -78,21 +78,6 @@ namespace meldefen.Player
             Add<LocalizationManager>("LocalizationManager").LOAD_FROM_STEAMINGASSETS = true;
             Add<AudioVolumeManager>("AudioVolumeManager");
 
-            // The settings menu's tabs: each fills its list from the element prefabs when the
-            // settings are read.
-            Add<KeyPollManager>("KeyPollManager");
-            var settingsMenu = Child(root, "SettingsMenu").gameObject;
-            foreach (var tabType in new[] { typeof(VideoSettingsTab), typeof(AudioSettingsTab), typeof(ControlsSettingsTab) })
-            {
-                var tab = (AbstractSettingsTab)Add(tabType, tabType.Name, settingsMenu);
-                tab.parentForElements = tab.transform;
-                tab.EnumPrefab = Prefab<OptionsController>("OptionsElement");
-                tab.SliderPrefab = Prefab<FloatController>("SliderElement");
-                tab.KeyCodePrefab = Prefab<KeyCodeController>("KeyCodeElement");
-                tab.HeaderPrefab = Prefab<L10NTextReplacer>("HeaderElement", typeof(TextMeshProUGUI));
-                tab.HintPrefab = Prefab<L10NTextReplacer>("HintElement", typeof(TextMeshProUGUI));
-            }
-
             Add<FadeGroupMarkerManager>("FadeGroupMarkerManager");
             Add<FadeGroupTransitionManager>("FadeGroupTransitionManager");
             foreach (eCanvasMarkers marker in new[] { eCanvasMarkers.MainMenu, eCanvasMarkers.Skirmish })
@@ -107,6 +92,7 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
+            MakeMenus();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
@@ -140,6 +126,7 @@ namespace meldefen.Player
             var go = Child(root, marker + "Group", typeof(CanvasGroup)).gameObject;
             var group = go.AddComponent<FadeGroup>();
             go.AddComponent<FadeGroupMarker>().markerType = marker;
+            go.AddComponent<FadeableCanvasGroup>();
             return group;
         }
     }

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using meldefen.Localization;
+using meldefen.Player;
+using meldefen.Regiments.Menu.GUI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace meldefen.Tests
+{
+    public class MenuTests : IDisposable
+    {
+        readonly List<string> errors = new List<string>();
+        readonly string saveFolder;
+        MainMenuScene scene;
+
+        public MenuTests()
+        {
+            saveFolder = GameRestart.Run();
+            Application.logMessageReceived += Log;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Log;
+            EngineLoop.Reset();
+        }
+
+        void Log(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
+        }
+
+        /// <summary>Starts the game behind the launch check and waits for the main menu.</summary>
+        void Launch()
+        {
+            scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            bool finished = false;
+            scene.logoSequence.LogoSequenceFinished += () => finished = true;
+            EngineLoop.RunUntil(() => finished || errors.Count > 0, 2000);
+            EngineLoop.RunFrames(60);
+            Assert.Equal("", string.Join("\n", errors));
+            Assert.True(finished);
+        }
+
+        void Click(string button)
+        {
+            scene.buttons[button].onClick.Invoke();
+            EngineLoop.RunFrames(60);
+        }
+
+        void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.RunFrames(2);
+            Input.SetKey(key, false);
+            EngineLoop.RunFrames(60);
+        }
+
+        void OpenTab(int tab)
+        {
+            scene.settingsTabToggles[tab].isOn = true;
+            EngineLoop.RunFrames(10);
+        }
+
+        /// <summary>The settings row that shows this label.</summary>
+        static T Row<T>(string label) where T : Component
+        {
+            return Object.FindObjectsOfType<T>(true).Single(r => RowShows(r, label));
+        }
+
+        static bool RowShows(Component row, string text) => row.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == text);
+
+        bool Shows(eCanvasMarkers screen) => scene.menuGroups[screen].GetComponent<CanvasGroup>().alpha == 1f;
+
+        [Fact]
+        public void TheMainMenuButtonsAndEscapeMoveBetweenItsScreens()
+        {
+            Launch();
+            Assert.EndsWith("\n1.0.0", scene.versionText.text);
+
+            Click("CreditsButton");
+            Assert.True(Shows(eCanvasMarkers.Credits));
+            Click("URLButton");
+            Assert.Equal(MainMenuScene.ProjectURL, Application.openedURL);
+            Press(KeyCode.Escape);
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
+
+            Click("SkirmishButton");
+            Press(KeyCode.Escape);
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
+            Click("SettingsButton");
+            Click("BackButtonSettings");
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
+            Assert.False(Shows(eCanvasMarkers.Settings));
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// A video and an audio value changed and applied on their tabs and a key rebound on the
+        /// controls tab are what the settings screen shows after a relaunch.
+        /// </summary>
+        [Fact]
+        public void AppliedSettingsAndAReboundKeyAreShownAfterARelaunch()
+        {
+            Launch();
+            Click("SettingsButton");
+            Row<OptionsController>("Shadow quality").GetComponentInChildren<TMP_Dropdown>(true).value = 2;
+            Click("ApplyButton");
+            OpenTab(1);
+            Row<FloatController>("Master volume").GetComponentInChildren<Slider>(true).value = 1.5f;
+            Click("ApplyButton");
+            OpenTab(2);
+            var pause = Row<KeyCodeController>("Pause");
+            pause.GetComponentInChildren<Button>(true).onClick.Invoke();
+            Press(KeyCode.P);
+            Assert.True(RowShows(pause, "P"));
+            Click("ApplyButton");
+            Assert.Equal(KeyCode.P, SettingsManager.active.controlsSettings.Hotkey_Pause);
+            Assert.Empty(errors);
+
+            EngineLoop.Reset();
+            GameRestart.Run(saveFolder);
+            Launch();
+            Click("SettingsButton");
+            Assert.Equal(2, Row<OptionsController>("Shadow quality").GetComponentInChildren<TMP_Dropdown>(true).value);
+            OpenTab(1);
+            Assert.Equal(1.5f, Row<FloatController>("Master volume").GetComponentInChildren<Slider>(true).value);
+            OpenTab(2);
+            Assert.True(RowShows(Row<KeyCodeController>("Pause"), "P"));
+            Assert.Equal(KeyCode.P, SettingsManager.active.controlsSettings.Hotkey_Pause);
+        }
+
+        [Fact]
+        public void LeavingATabWithChangesAsksAndResetRestoresTheDefaults()
+        {
+            Launch();
+            Click("SettingsButton");
+            var shadows = Row<OptionsController>("Shadow quality").GetComponentInChildren<TMP_Dropdown>(true);
+            shadows.value = 2;
+            OpenTab(1);
+            var window = YesNoWindowController.active;
+            Assert.False(window.isHidden);
+            window.noButton.onClick.Invoke();
+            EngineLoop.RunFrames(60);
+            Assert.True(window.isHidden);
+            Assert.Equal(0, SettingsManager.active.videoSettings.ShadowQuality);
+            Assert.False(shadows.gameObject.activeInHierarchy);
+
+            var master = Row<FloatController>("Master volume").GetComponentInChildren<Slider>(true);
+            master.value = 0.5f;
+            Click("ApplyButton");
+            Assert.Equal(0.5f, SettingsManager.active.audioSettings.MasterVolume);
+            Click("ResetButton");
+            Assert.Equal(1f, SettingsManager.active.audioSettings.MasterVolume);
+            Assert.Equal(1f, master.value);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheLanguageChosenInTheGameTabChangesTheShownStrings()
+        {
+            Launch();
+            Click("SettingsButton");
+            OpenTab(3);
+            var language = Row<OptionsController>("Language");
+
+            language.GetComponentInChildren<TMP_Dropdown>(true).value = (int)eLanguages.French;
+            Click("ApplyButton");
+
+            Assert.True(RowShows(language, "Langue"));
+            Assert.Equal((int)eLanguages.French, SettingsManager.active.gameSettings.Language);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ExitAsksAndQuitsOnlyOnYes()
+        {
+            Launch();
+            Click("ExitButton");
+            var window = YesNoWindowController.active;
+            Assert.False(window.isHidden);
+            Assert.Equal("Quit?", window.messageLabel.text.text);
+
+            window.noButton.onClick.Invoke();
+            EngineLoop.RunFrames(60);
+            Assert.True(window.isHidden);
+            Assert.False(EngineLoop.QuitRequested);
+
+            Click("ExitButton");
+            window.yesButton.onClick.Invoke();
+            Assert.True(EngineLoop.QuitRequested);
+            Assert.Empty(errors);
+        }
+    }
+}
