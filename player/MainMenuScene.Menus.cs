@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using meldefen.Fadeables;
 using meldefen.Localization;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
+using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
 using TMPro;
@@ -12,7 +16,8 @@ namespace meldefen.Player
 {
     /// <summary>
     /// The main menu's screens: its buttons to each screen and back, the exit with its yes/no
-    /// window, links, the version text, the credits and the settings screen with its four tabs.
+    /// window, links, the version text, the credits, the settings screen with its four tabs and the
+    /// encyclopedia.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -26,7 +31,7 @@ namespace meldefen.Player
         void MakeMenus()
         {
             var mainMenu = menuGroups[eCanvasMarkers.MainMenu].gameObject;
-            var screens = new[] { eCanvasMarkers.Settings, eCanvasMarkers.Credits };
+            var screens = new[] { eCanvasMarkers.Settings, eCanvasMarkers.Credits, eCanvasMarkers.Regipedia };
             foreach (var marker in screens)
             {
                 menuGroups[marker] = MakeFadeGroup(marker);
@@ -34,7 +39,7 @@ namespace meldefen.Player
                 MenuButton(menuGroups[marker].gameObject, "BackButton" + marker).gameObject.AddComponent<ToLastScreenTransitionButton>();
             }
             menuGroups[eCanvasMarkers.Skirmish].gameObject.AddComponent<ScreenTransitionKeyListener>().canvasMarker = eCanvasMarkers.MainMenu;
-            foreach (var marker in new[] { eCanvasMarkers.Skirmish, eCanvasMarkers.Settings, eCanvasMarkers.Credits })
+            foreach (var marker in screens.Prepend(eCanvasMarkers.Skirmish))
                 MenuButton(mainMenu, marker + "Button").gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = marker;
 
             Add<YesNoWindowController>("YesNoWindow");
@@ -51,6 +56,80 @@ namespace meldefen.Player
             versionText.gameObject.AddComponent<VersionTextController>();
 
             MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
+            MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
+            Set(MenuButton(mainMenu, "RegOpsButton").gameObject.AddComponent<ToRegOpsArticleButton>(), "button", buttons["RegOpsButton"]);
+        }
+
+        /// <summary>Encyclopedia articles (header and text IDs in the Articles language file), by lookup ID.</summary>
+        public static readonly string[] RegipediaArticles = { "OpsArticle", "Zones" };
+
+        /// <summary>
+        /// The encyclopedia screen: the tree view, its parser with the tree's item prefabs, and the
+        /// tree's structure (inactive, as its articles are the objects a leaf shows): one header
+        /// over the articles; the unit manager adds its unit lists after them and builds the tree.
+        /// </summary>
+        void MakeRegipedia(FadeGroup screen)
+        {
+            var textures = Add<PlatoonTextureArrayManager>("PlatoonTextureArrayManager");
+            foreach (var field in typeof(PlatoonTextureArrayManager).GetFields().Where(f => f.FieldType == typeof(List<Texture2D>)))
+                field.SetValue(textures, new List<Texture2D> { new Texture2D(4, 4) { name = field.Name } });
+
+            var view = Add<RegipediaTreeView>("RegipediaTreeView", screen.gameObject);
+            var parser = view.gameObject.AddComponent<RegipediaTreeStructureParser>();
+            var display = Child(view.gameObject, "DisplayPanel", typeof(CanvasGroup));
+            Set(view, "treeParser", parser);
+            Set(view, "fadeGroup", screen);
+            Set(view, "treeViewIfcg", Child(view.gameObject, "Tree", typeof(CanvasGroup)).gameObject.AddComponent<IndependentFadeableCanvasGroup>());
+            Set(view, "displayPanel", display);
+            Set(view, "displayPanelifcg", display.gameObject.AddComponent<IndependentFadeableCanvasGroup>());
+            Set(view, "unitDisplayPanel", Child(view.gameObject, "UnitDisplayPanel"));
+            Set(view, "defaultArticle", Child(display.gameObject, "DefaultArticle").gameObject);
+
+            var structure = Child(view.gameObject, "TreeStructure");
+            structure.gameObject.SetActive(false);
+            Set(parser, "treeView", Child(view.transform.Find("Tree").gameObject, "Items"));
+            Set(parser, "treeStructure", structure);
+            Set(parser, "displayPanel", display);
+            Set(parser, "rootPrefab", RootPrefab<RegipediaTreeItem>("TreeRoot"));
+            Set(parser, "leafPrefab", TreePrefab<RegipediaTreeLeaf>("TreeLeaf"));
+            Set(parser, "separatorPrefab", TreePrefab<RegipediaTreeSeparator>("TreeSeparator", "iconShadowGO"));
+            Set(parser, "header1Prefab", TreePrefab<RegipediaTreeHeader>("TreeHeader1"));
+            Set(parser, "header2Prefab", TreePrefab<RegipediaTreeHeader>("TreeHeader2"));
+            Set(parser, "delimiterPrefab", EngineLoop.CreatePrefab("TreeDelimiter", typeof(RectTransform)));
+
+            var mechanics = Child(structure.gameObject, "Mechanics", typeof(RegipediaStructureMarker));
+            Marker(mechanics, eStructureType.Header1, "LS_Regipedia_Mechanics");
+            foreach (var id in RegipediaArticles)
+            {
+                var article = Child(mechanics.gameObject, id, typeof(RegipediaStructureMarker), typeof(RegipediaGenericArticle)).GetComponent<RegipediaGenericArticle>();
+                Marker(article.transform, eStructureType.Leaf, "LS_Regipedia_Article_" + id + "_Header").LookupID = id;
+                article.header = ArticleText(article, "LS_Regipedia_Article_" + id + "_Header");
+                article.text = ArticleText(article, "LS_Regipedia_Article_" + id + "_Desc");
+            }
+            Set(Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject), "unitLayout", structure);
+        }
+
+        static RegipediaStructureMarker Marker(Transform item, eStructureType type, string locID)
+        {
+            var marker = item.GetComponent<RegipediaStructureMarker>();
+            (marker.structType, marker.locID) = (type, locID);
+            return marker;
+        }
+
+        static L10NTextReplacer ArticleText(Component article, string locID)
+        {
+            var text = Child(article.gameObject, locID, typeof(TextMeshProUGUI)).gameObject.AddComponent<L10NTextReplacer>();
+            Set(text, "strings", new[] { locID });
+            return text;
+        }
+
+        /// <summary>A tree item prefab with the icon objects that its Awake hides.</summary>
+        static GameObject TreePrefab<T>(string name, params string[] moreIcons) where T : Component
+        {
+            var prefab = RootPrefab<T>(name);
+            foreach (var icon in moreIcons.Prepend("iconGO"))
+                Set(prefab.GetComponent<T>(), icon, Child(prefab, icon).gameObject);
+            return prefab;
         }
 
         /// <summary>

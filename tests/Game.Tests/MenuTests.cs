@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Localization;
 using meldefen.Player;
+using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using TMPro;
 using UnityEngine;
@@ -174,6 +175,23 @@ namespace meldefen.Tests
 
             Assert.True(RowShows(language, "Langue"));
             Assert.Equal((int)eLanguages.French, SettingsManager.active.gameSettings.Language);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheEncyclopediaOpensAnArticleFromTheMenuAndFromTheOperationsButton()
+        {
+            Launch();
+            Click("RegipediaButton");
+            Assert.True(Shows(eCanvasMarkers.Regipedia));
+            Object.FindObjectsOfType<RegipediaTreeLeaf>().Single(l => RowShows(l, "Zones")).GetComponentInChildren<Button>(true).onClick.Invoke();
+            EngineLoop.RunFrames(30);
+            Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Holding zones earns victory points."));
+
+            Click("BackButtonRegipedia");
+            Click("RegOpsButton");
+            Assert.True(Shows(eCanvasMarkers.Regipedia));
+            Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Operations"));
             Assert.Empty(errors);
         }
 
