@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using meldefen.Fadeables;
+using meldefen.Localization;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
+using meldefen.Regiments.InstancedDrawers;
+using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.SettingsMenu;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace meldefen.Player
+{
+    /// <summary>
+    /// The main menu's screens: its buttons to each screen and back, the exit with its yes/no
+    /// window, links, the version text, the credits, the settings screen with its four tabs and the
+    /// encyclopedia.
+    /// </summary>
+    public partial class MainMenuScene
+    {
+        public const string ProjectURL = "https://example.org/";
+
+        /// <summary>The menus' buttons by object name, as a user finds them by their place.</summary>
+        public readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
+        public readonly List<Toggle> settingsTabToggles = new List<Toggle>();
+        public TextMeshProUGUI versionText;
+
+        void MakeMenus()
+        {
+            var mainMenu = menuGroups[eCanvasMarkers.MainMenu].gameObject;
+            var screens = new[] { eCanvasMarkers.Settings, eCanvasMarkers.Credits, eCanvasMarkers.Regipedia };
+            foreach (var marker in screens)
+            {
+                menuGroups[marker] = MakeFadeGroup(marker);
+                menuGroups[marker].gameObject.AddComponent<ToLastFadeGroupKeyListener>();
+                MenuButton(menuGroups[marker].gameObject, "BackButton" + marker).gameObject.AddComponent<ToLastScreenTransitionButton>();
+            }
+            menuGroups[eCanvasMarkers.Skirmish].gameObject.AddComponent<ScreenTransitionKeyListener>().canvasMarker = eCanvasMarkers.MainMenu;
+            foreach (var marker in screens.Prepend(eCanvasMarkers.Skirmish))
+                MenuButton(mainMenu, marker + "Button").gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = marker;
+
+            Add<YesNoWindowController>("YesNoWindow");
+            var exit = MenuButton(mainMenu, "ExitButton");
+            exit.onClick.AddListener(exit.gameObject.AddComponent<ExitButton>().OnClick);
+            Set(MenuButton(menuGroups[eCanvasMarkers.Credits].gameObject, "URLButton").gameObject.AddComponent<URLButton>(), "button", buttons["URLButton"]);
+            buttons["URLButton"].GetComponent<URLButton>().URL = ProjectURL;
+
+            var tracker = Add<VersionTracker>("VersionTracker");
+            tracker.steamManager = steamManager;
+            (tracker.group0, tracker.group1, tracker.group2) = ("1", "0", "0");
+            tracker.currentVersion = tracker.buildID = "1.0.0";
+            versionText = Child(mainMenu, "VersionText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            versionText.gameObject.AddComponent<VersionTextController>();
+
+            MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
+            MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
+            Set(MenuButton(mainMenu, "RegOpsButton").gameObject.AddComponent<ToRegOpsArticleButton>(), "button", buttons["RegOpsButton"]);
+        }
+
+        /// <summary>Encyclopedia articles (header and text IDs in the Articles language file), by lookup ID.</summary>
+        public static readonly string[] RegipediaArticles = { "OpsArticle", "Zones" };
+
+        /// <summary>
+        /// The encyclopedia screen: the tree view, its parser with the tree's item prefabs, and the
+        /// tree's structure (inactive, as its articles are the objects a leaf shows): one header
+        /// over the articles; the unit manager adds its unit lists after them and builds the tree.
+        /// </summary>
+        void MakeRegipedia(FadeGroup screen)
+        {
+            var textures = Add<PlatoonTextureArrayManager>("PlatoonTextureArrayManager");
+            foreach (var field in typeof(PlatoonTextureArrayManager).GetFields().Where(f => f.FieldType == typeof(List<Texture2D>)))
+                field.SetValue(textures, new List<Texture2D> { new Texture2D(4, 4) { name = field.Name } });
+
+            var view = Add<RegipediaTreeView>("RegipediaTreeView", screen.gameObject);
+            var parser = view.gameObject.AddComponent<RegipediaTreeStructureParser>();
+            var display = Child(view.gameObject, "DisplayPanel", typeof(CanvasGroup));
+            Set(view, "treeParser", parser);
+            Set(view, "fadeGroup", screen);
+            Set(view, "treeViewIfcg", Child(view.gameObject, "Tree", typeof(CanvasGroup)).gameObject.AddComponent<IndependentFadeableCanvasGroup>());
+            Set(view, "displayPanel", display);
+            Set(view, "displayPanelifcg", display.gameObject.AddComponent<IndependentFadeableCanvasGroup>());
+            Set(view, "unitDisplayPanel", Child(view.gameObject, "UnitDisplayPanel"));
+            Set(view, "defaultArticle", Child(display.gameObject, "DefaultArticle").gameObject);
+
+            var structure = Child(view.gameObject, "TreeStructure");
+            structure.gameObject.SetActive(false);
+            Set(parser, "treeView", Child(view.transform.Find("Tree").gameObject, "Items"));
+            Set(parser, "treeStructure", structure);
+            Set(parser, "displayPanel", display);
+            Set(parser, "rootPrefab", RootPrefab<RegipediaTreeItem>("TreeRoot"));
+            Set(parser, "leafPrefab", TreePrefab<RegipediaTreeLeaf>("TreeLeaf"));
+            Set(parser, "separatorPrefab", TreePrefab<RegipediaTreeSeparator>("TreeSeparator", "iconShadowGO"));
+            Set(parser, "header1Prefab", TreePrefab<RegipediaTreeHeader>("TreeHeader1"));
+            Set(parser, "header2Prefab", TreePrefab<RegipediaTreeHeader>("TreeHeader2"));
+            Set(parser, "delimiterPrefab", EngineLoop.CreatePrefab("TreeDelimiter", typeof(RectTransform)));
+
+            var mechanics = Child(structure.gameObject, "Mechanics", typeof(RegipediaStructureMarker));
+            Marker(mechanics, eStructureType.Header1, "LS_Regipedia_Mechanics");
+            foreach (var id in RegipediaArticles)
+            {
+                var article = Child(mechanics.gameObject, id, typeof(RegipediaStructureMarker), typeof(RegipediaGenericArticle)).GetComponent<RegipediaGenericArticle>();
+                Marker(article.transform, eStructureType.Leaf, "LS_Regipedia_Article_" + id + "_Header").LookupID = id;
+                article.header = ArticleText(article, "LS_Regipedia_Article_" + id + "_Header");
+                article.text = ArticleText(article, "LS_Regipedia_Article_" + id + "_Desc");
+            }
+            Set(Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject), "unitLayout", structure);
+        }
+
+        static RegipediaStructureMarker Marker(Transform item, eStructureType type, string locID)
+        {
+            var marker = item.GetComponent<RegipediaStructureMarker>();
+            (marker.structType, marker.locID) = (type, locID);
+            return marker;
+        }
+
+        static L10NTextReplacer ArticleText(Component article, string locID)
+        {
+            var text = Child(article.gameObject, locID, typeof(TextMeshProUGUI)).gameObject.AddComponent<L10NTextReplacer>();
+            Set(text, "strings", new[] { locID });
+            return text;
+        }
+
+        /// <summary>A tree item prefab with the icon objects that its Awake hides.</summary>
+        static GameObject TreePrefab<T>(string name, params string[] moreIcons) where T : Component
+        {
+            var prefab = RootPrefab<T>(name);
+            foreach (var icon in moreIcons.Prepend("iconGO"))
+                Set(prefab.GetComponent<T>(), icon, Child(prefab, icon).gameObject);
+            return prefab;
+        }
+
+        /// <summary>
+        /// The settings screen: the tabs controller over the four tabs and their toggles (one on at
+        /// a time), Apply, Reset to defaults and Back, which drops what was not applied.
+        /// </summary>
+        void MakeSettingsScreen(GameObject screen)
+        {
+            Add<KeyPollManager>("KeyPollManager");
+            var controller = Add<SettingsTabsController>("SettingsTabs", screen);
+            var toggleGroup = controller.gameObject.AddComponent<ToggleGroup>();
+            controller.tabs = new List<SettingsTab>();
+            foreach (var tabType in new[] { typeof(VideoSettingsTab), typeof(AudioSettingsTab), typeof(ControlsSettingsTab), typeof(GameSettingsTab) })
+            {
+                var tab = (AbstractSettingsTab)Add(tabType, tabType.Name, controller.gameObject);
+                tab.parentForElements = tab.transform;
+                tab.EnumPrefab = Prefab<OptionsController>("OptionsElement");
+                tab.SliderPrefab = Prefab<FloatController>("SliderElement");
+                tab.KeyCodePrefab = Prefab<KeyCodeController>("KeyCodeElement");
+                tab.HeaderPrefab = Prefab<L10NTextReplacer>("HeaderElement", typeof(TextMeshProUGUI));
+                tab.HintPrefab = Prefab<L10NTextReplacer>("HintElement", typeof(TextMeshProUGUI));
+                var toggle = Add<Toggle>(tabType.Name + "Toggle", controller.gameObject);
+                toggle.group = toggleGroup;
+                toggle.isOn = controller.tabs.Count == 0;
+                settingsTabToggles.Add(toggle);
+                controller.tabs.Add(new SettingsTab { toggle = toggle, content = tab });
+            }
+            MenuButton(screen, "ApplyButton").onClick.AddListener(controller.ApplyButtonHandler);
+            MenuButton(screen, "ResetButton").onClick.AddListener(controller.ResetDefaultsButtonHandler);
+            buttons["BackButton" + eCanvasMarkers.Settings].onClick.AddListener(controller.DiscardButtonHandler);
+            Add<ApplyVideoWindowController>("ApplyVideoWindow", screen);
+        }
+
+        Button MenuButton(GameObject parent, string name)
+        {
+            return buttons[name] = Add<Button>(name, parent);
+        }
+    }
+}
