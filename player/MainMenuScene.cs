@@ -95,6 +95,7 @@ namespace meldefen.Player
 
             Add<FadeGroupMarkerManager>("FadeGroupMarkerManager");
             Add<FadeGroupTransitionManager>("FadeGroupTransitionManager");
+            MakeSaveManagers();
             foreach (eCanvasMarkers marker in new[] { eCanvasMarkers.MainMenu, eCanvasMarkers.Skirmish })
                 menuGroups[marker] = MakeFadeGroup(marker);
 
@@ -107,6 +108,7 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
+            MakeCampaignMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };

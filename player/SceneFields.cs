@@ -36,6 +36,9 @@ namespace meldefen.Player
 
         public static void Fill(Component component) => FillObject(component, component.gameObject, 0);
 
+        /// <summary>An asset as a saved one loads: its lists, strings and serializable classes set.</summary>
+        public static T FillAsset<T>(T asset) where T : ScriptableObject { FillObject(asset, null, 0); return asset; }
+
         static void FillObject(object target, GameObject owner, int depth)
         {
             for (var type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
@@ -78,7 +81,7 @@ namespace meldefen.Player
             bool engineType = type.Assembly == typeof(GameObject).Assembly;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (depth > (engineType ? 1 : 0) || type == typeof(Transform) || type == typeof(RectTransform)) return null;
+                if (owner == null || depth > (engineType ? 1 : 0) || type == typeof(Transform) || type == typeof(RectTransform)) return null;
                 var child = new GameObject(name, typeof(RectTransform));
                 child.transform.SetParent(owner.transform, false);
                 // A game component's unserialized engine-component fields are the siblings that it

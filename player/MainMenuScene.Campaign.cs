@@ -1,0 +1,266 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using meldefen.Fadeables;
+using meldefen.Localization;
+using meldefen.Mapping.GPPoints;
+using meldefen.Regiments;
+using meldefen.Regiments.Atmospehrics;
+using meldefen.Regiments.Commanders;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.Regiment;
+using meldefen.Regiments.Menu;
+using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.CampaignMenu;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.SaveStates;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Zones;
+using meldefen.Regiments.GUI.Tooltips;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace meldefen.Player
+{
+    /// <summary>
+    /// The campaign (Warfare) screens of the first scene, the save managers and the windows they
+    /// share, and the one campaign they offer: two stages on the skirmish map.
+    /// </summary>
+    public partial class MainMenuScene
+    {
+        public static readonly eCanvasMarkers[] CampaignScreens =
+        {
+            eCanvasMarkers.CampaignSlots, eCanvasMarkers.CampaignSelection, eCanvasMarkers.CampaignPhases,
+            eCanvasMarkers.PhaseManagement, eCanvasMarkers.CampaignResults,
+        };
+
+        public Button campaignButton;
+        public WarfareCampaignDescriptor campaign;
+        public GUIDManager guidManager;
+
+        /// <summary>
+        /// The save managers after SteamManager, the GUID dictionaries and the windows that the
+        /// campaign and ProcOp paths share.
+        /// </summary>
+        void MakeSaveManagers()
+        {
+            guidManager = Add<GUIDManager>("GUIDManager");
+            guidManager.SObjDictionary = new Dictionary<string, ScriptableObject>();
+            guidManager.SObjGuidDictionary = new Dictionary<ScriptableObject, string>();
+            guidManager.PrefabDictionary = new Dictionary<string, GameObject>();
+            guidManager.PrefabGuidDictionary = new Dictionary<GameObject, string>();
+            Add<WarfareSaveManager>("WarfareSaveManager");
+            Add<ProcOpSaveManager>("ProcOpSaveManager");
+            Add<CampaignLoader>("CampaignLoader");
+            Add<YesNoWindowController>("YesNoWindowController");
+            Add<SavingWindowController>("SavingWindowController");
+            Add<PostPhaseMenu>("PostPhaseMenu");
+            Add<LoadProgressController>("LoadProgressController");
+        }
+
+        /// <summary>
+        /// Gives every asset reachable from the given ones a GUID, as the project's asset
+        /// database would.
+        /// </summary>
+        public void RegisterGuids(params object[] assets)
+        {
+            var seen = new HashSet<object>();
+            var stack = new Stack<object>(assets.Where(a => a != null));
+            while (stack.Count > 0)
+            {
+                var item = stack.Pop();
+                if (!seen.Add(item)) continue;
+                if (item is ScriptableObject so && !guidManager.SObjGuidDictionary.ContainsKey(so))
+                {
+                    var guid = Guid.NewGuid().ToString("N");
+                    guidManager.SObjGuidDictionary[so] = guid;
+                    guidManager.SObjDictionary[guid] = so;
+                }
+                if (item is IEnumerable list && !(item is string))
+                {
+                    foreach (var element in list) if (element != null && !element.GetType().IsValueType) stack.Push(element);
+                    continue;
+                }
+                if (item is UnityEngine.Object && !(item is ScriptableObject)) continue;
+                for (var type = item.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly; type = type.BaseType)
+                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!field.FieldType.IsValueType && field.FieldType != typeof(string) && field.GetValue(item) is object value)
+                            stack.Push(value);
+            }
+        }
+
+        void MakeCampaignMenu()
+        {
+            foreach (var marker in CampaignScreens) menuGroups[marker] = MakeFadeGroup(marker);
+            campaignButton = Add<Button>("CampaignButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
+            campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
+            Add<GlobalIcons>("GlobalIcons");
+
+            campaign = Campaign();
+            RegisterGuids(campaign);
+
+            // Slots
+            var slots = Add<CampaignSaveSlotsMenu>("CampaignSaveSlotsMenu", menuGroups[eCanvasMarkers.CampaignSlots].gameObject);
+            slots.slotPrefab = CampaignPrefab("SaveSlot", typeof(CampaignSaveSlot));
+
+            // Campaign choice
+            var selectionScreen = menuGroups[eCanvasMarkers.CampaignSelection].gameObject;
+            Add<CampaignSelectionList>("CampaignSelectionList", selectionScreen).campaignDesc =
+                new List<CampaignSelectionList.CampaignStepRecord>
+                {
+                    new CampaignSelectionList.CampaignStepRecord { type = CampaignSelectionList.CampaignStepRecord.eType.Operation, operationDesc = campaign },
+                };
+            var selection = Add<CampaignSelection>("CampaignSelection", selectionScreen);
+            selection.campaignItemPrefab = CampaignPrefab("CampaignItem", typeof(CampaignItem));
+            selection.introItemPrefab = CampaignPrefab("IntroItem", typeof(CampaignIntroItem));
+            selection.headerItemPrefab = Prefab<L10NTextReplacer>("HeaderItem", typeof(TextMeshProUGUI));
+            selection.emptyItemPrefab = EngineLoop.CreatePrefab("EmptyItem", typeof(RectTransform));
+            var difficulty = Add<CampaignSelectionDifficultyLevels>("DifficultyLevels", selectionScreen);
+            SceneFields.Fill(difficulty);
+            foreach (var button in new[] { difficulty.easyButton, difficulty.mediumButton, difficulty.hardButton, difficulty.masterButton })
+                button.image = button.gameObject.AddComponent<Image>();
+            var rules = Add<CampaignSelectionAdvancedRules>("AdvancedRules", selectionScreen);
+            rules.parentForElements = rules.transform;
+            rules.SliderPrefab = RootPrefab<FloatController>("SliderElement");
+            rules.TogglePrefab = RootPrefab<ToggleController>("ToggleElement");
+
+            // Phases of a slot
+            var phases = Add<CampaignMenuPhasesList>("CampaignMenuPhasesList", menuGroups[eCanvasMarkers.CampaignPhases].gameObject);
+            phases.phasePrefab = CampaignPrefab("PhaseSaveItem", typeof(PhaseSaveItem));
+
+            // A phase's management screen
+            var management = menuGroups[eCanvasMarkers.PhaseManagement].gameObject;
+            Add<RegimentManager>("RegimentManager", management);
+            Add<OpLogManager>("OpLogManager", management);
+            Add<OpLogMessageDisplay>("OpLogMessageDisplay", management);
+            Add<OpLogMessageList>("OpLogMessageList", management).envelopePrefab = CampaignPrefab("OpLogEnvelope", typeof(OpLogEnvelope));
+            Add<PhaseIntroPanel>("PhaseIntroPanel", management);
+            Add<PhaseIntroStagesPanel>("PhaseIntroStagesPanel", management);
+            var panel = Add<RegimentManagerPanel>("RegimentManagerPanel", management);
+            panel.regManTFPrefab = CampaignPrefab("RegManTFItem", typeof(RegManagerTaskForceItem));
+            Add<RegManagerPointPacks>("RegManagerPointPacks", management);
+            var shop = Add<RegManagerTFShopPanel>("RegManagerTFShopPanel", management);
+            shop.itemPrefab = CampaignPrefab("ShopItem", typeof(TaskForceShopItemButton), typeof(TaskForceItem), typeof(UpgradePathTooltipCaller));
+            Add<RegManagerOperationPoints>("RegManagerOperationPoints", management);
+            var cards = Add<RegManagerEventCards>("RegManagerEventCards", management);
+            cards.cardVisuals = new List<EventCardController>();
+            for (int i = 0; i < RegManagerEventCards.handSize; i++)
+            {
+                var card = Add<EventCardController>("EventCard" + i, cards.gameObject);
+                card.index = i;
+                cards.cardVisuals.Add(card);
+            }
+
+            Add<WarfareResults>("WarfareResults", menuGroups[eCanvasMarkers.CampaignResults].gameObject);
+            foreach (var marker in CampaignScreens)
+            {
+                for (int pass = 0; pass < 3; pass++) SceneFields.Fill(menuGroups[marker].gameObject);
+                CampaignObjects(menuGroups[marker].gameObject);
+            }
+        }
+
+        /// <summary>
+        /// The scene objects that the campaign screens refer to by GameObject field (labels,
+        /// marks, items): each gets its own child, as the scene holds them.
+        /// </summary>
+        static void CampaignObjects(GameObject root)
+        {
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                for (var type = component.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly; type = type.BaseType)
+                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) != null) continue;
+                        if (field.FieldType == typeof(GameObject) && !field.Name.ToLower().Contains("prefab"))
+                            field.SetValue(component, Child(component.gameObject, field.Name).gameObject);
+                        else if (typeof(Transform).IsAssignableFrom(field.FieldType))
+                            field.SetValue(component, Child(component.gameObject, field.Name));
+                    }
+            foreach (var hint in root.GetComponentsInChildren<L10NTooltipReplacer>(true))
+                if (hint.GetComponent<TooltipCaller>() == null) hint.gameObject.AddComponent<TooltipCaller>();
+        }
+
+        static T Filled<T>(string name) where T : ScriptableObject => SceneFields.FillAsset(Asset<T>(name));
+
+        static GameObject CampaignPrefab(string name, params Type[] types)
+        {
+            var prefab = EngineLoop.CreatePrefab(name, types.Prepend(typeof(RectTransform)).ToArray());
+            SceneFields.Fill(prefab);
+            SceneFields.Fill(prefab);
+            CampaignObjects(prefab);
+            return prefab;
+        }
+
+        /// <summary>
+        /// The campaign: two stages on the skirmish map, three phases, a few event cards, the
+        /// player's NATO force.
+        /// </summary>
+        WarfareCampaignDescriptor Campaign()
+        {
+            var natoForce = SceneFields.FillAsset(root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0]);
+            SceneFields.FillAsset(natoForce.mainBody);
+            natoForce.camoParams = natoForce.camoParams ?? Asset<CamoParameters>("NATOCamo");
+            natoForce.decalParams = natoForce.decalParams ?? Asset<DecalParameters>("NATODecals");
+
+            var camp = Filled<WarfareCampaignDescriptor>("Campaign");
+            camp.wfParameters = Filled<WarfareParameters>("Warfare");
+            camp.economics = Filled<WarfareEconomicsParameters>("Economics");
+            camp.stageIntroMapPrefab = CampaignPrefab("StageIntroMap", typeof(PhaseIntroStageMap));
+            var introMap = camp.stageIntroMapPrefab.GetComponent<PhaseIntroStageMap>();
+            for (int i = 0; i < 2; i++)
+            {
+                var stage = Filled<WarfareStageDescriptor>("Stage" + i);
+                stage.locID = "LS_Stage" + i;
+                stage.mapDescriptor = map;
+                stage.scripts = Filled<WarfareStageScripts>("Stage" + i + "Scripts");
+                stage.pointArrayPrefab = OpPointArray("Stage" + i + "PointArray");
+                camp.stages.Add(stage);
+                var pip = Child(introMap.gameObject, "StagePip" + i, typeof(StagePip)).GetComponent<StagePip>();
+                introMap.stagePoints.Add(pip);
+            }
+            SceneFields.Fill(camp.stageIntroMapPrefab);
+            SceneFields.Fill(camp.stageIntroMapPrefab);
+            CampaignObjects(camp.stageIntroMapPrefab);
+
+            camp.timeLimits.Add(new OpTimeLimit { phases = 3, elapsedAction = OpTimeLimit.eActionType.EndOperation });
+            camp.phaseList = Filled<WarfarePhaseList>("Phases");
+            for (int i = 0; i < 3; i++)
+                camp.phaseList.phaseDescs.Add(new WarfarePhaseDescriptor { day = 1 + i / 2, atmos = map.atmoses.ToList() });
+            camp.eventCards.Add(Filled<NoEventsCardParameters>("NoEventsCard"));
+            camp.eventCards.Add(Filled<MoreTimeEventCardParameters>("MoreTimeCard"));
+            camp.eventCards.Add(Filled<NoEventsCardParameters>("QuietCard"));
+            camp.playerCmdrSetup = new CombinedCmdrSetup(Filled<PlayerSetupParameters>("PlayerSetup"), eSides.Blue,
+                natoForce, Filled<IncomeParameters>("CampaignIncome"));
+            return camp;
+        }
+
+        /// <summary>
+        /// A stage's point array prefab: one OpPA with three nodes on a line, the player's spawn,
+        /// a victory location and the enemy's spawn.
+        /// </summary>
+        static GameObject OpPointArray(string name)
+        {
+            var prefab = EngineLoop.CreatePrefab(name);
+            var paArray = Child(prefab, "WarfarePAArray", typeof(WarfarePAArray)).GetComponent<WarfarePAArray>();
+            var pa = Child(paArray.gameObject, "OpPA", typeof(OpPA)).GetComponent<OpPA>();
+            pa.nodeArray = Child(pa.gameObject, "Nodes", typeof(NodePointArray)).GetComponent<NodePointArray>();
+            pa.nodeArray.nodes = new List<NodeMapPoint>();
+            pa.obstacleLines = new List<ObstacleLines>();
+            for (int i = 0; i < 3; i++)
+            {
+                pa.nodeArray.AddPoint();
+                pa.nodeArray.nodes[i].transform.position = new Vector3(0, 0, (i - 1) * 400);
+            }
+            pa.nodeArray.nodes[1].gameObject.AddComponent<PhaseVPComponent>().vpData =
+                JsonUtility.FromJson<PhaseVPZoneData>("{'gainType':1,'VPPool':15,'VPGainPerPhase':5,'decayPhase':2,'VPDecayPerPhase':10}");
+            pa.blueSpawns = new List<NodeMapPoint> { pa.nodeArray.nodes[0] };
+            pa.redSpawns = new List<NodeMapPoint> { pa.nodeArray.nodes[2] };
+            Set(paArray, "PAs", new List<OpPA> { pa });
+            SceneFields.Fill(prefab);
+            return prefab;
+        }
+    }
+}

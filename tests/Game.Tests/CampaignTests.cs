@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using meldefen.Player;
+using meldefen.Regiments;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.CampaignMenu;
+using meldefen.Regiments.SaveStates;
+using meldefen.Regiments.SceneManagement;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace meldefen.Tests
+{
+    public class CampaignTests : IDisposable
+    {
+        readonly List<string> errors = new List<string>();
+
+        public CampaignTests() => Application.logMessageReceived += Log;
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Log;
+            EngineLoop.Reset();
+        }
+
+        void Log(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error) errors.Add(condition + "\n" + stackTrace);
+        }
+
+        void NoErrors() => Assert.False(errors.Count > 0, errors.FirstOrDefault());
+
+        /// <summary>A launch on the save folder, through the logo sequence to the main menu.</summary>
+        MainMenuScene Launch(string saveFolder)
+        {
+            GameRestart.Run(saveFolder);
+            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            bool finished = false;
+            scene.logoSequence.LogoSequenceFinished += () => finished = true;
+            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
+            EngineLoop.RunFrames(10);
+            NoErrors();
+            return scene;
+        }
+
+        static T Find<T>(eCanvasMarkers screen, MainMenuScene scene) where T : Component =>
+            scene.menuGroups[screen].GetComponentsInChildren<T>(true).First();
+
+        static CampaignSaveSlot Slot(MainMenuScene scene, int index) =>
+            scene.menuGroups[eCanvasMarkers.CampaignSlots].GetComponentsInChildren<CampaignSaveSlot>(true)[index];
+
+        static void Click(Button button)
+        {
+            button.onClick.Invoke();
+            EngineLoop.RunFrames(5);
+        }
+
+        /// <summary>
+        /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
+        /// phase screen of phase 1; an event card picked; launch loads the stage's map.
+        /// </summary>
+        [Fact]
+        public void ANewCampaignInSlotOneOpensItsPhaseScreenAndLaunchesTheMap()
+        {
+            var scene = Launch(null);
+            Click(scene.campaignButton);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.CampaignSlots].targetT);
+
+            Click(Slot(scene, 0).button);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.CampaignSelection].targetT);
+            Click(Find<CampaignItem>(eCanvasMarkers.CampaignSelection, scene).button);
+            Click(Find<CampaignSelectionDifficultyLevels>(eCanvasMarkers.CampaignSelection, scene).hardButton);
+            Click(Find<CampaignInfoPanel>(eCanvasMarkers.CampaignSelection, scene).acceptButton);
+            NoErrors();
+
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.PhaseManagement].targetT);
+            var slot = WarfareSaveManager.active.GetSlot(eSaveSlot.Slot1);
+            Assert.Same(scene.campaign, slot.campDesc);
+            Assert.Equal(eModeDifficulty.Hard, slot.campSaveState.difficulty);
+            Assert.Same(slot, RegimentManager.active.slotRecord);
+            Assert.False(RegimentManager.active.launchButton.interactable);
+
+            var cards = RegManagerEventCards.active;
+            Assert.Equal(scene.campaign.eventCards.Count, cards.cardHand.Count);
+            Click(cards.cardVisuals[1].button);
+            Assert.Same(cards.cardHand[1], cards.selectedCard);
+            Assert.True(RegimentManager.active.launchButton.interactable);
+
+            Click(RegimentManager.active.launchButton);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.activeScene != null, 1000));
+            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+        }
+    }
+}
