@@ -64,7 +64,7 @@ namespace meldefen.Player
 
         /// <summary>
         /// Gives every asset reachable from the given ones a GUID, as the project's asset
-        /// database would.
+        /// database would, the same on every launch.
         /// </summary>
         public void RegisterGuids(params object[] assets)
         {
@@ -76,7 +76,9 @@ namespace meldefen.Player
                 if (!seen.Add(item)) continue;
                 if (item is ScriptableObject so && !guidManager.SObjGuidDictionary.ContainsKey(so))
                 {
-                    var guid = Guid.NewGuid().ToString("N");
+                    // Stable across launches, as an asset's GUID is: its type, name and order.
+                    var key = so.GetType().Name + "/" + so.name + "/" + guidManager.SObjGuidDictionary.Keys.Count(k => k.name == so.name);
+                    var guid = new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(key))).ToString("N");
                     guidManager.SObjGuidDictionary[so] = guid;
                     guidManager.SObjDictionary[guid] = so;
                 }

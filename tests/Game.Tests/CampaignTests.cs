@@ -58,14 +58,9 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(5);
         }
 
-        /// <summary>
-        /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
-        /// phase screen of phase 1; an event card picked; launch loads the stage's map.
-        /// </summary>
-        [Fact]
-        public void ANewCampaignInSlotOneOpensItsPhaseScreenAndLaunchesTheMap()
+        /// <summary>The campaign button, slot 1, the campaign, hard difficulty, accept.</summary>
+        void NewCampaignInSlotOne(MainMenuScene scene)
         {
-            var scene = Launch(null);
             Click(scene.campaignButton);
             Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.CampaignSlots].targetT);
 
@@ -75,6 +70,17 @@ namespace meldefen.Tests
             Click(Find<CampaignSelectionDifficultyLevels>(eCanvasMarkers.CampaignSelection, scene).hardButton);
             Click(Find<CampaignInfoPanel>(eCanvasMarkers.CampaignSelection, scene).acceptButton);
             NoErrors();
+        }
+
+        /// <summary>
+        /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
+        /// phase screen of phase 1; an event card picked; launch loads the stage's map.
+        /// </summary>
+        [Fact]
+        public void ANewCampaignInSlotOneOpensItsPhaseScreenAndLaunchesTheMap()
+        {
+            var scene = Launch(null);
+            NewCampaignInSlotOne(scene);
 
             Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.PhaseManagement].targetT);
             var slot = WarfareSaveManager.active.GetSlot(eSaveSlot.Slot1);
@@ -92,6 +98,39 @@ namespace meldefen.Tests
             Click(RegimentManager.active.launchButton);
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.activeScene != null, 1000));
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
+        }
+    
+        /// <summary>
+        /// A relaunch on the same save folder shows slot 1 in use and continues it at its phase;
+        /// clearing the slot (confirmed) empties it, on disk too.
+        /// </summary>
+        [Fact]
+        public void ASavedSlotIsInUseOnRelaunchAndClearingItEmptiesIt()
+        {
+            var saveFolder = GameRestart.Run();
+            NewCampaignInSlotOne(Launch(saveFolder));
+
+            var scene = Launch(saveFolder);
+            string emptyLabel = Slot(scene, 1).opLabel.text.text;
+            Assert.NotEqual(emptyLabel, Slot(scene, 0).opLabel.text.text);
+            Click(scene.campaignButton);
+            Click(Slot(scene, 0).button);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.CampaignPhases].targetT);
+            var phases = CampaignMenuPhasesList.active.phaseSaves.Where(p => p.gameObject.activeSelf).ToList();
+            Assert.Single(phases);
+            Click(phases[0].button);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.PhaseManagement].targetT);
+            Assert.Equal(0, RegimentManager.active.phaseID);
+            Assert.Same(scene.campaign, RegimentManager.active.slotRecord.campDesc);
+
+            Click(Slot(scene, 0).clearButton.button);
+            Click(YesNoWindowController.active.yesButton);
+            NoErrors();
+            Assert.True(WarfareSaveManager.active.GetSlot(eSaveSlot.Slot1).isEmptySlot);
+            Assert.Equal(emptyLabel, Slot(scene, 0).opLabel.text.text);
+
+            Launch(saveFolder);
+            Assert.True(WarfareSaveManager.active.GetSlot(eSaveSlot.Slot1).isEmptySlot);
         }
     }
 }

@@ -73,8 +73,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             if ( saveState.isFinished )
             {
                 toResultsButton.gameObject.SetActiveLazy( true );
-                // This stacks listeners when a finished slot is opened repeatedly without
-                // OnDisable running in between.
+                // Removed first, so opening a finished slot again leaves a single listener.
+                toResultsButton.onClick.RemoveListener( ToResultButtonClickHandler );
                 toResultsButton.onClick.AddListener( ToResultButtonClickHandler );
 
                 resultsHeader.Init( saveState.result );

@@ -189,11 +189,12 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
                 null);
         }
         /// <summary>
-        /// If the current stage still holds unclaimed VPs the player must confirm first. Nothing
-        /// checks for a following stage, so on the last stage stageID + 1 indexes past the list.
+        /// If the current stage still holds unclaimed VPs the player must confirm first. On the
+        /// last stage there is no following stage to advance to, and nothing happens.
         /// </summary>
         public void AdvanceStage()
         {
+            if (this.phaseSave.stageID + 1 >= this.slotRecord.campDesc.stages.Count) return;
             if(active.GetStageVPSum(this.slotRecord, this.phaseSave, this.phaseSave.stageID) > 0)
             {
                 YesNoWindowController.active.Show("LS_WFMoveToNextStage_VPLeft", "LS_Yes", "LS_No");
