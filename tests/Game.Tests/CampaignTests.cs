@@ -74,7 +74,9 @@ namespace meldefen.Tests
 
         /// <summary>
         /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
-        /// phase screen of phase 1; an event card picked; launch loads the stage's map.
+        /// phase screen of phase 1; an event card picked; launch loads the stage's map and the
+        /// mode reads the phase's save back. The path stops there for now, in the mode's zones,
+        /// as the skirmish does: the map's scene loads empty.
         /// </summary>
         [Fact]
         public void ANewCampaignInSlotOneOpensItsPhaseScreenAndLaunchesTheMap()
@@ -96,10 +98,16 @@ namespace meldefen.Tests
             Assert.True(RegimentManager.active.launchButton.interactable);
 
             Click(RegimentManager.active.launchButton);
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.activeScene != null, 1000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || GameController.active?.gmSetup is WarfareGameModeSetup { phaseSave: { } }, 1000));
+            NoErrors();
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
+            Assert.Same(scene.campaign.wfParameters, GameController.active.gmParams);
+            var setup = (WarfareGameModeSetup)GameController.active.gmSetup;
+            Assert.Equal(eSaveSlot.Slot1, setup.saveSlotToUse);
+            Assert.Equal(new[] { cards.cardHand[1] }, setup.eventCards);
+            Assert.Equal(0, setup.stageID);
         }
-    
+
         /// <summary>
         /// A relaunch on the same save folder shows slot 1 in use and continues it at its phase;
         /// clearing the slot (confirmed) empties it, on disk too.
