@@ -11,6 +11,7 @@ using meldefen.Regiments.Atmospehrics;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
 using meldefen.Regiments.GUI.PlayerGUI.Regiment;
 using meldefen.Regiments.Menu;
 using meldefen.Regiments.Menu.GUI;
@@ -157,7 +158,13 @@ namespace meldefen.Player
                 cards.cardVisuals.Add(card);
             }
 
-            Add<WarfareResults>("WarfareResults", menuGroups[eCanvasMarkers.CampaignResults].gameObject);
+            // The operation's results
+            var results = Add<WarfareResults>("WarfareResults", menuGroups[eCanvasMarkers.CampaignResults].gameObject);
+            SceneFields.Fill(results);
+            results.tfList.tfItemPrefab = CampaignPrefab("ResultsTFItem", typeof(OpResultsTaskForcesItem));
+            results.rulesList.itemPrefab = CampaignPrefab("ResultsRuleItem", typeof(OpResultsAdvRulesItem));
+            results.stackStats.itemPrefab = CampaignPrefab("ResultsStackItem", typeof(OpResultsStackItem));
+            results.stackStats.itemPrefab.GetComponent<OpResultsStackItem>().victimPrefab = CampaignPrefab("Victim", typeof(KillHiScoreVictimItem));
             foreach (var marker in CampaignScreens)
             {
                 for (int pass = 0; pass < 3; pass++) SceneFields.Fill(menuGroups[marker].gameObject);
@@ -197,7 +204,7 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The campaign: two stages on the skirmish map, three phases, a few event cards, the
+        /// The campaign: two stages of one phase each on the skirmish map, a few event cards, the
         /// player's NATO force.
         /// </summary>
         WarfareCampaignDescriptor Campaign()
@@ -218,6 +225,10 @@ namespace meldefen.Player
                 stage.locID = "LS_Stage" + i;
                 stage.mapDescriptor = map;
                 stage.scripts = Filled<WarfareStageScripts>("Stage" + i + "Scripts");
+                stage.scripts.phaseScripts.Add(new WarfareStageScripts.PhaseRecord
+                {
+                    atkRecords = new(), opLogRecords = new(), prefabRecords = new(), scriptChainRecords = new(), eventCardRecords = new(),
+                });
                 stage.pointArrayPrefab = OpPointArray("Stage" + i + "PointArray");
                 camp.stages.Add(stage);
                 var pip = Child(introMap.gameObject, "StagePip" + i, typeof(StagePip)).GetComponent<StagePip>();
@@ -227,9 +238,12 @@ namespace meldefen.Player
             SceneFields.Fill(camp.stageIntroMapPrefab);
             CampaignObjects(camp.stageIntroMapPrefab);
 
-            camp.timeLimits.Add(new OpTimeLimit { phases = 3, elapsedAction = OpTimeLimit.eActionType.EndOperation });
+            // One phase on each stage: the first stage's limit moves on to the second, whose limit
+            // ends the operation.
+            camp.timeLimits.Add(new OpTimeLimit { activationStage = 0, deactivationStage = 1, phases = 1, elapsedAction = OpTimeLimit.eActionType.NextStage });
+            camp.timeLimits.Add(new OpTimeLimit { activationStage = 1, phases = 1, elapsedAction = OpTimeLimit.eActionType.EndOperation });
             camp.phaseList = Filled<WarfarePhaseList>("Phases");
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 2; i++)
                 camp.phaseList.phaseDescs.Add(new WarfarePhaseDescriptor { day = 1 + i / 2, atmos = map.atmoses.ToList() });
             camp.eventCards.Add(Filled<NoEventsCardParameters>("NoEventsCard"));
             camp.eventCards.Add(Filled<MoreTimeEventCardParameters>("MoreTimeCard"));
