@@ -145,7 +145,11 @@ namespace meldefen.Player
             Add<PhaseIntroStagesPanel>("PhaseIntroStagesPanel", management);
             var panel = Add<RegimentManagerPanel>("RegimentManagerPanel", management);
             panel.regManTFPrefab = CampaignPrefab("RegManTFItem", typeof(RegManagerTaskForceItem));
-            Add<RegManagerPointPacks>("RegManagerPointPacks", management);
+            // Each pack's label sits in its own row, which the panel shows or hides.
+            var packs = Add<RegManagerPointPacks>("RegManagerPointPacks", management);
+            SceneFields.Fill(packs);
+            foreach (var pack in new[] { packs.dpPack, packs.spPack, packs.tpPack, packs.obstPack })
+                pack.transform.SetParent(Child(packs.gameObject, pack.name + "Row"), false);
             var shop = Add<RegManagerTFShopPanel>("RegManagerTFShopPanel", management);
             shop.itemPrefab = CampaignPrefab("ShopItem", typeof(TaskForceShopItemButton), typeof(TaskForceItem), typeof(UpgradePathTooltipCaller));
             Add<RegManagerOperationPoints>("RegManagerOperationPoints", management);

@@ -74,7 +74,7 @@ namespace meldefen.Tests
 
         /// <summary>
         /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
-        /// phase screen of phase 1; an event card picked; launch loads the stage's map and the
+        /// phase screen of phase 1; a supply pack bought; an event card picked; launch loads the stage's map and the
         /// mode reads the phase's save back. The path stops there for now, in the mode's zones,
         /// as the skirmish does: the map's scene loads empty.
         /// </summary>
@@ -90,6 +90,12 @@ namespace meldefen.Tests
             Assert.Equal(eModeDifficulty.Hard, slot.campSaveState.difficulty);
             Assert.Same(slot, RegimentManager.active.slotRecord);
             Assert.False(RegimentManager.active.launchButton.interactable);
+
+            var player = RegimentManager.active.phaseSave.playerSave;
+            int ops = player.OPs, sps = player.SPs;
+            Click(RegManagerPointPacks.active.spButton);
+            NoErrors();
+            Assert.True(player.OPs < ops && player.SPs > sps, $"OPs {ops} -> {player.OPs}, SPs {sps} -> {player.SPs}");
 
             var cards = RegManagerEventCards.active;
             Assert.Equal(scene.campaign.eventCards.Count, cards.cardHand.Count);
