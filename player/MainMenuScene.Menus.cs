@@ -42,7 +42,6 @@ namespace meldefen.Player
             foreach (var marker in screens.Prepend(eCanvasMarkers.Skirmish))
                 MenuButton(mainMenu, marker + "Button").gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = marker;
 
-            Add<YesNoWindowController>("YesNoWindow");
             var exit = MenuButton(mainMenu, "ExitButton");
             exit.onClick.AddListener(exit.gameObject.AddComponent<ExitButton>().OnClick);
             Set(MenuButton(menuGroups[eCanvasMarkers.Credits].gameObject, "URLButton").gameObject.AddComponent<URLButton>(), "button", buttons["URLButton"]);

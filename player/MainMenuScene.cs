@@ -80,6 +80,7 @@ namespace meldefen.Player
 
             Add<FadeGroupMarkerManager>("FadeGroupMarkerManager");
             Add<FadeGroupTransitionManager>("FadeGroupTransitionManager");
+            MakeSaveManagers();
             foreach (eCanvasMarkers marker in new[] { eCanvasMarkers.MainMenu, eCanvasMarkers.Skirmish })
                 menuGroups[marker] = MakeFadeGroup(marker);
 
@@ -93,6 +94,7 @@ namespace meldefen.Player
 
             MakeSkirmishMenu();
             MakeMenus();
+            MakeCampaignMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };

@@ -39,10 +39,7 @@ namespace meldefen.Localization
 
         ~L10NString()
         {
-            // Runs off the main thread once the manager that held the subscription is gone, where
-            // the lookup can fail; an exception thrown by a finalizer would end the process.
-            try { LocalizationManager.active.LanguageChanged -= LanguageChangedHandler; }
-            catch (System.Exception) { }
+            LocalizationManager.active.LanguageChanged -= LanguageChangedHandler;
         }
 
         void UpdateString()
