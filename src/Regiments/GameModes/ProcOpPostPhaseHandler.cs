@@ -233,7 +233,7 @@ namespace meldefen.Regiments.GameModes
             var result = GetOperationResult(forceLose);
             Debug.Log($"WFPB: Finalizing Operation, Slot: {gmSetup.saveSlotToUse} - {result}");
 
-            WarfareSaveManager.active.FinalizeWFState(gmSetup.saveSlotToUse, result);
+            ProcOpSaveManager.active.FinalizeWFState(gmSetup.saveSlotToUse, result);
         }
 
         protected eOpResult GetOperationResult(bool forceLose)
@@ -305,7 +305,7 @@ namespace meldefen.Regiments.GameModes
             // The phase report is logged before saving, so the saved state follows the logged
             // report.
             OpLogManager.active.AddPhaseRepLog(pointReport);
-            WarfareSaveManager.active.SaveWFState(gmSetup.saveSlotToUse, nextPhaseID, nextStageID, gmSetup.overwritePhaseInCampSave, isTotalControl);
+            ProcOpSaveManager.active.SaveWFState(gmSetup.saveSlotToUse, nextPhaseID, nextStageID, gmSetup.overwritePhaseInCampSave, isTotalControl);
         }
 
         protected void ProcessPlatoons()
