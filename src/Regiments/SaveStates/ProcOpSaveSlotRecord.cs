@@ -23,9 +23,10 @@ namespace meldefen.Regiments.SaveStates
         public ProcOpPhaseSaveState finalSave;
 
         /// <summary>
-        /// A slot counts as empty while no run data is set, even after a successful load.
+        /// A slot counts as empty while its run data names no mode parameters: the serializer
+        /// writes a null run data as a default one, so a cleared slot reads back with one.
         /// </summary>
-        public override bool isEmptySlot => procOpSaveState.procOpRunData == null;
+        public override bool isEmptySlot => procOpSaveState.procOpRunData == null || procOpSaveState.procOpRunData.wfParameters == null;
 
         public void Init(ProcOpRunParametersInstance campDesc, eModeDifficulty difficulty, AdvancedRulesData optionalRules)
         {
@@ -40,9 +41,11 @@ namespace meldefen.Regiments.SaveStates
                 procOpSaveState.difficulty = difficulty;
                 procOpSaveState.advRulesData = optionalRules;
                 procOpSaveState.rngSeed = GenerateRngSeed();
+                procOpSaveState.procOpRunData = new ProcOpRunParametersSaveState();
+                procOpSaveState.procOpRunData.Save(campDesc);
+                srcPhaseSaves[0].Init(campDesc, procOpSaveState);
 
-                // Phase 0's adjusted save starts as a copy of its pristine save, which ClearData
-                // has just reset to blank.
+                // Phase 0's adjusted save starts as a copy of its pristine save.
                 adjPhaseSaves[0] = new ProcOpPhaseSaveState();
                 adjPhaseSaves[0].LoadFromJson(srcPhaseSaves[0].ToJson());
             
@@ -172,9 +175,7 @@ namespace meldefen.Regiments.SaveStates
                     ProcOpSaveState campVars = new ProcOpSaveState(); //This makes sure that even if the save is broken even on a reasonable level, new vals are applied
                     campVars.LoadFromJson(json);
                     if (campVars.advRulesData == null) campVars.advRulesData = new AdvancedRulesData();
-                    // The version check goes through the campaign manager's list, not this
-                    // manager's own.
-                    if (WarfareSaveManager.active.IsSaveVersionValid(campVars.saveVersion) == false) //Whoa! wrong version
+                    if (ProcOpSaveManager.active.IsSaveVersionValid(campVars.saveVersion) == false) //Whoa! wrong version
                     {
                         isLoadedCorrectly = true;
                         isMatchingVersion = false;

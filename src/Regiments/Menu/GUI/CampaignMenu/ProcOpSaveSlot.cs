@@ -139,7 +139,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
                     return;
                 }
             }
-            else if(NullChecks.isNotNull(slotRecord.procOpSaveState.procOpRunData))
+            else if(!slotRecord.isEmptySlot)
             {
                 var phaseIndex = slotRecord.procOpSaveState.phaseProgress;
                 var saveState = slotRecord.procOpSaveState;
@@ -183,9 +183,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
         private void ClickHandler()
         {
-            // A slot with no save state goes to setup for a new operation; one with state opens
-            // its phase list.
-            if (NullChecks.isNull(slotRecord.procOpSaveState))
+            // An empty slot goes to setup for a new operation; one in use opens its phase list.
+            if (slotRecord.isEmptySlot)
             {
                 FadeGroupTransitionManager.active.TransitionTo(eCanvasMarkers.ProcOpSetup);
                 ProcOpRunSetupPanel.active.SetCurrentSlot(slotRecord);
