@@ -59,6 +59,7 @@ namespace meldefen.Regiments.GameModes
         {
             saveSlotToUse = slotRecord.saveSlot;
             this.phaseID = phaseID;
+            runParams = slotRecord.procOpSaveState.procOpRunData.Load();
 
             // adjPhaseSaves is indexed by phaseID, so the phase must already have an entry in the
             // slot record.

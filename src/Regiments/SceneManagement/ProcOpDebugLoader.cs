@@ -24,8 +24,8 @@ namespace meldefen.Regiments.SceneManagement
                 slotRecord.procOpSaveState = gmSetup.procOpSave;
                 slotRecord.SaveToFiles(false, false);
             }
-            // Reads the stage's map descriptor but never passes it on.
             MapDescriptor mapDesc = gmSetup.procOpSave.procOpRunData.stages[gmSetup.stageID].mapDescriptor;
+            MapLoadingController.active.LoadMap(mapDesc, gmParameters, gmSetup);
         }
     }
 }
