@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using meldefen.Player;
+using meldefen.Regiments;
+using meldefen.Regiments.Menu.GUI.CampaignMenu;
+using meldefen.Regiments.SaveStates;
+using UnityEngine;
+using Xunit;
+
+namespace meldefen.Tests
+{
+    public class ProcOpTests : IDisposable
+    {
+        readonly List<string> errors = new List<string>();
+        MainMenuScene scene;
+
+        public ProcOpTests()
+        {
+            GameRestart.Run();
+            Application.logMessageReceived += Log;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Log;
+            EngineLoop.Reset();
+        }
+
+        void Log(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
+        }
+
+        void Launch()
+        {
+            scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            bool finished = false;
+            scene.logoSequence.LogoSequenceFinished += () => finished = true;
+            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
+            EngineLoop.RunFrames(10);
+        }
+
+        bool Shows(eCanvasMarkers marker) =>
+            EngineLoop.RunUntil(() => scene.menuGroups[marker].GetComponent<CanvasGroup>().alpha == 1f, 500);
+
+        /// <summary>
+        /// The main menu's ProcOp button opens the slots menu with its eight slots; an empty slot
+        /// opens the setup screen, which holds that slot for the new run.
+        /// </summary>
+        [Fact]
+        public void TheSlotsMenuShowsEightSlotsAndAnEmptyOneOpensTheSetupHoldingIt()
+        {
+            Launch();
+            scene.procOpButton.onClick.Invoke();
+            Assert.True(Shows(eCanvasMarkers.ProcOpSlots));
+            Assert.Equal(8, scene.procOpSlotsLayout.childCount);
+
+            scene.procOpSlotsLayout.GetChild(1).GetComponent<ProcOpSaveSlot>().button.onClick.Invoke();
+
+            Assert.True(Shows(eCanvasMarkers.ProcOpSetup));
+            var held = typeof(ProcOpRunSetupPanel).GetField("slotRecord", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(ProcOpRunSetupPanel.active);
+            Assert.Same(ProcOpSaveManager.active.GetSlot(eSaveSlot.Slot2), held);
+            Assert.Empty(errors);
+        }
+    }
+}
