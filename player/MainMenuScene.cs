@@ -95,6 +95,7 @@ namespace meldefen.Player
             MakeSkirmishMenu();
             MakeMenus();
             MakeCampaignMenu();
+            MakeProcOpMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
