@@ -12,6 +12,7 @@ namespace meldefen.Regiments
     {
         public List<TaskForceParameters> tfs;
 
+        [Button]
         private void PrintTFs()
         {
             string csv = "";

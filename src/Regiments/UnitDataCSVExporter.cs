@@ -17,6 +17,7 @@ namespace meldefen.Regiments
         public List<UnitParameters> unitParameters;
         public List<AbstractWarhead> warheads;
 
+        [Button]
         private void PrintArmor()
         {
             string csv = "";
@@ -67,6 +68,7 @@ namespace meldefen.Regiments
         /// <summary>
         /// Only logs the header; the AP values read for each warhead are never added to the string.
         /// </summary>
+        [Button]
         private void PrintAP()
         {
             string csv = "";

@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using System.Linq;
+using meldefen.Localization;
+using meldefen.Regiments;
+using meldefen.Regiments.Cameras.Cinematics;
+using meldefen.Regiments.Commanders;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Units;
+using meldefen.Regiments.Units.Rigging;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace meldefen.Player
+{
+    /// <summary>
+    /// The debug tools of the first scene: the debug loading manager (allowed in the app, autoload
+    /// off) with one loader per skirmish mode and the developer mode, the DEBUG screen with the
+    /// cinematic loading manager and its loader, and the CSV exporters over the player's content.
+    /// </summary>
+    public partial class MainMenuScene
+    {
+        public DebugLoadingManager debugLoading;
+        public List<DebugMapLoaderBase> debugLoaders;
+        public CineLoadingManager cineLoading;
+        public Button debugScreenButton;
+        public TaskForceCSVExporter tfExporter;
+        public UnitDataCSVExporter unitExporter;
+
+        void MakeDebugTools()
+        {
+            var tfList = root.GetComponentInChildren<SkirmishTFList>(true);
+            ForceSetupParameters nato = tfList.natoForces[0], warpac = tfList.warpacForces[0];
+            nato.taskForces = new List<TaskForceParameters> { SupportTaskForce("US_Tank", 3) };
+
+            debugLoading = Add<DebugLoadingManager>("DebugLoadingManager");
+            debugLoading.allowInApp = true;
+            var loaders = debugLoading.gameObject;
+            var players = modes.Select(m => PlayerSetup(m, nato)).ToList();
+            var atk = Loader<AtkDebugLoader>(loaders, modes[0]);
+            atk.gmSetup = Setup(new AtkGameModeSetup(atk.gmParameters.staticDefForces[1], atk.gmParameters.caForces[1], players[0], 20, eModeDifficulty.Medium));
+            Loader<MeetEngDebugLoader>(loaders, modes[1]).gmSetup = Setup(new MeetEngGameModeSetup(players[1], 20));
+            var mobDef = Loader<MobDefDebugLoader>(loaders, modes[2]);
+            mobDef.gmSetup = Setup(new MobDefGameModeSetup(mobDef.gmParameters.defenderForces[0], mobDef.gmParameters.attackerForces[1], players[2], 20, eModeDifficulty.Medium));
+            var statDef = Loader<StatDefDebugLoader>(loaders, modes[3]);
+            statDef.gmSetup = Setup(new StatDefGameModeSetup(statDef.gmParameters.defenderForces[0], statDef.gmParameters.attackerForces[1], players[3], 20, eModeDifficulty.Medium));
+            var devMode = Loader<DevModeDebugLoader>(loaders, DevMode(nato, warpac));
+            devMode.gmSetup = Setup(new DevGameModeSetup(players[0]));
+            debugLoaders = loaders.GetComponentsInChildren<DebugMapLoaderBase>(true).ToList();
+
+            // The DEBUG screen: the cinematic loaders' buttons, made once debug is allowed.
+            var debugScreen = MakeFadeGroup(eCanvasMarkers.DEBUG).gameObject;
+            debugScreenButton = Add<Button>("DebugButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
+            debugScreenButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.DEBUG;
+            cineLoading = Add<CineLoadingManager>("CineLoadingManager", debugScreen);
+            cineLoading.layout = Child(debugScreen, "Layout");
+            cineLoading.buttonTemplate = Prefab<L10NTextReplacer>("CineLoaderButton", typeof(TextMeshProUGUI));
+            cineLoading.buttonTemplate.AddComponent<Button>();
+            var cine = Loader<CineDebugLoader>(cineLoading.gameObject, devMode.gmParameters);
+            cine.hint = "Cine_Map";
+            cine.gmSetup = devMode.gmSetup;
+            cine.cinePreset = new CinePreset { atmo = map.atmoses[0] };
+
+            var tfs = new[] { nato, warpac }.SelectMany(f => (f.taskForces ?? new List<TaskForceParameters>()).Prepend(f.mainBody)).ToList();
+            tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
+            tfExporter.tfs = tfs;
+            unitExporter = Add<UnitDataCSVExporter>("UnitDataCSVExporter");
+            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles ?? new List<PlatoonArticle>()).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// A debug loader on its own child, pointed at the map and the mode's parameters.
+        /// </summary>
+        T Loader<T>(GameObject parent, GameModeParametersBase mode) where T : DebugMapLoaderBase
+        {
+            var loader = Add<T>(typeof(T).Name, parent);
+            Set(loader, "mapDescriptor", map);
+            Set(loader, "gmParameters", mode);
+            return loader;
+        }
+
+        static T Setup<T>(T setup) where T : GameModeSetup
+        {
+            setup.advRulesData = new AdvancedRulesData();
+            return setup;
+        }
+
+        /// <summary>
+        /// The player's commander setup as the mode's own parser makes it from a blue player slot.
+        /// </summary>
+        static List<CombinedCmdrSetup> PlayerSetup(GameModeParametersBase mode, ForceSetupParameters force)
+        {
+            var parser = mode.guiSetupPrefab.GetComponent<GameModeSetupParserBase>();
+            var income = (IncomeParameters)parser.GetType().GetField("playerIncome").GetValue(parser);
+            return new List<CombinedCmdrSetup> { new CombinedCmdrSetup(Object.Instantiate(parser.playerSetupBase), eSides.Blue, force, income) };
+        }
+
+        /// <summary>
+        /// The developer mode: a dummy commander on each side.
+        /// </summary>
+        static DevGameModeParameters DevMode(ForceSetupParameters blue, ForceSetupParameters red)
+        {
+            var mode = Asset<DevGameModeParameters>("DevMode");
+            var income = Asset<IncomeParameters>("ZeroIncome");
+            mode.blueDummyAISetup = new CombinedCmdrSetup(Asset<DummySetupParameters>("BlueDummy"), eSides.Blue, blue, income);
+            mode.redDummyAISetup = new CombinedCmdrSetup(Asset<DummySetupParameters>("RedDummy"), eSides.Red, red, income);
+            return mode;
+        }
+
+        /// <summary>
+        /// A support task force of one platoon of one land unit kind, named as the content names
+        /// its assets (coalition prefix, "_PltParameters" suffix).
+        /// </summary>
+        static TaskForceParameters SupportTaskForce(string unitName, int frontHull)
+        {
+            var unit = Asset<UnitParameters>(unitName);
+            unit.description = Asset<UnitDescription>(unitName + "_Description");
+            unit.armorRig = Asset<UnitArmorRig>(unitName + "_Armor");
+            unit.armorRig.frontHull = frontHull;
+            var platoon = Asset<PlatoonParameters>(unitName + "_PltParameters");
+            platoon.unitParameters = unit;
+            var tf = Asset<TaskForceParameters>(unitName + "_TF");
+            tf.TFType = eTFType.Support;
+            tf.pltArticles = new List<PlatoonArticle> { new PlatoonArticle { platoonParameters = platoon } };
+            tf.tacAidArticles = new List<TacAidArticle>();
+            return tf;
+        }
+    }
+}
