@@ -96,6 +96,7 @@ namespace meldefen.Player
             MakeMenus();
             MakeCampaignMenu();
             MakeProcOpMenu();
+            MakeDebugTools();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
