@@ -54,9 +54,11 @@ namespace meldefen.Regiments.UserActions
     public void AddSelectedItem(StackBase regimentPlatoonShopItem)
     {
       // The first selected item pushes this action as the current context; removing the last item
-      // pops it.
+      // pops it. An item is only kept while the action holds the context.
       if (this.items.Count == 0)
         inputState.PushCUA((IContextualUserAction) this);
+      if (!this.hasContext)
+        return;
       this.items.Add(regimentPlatoonShopItem);
       this.UpdateAllocatedPoints();
     }

@@ -10,12 +10,6 @@ namespace meldefen.Regiments.AI.Skitter
     /// </summary>
     public class SkitterMissionEmitter : SkitterBase
     {
-        protected override void Awake()
-        {
-            base.Awake();
-            MapLoadingController.SceneSetUp += SceneSetupHandler;
-        }
-        
 
         protected override void OnDestroy()
         {
@@ -35,13 +29,13 @@ namespace meldefen.Regiments.AI.Skitter
             plannerInstance.AttachTo(skitter);
         }
 
-        private void SceneSetupHandler() 
+        protected override void OnSceneSetUp() 
         {
-            // Without a planner the handler stays subscribed and waits for the next scene setup.
+            base.OnSceneSetUp();
+            // Without a planner nothing is planned.
             if (plannerInstance == null) { return; }
             plannerInstance.OnStart();
             StartCoroutine(SwarmMissionLogic());
-            MapLoadingController.SceneSetUp -= SceneSetupHandler;
         }
 
         private IEnumerator SwarmMissionLogic()
