@@ -1,12 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
+using meldefen.Regiments.GUI;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.TutorialMenu;
 using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.TacticsMissions;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -37,6 +41,9 @@ namespace meldefen.Player
             var dummy = Asset<DummySetupParameters>("TutorialDummy");
             var income = Asset<IncomeParameters>("TutorialIncome");
 
+            Add<UIFocusMarkerManager>("UIFocusMarkerManager");
+            var hud = TutorialHUD();
+
             var chains = new ScriptChainParametersBase[]
             {
                 Asset<TutorialBasicScriptChainParameters>("TutorialBasicScript"),
@@ -47,7 +54,7 @@ namespace meldefen.Player
             {
                 var name = chain.name.Replace("Script", "");
                 var gmParams = Asset<TutorialGameModeParameters>(name);
-                gmParams.hudElements = new List<GameObject>();
+                gmParams.hudElements = new List<GameObject> { hud };
                 gmParams.AARElements = new List<GameObject>();
                 gmParams.ReportElements = new List<GameObject>();
                 gmParams.redDummyAISetup = new CombinedCmdrSetup(dummy, eSides.Red, force, income);
@@ -70,6 +77,95 @@ namespace meldefen.Player
                 option.gmSetup = gmSetup;
                 return option;
             }).ToList();
+        }
+
+        /// <summary>
+        /// The tutorial's own HUD elements: the message panel with its text, hint and proceed
+        /// button, and the focus mask with its dimming and focus frame layers.
+        /// </summary>
+        static GameObject TutorialHUD()
+        {
+            var hud = EngineLoop.CreatePrefab("TutorialHUD", typeof(RectTransform));
+            var panel = Child(hud, "TutorialMessagePanel").gameObject.AddComponent<TutorialMessagePanel>();
+            var text = Child(panel.gameObject, "Text", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            Set(panel, "text", text);
+            Set(panel, "textTr", text.rectTransform);
+            Set(panel, "proceedButton", Child(panel.gameObject, "ProceedButton", typeof(Button)).GetComponent<Button>());
+            var mask = Child(hud, "UIFocusMask").gameObject.AddComponent<UIFocusMask>();
+            Set(mask, "maskTr", Child(mask.gameObject, "Mask"));
+            SceneFields.Fill(hud);
+            return hud;
+        }
+
+        /// <summary>
+        /// What the chains find in the map's markup scene, placed as a map maker would: each
+        /// tutorial's point array, its points around the map's centre, and its script events,
+        /// each with the from and to points of its spawn (enemy spawns east of the player's).
+        /// The map's scene builder calls it with the markup scene's root.
+        /// </summary>
+        public void MakeTutorialMarkup(GameObject parent)
+        {
+            PointArray(parent, typeof(TutorialBasicMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
+                new Vector3(150, 0, 150), new Vector3(150, 0, -120), new Vector3(300, 0, 0));
+            PointArray(parent, typeof(TutorialAdvancedMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
+                new Vector3(150, 0, 150), new Vector3(150, 0, -150), new Vector3(0, 0, -150), new Vector3(400, 0, 0),
+                new Vector3(500, 0, 150), new Vector3(500, 0, -150));
+            PointArray(parent, typeof(TutorialSessionMPA), new Vector3(-100, 0, 50), new Vector3(-100, 0, -50),
+                new Vector3(-150, 0, 0), new Vector3(200, 0, 0), new Vector3(-300, 0, 0), new Vector3(900, 0, 200),
+                new Vector3(900, 0, 0), new Vector3(900, 0, -200), new Vector3(-200, 0, 0), new Vector3(200, 0, 100),
+                new Vector3(0, 0, 0));
+            foreach (var type in new[] { typeof(TutorialBasicScriptEvents), typeof(TutorialAdvancedScriptEvents), typeof(TutorialSessionScriptEvents) })
+            {
+                var events = new GameObject(type.Name, type);
+                events.transform.SetParent(parent.transform, false);
+                int i = 0;
+                foreach (var field in type.GetFields())
+                {
+                    bool list = field.FieldType.IsGenericType;
+                    var eventType = list ? field.FieldType.GetGenericArguments()[0] : field.FieldType;
+                    var items = Enumerable.Range(0, list ? 2 : 1).Select(n => ScriptEvent(events, field.Name + n, eventType, i++)).ToList();
+                    if (!list) { field.SetValue(events.GetComponent(type), items[0]); continue; }
+                    var value = (System.Collections.IList)System.Activator.CreateInstance(field.FieldType);
+                    items.ForEach(e => value.Add(e));
+                    field.SetValue(events.GetComponent(type), value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A point array with its points, given in the order its fields are declared.
+        /// </summary>
+        static void PointArray(GameObject parent, System.Type type, params Vector3[] positions)
+        {
+            var go = new GameObject(type.Name, type);
+            go.transform.SetParent(parent.transform, false);
+            var fields = type.GetFields().Where(f => f.FieldType == typeof(GPMapPoint)).ToList();
+            for (int i = 0; i < fields.Count; i++)
+                fields[i].SetValue(go.GetComponent(type), GPMapPoint.MakeMapPoint(positions[i], 20, Color.white, go.transform));
+        }
+
+        /// <summary>
+        /// A script event started by its chain: an enemy's ("eny") from the red dummy commander, far
+        /// east, else the player's; a spawn goes from its point to one 150 m west of it.
+        /// </summary>
+        Component ScriptEvent(GameObject parent, string name, System.Type type, int index)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            var scriptEvent = (SingleCmdrScriptEventBase)go.AddComponent(type);
+            scriptEvent.manualActivation = true;
+            bool enemy = name.StartsWith("eny");
+            scriptEvent.side = enemy ? eSides.Red : eSides.Blue;
+            scriptEvent.commanderSlot = enemy ? eCommanderSlots.Dummy : eCommanderSlots.Slot1;
+            var from = new Vector3(enemy ? 700 : 0, 0, 60 * (index % 6) - 150);
+            foreach (var points in go.GetComponents<FromToPointArray>())
+            {
+                points.from = GPMapPoint.MakeMapPoint(from, 20, Color.white, go.transform);
+                points.to = GPMapPoint.MakeMapPoint(from + new Vector3(-150, 0, 0), 20, Color.white, go.transform);
+            }
+            foreach (var points in go.GetComponents<SinglePointArray>())
+                points.point = GPMapPoint.MakeMapPoint(from, 20, Color.white, go.transform);
+            return scriptEvent;
         }
     }
 }
