@@ -204,6 +204,8 @@ namespace meldefen.Player
             SceneFields.Fill(prefab);
             SceneFields.Fill(prefab);
             CampaignObjects(prefab);
+            foreach (var list in prefab.GetComponentsInChildren<PlatoonItemsList>(true))
+                list.platoonItemPrefab = list.platoonItemPrefab ?? CampaignPrefab("PlatoonItem", typeof(RegInfoPlatoonItem));
             return prefab;
         }
 

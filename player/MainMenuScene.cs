@@ -93,10 +93,11 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
+            MakeDebugTools();
             MakeMenus();
             MakeCampaignMenu();
             MakeProcOpMenu();
-            MakeDebugTools();
+            MakeTutorialMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };

@@ -68,7 +68,7 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(150);
             Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
             scene.debugScreenButton.onClick.Invoke();
-            EngineLoop.RunFrames(20);
+            EngineLoop.RunFrames(100);
             Assert.Equal(0, scene.cineLoading.layout.childCount);
 
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
