@@ -125,7 +125,8 @@ namespace meldefen.Mapping
         protected virtual List<GameObject> GenerateFarscape()
         {
             var compiledObjs = new List<GameObject>();
-            var mCutShapes = ClipToFarMap(GetMShapes(AreaDataAggregator.active.ProcessForest_Base, true, true));
+            // Not cut to the map first, as the other passes are: the farscape lies outside it.
+            var mCutShapes = ClipToFarMap(GetMShapes(null, true, true));
 
             if (mCutShapes.Count == 0)
             {

@@ -78,12 +78,13 @@ namespace meldefen.Tests
         /// cut by the hill's slope, follows it there, its slope mesh joins the two, rocks lie on
         /// the slope and trees on the top; a mountain rises to its height (less its noise) with
         /// its trees, bushes and rocks on it; a lake sinks its bed to its bottom height (less its
-        /// noise) under a water surface at its offset.
+        /// noise) under a water surface at its offset; the farscape rings the map, meeting its
+        /// ground at the edge and rising to its height map's height one map extent out.
         /// </summary>
         [Fact]
         public void GroundHillMountainAndLakeMakeGroundAtTheirHeights()
         {
-            Markup(512);
+            var markup = Markup(512);
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
             hill.height = 15; hill.slope = 40; hill.blend = 5;
             hill.parameters = ScriptableObject.CreateInstance<HillAreaParameters>();
@@ -106,6 +107,10 @@ namespace meldefen.Tests
             var flora = hill.Generate();
             made.AddRange(lake.Generate());
             var rocky = mountain.Generate();
+            var farscape = markup.AddComponent<SceneFarscape>();
+            farscape.heightMap = new Texture2D(1, 1);
+            farscape.heightMap.SetPixel(0, 0, new Color(0.2f, 0, 0));
+            var far = farscape.Generate().GetComponentsInChildren<MeshFilter>().SelectMany(f => f.sharedMesh.vertices).ToList();
             made.AddRange(AreaDataAggregator.active.bkgArea.Generate());
 
             Assert.Equal(15f, MapHeightArray.active.GetHeight(Vector3.zero), 1);
@@ -131,6 +136,9 @@ namespace meldefen.Tests
             var surface = made.Single(go => go.name == "Water_Mesh");
             Assert.Equal(lake.parameters.waterYOffset, surface.transform.position.y);
             Assert.All(surface.GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.True(Inside(v, new Vector3(-170, 0, -170), 100.01f) && v.y == 0, "water at " + v));
+            Assert.Contains(far, v => Mathf.Abs(v.x) > 512 * 1.5f && Mathf.Abs(v.y - 0.2f * farscape.maxHeight) < 0.01f);
+            Assert.All(far.Where(v => Mathf.Abs(v.x) <= 257 && Mathf.Abs(v.z) <= 257), v => Assert.Equal(0f, v.y, 2));
+            Assert.DoesNotContain(far, v => Mathf.Abs(v.x) < 255 && Mathf.Abs(v.z) < 255);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
@@ -234,12 +242,13 @@ namespace meldefen.Tests
         /// <summary>
         /// Forest, shrub and orchard areas place their trees inside their shapes and none outside
         /// (an orchard's rows may scatter by its own scatter); a hedge places its trees along its
-        /// path.
+        /// path; a forest across the map's edge keeps its trees out of the play area, plants the
+        /// ring beyond it and lays its far layers outside the map.
         /// </summary>
         [Fact]
         public void TreeAreasPlaceTheirTreesInsideTheirShapes()
         {
-            Markup(512);
+            var markup = Markup(512);
             var forest = Area<ForestArea>("Forest", Construct.MakeRectangle(new Vector3(-100, 0, -100), 80, 80));
             forest.parameters = ScriptableObject.CreateInstance<ForestAreaParameters>();
             forest.parameters.treeParameters = Trees();
@@ -253,6 +262,9 @@ namespace meldefen.Tests
             hedge.parameters = ScriptableObject.CreateInstance<HedgeAreaParameters>();
             hedge.parameters.treeParameters = Trees();
             hedge.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-150, 0, 100), new Vector3(-50, 0, 100) }), 0);
+            var edge = Area<ForestArea>("EdgeForest", Construct.MakeRectangle(new Vector3(230, 0, 0), 100, 100));
+            edge.parameters = forest.parameters;
+            markup.AddComponent<SceneFarscape>().heightMap = new Texture2D(1, 1);
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
@@ -267,6 +279,14 @@ namespace meldefen.Tests
             var hedgeTrees = Placed(hedge.Generate());
             Assert.True(hedgeTrees.Count >= 100 / 16, "hedge placed " + hedgeTrees.Count);
             Assert.All(hedgeTrees, t => Assert.True(Mathf.Abs(t.z - 100) <= 4 && t.x >= -152 && t.x <= -48, "hedge tree at " + t));
+            var edgeMade = edge.Generate();
+            Assert.Empty(Placed(edgeMade.Where(g => g != null && g.name.StartsWith("Forest_Trees"))));
+            var midTrees = Placed(edgeMade.Where(g => g != null && g.name.StartsWith("Forest_MidTrees")));
+            Assert.NotEmpty(midTrees);
+            Assert.All(midTrees, t => Assert.True(t.x >= 180 && t.x <= 256 && Mathf.Abs(t.z) <= 50, "mid tree at " + t));
+            var farLayers = edgeMade.Where(g => g != null && g.name == "Forest_FarMesh").Select(g => g.GetComponent<MeshFilter>().sharedMesh).ToList();
+            Assert.NotEmpty(farLayers);
+            Assert.All(farLayers.SelectMany(m => m.vertices), v => Assert.True(v.x >= 255.99f && v.x <= 280.01f, "far forest at " + v));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
