@@ -143,21 +143,29 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The LOS and mobility bakes over a map with a forest, a road, a hill and a map block: the
-        /// forest's cells take the forest type and its mobility and cover, the road's its
-        /// override, the hill top its height level, the block's LOS area the urban type and cover,
-        /// open ground none of these.
+        /// The LOS and mobility bakes over a map with a forest crossed by a road, a hill, a map
+        /// block, a shrub, an orchard, an urban area, a hedge and a ford: each area's cells take
+        /// the type, mobility and cover its generator assigns (the road winning over the forest),
+        /// the hill top its height level, open ground none of these. The bakes cover the play area.
         /// </summary>
         [Fact]
         public void LosAndMobilityBakesGiveEachAreaItsCellValues()
         {
-            var markup = Markup(256);
+            var markup = Markup(512);
             var forest = Area<ForestArea>("Forest", Construct.MakeRectangle(new Vector3(-60, 0, -60), 80, 80));
             forest.parameters = ScriptableObject.CreateInstance<ForestAreaParameters>();
-            var road = new GameObject("Road").AddComponent<RoadArea>();
-            road.parameters = ScriptableObject.CreateInstance<RoadAreaParameters>();
-            road.parameters.roadParameters = ScriptableObject.CreateInstance<RoadParameters>();
-            road.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-120, 0, 60), new Vector3(120, 0, 60) }), 0);
+            var road = Road<RoadArea>("Road", new Vector3(-120, 0, 60), new Vector3(120, 0, 60));
+            road.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-60, 0, -120), new Vector3(-60, 0, 0) }), 0);
+            var shrub = Area<ShrubArea>("Shrub", Construct.MakeRectangle(new Vector3(-100, 0, 100), 30, 30));
+            shrub.parameters = ScriptableObject.CreateInstance<ShrubAreaParameters>();
+            var orchard = Area<OrchardArea>("Orchard", Construct.MakeRectangle(new Vector3(-20, 0, 100), 30, 30));
+            var urban = Area<UrbanArea>("Urban", Construct.MakeRectangle(new Vector3(60, 0, 100), 30, 30));
+            var hedge = new GameObject("Hedge").AddComponent<HedgeArea>();
+            hedge.parameters = ScriptableObject.CreateInstance<HedgeAreaParameters>();
+            hedge.AddOpenPath(new MPath(new List<Vector3> { new Vector3(95, 0, 20), new Vector3(125, 0, 20) }), 0);
+            var ford = Area<WaterArea>("Ford", Construct.MakeRectangle(new Vector3(-110, 0, 20), 30, 30));
+            ford.parameters = ScriptableObject.CreateInstance<WaterAreaParameters>();
+            ford.parameters.isLandPassable = true;
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(new Vector3(60, 0, -60), 100, 100));
             hill.height = 15; hill.slope = 20; hill.blend = 5;
             Blocks((new Vector3(60, 0, 25), 0));
@@ -176,14 +184,22 @@ namespace meldefen.Tests
             mobility.Recache();
 
             LOSCell Los(float x, float z) { var c = new LOSCell(); c.ApplyByte(los.GetByte(new Vector3(x, 0, z))); return c; }
-            Assert.Equal((1, 0), (Los(-60, -60).cellType, Los(-60, -60).heightLevel));
+            Assert.Equal((1, 0), (Los(-80, -60).cellType, Los(-80, -60).heightLevel));
+            Assert.Equal((0, 0), (Los(-60, -60).cellType, Los(-60, -60).heightLevel));
+            Assert.Equal(new[] { 2, 2, 4, 3, 0 }, new[] { Los(-100, 100), Los(-20, 100), Los(60, 100), Los(110, 20), Los(-110, 20) }.Select(c => c.cellType));
             Assert.Equal((0, 3), (Los(60, -60).cellType, Los(60, -60).heightLevel));
             Assert.Equal((0, 0), (Los(0, 60).cellType, Los(0, 60).heightLevel));
             Assert.Equal((0, 0), (Los(60, 60).cellType, Los(60, 60).heightLevel));
             Assert.Equal((4, 0), (Los(60, 25).cellType, Los(60, 25).heightLevel));
 
             (eMobility, eCover) Mob(float x, float z) { mobility.GetData(new Vector3(x, 0, z), out var m, out var c); return (m, c); }
-            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-60, -60));
+            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-80, -60));
+            Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(-60, -60));
+            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-100, 100));
+            Assert.Equal((eMobility.Normal, eCover.Forest), Mob(-20, 100));
+            Assert.Equal((eMobility.Difficult, eCover.Urban), Mob(60, 100));
+            Assert.Equal((hedge.parameters.mobility, hedge.parameters.cover), Mob(110, 20));
+            Assert.Equal((eMobility.Difficult, eCover.Negative), Mob(-110, 20));
             Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(0, 60));
             Assert.Equal((eMobility.Normal, eCover.None), Mob(-60, 20));
             Assert.Equal((eMobility.Difficult, eCover.Urban), Mob(60, 25));
