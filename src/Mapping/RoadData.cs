@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace meldefen.Mapping
 {
@@ -18,27 +19,21 @@ namespace meldefen.Mapping
         }
 
         /// <summary>
-        /// Parses the area's own roads against each other, then against every relevant neighbouring
-        /// area, so each of this area's paths can appear in several results.
+        /// Parses each of the area's roads once, against the area's other roads and then every
+        /// relevant neighbouring area's, so one result holds all of a road's crossings.
         /// </summary>
         public static List<RoadData> ParseRoadNetwork(RoadArea area)
         {
             List<RoadArea> relevantAreas = RoadAreaUtils.GetRelevantRoadAreas(area, includeThisArea: false);
-            List<RoadData> datas = new List<RoadData>();
 
             List<MPath> sPaths = area.GetStreamlinedPaths();
-            // Passing the same list twice finds crossings between the area's own roads;
-            // self-crossing is excluded in ParseRoadPath by the reference check.
-            datas.AddRange(ParseRoadNetwork(sPaths, sPaths, area.parameters.roadParameters, area.parameters.roadParameters));
-
+            // The area's own list finds crossings between its own roads; self-crossing is
+            // excluded in ParseRoadPath by the reference check.
+            var others = new List<(List<MPath>, RoadParameters)> { (sPaths, area.parameters.roadParameters) };
             foreach (RoadArea a in relevantAreas)
-            {
-                List<MPath> otherPaths = a.GetStreamlinedPaths();
+                others.Add((a.GetStreamlinedPaths(), a.parameters.roadParameters));
 
-                datas.AddRange(ParseRoadNetwork(sPaths, otherPaths, area.parameters.roadParameters, a.parameters.roadParameters));
-            }
-
-            return datas;
+            return sPaths.Select(p => ParseRoadPath(p, others, area.parameters.roadParameters)).ToList();
         }
 
         public static List<RoadData> ParseRoadNetwork(List<MPath> paths, List<MPath> otherPaths, RoadParameters roadParamsA, RoadParameters roadParamsB)
@@ -46,7 +41,7 @@ namespace meldefen.Mapping
             List<RoadData> datas = new List<RoadData>();
             for (int i = 0; i < paths.Count; i++)
             {
-                RoadData a = ParseRoadPath(paths[i], otherPaths, roadParamsA, roadParamsB);
+                RoadData a = ParseRoadPath(paths[i], new List<(List<MPath>, RoadParameters)> { (otherPaths, roadParamsB) }, roadParamsA);
                 datas.Add(a);
             }
 
@@ -57,18 +52,21 @@ namespace meldefen.Mapping
         /// Section paths of the result come from the parser; if nothing crosses, the single section
         /// is the whole path.
         /// </summary>
-        private static RoadData ParseRoadPath(MPath mPath, List<MPath> otherPaths, RoadParameters roadParamsA, RoadParameters roadParamsB)
+        private static RoadData ParseRoadPath(MPath mPath, List<(List<MPath> paths, RoadParameters roadParams)> others, RoadParameters roadParamsA)
         {
             RoadData data = new RoadData(mPath);
             RoadIntersectionParser dataParser = new RoadIntersectionParser(mPath, roadParamsA);
-            for (int i = 0; i < otherPaths.Count; i++)
+            foreach (var (otherPaths, roadParamsB) in others)
             {
-                MPath otherPath = otherPaths[i];
-                // A cheap XZ bounds test skips paths that cannot cross before segment work is
-                // done.
-                if (mPath.bounds.IntersectsXZ(otherPath.bounds) && mPath != otherPath)
+                for (int i = 0; i < otherPaths.Count; i++)
                 {
-                    dataParser.ParsePath(otherPath, roadParamsB);
+                    MPath otherPath = otherPaths[i];
+                    // A cheap XZ bounds test skips paths that cannot cross before segment work is
+                    // done.
+                    if (mPath.bounds.IntersectsXZ(otherPath.bounds) && mPath != otherPath)
+                    {
+                        dataParser.ParsePath(otherPath, roadParamsB);
+                    }
                 }
             }
             data.intersections.AddRange(dataParser.intersections);

@@ -376,7 +376,8 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// Two crossing roads are meshed along their paths, as wide as their settings; a highway
+        /// Two crossing roads are meshed along their paths, as wide as their settings, the markings
+        /// kept clear of their crossing and ends by the exclusion distance; a highway
         /// lays its two lanes either side of its path, a lane width and the gap apart; a powerline
         /// stands a pylon on each of its points with a wire sagging between them.
         /// </summary>
@@ -386,6 +387,7 @@ namespace meldefen.Tests
             Markup(512);
             var across = Road<RoadArea>("Across", new Vector3(-200, 0, 0), new Vector3(200, 0, 0));
             var along = Road<RoadArea>("Along", new Vector3(0, 0, -200), new Vector3(0, 0, 200));
+            across.parameters.roadParameters.markingsMat = new Material((Shader)null);
             var highway = Road<HighwayArea>("Highway", new Vector3(-200, 0, 150), new Vector3(200, 0, 150));
             var powerline = new GameObject("Powerline").AddComponent<PowerlineArea>();
             powerline.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-200, 0, -150), new Vector3(0, 0, -150), new Vector3(200, 0, -150) }), 0);
@@ -404,9 +406,17 @@ namespace meldefen.Tests
             {
                 var made = road.PreGen();
                 made.AddRange(road.Generate());
-                var mesh = made.Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
+                var mesh = made.Single(g => g.name == "Road_").GetComponent<MeshFilter>().sharedMesh;
                 Assert.Equal(200f, mesh.bounds.extents[axis], 1);
                 Assert.All(mesh.vertices, v => Assert.True(Mathf.Abs(v[2 - axis]) <= width + 0.01f, road.name + " vertex at " + v));
+                if (road == across)
+                {
+                    var markings = made.Single(g => g.name == "Road_Markings").GetComponent<MeshFilter>().sharedMesh.vertices;
+                    float clear = road.parameters.roadParameters.markingExclusionDist;
+                    Assert.Contains(markings, v => v.x > 100);
+                    Assert.Contains(markings, v => v.x < -100);
+                    Assert.DoesNotContain(markings, v => Mathf.Abs(v.x) < clear - 0.01f || Mathf.Abs(v.x) > 200 - clear + 0.01f);
+                }
             }
             var lanes = highway.Generate().Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
             float laneOffset = HighwayArea.twinPathOffset + highway.parameters.roadParameters.totalWidth;
