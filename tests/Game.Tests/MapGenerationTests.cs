@@ -76,7 +76,8 @@ namespace meldefen.Tests
         /// The ground: the background area covers the map with meshes and colliders on layer 9,
         /// flat at 0; a hill raises its top to its height in the height bake, the background mesh,
         /// cut by the hill's slope, follows it there, its slope mesh joins the two, rocks lie on
-        /// the slope and trees on the top; a mountain rises to its height (less its noise) with
+        /// the slope and trees on the top, a road over the hill follows the ground up, across and
+        /// down; a mountain rises to its height (less its noise) with
         /// its trees, bushes and rocks on it; a lake sinks its bed to its bottom height (less its
         /// noise) under a water surface at its offset; the farscape rings the map, meeting its
         /// ground at the edge and rising to its height map's height one map extent out.
@@ -94,6 +95,7 @@ namespace meldefen.Tests
             var lake = Area<WaterArea>("Lake", Construct.MakeRectangle(new Vector3(-170, 0, -170), 100, 100));
             lake.parameters = ScriptableObject.CreateInstance<WaterAreaParameters>();
             lake.parameters.treeParameters = Trees();
+            var road = Road<RoadArea>("Road", new Vector3(-250, 0, 10), new Vector3(250, 0, 10));
             var mountain = Area<MountainArea>("Mountain", Construct.MakeRectangle(new Vector3(170, 0, 170), 120, 120));
             mountain.height = 30; mountain.slope = 40; mountain.blend = 5;
             mountain.parameters = ScriptableObject.CreateInstance<MountainAreaParameters>();
@@ -107,6 +109,7 @@ namespace meldefen.Tests
             var flora = hill.Generate();
             made.AddRange(lake.Generate());
             var rocky = mountain.Generate();
+            var roadMesh = road.PreGen().Single(g => g.name == "Road_").GetComponent<MeshFilter>().sharedMesh;
             var farscape = markup.AddComponent<SceneFarscape>();
             farscape.heightMap = new Texture2D(1, 1);
             farscape.heightMap.SetPixel(0, 0, new Color(0.2f, 0, 0));
@@ -128,6 +131,9 @@ namespace meldefen.Tests
             Assert.NotEmpty(trees);
             Assert.All(trees, t => Assert.True(Inside(t, Vector3.zero, top + 2 * hill.parameters.treePathScatter), "tree at " + t));
 
+            Assert.All(roadMesh.vertices.Where(v => Mathf.Abs(v.x) < 50), v => Assert.Equal(15.05f, v.y, 1));
+            Assert.All(roadMesh.vertices.Where(v => Mathf.Abs(v.x) > 110), v => Assert.Equal(0f, v.y, 2));
+            Assert.Contains(roadMesh.vertices, v => v.y > 2 && v.y < 13);
             Assert.InRange(GroundAt(170, 170), mountain.height + mountain.parameters.heightNoiseVal - 0.5f, mountain.height + 0.5f);
             Assert.Contains(rocky, go => go != null && go.name == "Mountain_Mesh" && go.GetComponent<MeshCollider>() != null);
             Assert.NotEmpty(Placed(rocky));
