@@ -42,7 +42,8 @@ namespace meldefen.Tests
 
         /// <summary>
         /// The markup of a map of the given size, as its scene holds it: MapInfo, the area data,
-        /// the background area and the baked maps' holders.
+        /// the background area and the baked maps' holders; beside it the first scene's
+        /// MapLoadingController, which the generated scene behaviours register with.
         /// </summary>
         static GameObject Markup(int size)
         {
