@@ -42,7 +42,8 @@ namespace meldefen.Tests
 
         /// <summary>
         /// The markup of a map of the given size, as its scene holds it: MapInfo, the area data,
-        /// the background area and the baked maps' holders.
+        /// the background area and the baked maps' holders; beside it the first scene's
+        /// MapLoadingController, which the generated scene behaviours register with.
         /// </summary>
         static GameObject Markup(int size)
         {
@@ -76,14 +77,16 @@ namespace meldefen.Tests
         /// The ground: the background area covers the map with meshes and colliders on layer 9,
         /// flat at 0; a hill raises its top to its height in the height bake, the background mesh,
         /// cut by the hill's slope, follows it there, its slope mesh joins the two, rocks lie on
-        /// the slope and trees on the top; a mountain rises to its height (less its noise) with
+        /// the slope and trees on the top, a road over the hill follows the ground up, across and
+        /// down; a mountain rises to its height (less its noise) with
         /// its trees, bushes and rocks on it; a lake sinks its bed to its bottom height (less its
-        /// noise) under a water surface at its offset.
+        /// noise) under a water surface at its offset; the farscape rings the map, meeting its
+        /// ground at the edge and rising to its height map's height one map extent out.
         /// </summary>
         [Fact]
         public void GroundHillMountainAndLakeMakeGroundAtTheirHeights()
         {
-            Markup(512);
+            var markup = Markup(512);
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
             hill.height = 15; hill.slope = 40; hill.blend = 5;
             hill.parameters = ScriptableObject.CreateInstance<HillAreaParameters>();
@@ -93,6 +96,7 @@ namespace meldefen.Tests
             var lake = Area<WaterArea>("Lake", Construct.MakeRectangle(new Vector3(-170, 0, -170), 100, 100));
             lake.parameters = ScriptableObject.CreateInstance<WaterAreaParameters>();
             lake.parameters.treeParameters = Trees();
+            var road = Road<RoadArea>("Road", new Vector3(-250, 0, 10), new Vector3(250, 0, 10));
             var mountain = Area<MountainArea>("Mountain", Construct.MakeRectangle(new Vector3(170, 0, 170), 120, 120));
             mountain.height = 30; mountain.slope = 40; mountain.blend = 5;
             mountain.parameters = ScriptableObject.CreateInstance<MountainAreaParameters>();
@@ -106,6 +110,11 @@ namespace meldefen.Tests
             var flora = hill.Generate();
             made.AddRange(lake.Generate());
             var rocky = mountain.Generate();
+            var roadMesh = road.PreGen().Single(g => g.name == "Road_").GetComponent<MeshFilter>().sharedMesh;
+            var farscape = markup.AddComponent<SceneFarscape>();
+            farscape.heightMap = new Texture2D(1, 1);
+            farscape.heightMap.SetPixel(0, 0, new Color(0.2f, 0, 0));
+            var far = farscape.Generate().GetComponentsInChildren<MeshFilter>().SelectMany(f => f.sharedMesh.vertices).ToList();
             made.AddRange(AreaDataAggregator.active.bkgArea.Generate());
 
             Assert.Equal(15f, MapHeightArray.active.GetHeight(Vector3.zero), 1);
@@ -123,6 +132,9 @@ namespace meldefen.Tests
             Assert.NotEmpty(trees);
             Assert.All(trees, t => Assert.True(Inside(t, Vector3.zero, top + 2 * hill.parameters.treePathScatter), "tree at " + t));
 
+            Assert.All(roadMesh.vertices.Where(v => Mathf.Abs(v.x) < 50), v => Assert.Equal(15.05f, v.y, 1));
+            Assert.All(roadMesh.vertices.Where(v => Mathf.Abs(v.x) > 110), v => Assert.Equal(0f, v.y, 2));
+            Assert.Contains(roadMesh.vertices, v => v.y > 2 && v.y < 13);
             Assert.InRange(GroundAt(170, 170), mountain.height + mountain.parameters.heightNoiseVal - 0.5f, mountain.height + 0.5f);
             Assert.Contains(rocky, go => go != null && go.name == "Mountain_Mesh" && go.GetComponent<MeshCollider>() != null);
             Assert.NotEmpty(Placed(rocky));
@@ -131,25 +143,36 @@ namespace meldefen.Tests
             var surface = made.Single(go => go.name == "Water_Mesh");
             Assert.Equal(lake.parameters.waterYOffset, surface.transform.position.y);
             Assert.All(surface.GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.True(Inside(v, new Vector3(-170, 0, -170), 100.01f) && v.y == 0, "water at " + v));
+            Assert.Contains(far, v => Mathf.Abs(v.x) > 512 * 1.5f && Mathf.Abs(v.y - 0.2f * farscape.maxHeight) < 0.01f);
+            Assert.All(far.Where(v => Mathf.Abs(v.x) <= 257 && Mathf.Abs(v.z) <= 257), v => Assert.Equal(0f, v.y, 2));
+            Assert.DoesNotContain(far, v => Mathf.Abs(v.x) < 255 && Mathf.Abs(v.z) < 255);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
         /// <summary>
-        /// The LOS and mobility bakes over a map with a forest, a road, a hill and a map block: the
-        /// forest's cells take the forest type and its mobility and cover, the road's its
-        /// override, the hill top its height level, the block's LOS area the urban type and cover,
-        /// open ground none of these.
+        /// The LOS and mobility bakes over a map with a forest crossed by a road, a hill, a map
+        /// block, a shrub, an orchard, an urban area, a hedge and a ford: each area's cells take
+        /// the type, mobility and cover its generator assigns (the road winning over the forest),
+        /// the hill top its height level, open ground none of these. The bakes cover the play area.
         /// </summary>
         [Fact]
         public void LosAndMobilityBakesGiveEachAreaItsCellValues()
         {
-            var markup = Markup(256);
+            var markup = Markup(512);
             var forest = Area<ForestArea>("Forest", Construct.MakeRectangle(new Vector3(-60, 0, -60), 80, 80));
             forest.parameters = ScriptableObject.CreateInstance<ForestAreaParameters>();
-            var road = new GameObject("Road").AddComponent<RoadArea>();
-            road.parameters = ScriptableObject.CreateInstance<RoadAreaParameters>();
-            road.parameters.roadParameters = ScriptableObject.CreateInstance<RoadParameters>();
-            road.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-120, 0, 60), new Vector3(120, 0, 60) }), 0);
+            var road = Road<RoadArea>("Road", new Vector3(-120, 0, 60), new Vector3(120, 0, 60));
+            road.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-60, 0, -120), new Vector3(-60, 0, 0) }), 0);
+            var shrub = Area<ShrubArea>("Shrub", Construct.MakeRectangle(new Vector3(-100, 0, 100), 30, 30));
+            shrub.parameters = ScriptableObject.CreateInstance<ShrubAreaParameters>();
+            var orchard = Area<OrchardArea>("Orchard", Construct.MakeRectangle(new Vector3(-20, 0, 100), 30, 30));
+            var urban = Area<UrbanArea>("Urban", Construct.MakeRectangle(new Vector3(60, 0, 100), 30, 30));
+            var hedge = new GameObject("Hedge").AddComponent<HedgeArea>();
+            hedge.parameters = ScriptableObject.CreateInstance<HedgeAreaParameters>();
+            hedge.AddOpenPath(new MPath(new List<Vector3> { new Vector3(95, 0, 20), new Vector3(125, 0, 20) }), 0);
+            var ford = Area<WaterArea>("Ford", Construct.MakeRectangle(new Vector3(-110, 0, 20), 30, 30));
+            ford.parameters = ScriptableObject.CreateInstance<WaterAreaParameters>();
+            ford.parameters.isLandPassable = true;
             var hill = Area<HillArea>("Hill", Construct.MakeRectangle(new Vector3(60, 0, -60), 100, 100));
             hill.height = 15; hill.slope = 20; hill.blend = 5;
             Blocks((new Vector3(60, 0, 25), 0));
@@ -168,14 +191,22 @@ namespace meldefen.Tests
             mobility.Recache();
 
             LOSCell Los(float x, float z) { var c = new LOSCell(); c.ApplyByte(los.GetByte(new Vector3(x, 0, z))); return c; }
-            Assert.Equal((1, 0), (Los(-60, -60).cellType, Los(-60, -60).heightLevel));
+            Assert.Equal((1, 0), (Los(-80, -60).cellType, Los(-80, -60).heightLevel));
+            Assert.Equal((0, 0), (Los(-60, -60).cellType, Los(-60, -60).heightLevel));
+            Assert.Equal(new[] { 2, 2, 4, 3, 0 }, new[] { Los(-100, 100), Los(-20, 100), Los(60, 100), Los(110, 20), Los(-110, 20) }.Select(c => c.cellType));
             Assert.Equal((0, 3), (Los(60, -60).cellType, Los(60, -60).heightLevel));
             Assert.Equal((0, 0), (Los(0, 60).cellType, Los(0, 60).heightLevel));
             Assert.Equal((0, 0), (Los(60, 60).cellType, Los(60, 60).heightLevel));
             Assert.Equal((4, 0), (Los(60, 25).cellType, Los(60, 25).heightLevel));
 
             (eMobility, eCover) Mob(float x, float z) { mobility.GetData(new Vector3(x, 0, z), out var m, out var c); return (m, c); }
-            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-60, -60));
+            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-80, -60));
+            Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(-60, -60));
+            Assert.Equal((eMobility.Difficult, eCover.Forest), Mob(-100, 100));
+            Assert.Equal((eMobility.Normal, eCover.Forest), Mob(-20, 100));
+            Assert.Equal((eMobility.Difficult, eCover.Urban), Mob(60, 100));
+            Assert.Equal((hedge.parameters.mobility, hedge.parameters.cover), Mob(110, 20));
+            Assert.Equal((eMobility.Difficult, eCover.Negative), Mob(-110, 20));
             Assert.Equal((eMobility.RoadOverride, eCover.None), Mob(0, 60));
             Assert.Equal((eMobility.Normal, eCover.None), Mob(-60, 20));
             Assert.Equal((eMobility.Difficult, eCover.Urban), Mob(60, 25));
@@ -234,12 +265,13 @@ namespace meldefen.Tests
         /// <summary>
         /// Forest, shrub and orchard areas place their trees inside their shapes and none outside
         /// (an orchard's rows may scatter by its own scatter); a hedge places its trees along its
-        /// path.
+        /// path; a forest across the map's edge keeps its trees out of the play area, plants the
+        /// ring beyond it and lays its far layers outside the map.
         /// </summary>
         [Fact]
         public void TreeAreasPlaceTheirTreesInsideTheirShapes()
         {
-            Markup(512);
+            var markup = Markup(512);
             var forest = Area<ForestArea>("Forest", Construct.MakeRectangle(new Vector3(-100, 0, -100), 80, 80));
             forest.parameters = ScriptableObject.CreateInstance<ForestAreaParameters>();
             forest.parameters.treeParameters = Trees();
@@ -253,6 +285,9 @@ namespace meldefen.Tests
             hedge.parameters = ScriptableObject.CreateInstance<HedgeAreaParameters>();
             hedge.parameters.treeParameters = Trees();
             hedge.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-150, 0, 100), new Vector3(-50, 0, 100) }), 0);
+            var edge = Area<ForestArea>("EdgeForest", Construct.MakeRectangle(new Vector3(230, 0, 0), 100, 100));
+            edge.parameters = forest.parameters;
+            markup.AddComponent<SceneFarscape>().heightMap = new Texture2D(1, 1);
 
             AreaDataAggregator.active.UpdateData();
             MapHeightArray.active.UpdateMHDs();
@@ -267,6 +302,14 @@ namespace meldefen.Tests
             var hedgeTrees = Placed(hedge.Generate());
             Assert.True(hedgeTrees.Count >= 100 / 16, "hedge placed " + hedgeTrees.Count);
             Assert.All(hedgeTrees, t => Assert.True(Mathf.Abs(t.z - 100) <= 4 && t.x >= -152 && t.x <= -48, "hedge tree at " + t));
+            var edgeMade = edge.Generate();
+            Assert.Empty(Placed(edgeMade.Where(g => g != null && g.name.StartsWith("Forest_Trees"))));
+            var midTrees = Placed(edgeMade.Where(g => g != null && g.name.StartsWith("Forest_MidTrees")));
+            Assert.NotEmpty(midTrees);
+            Assert.All(midTrees, t => Assert.True(t.x >= 180 && t.x <= 256 && Mathf.Abs(t.z) <= 50, "mid tree at " + t));
+            var farLayers = edgeMade.Where(g => g != null && g.name == "Forest_FarMesh").Select(g => g.GetComponent<MeshFilter>().sharedMesh).ToList();
+            Assert.NotEmpty(farLayers);
+            Assert.All(farLayers.SelectMany(m => m.vertices), v => Assert.True(v.x >= 255.99f && v.x <= 280.01f, "far forest at " + v));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
@@ -340,7 +383,8 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// Two crossing roads are meshed along their paths, as wide as their settings; a highway
+        /// Two crossing roads are meshed along their paths, as wide as their settings, the markings
+        /// kept clear of their crossing and ends by the exclusion distance; a highway
         /// lays its two lanes either side of its path, a lane width and the gap apart; a powerline
         /// stands a pylon on each of its points with a wire sagging between them.
         /// </summary>
@@ -350,6 +394,7 @@ namespace meldefen.Tests
             Markup(512);
             var across = Road<RoadArea>("Across", new Vector3(-200, 0, 0), new Vector3(200, 0, 0));
             var along = Road<RoadArea>("Along", new Vector3(0, 0, -200), new Vector3(0, 0, 200));
+            across.parameters.roadParameters.markingsMat = new Material((Shader)null);
             var highway = Road<HighwayArea>("Highway", new Vector3(-200, 0, 150), new Vector3(200, 0, 150));
             var powerline = new GameObject("Powerline").AddComponent<PowerlineArea>();
             powerline.AddOpenPath(new MPath(new List<Vector3> { new Vector3(-200, 0, -150), new Vector3(0, 0, -150), new Vector3(200, 0, -150) }), 0);
@@ -368,9 +413,17 @@ namespace meldefen.Tests
             {
                 var made = road.PreGen();
                 made.AddRange(road.Generate());
-                var mesh = made.Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
+                var mesh = made.Single(g => g.name == "Road_").GetComponent<MeshFilter>().sharedMesh;
                 Assert.Equal(200f, mesh.bounds.extents[axis], 1);
                 Assert.All(mesh.vertices, v => Assert.True(Mathf.Abs(v[2 - axis]) <= width + 0.01f, road.name + " vertex at " + v));
+                if (road == across)
+                {
+                    var markings = made.Single(g => g.name == "Road_Markings").GetComponent<MeshFilter>().sharedMesh.vertices;
+                    float clear = road.parameters.roadParameters.markingExclusionDist;
+                    Assert.Contains(markings, v => v.x > 100);
+                    Assert.Contains(markings, v => v.x < -100);
+                    Assert.DoesNotContain(markings, v => Mathf.Abs(v.x) < clear - 0.01f || Mathf.Abs(v.x) > 200 - clear + 0.01f);
+                }
             }
             var lanes = highway.Generate().Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
             float laneOffset = HighwayArea.twinPathOffset + highway.parameters.roadParameters.totalWidth;
