@@ -107,6 +107,7 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
+            MakeSession();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };

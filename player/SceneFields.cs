@@ -34,6 +34,16 @@ namespace meldefen.Player
             }
         }
 
+        /// <summary>A blank sprite placeholder: a sprite always has its texture.</summary>
+        public static Sprite BlankSprite() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+
+        /// <summary>What loading an asset does to its fields (no engine components: an asset has no object).</summary>
+        public static T Fill<T>(T asset) where T : ScriptableObject
+        {
+            FillObject(asset, null, 0);
+            return asset;
+        }
+
         public static void Fill(Component component) => FillObject(component, component.gameObject, 0);
 
         static void FillObject(object target, GameObject owner, int depth)
@@ -78,6 +88,7 @@ namespace meldefen.Player
             bool engineType = type.Assembly == typeof(GameObject).Assembly;
             if (typeof(Component).IsAssignableFrom(type))
             {
+                if (owner == null) return null;
                 if (depth > (engineType ? 1 : 0) || type == typeof(Transform) || type == typeof(RectTransform)) return null;
                 var child = new GameObject(name, typeof(RectTransform));
                 child.transform.SetParent(owner.transform, false);
@@ -90,6 +101,7 @@ namespace meldefen.Player
                 if (!engineType) FillObject(component, child, depth + 1);
                 return component;
             }
+            if (type == typeof(Sprite)) return BlankSprite();
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return engineType ? ScriptableObject.CreateInstance(type) : null;
             if (typeof(UnityEngine.Object).IsAssignableFrom(type))

@@ -145,6 +145,14 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(scene);
         }
 
+        /// <summary>Moves a root GameObject, with its children, into another loaded scene.</summary>
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (go == null || !scene.isLoaded || go.transform.parent != null)
+                throw new ArgumentException("A root GameObject and a loaded scene are needed");
+            go.m_scene = scene;
+        }
+
         public static Scene CreateScene(string sceneName)
         {
             var d = Create(sceneName);
