@@ -101,7 +101,6 @@ namespace meldefen.Player
             foreach (var marker in CampaignScreens) menuGroups[marker] = MakeFadeGroup(marker);
             campaignButton = Add<Button>("CampaignButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
-            Add<GlobalIcons>("GlobalIcons");
 
             campaign = Campaign();
             RegisterGuids(campaign);
@@ -196,7 +195,7 @@ namespace meldefen.Player
                 if (hint.GetComponent<TooltipCaller>() == null) hint.gameObject.AddComponent<TooltipCaller>();
         }
 
-        static T Filled<T>(string name) where T : ScriptableObject => SceneFields.FillAsset(Asset<T>(name));
+        static T Filled<T>(string name) where T : ScriptableObject => SceneFields.Fill(Asset<T>(name));
 
         static GameObject CampaignPrefab(string name, params Type[] types)
         {
@@ -215,8 +214,8 @@ namespace meldefen.Player
         /// </summary>
         WarfareCampaignDescriptor Campaign()
         {
-            var natoForce = SceneFields.FillAsset(root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0]);
-            SceneFields.FillAsset(natoForce.mainBody);
+            var natoForce = SceneFields.Fill(root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0]);
+            SceneFields.Fill(natoForce.mainBody);
             natoForce.camoParams = natoForce.camoParams ?? Asset<CamoParameters>("NATOCamo");
             natoForce.decalParams = natoForce.decalParams ?? Asset<DecalParameters>("NATODecals");
 
