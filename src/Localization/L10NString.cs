@@ -32,14 +32,9 @@ namespace meldefen.Localization
             if (LocalizationManager.active.isReady)
                 UpdateString();
 
-            // The event keeps a reference to this object, so the finalizer cannot run while
-            // subscribed.
+            // The event keeps a reference to this object, so it lives as long as the manager: no
+            // finalizer could unsubscribe it earlier (one would only run once the manager is gone).
             LocalizationManager.active.LanguageChanged += LanguageChangedHandler;
-        }
-
-        ~L10NString()
-        {
-            LocalizationManager.active.LanguageChanged -= LanguageChangedHandler;
         }
 
         void UpdateString()

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using meldefen.Localization;
 using meldefen.Regiments.SceneManagement;
 using UnityEngine;
 
@@ -19,8 +18,6 @@ namespace meldefen.Tests
         /// </summary>
         public static string Run(string saveFolder = null)
         {
-            EngineLoop.Resetting -= EndProcess;
-            EngineLoop.Resetting += EndProcess;
             EngineLoop.Reset();
             foreach (var type in typeof(MapLoadingController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -34,19 +31,6 @@ namespace meldefen.Tests
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             Application.persistentDataPath = folder;
             return folder;
-        }
-
-        /// <summary>
-        /// A launch ends as its process would: the finalizers of the strings that listened to its
-        /// language never run in a later launch (they would look for a LocalizationManager that
-        /// is gone).
-        /// </summary>
-        static void EndProcess()
-        {
-            var handlers = typeof(LocalizationManager).GetField("LanguageChanged", BindingFlags.Instance | BindingFlags.NonPublic);
-            foreach (var manager in UnityEngine.Object.FindObjectsOfType<LocalizationManager>(true))
-                foreach (var handler in (handlers.GetValue(manager) as Delegate)?.GetInvocationList() ?? new Delegate[0])
-                    GC.SuppressFinalize(handler.Target);
         }
     }
 }

@@ -32,15 +32,11 @@ namespace UnityEngine
         internal static void Unregister(Object o) => s_objects.Remove(o.GetInstanceID());
         internal static List<Object> LiveObjects() => s_objects.Values.Where(o => !o.m_destroyed).ToList();
 
-        /// <summary>Raised by Reset before the world is cleared (a test host ends a run there).</summary>
-        public static event Action Resetting;
-
         /// <summary>Clears the world for a new run: every GameObject is destroyed (OnDisable/OnDestroy sent), the
         /// loaded scenes are unloaded (sceneUnloaded raised) and a first empty scene made; coroutines and timers
         /// stop; time and input start over. Assets (materials, ScriptableObjects ...) stay.</summary>
         public static void Reset()
         {
-            Resetting?.Invoke();
             InFrame = false;
             foreach (var go in LiveObjects().OfType<GameObject>().Where(g => g.transform.parent == null)) go.DestroyNow();
             foreach (var o in s_objects.Values.ToList())
