@@ -107,10 +107,10 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
-            MakeProcOpMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
+            MakeProcOpMenu();
         }
 
         T Add<T>(string name, GameObject parent = null) where T : Component => (T)Add(typeof(T), name, parent);
