@@ -97,11 +97,11 @@ namespace meldefen.Player
             MakeDebugTools();
             MakeMenus();
             MakeCampaignMenu();
-            MakeProcOpMenu();
             MakeTutorialMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
+            MakeProcOpMenu();
         }
 
         T Add<T>(string name, GameObject parent = null) where T : Component => (T)Add(typeof(T), name, parent);
