@@ -37,15 +37,17 @@ namespace meldefen.Player
         };
 
         /// <summary>
-        /// Fills the player's controls with every user action, the order markers they place, one
-        /// BuildPltSiteUserAction per site type the command panel builds, and the spawner tools.
+        /// Fills the player's controls with every user action they don't hold yet, the order markers
+        /// the actions place, one BuildPltSiteUserAction per site type the command panel builds, and
+        /// the spawner tools.
         /// </summary>
         static void MakePlayerControls(PlayerSetupParameters setup)
         {
-            var controls = EngineLoop.CreatePrefab("PlayerControls");
+            var controls = setup.playerControls ? setup.playerControls : EngineLoop.CreatePrefab("PlayerControls");
             var confirm = EngineLoop.CreatePrefab("OrderConfirmMarker");
             var decline = EngineLoop.CreatePrefab("OrderDeclineMarker");
-            foreach (var type in PlayerUserActions)
+            var held = controls.GetComponentsInChildren<Component>(true).Select(c => c.GetType()).ToList();
+            foreach (var type in PlayerUserActions.Except(held))
             {
                 var action = Child(controls, type.Name, type).GetComponent(type);
                 Set(action, "confirmObjPrefab", confirm);
@@ -57,7 +59,7 @@ namespace meldefen.Player
             SceneFields.Fill(controls);
             setup.playerControls = controls;
 
-            var spawners = EngineLoop.CreatePrefab("PlayerSpawnersControls");
+            var spawners = setup.playerSpawnersControls ? setup.playerSpawnersControls : EngineLoop.CreatePrefab("PlayerSpawnersControls");
             foreach (var type in new[] { typeof(SpawnUnitUserAction), typeof(SpawnTacAidUserAction), typeof(SpawnPrefabUserAction), typeof(SpawnDeadUnitUserAction) })
                 ((SpawnUserAction)Child(spawners, type.Name, type).GetComponent(type)).displayName = type.Name;
             SceneFields.Fill(spawners);
