@@ -34,6 +34,10 @@ namespace meldefen.Player
         void PlayerControls(GameObject controls)
         {
             Child(controls, "ToggleGUI", typeof(ToggleGUIUserAction));
+            Child(controls, "ToMenu", typeof(ToMenuUserAction));
+            Child(controls, "Pause", typeof(PauseUserAction));
+            Child(controls, "ToggleCursor", typeof(ToggleCursorUserAction));
+            Child(controls, "Selection", typeof(SelectionUserAction));
             SceneFields.Fill(controls);
         }
 
@@ -46,6 +50,8 @@ namespace meldefen.Player
             announcerPanel.messagPrefab = RootPrefab<AnnouncerMessage>("AnnouncerMessage");
 
             var victoryBar = RootPrefab<VictoryBarPanel>("VictoryBarPanel");
+            foreach (var bar in victoryBar.GetComponentsInChildren<VictoryBar>(true))
+                bar.barTr = (RectTransform)bar.transform;
             foreach (var bullets in victoryBar.GetComponentsInChildren<VictoryBarBulletPoints>(true))
             {
                 bullets.folder = bullets.transform;
@@ -57,7 +63,8 @@ namespace meldefen.Player
             tasksPanel.layoutTransform = Child(tasks, "Layout");
             tasksPanel.vpGoalsGO = Child(tasks, "VPGoals").gameObject;
             tasksPanel.taskPrefab = RootPrefab<MissionTask>("MissionTask");
-            return new List<GameObject> { announcer, victoryBar, tasks };
+            var deployment = RootPrefab<DeploymentModeLabel>("DeploymentModeLabel");
+            return new List<GameObject> { announcer, victoryBar, tasks, deployment };
         }
     }
 }

@@ -42,6 +42,7 @@ namespace meldefen.Player
             Child(root, "HazeZone", typeof(DS_HazeZone));
             Child(root, "CloudShadow", typeof(ScreenSpaceCloudShadow));
             Child(root, "Weather", typeof(WeatherController));
+            Child(root, "Thunderbolt", typeof(ThunderboltController));
             Set(Child(root, "ReflProbe", typeof(GlobalReflProbeBaker)).GetComponent<GlobalReflProbeBaker>(),
                 "probe", Child(root, "Probe", typeof(ReflectionProbe)).GetComponent<ReflectionProbe>());
 

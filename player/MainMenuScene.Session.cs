@@ -1,14 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using HorizonBasedAmbientOcclusion;
+using meldefen.Pools;
 using meldefen.Regiments;
 using meldefen.Regiments.Atmospehrics;
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.Commanders;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.Minimap;
 using meldefen.Regiments.GUI.WorldGUI;
+using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.InfluenceMap;
+using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Navigation;
+using meldefen.Regiments.Units.Rigging;
+using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Vision;
 using meldefen.Regiments.Zones;
 using UnityEngine;
@@ -27,8 +35,16 @@ namespace meldefen.Player
         {
             foreach (var type in new[] { typeof(UNavMeshManager), typeof(SessionColors), typeof(GlobalColors),
                          typeof(GlobalIcons), typeof(PlatoonIcons), typeof(RENDERINGOVERRIDES), typeof(CursorData),
-                         typeof(AccessibleInputModule), typeof(PoolsManager), typeof(PltLabelManager) })
+                         typeof(AccessibleInputModule), typeof(PoolsManager), typeof(PltLabelManager), typeof(DrawManager), typeof(UISoundsManager), typeof(GameTime) })
                 Add(type, type.Name);
+            var textures = Add<PlatoonTextureArrayManager>("PlatoonTextureArrayManager");
+            foreach (var field in typeof(PlatoonTextureArrayManager).GetFields().Where(f => f.FieldType == typeof(List<Texture2D>)))
+                field.SetValue(textures, new List<Texture2D> { BlankTexture });
+            var rigging = Add<UnitRiggingManager>("UnitRiggingManager");
+            var rigList = EngineLoop.CreatePrefab("RiggingList", typeof(UnitRiggingList)).GetComponent<UnitRiggingList>();
+            SceneFields.Fill(rigList);
+            rigList.allParams = platoons.Select(p => p.unitParameters).ToList();
+            rigging.rigLists = new List<UnitRiggingList> { rigList };
             var icons = root.GetComponentInChildren<PlatoonIcons>(true);
             foreach (eDisplayType type in Enum.GetValues(typeof(eDisplayType))) icons.iconsByType[type] = SceneFields.BlankSprite();
             foreach (eDisplayMod mod in Enum.GetValues(typeof(eDisplayMod))) icons.modifierIcons[mod] = SceneFields.BlankSprite();
@@ -36,17 +52,46 @@ namespace meldefen.Player
             foreach (var marker in new[] { eCameraMarkers.Main, eCameraMarkers.MainUI, eCameraMarkers.WorldspaceUI, eCameraMarkers.Minimap })
                 Add<CameraMarker>(marker + "Camera", cameras.gameObject).gameObject.AddComponent<Camera>().GetComponent<CameraMarker>().markerType = marker;
             cameras.GetComponentsInChildren<CameraMarker>(true)[0].gameObject.AddComponent<HBAO>();
-            menuGroups[eCanvasMarkers.PostBattleStats] = MakeFadeGroup(eCanvasMarkers.PostBattleStats);
+            var postBattle = menuGroups[eCanvasMarkers.PostBattleStats] = MakeFadeGroup(eCanvasMarkers.PostBattleStats);
+            var toMenu = Add<PostBattleToMenuButton>("ToMenuButton", postBattle.gameObject);
+            toMenu.fadeGroup = postBattle;
+            toMenu.askConfirmation = false;
+            Add<YesNoWindowController>("YesNoWindow");
 
             var gameManager = mapLoadingController.gameManager;
             foreach (var type in new[] { typeof(ZoneManager), typeof(ZoneReachCalcManager), typeof(StaticAtmosphereManager),
                          typeof(PPVolumeManager), typeof(PauseManager), typeof(AnnouncerReportsManager),
-                         typeof(VisibilityManager), typeof(TimeScaleController), typeof(InfluenceGrid), typeof(TerrainReactionManager), typeof(CoverManager) })
+                         typeof(VisibilityManager), typeof(TimeScaleController), typeof(InfluenceGrid), typeof(TerrainReactionManager), typeof(CoverManager),
+                         typeof(AffectList), typeof(PltStatusMessagesManager), typeof(FloatingMessagesManager), typeof(WreckManager),
+                         typeof(ObstaclesManager), typeof(StrikeTargetingManager) })
                 gameManager.AddComponent(type);
-            var rig = Child(gameManager, "CameraRig", typeof(RegimentsCameraController));
+            var cameraRig = Child(gameManager, "CameraRig", typeof(RegimentsCameraController), typeof(RegimentsCameraControllerInput),
+                typeof(RegimentsCameraFocus), typeof(CameraShake), typeof(FreeCameraController)).gameObject;
+            Child(gameManager, "ParticleZTest", typeof(ParticleZTestManager));
             Child(gameManager, "CameraControl", typeof(CameraControlManager));
-            foreach (var type in new[] { typeof(VoiceReportsManager), typeof(SoundEffectsManager) })
+            foreach (var type in new[] { typeof(VoiceReportsManager), typeof(SoundEffectsManager), typeof(SoundPoolsManager) })
                 mapLoadingController.soundManager.AddComponent(type);
+
+            var statusTypes = (eStatusMessageType[])Enum.GetValues(typeof(eStatusMessageType));
+            var statusMessages = gameManager.GetComponent<PltStatusMessagesManager>();
+            Set(statusMessages, "msgTypesToColor", statusTypes.ToDictionary(t => t, t => Color.white));
+            Set(statusMessages, "msgTypesToSprite", statusTypes.ToDictionary(t => t, t => SceneFields.BlankSprite()));
+
+            // One voice report per type the code raises, its sound a blank placeholder clip.
+            var reports = ((eVoiceReportTypes[])Enum.GetValues(typeof(eVoiceReportTypes))).Select(type =>
+            {
+                var report = Asset<VoiceReportParameters>(type + "Report");
+                report.eventType = type;
+                report.natVoices.Add(new VoiceReportParameters.NationalityVoices
+                    { sounds = new[] { AudioClip.Create(type + "Voice", 4410, 1, 44100, false) } });
+                return report;
+            }).ToList();
+            gameManager.GetComponent<AnnouncerReportsManager>().voiceReportParameters = reports;
+            SceneFields.Fill(mapLoadingController.soundManager);
+            var radio = mapLoadingController.soundManager.GetComponent<VoiceReportsManager>();
+            radio.voiceReportParameters = reports;
+            radio.radioSquelchs.Add(AudioClip.Create("Squelch", 4410, 1, 44100, false));
+            radio.radioBkg = AudioClip.Create("RadioBkg", 4410, 1, 44100, false);
 
             var zoneFactory = gameManager.GetComponent<MapZoneFactory>();
             zoneFactory.objZoneLabelPrefab = RootPrefab<CapturableZoneLabel>("ObjZoneLabel");
@@ -62,13 +107,34 @@ namespace meldefen.Player
             cmdrFactory.baseCmdrInfra = EngineLoop.CreatePrefab("BaseCmdrInfra", typeof(DeploymentPointsController),
                 typeof(TacAidPointsController), typeof(CommanderHQManager), typeof(PlatoonShop), typeof(TacAidFactory),
                 typeof(TaskForceShop), typeof(PlatoonFactory));
+            var pltFactory = cmdrFactory.baseCmdrInfra.GetComponent<PlatoonFactory>();
+            pltFactory.guiLabelPrefab = PltLabelPrefab("PltLabel");
+            pltFactory.leadLabelPrefab = PltLabelPrefab("LeadPltLabel");
+            pltFactory.slaveLabelPrefab = PltLabelPrefab("SlavePltLabel");
+            pltFactory.supplyLabelPrefab = RootPrefab<PltSuppliesCount>("SupplyLabel");
+            pltFactory.pltArtySignaturePrefab = RootPrefab<PltArtySignature>("ArtySignature");
+            pltFactory.pltArtySignaturePrefab_Small = RootPrefab<PltArtySignature>("ArtySignatureSmall");
+            pltFactory.pltMinimapIconPrefab = RootPrefab<PlatoonMiniMapCircleController>("PltMinimapIcon");
             SceneFields.Fill(cmdrFactory.baseCmdrInfra);
             cmdrFactory.emptyForceSetup = Force("EmptyForce", eCoalitions.Unrestricted);
             cmdrFactory.noIncomeParameters = Asset<IncomeParameters>("NoIncome");
             cmdrFactory.worldCmdrSetup = Asset<DummySetupParameters>("WorldCmdr");
             gameManager.GetComponent<CoverManager>().losCastingSensorParams = Asset<SensorParameters>("LOSCastingSensor");
+            gameManager.GetComponent<FloatingMessagesManager>().popUpPrefab = RootPrefab<FloatingMessage>("FloatingMessage");
             SceneFields.Fill(gameManager);
+            // Added after the fill: its follow and look targets stay unset until a cinematic
+            // sets them.
+            cameraRig.AddComponent<CineCameraController>();
             SceneFields.Fill(mapLoadingController.soundManager);
+        }
+
+        /// <summary>A platoon label: a world canvas with the label and its selectable area.</summary>
+        static GameObject PltLabelPrefab(string name)
+        {
+            var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(PltLabel));
+            Child(prefab, "SelectableArea", typeof(LabelSelectableArea));
+            SceneFields.Fill(prefab);
+            return prefab;
         }
     }
 }

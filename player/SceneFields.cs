@@ -102,6 +102,8 @@ namespace meldefen.Player
                 return component;
             }
             if (type == typeof(Sprite)) return BlankSprite();
+            if (type == typeof(Material)) return new Material((Shader)null);
+            if (type == typeof(Texture2D)) return new Texture2D(1, 1);
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return engineType ? ScriptableObject.CreateInstance(type) : null;
             if (typeof(UnityEngine.Object).IsAssignableFrom(type))

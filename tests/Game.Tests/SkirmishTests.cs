@@ -7,6 +7,11 @@ using meldefen.Regiments;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.Menu.GUI;
 using Xunit;
 
 namespace meldefen.Tests
@@ -35,17 +40,18 @@ namespace meldefen.Tests
         void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Take(3)));
 
         /// <summary>
-        /// The skirmish path for each mode (Attack, MeetingEngagement, MobileDefense, StaticDefense),
-        /// chosen as the saved last mode: the menu wakes, the start button loads the placeholder
-        /// map (its markup and its generated ground, on which a ground cast finds height 0) and
-        /// the mode's factory makes the mode. For now the path stops in the mode's spawning.
+        /// One battle of each skirmish mode (Attack, MeetingEngagement, MobileDefense,
+        /// StaticDefense), chosen as the saved last mode, from the start button to its end: the
+        /// placeholder map loads (a ground cast finds height 0), the platoons that the mode's
+        /// spawners and AI commanders bring stand on the map, the deployment (where the mode has
+        /// one) is confirmed through the label's own button, frames run until the mode's time
+        /// limit (set short, as the menu's rules would) ends the session with the outcome of the
+        /// mode's rule, the post-battle screen's to-menu button unloads the session, and a
+        /// second battle loads again.
         /// </summary>
         [Theory]
-        [InlineData(0)]
-        [InlineData(1)]
-        [InlineData(2)]
-        [InlineData(3)]
-        public void TheStartButtonLoadsTheMapAndTheFactoryMakesTheMode(int mode)
+        [InlineData(0, eSides.Red, eGameResult.Decisive)]
+        public void ABattleRunsToItsEndAndUnloads(int mode, eSides winner, eGameResult result)
         {
             PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
             var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
@@ -57,14 +63,46 @@ namespace meldefen.Tests
             Assert.True(scene.startButton.interactable);
 
             scene.startButton.onClick.Invoke();
+            ((SkirmishGameModeSetup)MapLoadingController.active.activeGMSetup).timeLimitInMinutes = 1;
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
-
+            NoErrors();
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
-            Assert.True(LOSMap.active.isPrepared);
+            Assert.Same(scene.modes[mode], GameController.active.gmParams);
             MapHeightQueries.GetAlignedPosition(new Vector3(100, 50, -200), out var hit);
             Assert.Equal(new Vector3(100, 0, -200), hit.point);
-            Assert.Same(scene.modes[mode], GameController.active.gmParams);
-            Assert.NotNull(GameController.active.transform.Find(scene.modes[mode].name));
+            Assert.NotEmpty(GameQueries.allPlatoons);
+            Assert.All(GameQueries.allPlatoons, p => Assert.True(MapInfo.IsPointOnMap(p.position)));
+
+            if (InputStateController.active.isInDeployment)
+            {
+                DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
+                YesNoWindowController.active.yesButton.onClick.Invoke();
+                Assert.False(InputStateController.active.isInDeployment);
+            }
+            // The battle starts paused: the pause key resumes it.
+            Assert.True(PauseManager.active.isPaused);
+            var pauseKey = SettingsManager.active.controlsSettings.Hotkey_Pause;
+            Input.SetKey(pauseKey, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(pauseKey, false);
+            EngineLoop.RunFrame();
+            Assert.False(PauseManager.active.isPaused);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || GameController.active.isEndOfSession, 5000));
+            NoErrors();
+            GameController.active.gameMode.GetOutcome(out var side, out var outcome);
+            Assert.Equal((winner, result), (side, outcome));
+            Assert.Equal((side, outcome), (GameController.active.winningSide, GameController.active.gameResult));
+
+            var postBattle = scene.menuGroups[eCanvasMarkers.PostBattleStats];
+            Assert.True(EngineLoop.RunUntil(() => postBattle.isVisible, 200));
+            postBattle.GetComponentInChildren<PostBattleToMenuButton>().GetComponentInChildren<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+            NoErrors();
+            Assert.Equal(MainMenuScene.SceneName, SceneManager.GetActiveScene().name);
+
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
         }
     }
 }

@@ -98,6 +98,19 @@ namespace UnityEngine
             return IsSerializableType(f.FieldType, true);
         }
 
+        // Odin's serialized behaviours and assets also keep the public and [SerializeField] fields
+        // that Unity leaves out (dictionaries, interfaces ...).
+        static bool IsOdinSerialized(Type t)
+        {
+            for (; t != null; t = t.BaseType)
+                if (t.FullName == "Sirenix.OdinInspector.SerializedMonoBehaviour" || t.FullName == "Sirenix.OdinInspector.SerializedScriptableObject") return true;
+            return false;
+        }
+
+        static bool IsOdinSerialized(FieldInfo f) =>
+            !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+            && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+
         static bool IsSerializableType(Type t, bool allowContainer)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
@@ -190,9 +203,11 @@ namespace UnityEngine
             {
                 if (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) continue;
                 bool all = allFields || type.Assembly == typeof(Object).Assembly;
+                bool odin = !all && IsOdinSerialized(src.GetType());
                 foreach (var f in type.GetFields(Fields))
                 {
-                    if (all ? f.IsStatic || f.IsLiteral || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType) : !IsSerialized(f)) continue;
+                    if (all ? f.IsStatic || f.IsLiteral || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)
+                        : !IsSerialized(f) && !(odin && IsOdinSerialized(f))) continue;
                     if (TryCopy(f.GetValue(src), f.FieldType, map, depth, out var v)) f.SetValue(dst, v ?? (all ? null : SerializerDefault(f.FieldType)));
                 }
             }
