@@ -55,6 +55,8 @@ namespace meldefen.Player
             versionText = Child(mainMenu, "VersionText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             versionText.gameObject.AddComponent<VersionTextController>();
 
+            var screenshots = Add<ScreenshotTaker>("ScreenshotTaker");
+            (screenshots.key, screenshots.batchname) = (KeyCode.P, "SS");
             MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
             MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
             Set(MenuButton(mainMenu, "RegOpsButton").gameObject.AddComponent<ToRegOpsArticleButton>(), "button", buttons["RegOpsButton"]);

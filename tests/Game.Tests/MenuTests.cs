@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using meldefen.Localization;
 using meldefen.Player;
@@ -192,6 +193,17 @@ namespace meldefen.Tests
             Click("RegOpsButton");
             Assert.True(Shows(eCanvasMarkers.Regipedia));
             Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Operations"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheScreenshotKeyWritesAnImageFile()
+        {
+            Launch();
+            File.Delete("SS_0.png");
+            Press(KeyCode.P);
+            Assert.True(File.Exists("SS_0.png"));
+            File.Delete("SS_0.png");
             Assert.Empty(errors);
         }
 
