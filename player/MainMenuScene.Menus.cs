@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Fadeables;
 using meldefen.Localization;
+using meldefen.Regiments;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.InstancedDrawers;
@@ -68,7 +70,8 @@ namespace meldefen.Player
         /// <summary>
         /// The encyclopedia screen: the tree view, its parser with the tree's item prefabs, and the
         /// tree's structure (inactive, as its articles are the objects a leaf shows): one header
-        /// over the articles; the unit manager adds its unit lists after them and builds the tree.
+        /// over the articles; the unit manager adds its unit lists after them and builds the tree. The
+    /// showroom and its orbit camera stand beside.
         /// </summary>
         void MakeRegipedia(FadeGroup screen)
         {
@@ -109,6 +112,14 @@ namespace meldefen.Player
                 article.text = ArticleText(article, "LS_Regipedia_Article_" + id + "_Desc");
             }
             Set(Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject), "unitLayout", structure);
+
+            // The showroom where a unit article's model stands, and the camera that orbits it.
+            var showroom = Add<RegipediaShowroom>("RegipediaShowroom");
+            foreach (var field in typeof(RegipediaShowroom).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                field.SetValue(showroom, Child(showroom.gameObject, field.Name).gameObject);
+            var orbit = Add<RegipediaCameraInput>("RegipediaCamera");
+            orbit.gameObject.AddComponent<Camera>();
+            orbit.targetTransform = showroom.transform;
         }
 
         static RegipediaStructureMarker Marker(Transform item, eStructureType type, string locID)

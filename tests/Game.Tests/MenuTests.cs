@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using meldefen.Localization;
 using meldefen.Player;
+using meldefen.Regiments;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using TMPro;
@@ -180,7 +182,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void TheEncyclopediaOpensAnArticleFromTheMenuAndFromTheOperationsButton()
+        public void TheEncyclopediaOpensArticlesFromTheMenuAndTheOperationsButtonAndOrbitsItsShowroom()
         {
             Launch();
             Click("RegipediaButton");
@@ -188,6 +190,18 @@ namespace meldefen.Tests
             Object.FindObjectsOfType<RegipediaTreeLeaf>().Single(l => RowShows(l, "Zones")).GetComponentInChildren<Button>(true).onClick.Invoke();
             EngineLoop.RunFrames(30);
             Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Holding zones earns victory points."));
+
+            var camera = RegipediaCameraInput.active.transform;
+            var target = RegipediaShowroom.active.transform.position;
+            var (start, radius) = (camera.position, Vector3.Distance(camera.position, target));
+            Input.SetMouseButton(0, true);
+            Input.SetAxis("Mouse X", 1f);
+            EngineLoop.RunFrames(5);
+            Input.SetMouseButton(0, false);
+            Input.SetAxis("Mouse X", 0f);
+            EngineLoop.RunFrames(2);
+            Assert.NotEqual(start, camera.position);
+            Assert.Equal(radius, Vector3.Distance(camera.position, target), 3);
 
             Click("BackButtonRegipedia");
             Click("RegOpsButton");
