@@ -7,7 +7,6 @@ using meldefen.Regiments;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
-using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
 using TMPro;
@@ -18,8 +17,8 @@ namespace meldefen.Player
 {
     /// <summary>
     /// The main menu's screens: its buttons to each screen and back, the exit with its yes/no
-    /// window, links, the version text, the credits, the settings screen with its four tabs and the
-    /// encyclopedia.
+    /// window (made with the session's objects), links, the version text, the credits, the
+    /// settings screen with its four tabs and the encyclopedia.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -44,7 +43,6 @@ namespace meldefen.Player
             foreach (var marker in screens.Prepend(eCanvasMarkers.Skirmish))
                 MenuButton(mainMenu, marker + "Button").gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = marker;
 
-            Add<YesNoWindowController>("YesNoWindow");
             var exit = MenuButton(mainMenu, "ExitButton");
             exit.onClick.AddListener(exit.gameObject.AddComponent<ExitButton>().OnClick);
             Set(MenuButton(menuGroups[eCanvasMarkers.Credits].gameObject, "URLButton").gameObject.AddComponent<URLButton>(), "button", buttons["URLButton"]);
@@ -75,10 +73,6 @@ namespace meldefen.Player
         /// </summary>
         void MakeRegipedia(FadeGroup screen)
         {
-            var textures = Add<PlatoonTextureArrayManager>("PlatoonTextureArrayManager");
-            foreach (var field in typeof(PlatoonTextureArrayManager).GetFields().Where(f => f.FieldType == typeof(List<Texture2D>)))
-                field.SetValue(textures, new List<Texture2D> { new Texture2D(4, 4) { name = field.Name } });
-
             var view = Add<RegipediaTreeView>("RegipediaTreeView", screen.gameObject);
             var parser = view.gameObject.AddComponent<RegipediaTreeStructureParser>();
             var display = Child(view.gameObject, "DisplayPanel", typeof(CanvasGroup));

@@ -93,6 +93,7 @@ namespace meldefen.Player
 
             MakeSkirmishMenu();
             MakeMenus();
+            MakeSession();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
