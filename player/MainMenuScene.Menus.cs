@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Fadeables;
 using meldefen.Localization;
+using meldefen.Regiments;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
-using meldefen.Regiments.InstancedDrawers;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
 using TMPro;
@@ -16,8 +17,8 @@ namespace meldefen.Player
 {
     /// <summary>
     /// The main menu's screens: its buttons to each screen and back, the exit with its yes/no
-    /// window, links, the version text, the credits, the settings screen with its four tabs and the
-    /// encyclopedia.
+    /// window (made with the session's objects), links, the version text, the credits, the
+    /// settings screen with its four tabs and the encyclopedia.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -54,6 +55,8 @@ namespace meldefen.Player
             versionText = Child(mainMenu, "VersionText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             versionText.gameObject.AddComponent<VersionTextController>();
 
+            var screenshots = Add<ScreenshotTaker>("ScreenshotTaker");
+            (screenshots.key, screenshots.batchname) = (KeyCode.P, "SS");
             MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
             MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
             Set(MenuButton(mainMenu, "RegOpsButton").gameObject.AddComponent<ToRegOpsArticleButton>(), "button", buttons["RegOpsButton"]);
@@ -65,14 +68,11 @@ namespace meldefen.Player
         /// <summary>
         /// The encyclopedia screen: the tree view, its parser with the tree's item prefabs, and the
         /// tree's structure (inactive, as its articles are the objects a leaf shows): one header
-        /// over the articles; the unit manager adds its unit lists after them and builds the tree.
+        /// over the articles; the unit manager adds its unit lists after them and builds the tree. The
+    /// showroom and its orbit camera stand beside.
         /// </summary>
         void MakeRegipedia(FadeGroup screen)
         {
-            var textures = Add<PlatoonTextureArrayManager>("PlatoonTextureArrayManager");
-            foreach (var field in typeof(PlatoonTextureArrayManager).GetFields().Where(f => f.FieldType == typeof(List<Texture2D>)))
-                field.SetValue(textures, new List<Texture2D> { new Texture2D(4, 4) { name = field.Name } });
-
             var view = Add<RegipediaTreeView>("RegipediaTreeView", screen.gameObject);
             var parser = view.gameObject.AddComponent<RegipediaTreeStructureParser>();
             var display = Child(view.gameObject, "DisplayPanel", typeof(CanvasGroup));
@@ -106,6 +106,14 @@ namespace meldefen.Player
                 article.text = ArticleText(article, "LS_Regipedia_Article_" + id + "_Desc");
             }
             Set(Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject), "unitLayout", structure);
+
+            // The showroom where a unit article's model stands, and the camera that orbits it.
+            var showroom = Add<RegipediaShowroom>("RegipediaShowroom");
+            foreach (var field in typeof(RegipediaShowroom).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                field.SetValue(showroom, Child(showroom.gameObject, field.Name).gameObject);
+            var orbit = Add<RegipediaCameraInput>("RegipediaCamera");
+            orbit.gameObject.AddComponent<Camera>();
+            orbit.targetTransform = showroom.transform;
         }
 
         static RegipediaStructureMarker Marker(Transform item, eStructureType type, string locID)

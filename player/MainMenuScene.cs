@@ -93,9 +93,9 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
+            MakeMenus();
             MakeSession();
             MakeDebugTools();
-            MakeMenus();
             MakeCampaignMenu();
             MakeTutorialMenu();
 

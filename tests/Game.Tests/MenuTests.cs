@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using meldefen.Localization;
 using meldefen.Player;
+using meldefen.Regiments;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using TMPro;
@@ -179,7 +182,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void TheEncyclopediaOpensAnArticleFromTheMenuAndFromTheOperationsButton()
+        public void TheEncyclopediaOpensArticlesFromTheMenuAndTheOperationsButtonAndOrbitsItsShowroom()
         {
             Launch();
             Click("RegipediaButton");
@@ -188,10 +191,33 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(30);
             Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Holding zones earns victory points."));
 
+            var camera = RegipediaCameraInput.active.transform;
+            var target = RegipediaShowroom.active.transform.position;
+            var (start, radius) = (camera.position, Vector3.Distance(camera.position, target));
+            Input.SetMouseButton(0, true);
+            Input.SetAxis("Mouse X", 1f);
+            EngineLoop.RunFrames(5);
+            Input.SetMouseButton(0, false);
+            Input.SetAxis("Mouse X", 0f);
+            EngineLoop.RunFrames(2);
+            Assert.NotEqual(start, camera.position);
+            Assert.Equal(radius, Vector3.Distance(camera.position, target), 3);
+
             Click("BackButtonRegipedia");
             Click("RegOpsButton");
             Assert.True(Shows(eCanvasMarkers.Regipedia));
             Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Operations"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheScreenshotKeyWritesAnImageFile()
+        {
+            Launch();
+            File.Delete("SS_0.png");
+            Press(KeyCode.P);
+            Assert.True(File.Exists("SS_0.png"));
+            File.Delete("SS_0.png");
             Assert.Empty(errors);
         }
 
