@@ -101,7 +101,6 @@ namespace meldefen.Player
             foreach (var marker in CampaignScreens) menuGroups[marker] = MakeFadeGroup(marker);
             campaignButton = Add<Button>("CampaignButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
-            Add<GlobalIcons>("GlobalIcons");
 
             campaign = Campaign();
             RegisterGuids(campaign);
@@ -145,6 +144,14 @@ namespace meldefen.Player
             Add<PhaseIntroStagesPanel>("PhaseIntroStagesPanel", management);
             var panel = Add<RegimentManagerPanel>("RegimentManagerPanel", management);
             panel.regManTFPrefab = CampaignPrefab("RegManTFItem", typeof(RegManagerTaskForceItem));
+            var platoonItem = CampaignPrefab("RegManPlatoonItem", typeof(RegManagerPlatoonItem));
+            var tacAidItem = CampaignPrefab("RegManTacAidItem", typeof(RegInfoTacAidItem));
+            SceneFields.Fill(panel);
+            foreach (var tfItem in new RegManagerTFItemBase[] { panel.regManTFPrefab.GetComponent<RegManagerTaskForceItem>(), panel.mainTFItem })
+            {
+                tfItem.platoonItemPrefab = platoonItem;
+                tfItem.tacAidItemPrefab = tacAidItem;
+            }
             // Each pack's label sits in its own row, which the panel shows or hides.
             var packs = Add<RegManagerPointPacks>("RegManagerPointPacks", management);
             SceneFields.Fill(packs);
@@ -196,7 +203,7 @@ namespace meldefen.Player
                 if (hint.GetComponent<TooltipCaller>() == null) hint.gameObject.AddComponent<TooltipCaller>();
         }
 
-        static T Filled<T>(string name) where T : ScriptableObject => SceneFields.FillAsset(Asset<T>(name));
+        static T Filled<T>(string name) where T : ScriptableObject => SceneFields.Fill(Asset<T>(name));
 
         static GameObject CampaignPrefab(string name, params Type[] types)
         {
@@ -213,8 +220,8 @@ namespace meldefen.Player
         /// </summary>
         WarfareCampaignDescriptor Campaign()
         {
-            var natoForce = SceneFields.FillAsset(root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0]);
-            SceneFields.FillAsset(natoForce.mainBody);
+            var natoForce = SceneFields.Fill(root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0]);
+            SceneFields.Fill(natoForce.mainBody);
             natoForce.camoParams = natoForce.camoParams ?? Asset<CamoParameters>("NATOCamo");
             natoForce.decalParams = natoForce.decalParams ?? Asset<DecalParameters>("NATODecals");
 
