@@ -7,6 +7,7 @@ using meldefen.Fadeables;
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
+using meldefen.Regiments.AI;
 using meldefen.Regiments.Atmospehrics;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
@@ -21,6 +22,7 @@ using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
 using meldefen.Regiments.GUI.Tooltips;
+using meldefen.Regiments.GUI.WorldGUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,6 +103,16 @@ namespace meldefen.Player
             foreach (var marker in CampaignScreens) menuGroups[marker] = MakeFadeGroup(marker);
             campaignButton = Add<Button>("CampaignButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
+
+            // The operations' zone labels, on the session's zone factory.
+            var zoneFactory = mapLoadingController.gameManager.GetComponent<MapZoneFactory>();
+            zoneFactory.nodeZoneLabelPrefab = Label<NodeZoneLabel>("NodeZoneLabel");
+            zoneFactory.exitZoneLabelPrefab = Label<ExitZoneLabel>("ExitZoneLabel");
+            zoneFactory.economicsZoneLabelPrefab = Label<EconomicsZoneLabel>("EconomicsZoneLabel");
+            zoneFactory.vpNodeZoneLabelPrefab = Label<NodeZoneVPLabel>("NodeZoneVPLabel");
+            zoneFactory.opNodeZoneLabelPrefab = Label<NodeZoneOPLabel>("NodeZoneOPLabel");
+
+            foreach (var element in playerSetup.hudStructures.SelectMany(h => h.elements)) CampaignObjects(element.element);
 
             campaign = Campaign();
             RegisterGuids(campaign);
@@ -203,6 +215,13 @@ namespace meldefen.Player
                 if (hint.GetComponent<TooltipCaller>() == null) hint.gameObject.AddComponent<TooltipCaller>();
         }
 
+        static GameObject Label<T>(string name) where T : Component
+        {
+            var prefab = RootPrefab<T>(name);
+            CampaignObjects(prefab);
+            return prefab;
+        }
+
         static T Filled<T>(string name) where T : ScriptableObject => SceneFields.Fill(Asset<T>(name));
 
         static GameObject CampaignPrefab(string name, params Type[] types)
@@ -220,13 +239,18 @@ namespace meldefen.Player
         /// </summary>
         WarfareCampaignDescriptor Campaign()
         {
-            var natoForce = SceneFields.Fill(root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0]);
-            SceneFields.Fill(natoForce.mainBody);
-            natoForce.camoParams = natoForce.camoParams ?? Asset<CamoParameters>("NATOCamo");
-            natoForce.decalParams = natoForce.decalParams ?? Asset<DecalParameters>("NATODecals");
+            var tfList = root.GetComponentInChildren<SkirmishTFList>(true);
+            var natoForce = tfList.natoForces[0];
+            var warpacForce = tfList.warpacForces[0];
+            var income = Filled<IncomeParameters>("CampaignIncome");
 
             var camp = Filled<WarfareCampaignDescriptor>("Campaign");
             camp.wfParameters = Filled<WarfareParameters>("Warfare");
+            camp.wfParameters.blueServAI = AISetup("WarfareBlueServ", Asset<DefensiveMissionPlanner>("DefensivePlanner"));
+            camp.wfParameters.redServAI = AISetup("WarfareRedServ", Asset<DefensiveMissionPlanner>("DefensivePlanner"));
+            camp.wfParameters.dummyAI = Filled<DummySetupParameters>("WarfareDummy");
+            camp.wfParameters.dummyCamo = Filled<CamoParameters>("WarfareDummyCamo");
+            camp.wfParameters.dummyDecals = Filled<DecalParameters>("WarfareDummyDecals");
             camp.economics = Filled<WarfareEconomicsParameters>("Economics");
             camp.stageIntroMapPrefab = CampaignPrefab("StageIntroMap", typeof(PhaseIntroStageMap));
             var introMap = camp.stageIntroMapPrefab.GetComponent<PhaseIntroStageMap>();
@@ -235,6 +259,15 @@ namespace meldefen.Player
                 var stage = Filled<WarfareStageDescriptor>("Stage" + i);
                 stage.locID = "LS_Stage" + i;
                 stage.mapDescriptor = map;
+                stage.overrideTimeLimits = true;
+                stage.timeLimitMinutes = 1;
+                stage.blueMobileForceSetup = new CombinedCmdrSetup(AISetup("Stage" + i + "BlueMob", Asset<DefensiveMissionPlanner>("DefensivePlanner")), eSides.Blue, natoForce, income);
+                stage.enyMobileForceSetup = new CombinedCmdrSetup(AISetup("Stage" + i + "RedMob", Asset<OffensiveMissionPlanner>("OffensivePlanner")), eSides.Red, warpacForce, income);
+                stage.blueTokenSpawnList = Spawns("Stage" + i + "BlueToken", natoForce);
+                stage.redMobForceSpawnList = Spawns("Stage" + i + "RedMob", warpacForce);
+                stage.redTAList = Asset<TAList>("Stage" + i + "RedTacAids");
+                stage.redGarrisonBG = Filled<WarfareGarrisonParameters>("Stage" + i + "RedGarrison");
+                stage.redGarrisonBG.spawnList = Spawns("Stage" + i + "RedGarrison", warpacForce);
                 stage.scripts = Filled<WarfareStageScripts>("Stage" + i + "Scripts");
                 stage.scripts.phaseScripts.Add(new WarfareStageScripts.PhaseRecord
                 {
@@ -259,9 +292,17 @@ namespace meldefen.Player
             camp.eventCards.Add(Filled<NoEventsCardParameters>("NoEventsCard"));
             camp.eventCards.Add(Filled<MoreTimeEventCardParameters>("MoreTimeCard"));
             camp.eventCards.Add(Filled<NoEventsCardParameters>("QuietCard"));
-            camp.playerCmdrSetup = new CombinedCmdrSetup(Filled<PlayerSetupParameters>("PlayerSetup"), eSides.Blue,
-                natoForce, Filled<IncomeParameters>("CampaignIncome"));
+            camp.playerCmdrSetup = new CombinedCmdrSetup(playerSetup, eSides.Blue, natoForce, income);
             return camp;
+        }
+
+        /// <summary>A spawn list of a force's main body platoons.</summary>
+        static SpawnList Spawns(string name, ForceSetupParameters force)
+        {
+            var spawnList = Asset<SpawnList>(name);
+            spawnList.refTF = force.mainBody;
+            spawnList.records = force.mainBody.pltArticles.Select(a => new SpawnArticle { platoon = a.platoonParameters }).ToList();
+            return spawnList;
         }
 
         /// <summary>

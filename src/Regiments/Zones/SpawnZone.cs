@@ -54,7 +54,8 @@ namespace meldefen.Regiments.Zones
 
 		/// <summary>
 		/// Exclusive spawn zones are only listed while held by their exclusive side; non-exclusive
-		/// zones ignore allegiance changes.
+		/// zones ignore allegiance changes. The zone is listed from its enabling on, and may pass
+		/// through several other sides in a row, so listing and unlisting are silent when done.
 		/// </summary>
 		private void ZoneAllegianceChangedHandler(eSides side)
 		{
@@ -65,13 +66,13 @@ namespace meldefen.Regiments.Zones
 
 			if (side != exclusiveSide)
 			{
-				ZoneManager.active.spawnZones.ExplRemove(this);
+				ZoneManager.active.spawnZones.ExplRemove(this, true);
 				return;
 			}
 
 			if (side == exclusiveSide)
 			{
-				ZoneManager.active.spawnZones.ExclAdd(this);
+				ZoneManager.active.spawnZones.ExclAdd(this, true);
 			}
 		}
 
