@@ -88,7 +88,8 @@ namespace meldefen.Player
             bool engineType = type.Assembly == typeof(GameObject).Assembly;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (owner == null || depth > (engineType ? 1 : 0) || type == typeof(Transform) || type == typeof(RectTransform)) return null;
+                if (owner == null) return null;
+                if (depth > (engineType ? 1 : 0) || type == typeof(Transform) || type == typeof(RectTransform)) return null;
                 var child = new GameObject(name, typeof(RectTransform));
                 child.transform.SetParent(owner.transform, false);
                 // A game component's unserialized engine-component fields are the siblings that it
