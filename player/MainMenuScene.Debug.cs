@@ -8,8 +8,6 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.Units;
-using meldefen.Regiments.Units.Rigging;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,12 +32,12 @@ namespace meldefen.Player
         {
             var tfList = root.GetComponentInChildren<SkirmishTFList>(true);
             ForceSetupParameters nato = tfList.natoForces[0], warpac = tfList.warpacForces[0];
-            nato.taskForces = new List<TaskForceParameters> { SupportTaskForce("US_Tank", 3) };
+            nato.taskForces.Add(SupportTaskForce(nato));
 
             debugLoading = Add<DebugLoadingManager>("DebugLoadingManager");
             debugLoading.allowInApp = true;
             var loaders = debugLoading.gameObject;
-            var players = modes.Select(m => PlayerSetup(m, nato)).ToList();
+            var players = modes.Select(m => PlayerCmdrSetups(m, nato)).ToList();
             var atk = Loader<AtkDebugLoader>(loaders, modes[0]);
             atk.gmSetup = Setup(new AtkGameModeSetup(atk.gmParameters.staticDefForces[1], atk.gmParameters.caForces[1], players[0], 20, eModeDifficulty.Medium));
             Loader<MeetEngDebugLoader>(loaders, modes[1]).gmSetup = Setup(new MeetEngGameModeSetup(players[1], 20));
@@ -64,11 +62,11 @@ namespace meldefen.Player
             cine.gmSetup = devMode.gmSetup;
             cine.cinePreset = new CinePreset { atmo = map.atmoses[0] };
 
-            var tfs = new[] { nato, warpac }.SelectMany(f => (f.taskForces ?? new List<TaskForceParameters>()).Prepend(f.mainBody)).ToList();
+            var tfs = new[] { nato, warpac }.SelectMany(f => f.taskForces.Prepend(f.mainBody)).ToList();
             tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
             tfExporter.tfs = tfs;
             unitExporter = Add<UnitDataCSVExporter>("UnitDataCSVExporter");
-            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles ?? new List<PlatoonArticle>()).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
+            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
         }
 
         /// <summary>
@@ -91,7 +89,7 @@ namespace meldefen.Player
         /// <summary>
         /// The player's commander setup as the mode's own parser makes it from a blue player slot.
         /// </summary>
-        static List<CombinedCmdrSetup> PlayerSetup(GameModeParametersBase mode, ForceSetupParameters force)
+        static List<CombinedCmdrSetup> PlayerCmdrSetups(GameModeParametersBase mode, ForceSetupParameters force)
         {
             var parser = mode.guiSetupPrefab.GetComponent<GameModeSetupParserBase>();
             var income = (IncomeParameters)parser.GetType().GetField("playerIncome").GetValue(parser);
@@ -111,21 +109,13 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// A support task force of one platoon of one land unit kind, named as the content names
-        /// its assets (coalition prefix, "_PltParameters" suffix).
+        /// A support task force offering the main body's platoons.
         /// </summary>
-        static TaskForceParameters SupportTaskForce(string unitName, int frontHull)
+        static TaskForceParameters SupportTaskForce(ForceSetupParameters force)
         {
-            var unit = Asset<UnitParameters>(unitName);
-            unit.description = Asset<UnitDescription>(unitName + "_Description");
-            unit.armorRig = Asset<UnitArmorRig>(unitName + "_Armor");
-            unit.armorRig.frontHull = frontHull;
-            var platoon = Asset<PlatoonParameters>(unitName + "_PltParameters");
-            platoon.unitParameters = unit;
-            var tf = Asset<TaskForceParameters>(unitName + "_TF");
+            var tf = Asset<TaskForceParameters>(force.name + "Support");
             tf.TFType = eTFType.Support;
-            tf.pltArticles = new List<PlatoonArticle> { new PlatoonArticle { platoonParameters = platoon } };
-            tf.tacAidArticles = new List<TacAidArticle>();
+            tf.pltArticles = force.mainBody.pltArticles.Select(a => new PlatoonArticle { platoonParameters = a.platoonParameters }).ToList();
             return tf;
         }
     }

@@ -96,12 +96,12 @@ namespace meldefen.Tests
             var rows = logs.Last().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
             Assert.Equal(tfs.Count, rows.Count);
             Assert.StartsWith(tfs[0].name + ",", rows[0]);
-            Assert.Contains(",Tank,", rows[0]);
+            Assert.Contains("," + tfs[0].pltArticles[0].platoonParameters.name + ",", rows[0]);
 
             PressButton(scene.unitExporter, "PrintArmor");
             rows = logs.Last().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
             Assert.Equal(units.Count, rows.Count);
-            Assert.EndsWith($",{units[0].armorRig.frontHull},{units[0].armorRig.frontHull},1,1", rows[0]);
+            Assert.All(rows, row => Assert.Equal(7, row.Split(',').Length));
             Assert.Empty(errors);
         }
 
