@@ -37,16 +37,15 @@ namespace meldefen.Player
             debugLoading = Add<DebugLoadingManager>("DebugLoadingManager");
             debugLoading.allowInApp = true;
             var loaders = debugLoading.gameObject;
-            var players = modes.Select(m => PlayerCmdrSetups(m, nato)).ToList();
             var atk = Loader<AtkDebugLoader>(loaders, modes[0]);
-            atk.gmSetup = Setup(new AtkGameModeSetup(atk.gmParameters.staticDefForces[1], atk.gmParameters.caForces[1], players[0], 20, eModeDifficulty.Medium));
-            Loader<MeetEngDebugLoader>(loaders, modes[1]).gmSetup = Setup(new MeetEngGameModeSetup(players[1], 20));
+            atk.gmSetup = Setup(new AtkGameModeSetup(atk.gmParameters.staticDefForces[1], atk.gmParameters.caForces[1], CmdrSetups(modes[0], nato), 20, eModeDifficulty.Medium));
+            Loader<MeetEngDebugLoader>(loaders, modes[1]).gmSetup = Setup(new MeetEngGameModeSetup(CmdrSetups(modes[1], nato, warpac), 20));
             var mobDef = Loader<MobDefDebugLoader>(loaders, modes[2]);
-            mobDef.gmSetup = Setup(new MobDefGameModeSetup(mobDef.gmParameters.defenderForces[0], mobDef.gmParameters.attackerForces[1], players[2], 20, eModeDifficulty.Medium));
+            mobDef.gmSetup = Setup(new MobDefGameModeSetup(mobDef.gmParameters.defenderForces[0], mobDef.gmParameters.attackerForces[1], CmdrSetups(modes[2], nato), 20, eModeDifficulty.Medium));
             var statDef = Loader<StatDefDebugLoader>(loaders, modes[3]);
-            statDef.gmSetup = Setup(new StatDefGameModeSetup(statDef.gmParameters.defenderForces[0], statDef.gmParameters.attackerForces[1], players[3], 20, eModeDifficulty.Medium));
+            statDef.gmSetup = Setup(new StatDefGameModeSetup(statDef.gmParameters.defenderForces[0], statDef.gmParameters.attackerForces[1], CmdrSetups(modes[3], nato), 20, eModeDifficulty.Medium));
             var devMode = Loader<DevModeDebugLoader>(loaders, DevMode(nato, warpac));
-            devMode.gmSetup = Setup(new DevGameModeSetup(players[0]));
+            devMode.gmSetup = Setup(new DevGameModeSetup(CmdrSetups(modes[0], nato)));
             debugLoaders = loaders.GetComponentsInChildren<DebugMapLoaderBase>(true).ToList();
 
             // The DEBUG screen: the cinematic loaders' buttons, made once debug is allowed.
@@ -87,13 +86,18 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The player's commander setup as the mode's own parser makes it from a blue player slot.
+        /// The commander setups the mode's own parser makes from a blue player slot and, where a red
+        /// force is given, a red AI slot of medium difficulty.
         /// </summary>
-        static List<CombinedCmdrSetup> PlayerCmdrSetups(GameModeParametersBase mode, ForceSetupParameters force)
+        static List<CombinedCmdrSetup> CmdrSetups(GameModeParametersBase mode, ForceSetupParameters blue, ForceSetupParameters red = null)
         {
             var parser = mode.guiSetupPrefab.GetComponent<GameModeSetupParserBase>();
-            var income = (IncomeParameters)parser.GetType().GetField("playerIncome").GetValue(parser);
-            return new List<CombinedCmdrSetup> { new CombinedCmdrSetup(Object.Instantiate(parser.playerSetupBase), eSides.Blue, force, income) };
+            IncomeParameters Income(string name) => (IncomeParameters)parser.GetType().GetField(name).GetValue(parser);
+            var setups = new List<CombinedCmdrSetup> { new CombinedCmdrSetup(Object.Instantiate(parser.playerSetupBase), eSides.Blue, blue, Income("playerIncome")) };
+            if (red != null)
+                setups.Add(new CombinedCmdrSetup(Object.Instantiate(parser.AISetupBase), eSides.Red, red, Income("aiMedIncome"),
+                    new IncomeModifiers(), new AIDifficultyModifiers(eAIDifficulty.Medium)));
+            return setups;
         }
 
         /// <summary>
