@@ -5,9 +5,11 @@ using meldefen.Regiments;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.UserActions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -61,11 +63,42 @@ namespace meldefen.Player
             cine.gmSetup = devMode.gmSetup;
             cine.cinePreset = new CinePreset { atmo = map.atmoses[0] };
 
+            MakeSessionDebugTools(nato);
+
             var tfs = new[] { nato, warpac }.SelectMany(f => f.taskForces.Prepend(f.mainBody)).ToList();
             tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
             tfExporter.tfs = tfs;
             unitExporter = Add<UnitDataCSVExporter>("UnitDataCSVExporter");
             unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// What a session offers once debug is on: the debug user actions among the player's
+        /// controls, a platoon spawner among the spawner controls (allowed in the app), and the
+        /// spawner panel among the HUD's debug elements, with its selectors and headers.
+        /// </summary>
+        void MakeSessionDebugTools(ForceSetupParameters force)
+        {
+            root.GetComponentInChildren<GLOBALOVERRIDES>(true).allowPltSpawners = true;
+            foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
+                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction) })
+                Child(playerSetup.playerControls, type.Name, type);
+            SceneFields.Fill(playerSetup.playerControls);
+            var spawner = Child(playerSetup.playerSpawnersControls, "SpawnPlatoon", typeof(SpawnUnitUserAction)).GetComponent<SpawnUnitUserAction>();
+            spawner.displayName = "Platoons";
+            spawner.platoons = force.mainBody.pltArticles.Select(a => a.platoonParameters).ToList();
+            SceneFields.Fill(playerSetup.playerSpawnersControls);
+
+            var panel = EngineLoop.CreatePrefab("SpawnerPanel", typeof(RectTransform), typeof(SpawnerPanel));
+            var spawners = Child(panel, "Spawners", typeof(SpawnerSelector)).GetComponent<SpawnerSelector>();
+            spawners.itemsController = Child(panel, "Items", typeof(SpawnerItemSelector)).GetComponent<SpawnerItemSelector>();
+            Child(panel, "Commanders", typeof(SpawnerCommanderSelector)).GetComponent<SpawnerCommanderSelector>().spawnerSelectorController = spawners;
+            panel.GetComponent<SpawnerPanel>().spawnerSelectorController = spawners;
+            panel.GetComponent<SpawnerPanel>().plt1unitSpawnOverride = Child(panel, "OneUnit", typeof(Toggle)).GetComponent<Toggle>();
+            foreach (var header in panel.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().GetField("header") != null))
+                header.GetType().GetField("header").SetValue(header, Child(header.gameObject, "Header", typeof(Text)).GetComponent<Text>());
+            SceneFields.Fill(panel);
+            playerSetup.hudStructures[0].debugElements.Add(new HUDStructure.HUDElement { element = panel });
         }
 
         /// <summary>
