@@ -10,6 +10,7 @@ using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
+using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -61,7 +62,7 @@ namespace meldefen.Player
             var cine = Loader<CineDebugLoader>(cineLoading.gameObject, devMode.gmParameters);
             cine.hint = "Cine_Map";
             cine.gmSetup = devMode.gmSetup;
-            cine.cinePreset = new CinePreset { atmo = map.atmoses[0] };
+            cine.cinePreset = new CinePreset { atmo = map.atmoses[0], guiMode = ToggleGUIUserAction.eGUIToggleModes.All, cineScenarioPrefab = CineScenario() };
 
             MakeSessionDebugTools(nato);
 
@@ -99,6 +100,22 @@ namespace meldefen.Player
                 header.GetType().GetField("header").SetValue(header, Child(header.gameObject, "Header", typeof(Text)).GetComponent<Text>());
             SceneFields.Fill(panel);
             playerSetup.hudStructures[0].debugElements.Add(new HUDStructure.HUDElement { element = panel });
+        }
+
+        /// <summary>
+        /// A cinematic scenario: a camera that a path mover carries along a straight two-point path
+        /// over two seconds.
+        /// </summary>
+        static GameObject CineScenario()
+        {
+            var prefab = EngineLoop.CreatePrefab("CineScenario");
+            var path = Child(prefab, "Path", typeof(CinemachineSmoothPath)).GetComponent<CinemachineSmoothPath>();
+            path.m_Waypoints = new[] { new CinemachineSmoothPath.Waypoint { position = new Vector3(0, 50, -200) },
+                new CinemachineSmoothPath.Waypoint { position = new Vector3(0, 50, 200) } };
+            var mover = Child(prefab, "CineCamera", typeof(Camera), typeof(CineByPathMover)).GetComponent<CineByPathMover>();
+            mover.path = path;
+            mover.pathTime = 2f;
+            return prefab;
         }
 
         /// <summary>

@@ -142,7 +142,9 @@ namespace meldefen.Tests
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
 
         /// <summary>
-        /// A cinematic loader's button on the DEBUG screen loads its map in the developer mode.
+        /// A cinematic loader's button on the DEBUG screen loads its map in the developer mode; once
+        /// the map is set up its scenario is placed and the cinematic scene reports itself loaded.
+        /// The path stops in the scene set-up for now, so the scenario's mover doesn't run yet.
         /// </summary>
         [Fact]
         public void ACineLoaderButtonLoadsItsMap()
@@ -157,6 +159,11 @@ namespace meldefen.Tests
             Assert.Same(loader.mapDescriptor, MapLoadingController.active.activeScene);
             Assert.Same(loader.cinePreset.atmo, MapLoadingController.active.activeAtmo);
             Assert.Same(loader.gmParameters, GameController.active.gmParams);
+
+            bool cineLoaded = false;
+            scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
+            Assert.True(EngineLoop.RunUntil(() => cineLoaded, 200), string.Join("\n", errors));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CineByPathMover>());
         }
     }
 }

@@ -50,6 +50,7 @@ namespace meldefen.Regiments.Cameras.Cinematics
 		private void SceneSetupHandler()
 		{
 			MapLoadingController.SceneSetUp -= this.SceneSetupHandler;
+			base.StartCoroutine(this.DelayedStart());
 		}
 
 		/// <summary>
