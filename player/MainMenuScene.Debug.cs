@@ -5,11 +5,12 @@ using meldefen.Regiments;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
-using meldefen.Regiments.Units;
-using meldefen.Regiments.Units.Rigging;
+using meldefen.Regiments.UserActions;
+using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,21 +35,20 @@ namespace meldefen.Player
         {
             var tfList = root.GetComponentInChildren<SkirmishTFList>(true);
             ForceSetupParameters nato = tfList.natoForces[0], warpac = tfList.warpacForces[0];
-            nato.taskForces = new List<TaskForceParameters> { SupportTaskForce("US_Tank", 3) };
+            nato.taskForces.Add(SupportTaskForce(nato));
 
             debugLoading = Add<DebugLoadingManager>("DebugLoadingManager");
             debugLoading.allowInApp = true;
             var loaders = debugLoading.gameObject;
-            var players = modes.Select(m => PlayerSetup(m, nato)).ToList();
             var atk = Loader<AtkDebugLoader>(loaders, modes[0]);
-            atk.gmSetup = Setup(new AtkGameModeSetup(atk.gmParameters.staticDefForces[1], atk.gmParameters.caForces[1], players[0], 20, eModeDifficulty.Medium));
-            Loader<MeetEngDebugLoader>(loaders, modes[1]).gmSetup = Setup(new MeetEngGameModeSetup(players[1], 20));
+            atk.gmSetup = Setup(new AtkGameModeSetup(atk.gmParameters.staticDefForces[1], atk.gmParameters.caForces[1], CmdrSetups(modes[0], nato), 20, eModeDifficulty.Medium));
+            Loader<MeetEngDebugLoader>(loaders, modes[1]).gmSetup = Setup(new MeetEngGameModeSetup(CmdrSetups(modes[1], nato, warpac), 20));
             var mobDef = Loader<MobDefDebugLoader>(loaders, modes[2]);
-            mobDef.gmSetup = Setup(new MobDefGameModeSetup(mobDef.gmParameters.defenderForces[0], mobDef.gmParameters.attackerForces[1], players[2], 20, eModeDifficulty.Medium));
+            mobDef.gmSetup = Setup(new MobDefGameModeSetup(mobDef.gmParameters.defenderForces[0], mobDef.gmParameters.attackerForces[1], CmdrSetups(modes[2], nato), 20, eModeDifficulty.Medium));
             var statDef = Loader<StatDefDebugLoader>(loaders, modes[3]);
-            statDef.gmSetup = Setup(new StatDefGameModeSetup(statDef.gmParameters.defenderForces[0], statDef.gmParameters.attackerForces[1], players[3], 20, eModeDifficulty.Medium));
+            statDef.gmSetup = Setup(new StatDefGameModeSetup(statDef.gmParameters.defenderForces[0], statDef.gmParameters.attackerForces[1], CmdrSetups(modes[3], nato), 20, eModeDifficulty.Medium));
             var devMode = Loader<DevModeDebugLoader>(loaders, DevMode(nato, warpac));
-            devMode.gmSetup = Setup(new DevGameModeSetup(players[0]));
+            devMode.gmSetup = Setup(new DevGameModeSetup(CmdrSetups(modes[0], nato)));
             debugLoaders = loaders.GetComponentsInChildren<DebugMapLoaderBase>(true).ToList();
 
             // The DEBUG screen: the cinematic loaders' buttons, made once debug is allowed.
@@ -62,13 +62,60 @@ namespace meldefen.Player
             var cine = Loader<CineDebugLoader>(cineLoading.gameObject, devMode.gmParameters);
             cine.hint = "Cine_Map";
             cine.gmSetup = devMode.gmSetup;
-            cine.cinePreset = new CinePreset { atmo = map.atmoses[0] };
+            cine.cinePreset = new CinePreset { atmo = map.atmoses[0], guiMode = ToggleGUIUserAction.eGUIToggleModes.All, cineScenarioPrefab = CineScenario() };
 
-            var tfs = new[] { nato, warpac }.SelectMany(f => (f.taskForces ?? new List<TaskForceParameters>()).Prepend(f.mainBody)).ToList();
+            MakeSessionDebugTools(nato);
+
+            var tfs = new[] { nato, warpac }.SelectMany(f => f.taskForces.Prepend(f.mainBody)).ToList();
             tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
             tfExporter.tfs = tfs;
             unitExporter = Add<UnitDataCSVExporter>("UnitDataCSVExporter");
-            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles ?? new List<PlatoonArticle>()).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
+            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// What a session offers once debug is on: the debug user actions among the player's
+        /// controls, a platoon spawner among the spawner controls (allowed in the app), and the
+        /// spawner panel among the HUD's debug elements, with its selectors and headers.
+        /// </summary>
+        void MakeSessionDebugTools(ForceSetupParameters force)
+        {
+            root.GetComponentInChildren<GLOBALOVERRIDES>(true).allowPltSpawners = true;
+            foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
+                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction) })
+                Child(playerSetup.playerControls, type.Name, type);
+            SceneFields.Fill(playerSetup.playerControls);
+            var spawner = Child(playerSetup.playerSpawnersControls, "SpawnPlatoon", typeof(SpawnUnitUserAction)).GetComponent<SpawnUnitUserAction>();
+            spawner.displayName = "Platoons";
+            spawner.platoons = force.mainBody.pltArticles.Select(a => a.platoonParameters).ToList();
+            SceneFields.Fill(playerSetup.playerSpawnersControls);
+
+            var panel = EngineLoop.CreatePrefab("SpawnerPanel", typeof(RectTransform), typeof(SpawnerPanel));
+            var spawners = Child(panel, "Spawners", typeof(SpawnerSelector)).GetComponent<SpawnerSelector>();
+            spawners.itemsController = Child(panel, "Items", typeof(SpawnerItemSelector)).GetComponent<SpawnerItemSelector>();
+            Child(panel, "Commanders", typeof(SpawnerCommanderSelector)).GetComponent<SpawnerCommanderSelector>().spawnerSelectorController = spawners;
+            panel.GetComponent<SpawnerPanel>().spawnerSelectorController = spawners;
+            panel.GetComponent<SpawnerPanel>().plt1unitSpawnOverride = Child(panel, "OneUnit", typeof(Toggle)).GetComponent<Toggle>();
+            foreach (var header in panel.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().GetField("header") != null))
+                header.GetType().GetField("header").SetValue(header, Child(header.gameObject, "Header", typeof(Text)).GetComponent<Text>());
+            SceneFields.Fill(panel);
+            playerSetup.hudStructures[0].debugElements.Add(new HUDStructure.HUDElement { element = panel });
+        }
+
+        /// <summary>
+        /// A cinematic scenario: a camera that a path mover carries along a straight two-point path
+        /// over two seconds.
+        /// </summary>
+        static GameObject CineScenario()
+        {
+            var prefab = EngineLoop.CreatePrefab("CineScenario");
+            var path = Child(prefab, "Path", typeof(CinemachineSmoothPath)).GetComponent<CinemachineSmoothPath>();
+            path.m_Waypoints = new[] { new CinemachineSmoothPath.Waypoint { position = new Vector3(0, 50, -200) },
+                new CinemachineSmoothPath.Waypoint { position = new Vector3(0, 50, 200) } };
+            var mover = Child(prefab, "CineCamera", typeof(Camera), typeof(CineByPathMover)).GetComponent<CineByPathMover>();
+            mover.path = path;
+            mover.pathTime = 2f;
+            return prefab;
         }
 
         /// <summary>
@@ -89,13 +136,18 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The player's commander setup as the mode's own parser makes it from a blue player slot.
+        /// The commander setups the mode's own parser makes from a blue player slot and, where a red
+        /// force is given, a red AI slot of medium difficulty.
         /// </summary>
-        static List<CombinedCmdrSetup> PlayerSetup(GameModeParametersBase mode, ForceSetupParameters force)
+        static List<CombinedCmdrSetup> CmdrSetups(GameModeParametersBase mode, ForceSetupParameters blue, ForceSetupParameters red = null)
         {
             var parser = mode.guiSetupPrefab.GetComponent<GameModeSetupParserBase>();
-            var income = (IncomeParameters)parser.GetType().GetField("playerIncome").GetValue(parser);
-            return new List<CombinedCmdrSetup> { new CombinedCmdrSetup(Object.Instantiate(parser.playerSetupBase), eSides.Blue, force, income) };
+            IncomeParameters Income(string name) => (IncomeParameters)parser.GetType().GetField(name).GetValue(parser);
+            var setups = new List<CombinedCmdrSetup> { new CombinedCmdrSetup(Object.Instantiate(parser.playerSetupBase), eSides.Blue, blue, Income("playerIncome")) };
+            if (red != null)
+                setups.Add(new CombinedCmdrSetup(Object.Instantiate(parser.AISetupBase), eSides.Red, red, Income("aiMedIncome"),
+                    new IncomeModifiers(), new AIDifficultyModifiers(eAIDifficulty.Medium)));
+            return setups;
         }
 
         /// <summary>
@@ -111,21 +163,13 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// A support task force of one platoon of one land unit kind, named as the content names
-        /// its assets (coalition prefix, "_PltParameters" suffix).
+        /// A support task force offering the main body's platoons.
         /// </summary>
-        static TaskForceParameters SupportTaskForce(string unitName, int frontHull)
+        static TaskForceParameters SupportTaskForce(ForceSetupParameters force)
         {
-            var unit = Asset<UnitParameters>(unitName);
-            unit.description = Asset<UnitDescription>(unitName + "_Description");
-            unit.armorRig = Asset<UnitArmorRig>(unitName + "_Armor");
-            unit.armorRig.frontHull = frontHull;
-            var platoon = Asset<PlatoonParameters>(unitName + "_PltParameters");
-            platoon.unitParameters = unit;
-            var tf = Asset<TaskForceParameters>(unitName + "_TF");
+            var tf = Asset<TaskForceParameters>(force.name + "Support");
             tf.TFType = eTFType.Support;
-            tf.pltArticles = new List<PlatoonArticle> { new PlatoonArticle { platoonParameters = platoon } };
-            tf.tacAidArticles = new List<TacAidArticle>();
+            tf.pltArticles = force.mainBody.pltArticles.Select(a => new PlatoonArticle { platoonParameters = a.platoonParameters }).ToList();
             return tf;
         }
     }

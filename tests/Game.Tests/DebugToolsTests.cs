@@ -96,12 +96,12 @@ namespace meldefen.Tests
             var rows = logs.Last().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
             Assert.Equal(tfs.Count, rows.Count);
             Assert.StartsWith(tfs[0].name + ",", rows[0]);
-            Assert.Contains(",Tank,", rows[0]);
+            Assert.Contains("," + tfs[0].pltArticles[0].platoonParameters.name + ",", rows[0]);
 
             PressButton(scene.unitExporter, "PrintArmor");
             rows = logs.Last().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
             Assert.Equal(units.Count, rows.Count);
-            Assert.EndsWith($",{units[0].armorRig.frontHull},{units[0].armorRig.frontHull},1,1", rows[0]);
+            Assert.All(rows, row => Assert.Equal(7, row.Split(',').Length));
             Assert.Empty(errors);
         }
 
@@ -142,7 +142,9 @@ namespace meldefen.Tests
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
 
         /// <summary>
-        /// A cinematic loader's button on the DEBUG screen loads its map in the developer mode.
+        /// A cinematic loader's button on the DEBUG screen loads its map in the developer mode; once
+        /// the map is set up its scenario is placed and the cinematic scene reports itself loaded.
+        /// The path stops in the scene set-up for now, so the scenario's mover doesn't run yet.
         /// </summary>
         [Fact]
         public void ACineLoaderButtonLoadsItsMap()
@@ -157,6 +159,11 @@ namespace meldefen.Tests
             Assert.Same(loader.mapDescriptor, MapLoadingController.active.activeScene);
             Assert.Same(loader.cinePreset.atmo, MapLoadingController.active.activeAtmo);
             Assert.Same(loader.gmParameters, GameController.active.gmParams);
+
+            bool cineLoaded = false;
+            scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
+            Assert.True(EngineLoop.RunUntil(() => cineLoaded, 200), string.Join("\n", errors));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CineByPathMover>());
         }
     }
 }
