@@ -27,6 +27,8 @@ namespace meldefen.Player
             foreach (var element in HudElements())
                 hud.elements.Add(new HUDStructure.HUDElement { element = element });
             setup.hudStructures.Add(hud);
+            MakePlayerControls(setup);
+            MakeCommandHUD(setup);
             return setup;
         }
 

@@ -63,6 +63,7 @@ namespace meldefen.Player
                 typeof(TacAidPointsController), typeof(CommanderHQManager), typeof(PlatoonShop), typeof(TacAidFactory),
                 typeof(TaskForceShop), typeof(PlatoonFactory));
             SceneFields.Fill(cmdrFactory.baseCmdrInfra);
+            MakePlatoonLabels(cmdrFactory.baseCmdrInfra.GetComponent<PlatoonFactory>());
             cmdrFactory.emptyForceSetup = Force("EmptyForce", eCoalitions.Unrestricted);
             cmdrFactory.noIncomeParameters = Asset<IncomeParameters>("NoIncome");
             cmdrFactory.worldCmdrSetup = Asset<DummySetupParameters>("WorldCmdr");
