@@ -198,6 +198,25 @@ namespace meldefen.Player
         }
 
         /// <summary>
+        /// What the engineering controls read: the site manager on the GameManager prefab and each
+        /// skirmish force's build list (its prices at the code's defaults, each site garrisoned by
+        /// the force's first platoon).
+        /// </summary>
+        void MakeEngineering()
+        {
+            mapLoadingController.gameManager.AddComponent<PltSiteManager>();
+            var tfList = root.GetComponentInChildren<Regiments.Menu.GUI.SkirmishMenu.SkirmishTFList>(true);
+            foreach (var force in tfList.natoForces.Concat(tfList.warpacForces))
+            {
+                force.buildList = Asset<BuildListParameters>(force.name + "BuildList");
+                var article = force.mainBody.pltArticles[0];
+                force.buildList.garrisonArticle = force.buildList.listeningPostArticle = force.buildList.mortarArticle =
+                    force.buildList.antiAirArticle = force.buildList.antiTankArticle = article;
+                force.buildList.obstacle = Asset<ObstacleParameters>(force.name + "Obstacle");
+            }
+        }
+
+        /// <summary>
         /// What a saved prefab holds below its scripts: the components SceneFields makes, and a
         /// child object for each part field (a GameObject or Transform that names no prefab); three
         /// passes reach the parts of parts.

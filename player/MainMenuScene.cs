@@ -108,6 +108,7 @@ namespace meldefen.Player
 
             MakeSkirmishMenu();
             MakeSession();
+            MakeEngineering();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
