@@ -116,6 +116,7 @@ namespace meldefen.Player
             pltFactory.pltArtySignaturePrefab_Small = RootPrefab<PltArtySignature>("ArtySignatureSmall");
             pltFactory.pltMinimapIconPrefab = RootPrefab<PlatoonMiniMapCircleController>("PltMinimapIcon");
             SceneFields.Fill(cmdrFactory.baseCmdrInfra);
+            MakePlatoonLabels(cmdrFactory.baseCmdrInfra.GetComponent<PlatoonFactory>());
             cmdrFactory.emptyForceSetup = Force("EmptyForce", eCoalitions.Unrestricted);
             cmdrFactory.noIncomeParameters = Asset<IncomeParameters>("NoIncome");
             cmdrFactory.worldCmdrSetup = Asset<DummySetupParameters>("WorldCmdr");

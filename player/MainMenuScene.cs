@@ -95,6 +95,7 @@ namespace meldefen.Player
             MakeSkirmishMenu();
             MakeMenus();
             MakeSession();
+            MakeEngineering();
             MakeDebugTools();
             MakeCampaignMenu();
             MakeTutorialMenu();
