@@ -5,6 +5,10 @@ using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.Command;
+using meldefen.Regiments.GUI.PlayerGUI.Minimap;
+using meldefen.Regiments.GUI.PlayerGUI.Regiment;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.TutorialMenu;
@@ -103,7 +107,7 @@ namespace meldefen.Player
         /// each with the from and to points of its spawn (enemy spawns east of the player's).
         /// The map's scene builder calls it with the markup scene's root.
         /// </summary>
-        public void MakeTutorialMarkup(GameObject parent)
+        public static void MakeTutorialMarkup(GameObject parent)
         {
             PointArray(parent, typeof(TutorialBasicMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
                 new Vector3(150, 0, 150), new Vector3(150, 0, -120), new Vector3(300, 0, 0));
@@ -148,7 +152,7 @@ namespace meldefen.Player
         /// A script event started by its chain: an enemy's ("eny") from the red dummy commander, far
         /// east, else the player's; a spawn goes from its point to one 150 m west of it.
         /// </summary>
-        Component ScriptEvent(GameObject parent, string name, System.Type type, int index)
+        static Component ScriptEvent(GameObject parent, string name, System.Type type, int index)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
@@ -166,6 +170,37 @@ namespace meldefen.Player
             foreach (var points in go.GetComponents<SinglePointArray>())
                 points.point = GPMapPoint.MakeMapPoint(from, 20, Color.white, go.transform);
             return scriptEvent;
+        }
+
+        /// <summary>The HUD objects the chains focus: a panel's type, or a command panel button's field.</summary>
+        static readonly (string part, eFocusMarkers marker)[] FocusMarkers =
+        {
+            (nameof(CommandPanel), eFocusMarkers.CmdPanel), (nameof(PlatoonListPanel), eFocusMarkers.RegimentsPanel),
+            (nameof(DeploymentPointsPanel), eFocusMarkers.IncomePanel), (nameof(TacAidPanel), eFocusMarkers.TacAidPanel),
+            (nameof(MinimapCamTraverse), eFocusMarkers.MinimapPanel), (nameof(MissionTasksPanel), eFocusMarkers.MissionTasksPanel),
+            (nameof(VictoryBarPanel), eFocusMarkers.VPsPanel), (nameof(TimerPanel), eFocusMarkers.TimerPanel),
+            (nameof(SupplyPointsPanel), eFocusMarkers.SupplyPoints), (nameof(OpenTaskForcePanelButton), eFocusMarkers.BuyTFButton),
+            ("stopCmdButton", eFocusMarkers.StopButton), ("fastMoveCmdButton", eFocusMarkers.FastMoveButton),
+            ("reverseCmdButton", eFocusMarkers.ReverseButton), ("rotateCmdButton", eFocusMarkers.RotateButton),
+            ("attackCmdButton", eFocusMarkers.AtkButton), ("artyCmdButton", eFocusMarkers.ArtyAtkButton),
+            ("modeCmdButton", eFocusMarkers.ChangeModeButton), ("fireModCmdButton", eFocusMarkers.ChangeFireModeButton),
+            ("retreatModCmdButton", eFocusMarkers.RetreatButton), ("unloadCmdButton", eFocusMarkers.UnloadButton),
+            ("obstaclesCmdButton", eFocusMarkers.ObstaclesButton), ("Obstacles", eFocusMarkers.EngSitesPanel),
+        };
+
+        /// <summary>
+        /// Puts a UIFocusMarker on each HUD object the chains focus, in the player's HUD prefabs.
+        /// </summary>
+        static void AddFocusMarkers(PlayerSetupParameters setup)
+        {
+            var parts = setup.hudStructures.SelectMany(h => h.elements.Select(e => e.element).Prepend(h.hudCanvas))
+                .SelectMany(p => p.GetComponentsInChildren<Transform>(true)).ToList();
+            foreach (var (part, marker) in FocusMarkers)
+            {
+                var found = parts.FirstOrDefault(t => t.name == part || t.GetComponents<Component>().Any(c => c.GetType().Name == part));
+                if (found != null && found.GetComponent<UIFocusMarker>() == null)
+                    found.gameObject.AddComponent<UIFocusMarker>().markerType = marker;
+            }
         }
     }
 }
