@@ -55,8 +55,7 @@ namespace meldefen.Tests
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
             Assert.Same(option.gmParams, GameController.active.gmParams);
             Assert.Same(option.gmSetup, GameController.active.gmSetup);
-            // The path stops inside the mode factory for now: CommanderFactory holds no empty
-            // force setup for the world commander yet.
+            // The path stops at scene set-up for now: the HUD's victory bars have no bar to size.
             Assert.NotNull(GameController.active.transform.Find(option.gmParams.name));
         }
     }
