@@ -52,6 +52,7 @@ namespace meldefen.Player
             // The player's HUD screen, which the modes' HUD elements join.
             menuGroups[eCanvasMarkers.PlayerHUD] = MakeFadeGroup(eCanvasMarkers.PlayerHUD);
             Add<UIFocusMarkerManager>("UIFocusMarkerManager");
+            AddFocusMarkers(playerSetup);
             var hud = TutorialHUD();
 
             var chains = new ScriptChainParametersBase[]
