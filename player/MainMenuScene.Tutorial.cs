@@ -3,8 +3,13 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
+using meldefen.Regiments.AI;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.Command;
+using meldefen.Regiments.GUI.PlayerGUI.Minimap;
+using meldefen.Regiments.GUI.PlayerGUI.Regiment;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.TutorialMenu;
@@ -26,7 +31,8 @@ namespace meldefen.Player
     {
         public List<TutorialOption> tutorialOptions;
         public Button tutorialsButton;
-        public PlayerSetupParameters tutorialPlayer;
+        /// <summary>The platoon the enemy's script events spawn.</summary>
+        static PlatoonParameters tutorialEnemy;
 
         void MakeTutorialMenu()
         {
@@ -34,21 +40,26 @@ namespace meldefen.Player
             tutorialsButton = Add<Button>("TutorialsButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             tutorialsButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.Tutorials;
 
-            tutorialPlayer = Asset<PlayerSetupParameters>("TutorialPlayer");
-            var force = Asset<ForceSetupParameters>("TutorialForce");
-            force.coalition = eCoalitions.NATO;
-            force.mainBody = Asset<TaskForceParameters>("TutorialMainBody");
+            // The player's force offers three platoon kinds; the enemy's is the dummies'.
+            var platoons = new[] { Platoon("TutorialMotorized", eDisplayType.Motorized), Platoon("TutorialMech", eDisplayType.Mechanized),
+                Platoon("TutorialTanks", eDisplayType.Armored) };
+            var force = Force("TutorialForce", eCoalitions.NATO, platoons);
+            var enemyForce = Force("TutorialEnemyForce", eCoalitions.WARPAC, Platoon("TutorialEnemy", eDisplayType.Armored));
+            tutorialEnemy = enemyForce.mainBody.pltArticles[0].platoonParameters;
             var dummy = Asset<DummySetupParameters>("TutorialDummy");
             var income = Asset<IncomeParameters>("TutorialIncome");
 
+            // The player's HUD screen, which the modes' HUD elements join.
+            menuGroups[eCanvasMarkers.PlayerHUD] = MakeFadeGroup(eCanvasMarkers.PlayerHUD);
             Add<UIFocusMarkerManager>("UIFocusMarkerManager");
+            AddFocusMarkers(playerSetup);
             var hud = TutorialHUD();
 
             var chains = new ScriptChainParametersBase[]
             {
-                Asset<TutorialBasicScriptChainParameters>("TutorialBasicScript"),
+                BasicChain(platoons, force.mainBody),
                 Asset<TutorialAdvancedScriptChainParameters>("TutorialAdvancedScript"),
-                Asset<TutorialSessionScriptChainParameters>("TutorialSessionScript"),
+                SessionChain(force, enemyForce, income),
             };
             tutorialOptions = chains.Select(chain =>
             {
@@ -57,7 +68,7 @@ namespace meldefen.Player
                 gmParams.hudElements = new List<GameObject> { hud };
                 gmParams.AARElements = new List<GameObject>();
                 gmParams.ReportElements = new List<GameObject>();
-                gmParams.redDummyAISetup = new CombinedCmdrSetup(dummy, eSides.Red, force, income);
+                gmParams.redDummyAISetup = new CombinedCmdrSetup(dummy, eSides.Red, enemyForce, income);
                 gmParams.blueDummyAISetup = new CombinedCmdrSetup(dummy, eSides.Blue, force, income);
                 gmParams.income = income;
                 gmParams.scriptParams = chain;
@@ -65,7 +76,7 @@ namespace meldefen.Player
                 // The scene's serializer makes the setup without running its constructor and sets
                 // the fields the scene holds.
                 var gmSetup = (TutorialGameModeSetup)RuntimeHelpers.GetUninitializedObject(typeof(TutorialGameModeSetup));
-                gmSetup.cmdrSetups = new List<CombinedCmdrSetup> { new CombinedCmdrSetup(tutorialPlayer, eSides.Blue, force, income) };
+                gmSetup.cmdrSetups = new List<CombinedCmdrSetup> { new CombinedCmdrSetup(playerSetup, eSides.Blue, force, income) };
                 gmSetup.allowDeployment = chain is TutorialSessionScriptChainParameters;
                 gmSetup.timeLimitInMinutes = 20;
                 gmSetup.vpLimit = 1000;
@@ -77,6 +88,36 @@ namespace meldefen.Player
                 option.gmSetup = gmSetup;
                 return option;
             }).ToList();
+        }
+
+        static TutorialBasicScriptChainParameters BasicChain(PlatoonParameters[] platoons, TaskForceParameters reinforcements)
+        {
+            var chain = Asset<TutorialBasicScriptChainParameters>("TutorialBasicScript");
+            chain.playerPlt1 = platoons[0];
+            chain.playerPlt2 = platoons[1];
+            chain.reinfTF = reinforcements;
+            return chain;
+        }
+
+        /// <summary>
+        /// The session tutorial's assets: the attacking AI on the enemy's side, the defending AI
+        /// beside the player (each side holds one service AI slot).
+        /// </summary>
+        static TutorialSessionScriptChainParameters SessionChain(ForceSetupParameters force, ForceSetupParameters enemyForce, IncomeParameters income)
+        {
+            var chain = Asset<TutorialSessionScriptChainParameters>("TutorialSessionScript");
+            chain.zeroIncome = Asset<IncomeParameters>("TutorialZeroIncome");
+            chain.actualIncome = income;
+            var attacker = Asset<AISetupParameters>("TutorialAttackerAI");
+            attacker.missionPlanner = Asset<OffensiveMissionPlanner>("TutorialAttackerPlanner");
+            chain.attackerAISetup = new CombinedCmdrSetup(attacker, eSides.Red, enemyForce, chain.zeroIncome);
+            var defender = Asset<AISetupParameters>("TutorialDefenderAI");
+            defender.missionPlanner = Asset<DefensiveMissionPlanner>("TutorialDefenderPlanner");
+            chain.defAISetup = new CombinedCmdrSetup(defender, eSides.Blue, force, chain.zeroIncome);
+            chain.enyTAPlt = tutorialEnemy;
+            chain.adaTF = enemyForce.mainBody;
+            chain.enyGroup1 = chain.enyGroup2 = chain.enyGroup3 = new List<PlatoonParameters> { tutorialEnemy };
+            return chain;
         }
 
         /// <summary>
@@ -103,14 +144,14 @@ namespace meldefen.Player
         /// each with the from and to points of its spawn (enemy spawns east of the player's).
         /// The map's scene builder calls it with the markup scene's root.
         /// </summary>
-        public void MakeTutorialMarkup(GameObject parent)
+        public static void MakeTutorialMarkup(GameObject parent)
         {
-            PointArray(parent, typeof(TutorialBasicMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
+            TutorialPoints(parent, typeof(TutorialBasicMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
                 new Vector3(150, 0, 150), new Vector3(150, 0, -120), new Vector3(300, 0, 0));
-            PointArray(parent, typeof(TutorialAdvancedMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
+            TutorialPoints(parent, typeof(TutorialAdvancedMPA), new Vector3(0, 0, 0), new Vector3(150, 0, 0),
                 new Vector3(150, 0, 150), new Vector3(150, 0, -150), new Vector3(0, 0, -150), new Vector3(400, 0, 0),
                 new Vector3(500, 0, 150), new Vector3(500, 0, -150));
-            PointArray(parent, typeof(TutorialSessionMPA), new Vector3(-100, 0, 50), new Vector3(-100, 0, -50),
+            TutorialPoints(parent, typeof(TutorialSessionMPA), new Vector3(-100, 0, 50), new Vector3(-100, 0, -50),
                 new Vector3(-150, 0, 0), new Vector3(200, 0, 0), new Vector3(-300, 0, 0), new Vector3(900, 0, 200),
                 new Vector3(900, 0, 0), new Vector3(900, 0, -200), new Vector3(-200, 0, 0), new Vector3(200, 0, 100),
                 new Vector3(0, 0, 0));
@@ -135,7 +176,7 @@ namespace meldefen.Player
         /// <summary>
         /// A point array with its points, given in the order its fields are declared.
         /// </summary>
-        static void PointArray(GameObject parent, System.Type type, params Vector3[] positions)
+        static void TutorialPoints(GameObject parent, System.Type type, params Vector3[] positions)
         {
             var go = new GameObject(type.Name, type);
             go.transform.SetParent(parent.transform, false);
@@ -148,7 +189,7 @@ namespace meldefen.Player
         /// A script event started by its chain: an enemy's ("eny") from the red dummy commander, far
         /// east, else the player's; a spawn goes from its point to one 150 m west of it.
         /// </summary>
-        Component ScriptEvent(GameObject parent, string name, System.Type type, int index)
+        static Component ScriptEvent(GameObject parent, string name, System.Type type, int index)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
@@ -157,6 +198,7 @@ namespace meldefen.Player
             bool enemy = name.StartsWith("eny");
             scriptEvent.side = enemy ? eSides.Red : eSides.Blue;
             scriptEvent.commanderSlot = enemy ? eCommanderSlots.Dummy : eCommanderSlots.Slot1;
+            if (scriptEvent is SpawnPlatoonScriptEvent) Set(scriptEvent, "platoonParameters", tutorialEnemy);
             var from = new Vector3(enemy ? 700 : 0, 0, 60 * (index % 6) - 150);
             foreach (var points in go.GetComponents<FromToPointArray>())
             {
@@ -166,6 +208,37 @@ namespace meldefen.Player
             foreach (var points in go.GetComponents<SinglePointArray>())
                 points.point = GPMapPoint.MakeMapPoint(from, 20, Color.white, go.transform);
             return scriptEvent;
+        }
+
+        /// <summary>The HUD objects the chains focus: a panel's type, or a command panel button's field.</summary>
+        static readonly (string part, eFocusMarkers marker)[] FocusMarkers =
+        {
+            (nameof(CommandPanel), eFocusMarkers.CmdPanel), (nameof(PlatoonListPanel), eFocusMarkers.RegimentsPanel),
+            (nameof(DeploymentPointsPanel), eFocusMarkers.IncomePanel), (nameof(TacAidPanel), eFocusMarkers.TacAidPanel),
+            (nameof(MinimapCamTraverse), eFocusMarkers.MinimapPanel), (nameof(MissionTasksPanel), eFocusMarkers.MissionTasksPanel),
+            (nameof(VictoryBarPanel), eFocusMarkers.VPsPanel), (nameof(TimerPanel), eFocusMarkers.TimerPanel),
+            (nameof(SupplyPointsPanel), eFocusMarkers.SupplyPoints), (nameof(OpenTaskForcePanelButton), eFocusMarkers.BuyTFButton),
+            ("stopCmdButton", eFocusMarkers.StopButton), ("fastMoveCmdButton", eFocusMarkers.FastMoveButton),
+            ("reverseCmdButton", eFocusMarkers.ReverseButton), ("rotateCmdButton", eFocusMarkers.RotateButton),
+            ("attackCmdButton", eFocusMarkers.AtkButton), ("artyCmdButton", eFocusMarkers.ArtyAtkButton),
+            ("modeCmdButton", eFocusMarkers.ChangeModeButton), ("fireModCmdButton", eFocusMarkers.ChangeFireModeButton),
+            ("retreatModCmdButton", eFocusMarkers.RetreatButton), ("unloadCmdButton", eFocusMarkers.UnloadButton),
+            ("obstaclesCmdButton", eFocusMarkers.ObstaclesButton), ("Obstacles", eFocusMarkers.EngSitesPanel),
+        };
+
+        /// <summary>
+        /// Puts a UIFocusMarker on each HUD object the chains focus, in the player's HUD prefabs.
+        /// </summary>
+        static void AddFocusMarkers(PlayerSetupParameters setup)
+        {
+            var parts = setup.hudStructures.SelectMany(h => h.elements.Select(e => e.element).Prepend(h.hudCanvas))
+                .SelectMany(p => p.GetComponentsInChildren<Transform>(true)).ToList();
+            foreach (var (part, marker) in FocusMarkers)
+            {
+                var found = parts.FirstOrDefault(t => t.name == part || t.GetComponents<Component>().Any(c => c.GetType().Name == part));
+                if (found != null && found.GetComponent<UIFocusMarker>() == null)
+                    found.gameObject.AddComponent<UIFocusMarker>().markerType = marker;
+            }
         }
     }
 }
