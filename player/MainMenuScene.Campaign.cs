@@ -59,7 +59,6 @@ namespace meldefen.Player
             Add<WarfareSaveManager>("WarfareSaveManager");
             Add<ProcOpSaveManager>("ProcOpSaveManager");
             Add<CampaignLoader>("CampaignLoader");
-            Add<YesNoWindowController>("YesNoWindowController");
             Add<SavingWindowController>("SavingWindowController");
             Add<PostPhaseMenu>("PostPhaseMenu");
             Add<LoadProgressController>("LoadProgressController");
