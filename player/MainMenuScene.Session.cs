@@ -51,7 +51,10 @@ namespace meldefen.Player
             var cameras = Add<CameraMarkerManager>("CameraMarkerManager");
             foreach (var marker in new[] { eCameraMarkers.Main, eCameraMarkers.MainUI, eCameraMarkers.WorldspaceUI, eCameraMarkers.Minimap })
                 Add<CameraMarker>(marker + "Camera", cameras.gameObject).gameObject.AddComponent<Camera>().GetComponent<CameraMarker>().markerType = marker;
-            cameras.GetComponentsInChildren<CameraMarker>(true)[0].gameObject.AddComponent<HBAO>();
+            var mainCamera = cameras.GetComponentsInChildren<CameraMarker>(true)[0].gameObject;
+            mainCamera.AddComponent<HBAO>();
+            mainCamera.AddComponent<AudioListener>();
+            mainCamera.AddComponent<StructMarker>().markerType = eStructureMarkers.MainListener;
             var postBattle = menuGroups[eCanvasMarkers.PostBattleStats] = MakeFadeGroup(eCanvasMarkers.PostBattleStats);
             var toMenu = Add<PostBattleToMenuButton>("ToMenuButton", postBattle.gameObject);
             toMenu.fadeGroup = postBattle;
@@ -63,8 +66,11 @@ namespace meldefen.Player
                          typeof(PPVolumeManager), typeof(PauseManager), typeof(AnnouncerReportsManager),
                          typeof(VisibilityManager), typeof(TimeScaleController), typeof(InfluenceGrid), typeof(TerrainReactionManager), typeof(CoverManager),
                          typeof(AffectList), typeof(PltStatusMessagesManager), typeof(FloatingMessagesManager), typeof(WreckManager),
-                         typeof(ObstaclesManager), typeof(StrikeTargetingManager) })
+                         typeof(ObstaclesManager), typeof(StrikeTargetingManager), typeof(MapDamageManager), typeof(MapDamageLimitedEffectsManager) })
                 gameManager.AddComponent(type);
+            // The session's folders that effects, dead units and wreck pieces go to.
+            foreach (var marker in new[] { eStructureMarkers.DetachedEffects, eStructureMarkers.DeadUnits, eStructureMarkers.WreckPieces })
+                Child(gameManager, marker.ToString(), typeof(StructMarker)).GetComponent<StructMarker>().markerType = marker;
             var cameraRig = Child(gameManager, "CameraRig", typeof(RegimentsCameraController), typeof(RegimentsCameraControllerInput),
                 typeof(RegimentsCameraFocus), typeof(CameraShake), typeof(FreeCameraController)).gameObject;
             Child(gameManager, "ParticleZTest", typeof(ParticleZTestManager));

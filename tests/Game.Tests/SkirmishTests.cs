@@ -51,6 +51,9 @@ namespace meldefen.Tests
         /// </summary>
         [Theory]
         [InlineData(0, eSides.Red, eGameResult.Decisive)]
+        [InlineData(1, eSides.White, eGameResult.Draw)]
+        [InlineData(2, eSides.Red, eGameResult.Decisive)]
+        [InlineData(3, eSides.Blue, eGameResult.Total)]
         public void ABattleRunsToItsEndAndUnloads(int mode, eSides winner, eGameResult result)
         {
             PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
