@@ -64,7 +64,8 @@ namespace meldefen.Player
             tasksPanel.vpGoalsGO = Child(tasks, "VPGoals").gameObject;
             tasksPanel.taskPrefab = RootPrefab<MissionTask>("MissionTask");
             var deployment = RootPrefab<DeploymentModeLabel>("DeploymentModeLabel");
-            return new List<GameObject> { announcer, victoryBar, tasks, deployment };
+            var sessionMenu = RootPrefab<SessionMenu>("SessionMenu");
+            return new List<GameObject> { announcer, victoryBar, tasks, deployment, sessionMenu };
         }
     }
 }

@@ -25,13 +25,27 @@ namespace meldefen.Player
 {
     /// <summary>
     /// What a session looks up and nothing creates: the first scene's session objects (navmesh,
-    /// colours and icons, cameras, cursor, pools, influence grid, labels), the managers on the
-    /// GameManager and SoundManager prefabs, the zone label prefabs and the commanders'
+    /// colours and icons, cameras, cursor, pools, drawers, rigs, post-battle screen), the managers
+    /// on the GameManager and SoundManager prefabs, the zone label prefabs and the commanders'
     /// infrastructure prefab.
     /// </summary>
     public partial class MainMenuScene
     {
         void MakeSession()
+        {
+            SessionObjects();
+            GameManagerPrefab(mapLoadingController.gameManager);
+            SoundManagerPrefab(mapLoadingController.soundManager);
+            CommanderInfrastructure(mapLoadingController.gameManager.GetComponent<CommanderFactory>());
+            SceneFields.Fill(mapLoadingController.gameManager);
+            // Added after the fill: its follow and look targets stay unset until a cinematic
+            // sets them.
+            mapLoadingController.gameManager.transform.Find("CameraRig").gameObject.AddComponent<CineCameraController>();
+            SceneFields.Fill(mapLoadingController.soundManager);
+        }
+
+        /// <summary>The first scene's objects that a session looks up.</summary>
+        void SessionObjects()
         {
             foreach (var type in new[] { typeof(UNavMeshManager), typeof(SessionColors), typeof(GlobalColors),
                          typeof(GlobalIcons), typeof(PlatoonIcons), typeof(RENDERINGOVERRIDES), typeof(CursorData),
@@ -60,8 +74,11 @@ namespace meldefen.Player
             toMenu.fadeGroup = postBattle;
             toMenu.askConfirmation = false;
             Add<YesNoWindowController>("YesNoWindow");
+        }
 
-            var gameManager = mapLoadingController.gameManager;
+        /// <summary>The managers that each session's infrastructure instantiates.</summary>
+        void GameManagerPrefab(GameObject gameManager)
+        {
             foreach (var type in new[] { typeof(ZoneManager), typeof(ZoneReachCalcManager), typeof(StaticAtmosphereManager),
                          typeof(PPVolumeManager), typeof(PauseManager), typeof(AnnouncerReportsManager),
                          typeof(VisibilityManager), typeof(TimeScaleController), typeof(InfluenceGrid), typeof(TerrainReactionManager), typeof(CoverManager),
@@ -71,12 +88,12 @@ namespace meldefen.Player
             // The session's folders that effects, dead units and wreck pieces go to.
             foreach (var marker in new[] { eStructureMarkers.DetachedEffects, eStructureMarkers.DeadUnits, eStructureMarkers.WreckPieces })
                 Child(gameManager, marker.ToString(), typeof(StructMarker)).GetComponent<StructMarker>().markerType = marker;
-            var cameraRig = Child(gameManager, "CameraRig", typeof(RegimentsCameraController), typeof(RegimentsCameraControllerInput),
-                typeof(RegimentsCameraFocus), typeof(CameraShake), typeof(FreeCameraController)).gameObject;
+            Child(gameManager, "CameraRig", typeof(RegimentsCameraController), typeof(RegimentsCameraControllerInput),
+                typeof(RegimentsCameraFocus), typeof(CameraShake), typeof(FreeCameraController));
             Child(gameManager, "ParticleZTest", typeof(ParticleZTestManager));
             Child(gameManager, "CameraControl", typeof(CameraControlManager));
-            foreach (var type in new[] { typeof(VoiceReportsManager), typeof(SoundEffectsManager), typeof(SoundPoolsManager) })
-                mapLoadingController.soundManager.AddComponent(type);
+            gameManager.GetComponent<CoverManager>().losCastingSensorParams = Asset<SensorParameters>("LOSCastingSensor");
+            gameManager.GetComponent<FloatingMessagesManager>().popUpPrefab = RootPrefab<FloatingMessage>("FloatingMessage");
 
             var statusTypes = (eStatusMessageType[])Enum.GetValues(typeof(eStatusMessageType));
             var statusMessages = gameManager.GetComponent<PltStatusMessagesManager>();
@@ -93,11 +110,6 @@ namespace meldefen.Player
                 return report;
             }).ToList();
             gameManager.GetComponent<AnnouncerReportsManager>().voiceReportParameters = reports;
-            SceneFields.Fill(mapLoadingController.soundManager);
-            var radio = mapLoadingController.soundManager.GetComponent<VoiceReportsManager>();
-            radio.voiceReportParameters = reports;
-            radio.radioSquelchs.Add(AudioClip.Create("Squelch", 4410, 1, 44100, false));
-            radio.radioBkg = AudioClip.Create("RadioBkg", 4410, 1, 44100, false);
 
             var zoneFactory = gameManager.GetComponent<MapZoneFactory>();
             zoneFactory.objZoneLabelPrefab = RootPrefab<CapturableZoneLabel>("ObjZoneLabel");
@@ -108,8 +120,26 @@ namespace meldefen.Player
             zoneFactory.supplyHubZoneLabelPrefab = RootPrefab<SupplyHubZoneLabel>("SupplyHubZoneLabel");
             zoneFactory.potentialZoneLabelPrefab = RootPrefab<PotentialZoneLabel>("PotentialZoneLabel");
             zoneFactory.vpZoneLabelPrefab = RootPrefab<VPZoneLabel>("VPZoneLabel");
+        }
 
-            var cmdrFactory = gameManager.GetComponent<CommanderFactory>();
+        /// <summary>The sound managers, with the radio's voice reports.</summary>
+        void SoundManagerPrefab(GameObject soundManager)
+        {
+            foreach (var type in new[] { typeof(VoiceReportsManager), typeof(SoundEffectsManager), typeof(SoundPoolsManager) })
+                soundManager.AddComponent(type);
+            SceneFields.Fill(soundManager);
+            var radio = soundManager.GetComponent<VoiceReportsManager>();
+            radio.voiceReportParameters = mapLoadingController.gameManager.GetComponent<AnnouncerReportsManager>().voiceReportParameters;
+            radio.radioSquelchs.Add(AudioClip.Create("Squelch", 4410, 1, 44100, false));
+            radio.radioBkg = AudioClip.Create("RadioBkg", 4410, 1, 44100, false);
+        }
+
+        /// <summary>
+        /// The commander factory's assets and the infrastructure prefab that each commander is made
+        /// on, with the platoon factory's label prefabs.
+        /// </summary>
+        void CommanderInfrastructure(CommanderFactory cmdrFactory)
+        {
             cmdrFactory.baseCmdrInfra = EngineLoop.CreatePrefab("BaseCmdrInfra", typeof(DeploymentPointsController),
                 typeof(TacAidPointsController), typeof(CommanderHQManager), typeof(PlatoonShop), typeof(TacAidFactory),
                 typeof(TaskForceShop), typeof(PlatoonFactory));
@@ -125,13 +155,6 @@ namespace meldefen.Player
             cmdrFactory.emptyForceSetup = Force("EmptyForce", eCoalitions.Unrestricted);
             cmdrFactory.noIncomeParameters = Asset<IncomeParameters>("NoIncome");
             cmdrFactory.worldCmdrSetup = Asset<DummySetupParameters>("WorldCmdr");
-            gameManager.GetComponent<CoverManager>().losCastingSensorParams = Asset<SensorParameters>("LOSCastingSensor");
-            gameManager.GetComponent<FloatingMessagesManager>().popUpPrefab = RootPrefab<FloatingMessage>("FloatingMessage");
-            SceneFields.Fill(gameManager);
-            // Added after the fill: its follow and look targets stay unset until a cinematic
-            // sets them.
-            cameraRig.AddComponent<CineCameraController>();
-            SceneFields.Fill(mapLoadingController.soundManager);
         }
 
         /// <summary>A platoon label: a world canvas with the label and its selectable area.</summary>

@@ -106,6 +106,11 @@ namespace meldefen.Tests
             scene.startButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
             NoErrors();
+            SessionMenu.active.restartButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloading, 100));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
+            Assert.Same(scene.modes[mode], GameController.active.gmParams);
         }
     }
 }
