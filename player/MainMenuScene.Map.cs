@@ -55,10 +55,16 @@ namespace meldefen.Player
         }
 
         /// <summary>
+        /// The LOS and mobility maps as the saved scenes hold them once the map-making step has
+        /// baked them (the first load bakes; later loads read what was saved).
+        /// </summary>
+        static string savedLOSMap, savedMobilityMap;
+
+        /// <summary>
         /// The map-making step's results, made as its tools make them: the aggregated area data,
-        /// the ground generated from the background area, then the LOS and mobility bakes (their
-        /// debug overlays off), which the maps take up when they are enabled again, as the saved
-        /// scene would load them.
+        /// the height array, the ground generated from the background area, then the LOS and
+        /// mobility bakes (their debug overlays off), which the LOS map takes up when it is
+        /// enabled again, as the saved scene would load it.
         /// </summary>
         static void MakeGenResultScene(Scene scene)
         {
@@ -67,17 +73,25 @@ namespace meldefen.Player
             MapHeightArray.active.UpdateMHDs();
             foreach (var go in AreaDataAggregator.active.bkgArea.Generate())
                 go.transform.SetParent(root.transform, true);
-
-            var debuggers = Child(root, "Debuggers", typeof(MeshFilter), typeof(MeshRenderer),
-                typeof(LOSMapDebugger), typeof(MobilityMapDebugger)).gameObject;
-            SceneFields.Fill(debuggers);
-            debuggers.GetComponent<LOSMapDebugger>().makeMesh = false;
-            debuggers.GetComponent<MobilityMapDebugger>().makeMesh = false;
             root.SetActive(true);
+
             var losMap = LOSMap.active;
-            losMap.Recache();
-            MobilityMap.active.Recache();
-            UnityEngine.Object.Destroy(debuggers);
+            var mobilityMap = MobilityMap.active;
+            if (savedLOSMap == null)
+            {
+                var debuggers = Child(root, "Debuggers", typeof(MeshFilter), typeof(MeshRenderer),
+                    typeof(LOSMapDebugger), typeof(MobilityMapDebugger)).gameObject;
+                SceneFields.Fill(debuggers);
+                debuggers.GetComponent<LOSMapDebugger>().makeMesh = false;
+                debuggers.GetComponent<MobilityMapDebugger>().makeMesh = false;
+                losMap.Recache();
+                mobilityMap.Recache();
+                UnityEngine.Object.Destroy(debuggers);
+                savedLOSMap = JsonUtility.ToJson(losMap);
+                savedMobilityMap = JsonUtility.ToJson(mobilityMap);
+            }
+            JsonUtility.FromJsonOverwrite(savedLOSMap, losMap);
+            JsonUtility.FromJsonOverwrite(savedMobilityMap, mobilityMap);
             losMap.gameObject.SetActive(false);
             losMap.gameObject.SetActive(true);
         }
