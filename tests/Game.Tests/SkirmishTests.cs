@@ -4,14 +4,14 @@ using System.Linq;
 using meldefen.Mapping;
 using meldefen.Player;
 using meldefen.Regiments;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using meldefen.Regiments.GameModes;
-using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.Menu.GUI;
 using Xunit;
 
 namespace meldefen.Tests
