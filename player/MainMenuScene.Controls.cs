@@ -151,13 +151,16 @@ namespace meldefen.Player
             return prefab;
         }
 
-        /// <summary>The task force shop in its own fade group, with its item prefab.</summary>
+        /// <summary>The task force shop in its own fade group, with its item prefab and the item's platoon and tac aid item prefabs.</summary>
         static GameObject TaskForceShopPrefab()
         {
             var prefab = EngineLoop.CreatePrefab("TaskForceShop", typeof(RectTransform), typeof(CanvasGroup), typeof(FadeGroup), typeof(FadeGroupMarker));
             prefab.GetComponent<FadeGroupMarker>().markerType = eCanvasMarkers.TaskForceShop;
             var shop = Child(prefab, "TaskForceShopPanel", typeof(TaskForceShopPanel)).GetComponent<TaskForceShopPanel>();
             shop.itemPrefab = Parts(EngineLoop.CreatePrefab("TaskForceShopItem", typeof(RectTransform), typeof(TaskForceShopItemButton), typeof(TaskForceItem)));
+            var tfItem = shop.itemPrefab.GetComponent<TaskForceItem>();
+            tfItem.platoonsList.platoonItemPrefab = HUDPrefab<RegInfoPlatoonItem>("RegInfoPlatoonItem");
+            tfItem.tacAidsList.tacAidItemPrefab = HUDPrefab<RegInfoTacAidItem>("RegInfoTacAidItem");
             return Parts(prefab);
         }
 
@@ -185,6 +188,8 @@ namespace meldefen.Player
                 var label = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(AttachCanvasToCamera), typeof(PltLabel));
                 label.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
                 label.GetComponent<AttachCanvasToCamera>().camMarker = eCameraMarkers.Main;
+                // A label is made with its platoon, after set-up: it takes the camera when enabled.
+                label.GetComponent<AttachCanvasToCamera>().moment = AttachCanvasToCamera.eMoment.OnEnable;
                 ((RectTransform)Child(label, "SelectableArea", typeof(LabelSelectableArea))).sizeDelta = new Vector2(60f, 60f);
                 return Parts(label);
             }

@@ -70,7 +70,10 @@ namespace meldefen.Player
             tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
             tfExporter.tfs = tfs;
             unitExporter = Add<UnitDataCSVExporter>("UnitDataCSVExporter");
-            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles).Select(a => a.platoonParameters.unitParameters).Distinct().ToList();
+            // The armor export prints land units only; the forces' model-less units are squads, so
+            // it is given each as a land unit.
+            unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles).Select(a => a.platoonParameters.unitParameters).Distinct()
+                .Select(u => { var land = Object.Instantiate(u); land.unitArchetype = Regiments.Units.UnitParameters.eUnitArchetype.Land; return land; }).ToList();
         }
 
         /// <summary>

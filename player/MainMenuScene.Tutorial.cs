@@ -14,6 +14,7 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.TutorialMenu;
 using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.TacticsMissions;
 using TMPro;
 using UnityEngine;
@@ -30,6 +31,7 @@ namespace meldefen.Player
     public partial class MainMenuScene
     {
         public List<TutorialOption> tutorialOptions;
+        public MapDescriptor tutorialMap;
         public Button tutorialsButton;
         /// <summary>The platoon the enemy's script events spawn.</summary>
         static PlatoonParameters tutorialEnemy;
@@ -54,6 +56,20 @@ namespace meldefen.Player
             Add<UIFocusMarkerManager>("UIFocusMarkerManager");
             AddFocusMarkers(playerSetup);
             var hud = TutorialHUD();
+
+            // The tutorials' map: the placeholder map with the objects the chains find in its markup.
+            tutorialMap = Asset<MapDescriptor>("TutorialMap");
+            tutorialMap.internalName = "TutorialMap";
+            tutorialMap.atmoses = map.atmoses;
+            RegisterMap(tutorialMap.internalName);
+            var markup = EngineLoop.SceneBuilders[tutorialMap.internalName];
+            EngineLoop.SceneBuilders[tutorialMap.internalName] = s =>
+            {
+                markup(s);
+                var root = SceneRoot("Tutorials", s);
+                MakeTutorialMarkup(root);
+                root.SetActive(true);
+            };
 
             var chains = new ScriptChainParametersBase[]
             {
@@ -83,7 +99,7 @@ namespace meldefen.Player
 
                 var option = Add<TutorialOption>(name, menu);
                 option.button = option.gameObject.AddComponent<Button>();
-                option.mapDesc = map;
+                option.mapDesc = tutorialMap;
                 option.gmParams = gmParams;
                 option.gmSetup = gmSetup;
                 return option;
@@ -142,7 +158,7 @@ namespace meldefen.Player
         /// What the chains find in the map's markup scene, placed as a map maker would: each
         /// tutorial's point array, its points around the map's centre, and its script events,
         /// each with the from and to points of its spawn (enemy spawns east of the player's).
-        /// The map's scene builder calls it with the markup scene's root.
+        /// The tutorials' map's scene builder calls it with a root in its markup scene.
         /// </summary>
         public static void MakeTutorialMarkup(GameObject parent)
         {

@@ -54,6 +54,8 @@ namespace meldefen.Player
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerialized(field) || field.GetValue(target) != null) continue;
+                    // A field hidden from the inspector is wired by no scene: its object stays unset.
+                    if (typeof(Component).IsAssignableFrom(field.FieldType) && field.IsDefined(typeof(HideInInspector), true)) continue;
                     var value = Make(field.FieldType, field.Name, owner, depth);
                     if (value != null) field.SetValue(target, value);
                 }

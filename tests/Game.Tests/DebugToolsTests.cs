@@ -8,6 +8,7 @@ using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Settings;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
@@ -162,6 +163,10 @@ namespace meldefen.Tests
 
             bool cineLoaded = false;
             scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
+            // The map starts paused: the pause key resumes it.
+            Input.SetKey(SettingsManager.active.controlsSettings.Hotkey_Pause, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(SettingsManager.active.controlsSettings.Hotkey_Pause, false);
             Assert.True(EngineLoop.RunUntil(() => cineLoaded, 200), string.Join("\n", errors));
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<CineByPathMover>());
         }

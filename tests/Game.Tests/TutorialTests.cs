@@ -52,7 +52,7 @@ namespace meldefen.Tests
             var option = scene.tutorialOptions[chain];
             option.button.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
-            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+            Assert.Same(scene.tutorialMap, MapLoadingController.active.activeScene);
             Assert.Same(option.gmParams, GameController.active.gmParams);
             Assert.Same(option.gmSetup, GameController.active.gmSetup);
             // The path stops at scene set-up for now: the HUD's victory bars have no bar to size.
