@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI.PlayerGUI;
@@ -24,7 +25,7 @@ namespace meldefen.Player
             setup.playerSpawnersControls = EngineLoop.CreatePrefab("PlayerSpawnersControls");
             var hud = Asset<HUDStructure>("HUD");
             hud.hudCanvas = EngineLoop.CreatePrefab("HUDCanvas", typeof(RectTransform), typeof(Canvas));
-            foreach (var element in HudElements())
+            foreach (var element in HudElements().Concat(SessionHud()))
                 hud.elements.Add(new HUDStructure.HUDElement { element = element });
             setup.hudStructures.Add(hud);
             return setup;
@@ -38,6 +39,7 @@ namespace meldefen.Player
             Child(controls, "Pause", typeof(PauseUserAction));
             Child(controls, "ToggleCursor", typeof(ToggleCursorUserAction));
             Child(controls, "Selection", typeof(SelectionUserAction));
+            SessionControls(controls);
             SceneFields.Fill(controls);
         }
 

@@ -9,6 +9,9 @@ using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.UserActions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,6 +62,7 @@ namespace meldefen.Player
             (screenshots.key, screenshots.batchname) = (KeyCode.P, "SS");
             MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
             MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
+            MakeLoadingScreen();
             Set(MenuButton(mainMenu, "RegOpsButton").gameObject.AddComponent<ToRegOpsArticleButton>(), "button", buttons["RegOpsButton"]);
         }
 
@@ -168,6 +172,48 @@ namespace meldefen.Player
             MenuButton(screen, "ResetButton").onClick.AddListener(controller.ResetDefaultsButtonHandler);
             buttons["BackButton" + eCanvasMarkers.Settings].onClick.AddListener(controller.DiscardButtonHandler);
             Add<ApplyVideoWindowController>("ApplyVideoWindow", screen);
+        }
+
+        /// <summary>
+        /// The loading screen: its progress panel, and the fades to the HUD once the map is set up,
+        /// to black while it unloads and back to the main menu.
+        /// </summary>
+        void MakeLoadingScreen()
+        {
+            menuGroups[eCanvasMarkers.FadeToBlack] = MakeFadeGroup(eCanvasMarkers.FadeToBlack);
+            Add<LoadProgressController>("LoadProgress");
+            Add<MapLoadingProgress>("MapLoadingProgress");
+        }
+
+        /// <summary>The session-control actions under the player commander: Escape's session menu.</summary>
+        static void SessionControls(GameObject controls)
+        {
+            Child(controls, "SessionMenu", typeof(SessionMenuUserAction));
+        }
+
+        /// <summary>
+        /// The HUD's session parts, each a fade group of its own: the player's HUD with the speed
+        /// panel and the game log, the session menu with its buttons, the task force shop.
+        /// </summary>
+        static IEnumerable<GameObject> SessionHud()
+        {
+            var hud = HudGroup(eCanvasMarkers.PlayerHUD);
+            Child(hud, "TimeScalePanel", typeof(TimeScalePanel));
+            var log = Child(hud, "GameLogPanel", typeof(GameLogPanel)).GetComponent<GameLogPanel>();
+            log.contentTransform = Child(log.gameObject, "Content");
+            log.logMessagPrefab = RootPrefab<GameLogMessageController>("GameLogMessage");
+            var menu = HudGroup(eCanvasMarkers.SessionMenu);
+            menu.AddComponent<SessionMenu>();
+            foreach (var group in new[] { hud, menu }) { SceneFields.Fill(group); SceneFields.Fill(group); }
+            // The task force shop's group, which Escape closes when it is open.
+            return new[] { hud, menu, HudGroup(eCanvasMarkers.TaskForceShop) };
+        }
+
+        static GameObject HudGroup(eCanvasMarkers marker)
+        {
+            var group = EngineLoop.CreatePrefab(marker.ToString(), typeof(RectTransform), typeof(CanvasGroup), typeof(FadeGroup), typeof(FadeableCanvasGroup));
+            group.AddComponent<FadeGroupMarker>().markerType = marker;
+            return group;
         }
 
         Button MenuButton(GameObject parent, string name)

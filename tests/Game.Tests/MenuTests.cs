@@ -6,6 +6,10 @@ using meldefen.Localization;
 using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Settings;
+using meldefen.Fadeables;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using TMPro;
@@ -78,6 +82,30 @@ namespace meldefen.Tests
         }
 
         static bool RowShows(Component row, string text) => row.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == text);
+
+        /// <summary>Starts an Attack skirmish from the menu's start button and confirms its deployment.</summary>
+        void StartBattle()
+        {
+            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, 0);
+            Launch();
+            scene.startButton.onClick.Invoke();
+            ReachBattle();
+        }
+
+        void ReachBattle()
+        {
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || (GameController.active != null && MapLoadingController.active.isPostSetupComplete), 2000));
+            Assert.Empty(errors);
+            if (InputStateController.active.isInDeployment)
+            {
+                DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
+                YesNoWindowController.active.yesButton.onClick.Invoke();
+            }
+            EngineLoop.RunFrames(100);
+            Assert.True(HudShows(eCanvasMarkers.PlayerHUD));
+        }
+
+        static bool HudShows(eCanvasMarkers group) => FadeGroupMarkerManager.GetFadeGroup(group).isVisible;
 
         bool Shows(eCanvasMarkers screen) => scene.menuGroups[screen].GetComponent<CanvasGroup>().alpha == 1f;
 
@@ -218,6 +246,65 @@ namespace meldefen.Tests
             Press(KeyCode.P);
             Assert.True(File.Exists("SS_0.png"));
             File.Delete("SS_0.png");
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void InBattleSpacePausesAndTheSpeedPanelSetsTheTimeScale()
+        {
+            StartBattle();
+            Press(KeyCode.Space);
+            Assert.False(PauseManager.active.isPaused);
+            Assert.Equal(1f, Time.timeScale);
+            Press(KeyCode.Space);
+            Assert.True(PauseManager.active.isPaused);
+            Assert.Equal(0f, Time.timeScale);
+            Press(KeyCode.Space);
+
+            var speed = Object.FindObjectOfType<TimeScalePanel>();
+            speed.more.onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.Equal(1.5f, Time.timeScale);
+            speed.less.onClick.Invoke();
+            speed.less.onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.Equal(0.75f, Time.timeScale);
+            Assert.Equal("x0.75", speed.value.text);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// Escape opens the session menu: its encyclopedia and back, continue, restart (the map
+        /// loads again) and quit, which asks and returns to the main menu.
+        /// </summary>
+        [Fact]
+        public void EscapeOpensTheSessionMenuWhoseButtonsLeadOn()
+        {
+            StartBattle();
+            Press(KeyCode.Escape);
+            Assert.True(HudShows(eCanvasMarkers.SessionMenu));
+            SessionMenu.active.regipediaButton.onClick.Invoke();
+            EngineLoop.RunFrames(60);
+            Assert.True(Shows(eCanvasMarkers.Regipedia));
+            Click("BackButtonRegipedia");
+            Assert.True(HudShows(eCanvasMarkers.SessionMenu));
+            SessionMenu.active.continueButton.onClick.Invoke();
+            EngineLoop.RunFrames(60);
+            Assert.True(HudShows(eCanvasMarkers.PlayerHUD));
+
+            Press(KeyCode.Escape);
+            var first = GameController.active;
+            SessionMenu.active.restartButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || first == null, 2000));
+            ReachBattle();
+            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+
+            Press(KeyCode.Escape);
+            SessionMenu.active.quitButton.onClick.Invoke();
+            YesNoWindowController.active.yesButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 2000));
+            EngineLoop.RunFrames(60);
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
             Assert.Empty(errors);
         }
 
