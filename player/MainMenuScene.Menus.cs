@@ -185,10 +185,14 @@ namespace meldefen.Player
             Add<MapLoadingProgress>("MapLoadingProgress");
         }
 
-        /// <summary>The session-control actions under the player commander: Escape's session menu.</summary>
+        /// <summary>
+        /// The session-control actions under the player commander: Escape's session menu and the
+        /// camera mode key (F1; Shift+F1's static camera where debug actions are allowed).
+        /// </summary>
         static void SessionControls(GameObject controls)
         {
             Child(controls, "SessionMenu", typeof(SessionMenuUserAction));
+            Child(controls, "CameraMode", typeof(ChangeCameraModeUserAction));
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using meldefen.Regiments;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Settings;
 using meldefen.Fadeables;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
@@ -270,6 +271,30 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(2);
             Assert.Equal(0.75f, Time.timeScale);
             Assert.Equal("x0.75", speed.value.text);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void InBattleF1SwitchesTheCameraModeAndICyclesTheGUILevels()
+        {
+            StartBattle();
+            Press(KeyCode.F1);
+            Assert.Equal(eCamControlMode.Free, CameraControlManager.active.currentMode);
+            Assert.True(FreeCameraController.active.enabled);
+            Assert.False(RegimentsCameraController.active.enabled);
+            Press(KeyCode.F1);
+            Assert.Equal(eCamControlMode.Standard, CameraControlManager.active.currentMode);
+            Assert.True(RegimentsCameraController.active.enabled);
+
+            var gui = ToggleGUIUserAction.active;
+            Press(KeyCode.I);
+            Assert.Equal(ToggleGUIUserAction.eGUIToggleModes.None, gui.currentMode);
+            Assert.False(HudShows(eCanvasMarkers.PlayerHUD));
+            Press(KeyCode.I);
+            Assert.Equal(ToggleGUIUserAction.eGUIToggleModes.OnlyWorldGUI, gui.currentMode);
+            Press(KeyCode.I);
+            Assert.Equal(ToggleGUIUserAction.eGUIToggleModes.All, gui.currentMode);
+            Assert.True(HudShows(eCanvasMarkers.PlayerHUD));
             Assert.Empty(errors);
         }
 
