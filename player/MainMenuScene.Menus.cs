@@ -13,6 +13,7 @@ using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -208,6 +209,9 @@ namespace meldefen.Player
             log.logMessagPrefab = RootPrefab<GameLogMessageController>("GameLogMessage");
             var menu = HudGroup(eCanvasMarkers.SessionMenu);
             menu.AddComponent<SessionMenu>();
+            // The surrender button holds the action it asks for, its click saved as a listener.
+            var surrender = Child(menu, "SurrenderButton", typeof(Button), typeof(SurrenderUserAction));
+            UnityEventTools.AddPersistentListener(surrender.GetComponent<Button>().onClick, surrender.GetComponent<SurrenderUserAction>().ShowDecisionWindow);
             foreach (var group in new[] { hud, menu }) { SceneFields.Fill(group); SceneFields.Fill(group); }
             // The task force shop's group, which Escape closes when it is open.
             return new[] { hud, menu, HudGroup(eCanvasMarkers.TaskForceShop) };

@@ -334,6 +334,19 @@ namespace meldefen.Tests
         }
 
         [Fact]
+        public void SurrenderFromTheSessionMenuEndsTheBattleWithTheOtherSideWinning()
+        {
+            StartBattle();
+            Press(KeyCode.Escape);
+            FadeGroupMarkerManager.GetFadeGroup(eCanvasMarkers.SessionMenu).GetComponentInChildren<SurrenderUserAction>().GetComponent<Button>().onClick.Invoke();
+            YesNoWindowController.active.yesButton.onClick.Invoke();
+            Assert.True(GameController.active.isEndOfSession);
+            Assert.Equal(GameQueries.activePlayer.side.GetOppositeSide(), GameController.active.winningSide);
+            Assert.True(EngineLoop.RunUntil(() => Shows(eCanvasMarkers.PostBattleStats), 200));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void ExitAsksAndQuitsOnlyOnYes()
         {
             Launch();

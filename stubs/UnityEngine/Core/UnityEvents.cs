@@ -1,6 +1,9 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvents holding runtime listeners.
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvents holding runtime listeners,
+// and the persistent listeners that a scene or prefab saves (a target object and a method without
+// arguments), which an instantiated copy calls on the copy of its target.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -14,12 +17,29 @@ namespace UnityEngine.Events
     public abstract partial class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> m_listeners = new List<Delegate>();
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         internal List<Delegate> Listeners => m_listeners ??= new List<Delegate>();
         protected void AddDelegate(Delegate d) { if (d != null) Listeners.Add(d); }
         protected void RemoveDelegate(Delegate d) { int i = Listeners.LastIndexOf(d); if (i >= 0) Listeners.RemoveAt(i); }
         public void RemoveAllListeners() => Listeners.Clear();
         protected Delegate[] Snapshot() => Listeners.ToArray();
+
+        protected void InvokePersistent()
+        {
+            foreach (var call in (m_PersistentCalls ??= new List<PersistentCall>()).ToArray())
+                if (call.m_Target)
+                    call.m_Target.GetType().GetMethod(call.m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
+                        .Invoke(call.m_Target, null);
+        }
+    }
+
+    /// <summary>A saved listener: the object and the name of its method to call.</summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
     }
 
     [Serializable]
@@ -27,7 +47,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => AddDelegate(call);
         public void RemoveListener(UnityAction call) => RemoveDelegate(call);
-        public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction a in Snapshot()) a(); }
     }
 
     [Serializable]
