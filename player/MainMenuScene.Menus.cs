@@ -5,7 +5,9 @@ using meldefen.Fadeables;
 using meldefen.Localization;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras;
+using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
@@ -222,6 +224,16 @@ namespace meldefen.Player
             var group = EngineLoop.CreatePrefab(marker.ToString(), typeof(RectTransform), typeof(CanvasGroup), typeof(FadeGroup), typeof(FadeableCanvasGroup));
             group.AddComponent<FadeGroupMarker>().markerType = marker;
             return group;
+        }
+
+        /// <summary>
+        /// The post-battle screen's layout, where a mode's after-action elements go: Attack's shows
+        /// the time, result, victory points and objectives taken.
+        /// </summary>
+        void MakePostBattleStats(GameObject screen)
+        {
+            Child(screen, "PostBattleLayout", typeof(StructMarker)).GetComponent<StructMarker>().markerType = eStructureMarkers.PostBattleLayout;
+            modes.OfType<AtkParameters>().Single().AARElements.Add(RootPrefab<PostBattleInfo_Atk>("PostBattleInfo_Atk"));
         }
 
         Button MenuButton(GameObject parent, string name)

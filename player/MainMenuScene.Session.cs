@@ -56,6 +56,7 @@ namespace meldefen.Player
             var toMenu = Add<PostBattleToMenuButton>("ToMenuButton", postBattle.gameObject);
             toMenu.fadeGroup = postBattle;
             toMenu.askConfirmation = false;
+            MakePostBattleStats(postBattle.gameObject);
             Add<YesNoWindowController>("YesNoWindow");
 
             var gameManager = mapLoadingController.gameManager;

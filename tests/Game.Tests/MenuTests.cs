@@ -7,6 +7,8 @@ using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
+using meldefen.Regiments.GameModes;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Settings;
@@ -334,7 +336,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void SurrenderFromTheSessionMenuEndsTheBattleWithTheOtherSideWinning()
+        public void SurrenderFromTheSessionMenuEndsTheBattleWithTheOtherSideWinningAndThePostBattleScreenShowsItsPoints()
         {
             StartBattle();
             Press(KeyCode.Escape);
@@ -343,6 +345,9 @@ namespace meldefen.Tests
             Assert.True(GameController.active.isEndOfSession);
             Assert.Equal(GameQueries.activePlayer.side.GetOppositeSide(), GameController.active.winningSide);
             Assert.True(EngineLoop.RunUntil(() => Shows(eCanvasMarkers.PostBattleStats), 200));
+            var info = Object.FindObjectOfType<PostBattleInfo_Atk>();
+            Assert.Equal(VPBank.active.BlueVPs.ToString(), info.blueVPText.text);
+            Assert.NotEqual("", info.timeText.text);
             Assert.Empty(errors);
         }
 
