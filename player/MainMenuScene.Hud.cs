@@ -66,6 +66,7 @@ namespace meldefen.Player
             tasksPanel.vpGoalsGO = Child(tasks, "VPGoals").gameObject;
             tasksPanel.taskPrefab = RootPrefab<MissionTask>("MissionTask");
             var deployment = RootPrefab<DeploymentModeLabel>("DeploymentModeLabel");
+            // The session menu, in its own fade group, is among the session's HUD groups (SessionHud).
             return new List<GameObject> { announcer, victoryBar, tasks, deployment };
         }
     }
