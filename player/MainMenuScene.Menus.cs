@@ -22,9 +22,11 @@ using UnityEngine.UI;
 namespace meldefen.Player
 {
     /// <summary>
-    /// The main menu's screens: its buttons to each screen and back, the exit with its yes/no
-    /// window (made with the session's objects), links, the version text, the credits, the
-    /// settings screen with its four tabs and the encyclopedia.
+    /// The menus and session control: the main menu's buttons to each screen and back, the exit
+    /// (its yes/no window is made with the session's objects), a link, the version text, the
+    /// credits, the settings screen with its four tabs, the encyclopedia, the screenshot key, the
+    /// loading screen's fades; in a session, the HUD's own groups (speed panel, game log, session
+    /// menu with surrender), Escape's and the camera mode's actions and the post-battle layout.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -63,6 +65,7 @@ namespace meldefen.Player
 
             var screenshots = Add<ScreenshotTaker>("ScreenshotTaker");
             (screenshots.key, screenshots.batchname) = (KeyCode.P, "SS");
+
             MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
             MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
             MakeLoadingScreen();
@@ -76,7 +79,7 @@ namespace meldefen.Player
         /// The encyclopedia screen: the tree view, its parser with the tree's item prefabs, and the
         /// tree's structure (inactive, as its articles are the objects a leaf shows): one header
         /// over the articles; the unit manager adds its unit lists after them and builds the tree. The
-    /// showroom and its orbit camera stand beside.
+        /// showroom and its orbit camera stand beside.
         /// </summary>
         void MakeRegipedia(FadeGroup screen)
         {
