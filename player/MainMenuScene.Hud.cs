@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI.PlayerGUI;
@@ -24,7 +25,7 @@ namespace meldefen.Player
             setup.playerSpawnersControls = EngineLoop.CreatePrefab("PlayerSpawnersControls");
             var hud = Asset<HUDStructure>("HUD");
             hud.hudCanvas = EngineLoop.CreatePrefab("HUDCanvas", typeof(RectTransform), typeof(Canvas));
-            foreach (var element in HudElements())
+            foreach (var element in HudElements().Concat(SessionHud()))
                 hud.elements.Add(new HUDStructure.HUDElement { element = element });
             setup.hudStructures.Add(hud);
             MakePlayerControls(setup);
@@ -40,6 +41,7 @@ namespace meldefen.Player
             Child(controls, "Pause", typeof(PauseUserAction));
             Child(controls, "ToggleCursor", typeof(ToggleCursorUserAction));
             Child(controls, "Selection", typeof(SelectionUserAction));
+            SessionControls(controls);
             SceneFields.Fill(controls);
         }
 
@@ -66,8 +68,8 @@ namespace meldefen.Player
             tasksPanel.vpGoalsGO = Child(tasks, "VPGoals").gameObject;
             tasksPanel.taskPrefab = RootPrefab<MissionTask>("MissionTask");
             var deployment = RootPrefab<DeploymentModeLabel>("DeploymentModeLabel");
-            var sessionMenu = RootPrefab<SessionMenu>("SessionMenu");
-            return new List<GameObject> { announcer, victoryBar, tasks, deployment, sessionMenu };
+            // The session menu, in its own fade group, is among the session's HUD groups (SessionHud).
+            return new List<GameObject> { announcer, victoryBar, tasks, deployment };
         }
     }
 }

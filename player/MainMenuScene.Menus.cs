@@ -5,20 +5,28 @@ using meldefen.Fadeables;
 using meldefen.Localization;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras;
+using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.UserActions;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace meldefen.Player
 {
     /// <summary>
-    /// The main menu's screens: its buttons to each screen and back, the exit with its yes/no
-    /// window (made with the session's objects), links, the version text, the credits, the
-    /// settings screen with its four tabs and the encyclopedia.
+    /// The menus and session control: the main menu's buttons to each screen and back, the exit
+    /// (its yes/no window is made with the session's objects), a link, the version text, the
+    /// credits, the settings screen with its four tabs, the encyclopedia, the screenshot key, the
+    /// loading screen's fades; in a session, the HUD's own groups (speed panel, game log, session
+    /// menu with surrender), Escape's and the camera mode's actions and the post-battle layout.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -57,8 +65,10 @@ namespace meldefen.Player
 
             var screenshots = Add<ScreenshotTaker>("ScreenshotTaker");
             (screenshots.key, screenshots.batchname) = (KeyCode.P, "SS");
+
             MakeSettingsScreen(menuGroups[eCanvasMarkers.Settings].gameObject);
             MakeRegipedia(menuGroups[eCanvasMarkers.Regipedia]);
+            MakeLoadingScreen();
             Set(MenuButton(mainMenu, "RegOpsButton").gameObject.AddComponent<ToRegOpsArticleButton>(), "button", buttons["RegOpsButton"]);
         }
 
@@ -69,7 +79,7 @@ namespace meldefen.Player
         /// The encyclopedia screen: the tree view, its parser with the tree's item prefabs, and the
         /// tree's structure (inactive, as its articles are the objects a leaf shows): one header
         /// over the articles; the unit manager adds its unit lists after them and builds the tree. The
-    /// showroom and its orbit camera stand beside.
+        /// showroom and its orbit camera stand beside.
         /// </summary>
         void MakeRegipedia(FadeGroup screen)
         {
@@ -168,6 +178,65 @@ namespace meldefen.Player
             MenuButton(screen, "ResetButton").onClick.AddListener(controller.ResetDefaultsButtonHandler);
             buttons["BackButton" + eCanvasMarkers.Settings].onClick.AddListener(controller.DiscardButtonHandler);
             Add<ApplyVideoWindowController>("ApplyVideoWindow", screen);
+        }
+
+        /// <summary>
+        /// The loading screen: its progress panel, and the fades to the HUD once the map is set up,
+        /// to black while it unloads and back to the main menu.
+        /// </summary>
+        void MakeLoadingScreen()
+        {
+            menuGroups[eCanvasMarkers.FadeToBlack] = MakeFadeGroup(eCanvasMarkers.FadeToBlack);
+            Add<LoadProgressController>("LoadProgress");
+            Add<MapLoadingProgress>("MapLoadingProgress");
+        }
+
+        /// <summary>
+        /// The session-control actions under the player commander: Escape's session menu and the
+        /// camera mode key (F1; Shift+F1's static camera where debug actions are allowed).
+        /// </summary>
+        static void SessionControls(GameObject controls)
+        {
+            Child(controls, "SessionMenu", typeof(SessionMenuUserAction));
+            Child(controls, "CameraMode", typeof(ChangeCameraModeUserAction));
+        }
+
+        /// <summary>
+        /// The HUD's session parts, each a fade group of its own: the player's HUD with the speed
+        /// panel and the game log, the session menu with its buttons, the task force shop.
+        /// </summary>
+        static IEnumerable<GameObject> SessionHud()
+        {
+            var hud = HudGroup(eCanvasMarkers.PlayerHUD);
+            Child(hud, "TimeScalePanel", typeof(TimeScalePanel));
+            var log = Child(hud, "GameLogPanel", typeof(GameLogPanel)).GetComponent<GameLogPanel>();
+            log.contentTransform = Child(log.gameObject, "Content");
+            log.logMessagPrefab = RootPrefab<GameLogMessageController>("GameLogMessage");
+            var menu = HudGroup(eCanvasMarkers.SessionMenu);
+            menu.AddComponent<SessionMenu>();
+            // The surrender button holds the action it asks for, its click saved as a listener.
+            var surrender = Child(menu, "SurrenderButton", typeof(Button), typeof(SurrenderUserAction));
+            UnityEventTools.AddPersistentListener(surrender.GetComponent<Button>().onClick, surrender.GetComponent<SurrenderUserAction>().ShowDecisionWindow);
+            foreach (var group in new[] { hud, menu }) { SceneFields.Fill(group); SceneFields.Fill(group); }
+            // The task force shop's group, which Escape closes when it is open.
+            return new[] { hud, menu, HudGroup(eCanvasMarkers.TaskForceShop) };
+        }
+
+        static GameObject HudGroup(eCanvasMarkers marker)
+        {
+            var group = EngineLoop.CreatePrefab(marker.ToString(), typeof(RectTransform), typeof(CanvasGroup), typeof(FadeGroup), typeof(FadeableCanvasGroup));
+            group.AddComponent<FadeGroupMarker>().markerType = marker;
+            return group;
+        }
+
+        /// <summary>
+        /// The post-battle screen's layout, where a mode's after-action elements go: Attack's shows
+        /// the time, result, victory points and objectives taken.
+        /// </summary>
+        void MakePostBattleStats(GameObject screen)
+        {
+            Child(screen, "PostBattleLayout", typeof(StructMarker)).GetComponent<StructMarker>().markerType = eStructureMarkers.PostBattleLayout;
+            modes.OfType<AtkParameters>().Single().AARElements.Add(RootPrefab<PostBattleInfo_Atk>("PostBattleInfo_Atk"));
         }
 
         Button MenuButton(GameObject parent, string name)
