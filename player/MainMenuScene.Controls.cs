@@ -185,6 +185,8 @@ namespace meldefen.Player
                 var label = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(AttachCanvasToCamera), typeof(PltLabel));
                 label.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
                 label.GetComponent<AttachCanvasToCamera>().camMarker = eCameraMarkers.Main;
+                // A label is made with its platoon, after set-up: it takes the camera when enabled.
+                label.GetComponent<AttachCanvasToCamera>().moment = AttachCanvasToCamera.eMoment.OnEnable;
                 ((RectTransform)Child(label, "SelectableArea", typeof(LabelSelectableArea))).sizeDelta = new Vector2(60f, 60f);
                 return Parts(label);
             }

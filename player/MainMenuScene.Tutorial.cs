@@ -53,6 +53,11 @@ namespace meldefen.Player
             menuGroups[eCanvasMarkers.PlayerHUD] = MakeFadeGroup(eCanvasMarkers.PlayerHUD);
             Add<UIFocusMarkerManager>("UIFocusMarkerManager");
             AddFocusMarkers(playerSetup);
+            // The camera rig's height curves, which scale the moves the tutorial's camera steps
+            // wait for: flat, the plainest working value.
+            var cameraRig = mapLoadingController.gameManager.GetComponentInChildren<Regiments.Cameras.RegimentsCameraController>(true);
+            cameraRig.inclineCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            cameraRig.heightSlowdownCurve = AnimationCurve.Linear(0, 1, 1, 1);
             var hud = TutorialHUD();
 
             var chains = new ScriptChainParametersBase[]

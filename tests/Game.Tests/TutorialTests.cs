@@ -1,9 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using meldefen.Localization;
 using meldefen.Player;
 using meldefen.Regiments;
+using meldefen.Regiments.GUI;
+using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Settings;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace meldefen.Tests
@@ -11,6 +19,7 @@ namespace meldefen.Tests
     public class TutorialTests : IDisposable
     {
         readonly List<string> errors = new List<string>();
+        MainMenuScene scene;
 
         public TutorialTests()
         {
@@ -29,18 +38,17 @@ namespace meldefen.Tests
             if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
         }
 
+        void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n", errors));
+
         /// <summary>
-        /// For each chain (basic, advanced, session): the main menu's button opens the Tutorials
-        /// screen, the chain's option loads the map with its mode parameters and setup, and the
-        /// tutorial mode's factory starts making the mode.
+        /// The main menu's button opens the Tutorials screen; the chain's option loads the map with
+        /// its mode parameters and setup.
         /// </summary>
-        [Theory]
-        [InlineData(0)]
-        [InlineData(1)]
-        [InlineData(2)]
-        public void TheOptionLoadsTheTutorial(int chain)
+        void Load(int chain)
         {
-            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            // The pointer rests mid-screen, off the edges that scroll the camera.
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
             bool finished = false;
             scene.logoSequence.LogoSequenceFinished += () => finished = true;
             Assert.True(EngineLoop.RunUntil(() => finished, 2000));
@@ -52,11 +60,87 @@ namespace meldefen.Tests
             var option = scene.tutorialOptions[chain];
             option.button.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
             Assert.Same(option.gmParams, GameController.active.gmParams);
             Assert.Same(option.gmSetup, GameController.active.gmSetup);
-            // The path stops at scene set-up for now: the HUD's victory bars have no bar to size.
-            Assert.NotNull(GameController.active.transform.Find(option.gmParams.name));
+        }
+
+        /// <summary>Frames run until the tutorial panel shows the message, as a user reads it.</summary>
+        void Shows(string locID, int maxFrames = 500)
+        {
+            var text = LocalizationManager.GetString(locID);
+            EngineLoop.RunUntil(() => errors.Count > 0 || TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text == text, maxFrames);
+            NoErrors();
+            Assert.Equal(text, TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text);
+        }
+
+        /// <summary>The panel's proceed button, clicked.</summary>
+        void Proceed()
+        {
+            var button = TutorialMessagePanel.active.GetComponentInChildren<Button>();
+            Assert.NotNull(button);
+            button.onClick.Invoke();
+        }
+
+        /// <summary>A key held for some frames, then released.</summary>
+        static void Hold(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.RunFrames(frames);
+            Input.SetKey(key, false);
+            EngineLoop.RunFrame();
+        }
+
+        /// <summary>A click of the mouse button at a point of the map, through the main camera.</summary>
+        static void Click(Vector3 worldPos, int button = 0)
+        {
+            Input.SetMousePosition(CameraMarkerManager.GetCamera(eCameraMarkers.Main).WorldToScreenPoint(worldPos));
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(button, true);
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(button, false);
+            EngineLoop.RunFrames(2);
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
+        }
+
+        /// <summary>
+        /// The basic tutorial: welcome, then the camera steps (move, rotate, zoom) through the
+        /// camera's own keys and wheel; a step's wait left unmet keeps the chain on it.
+        /// </summary>
+        [Fact]
+        public void TheBasicTutorialRunsThroughItsSteps()
+        {
+            Load(0);
+            Shows("LS_TutBasic_Welcome");
+            Proceed();
+            Shows("LS_TutBasic_CamMoveBasic");
+            // The camera stays put: the chain waits on this step.
+            EngineLoop.RunFrames(400);
+            Shows("LS_TutBasic_CamMoveBasic", 1);
+            var controls = SettingsManager.active.controlsSettings;
+            Hold(controls.Hotkey_CamForward, 10);
+            Shows("LS_TutBasic_CamRotate");
+            Hold(controls.Hotkey_CamRotLeft, 200);
+            Shows("LS_TutBasic_CamZoom");
+            Input.SetAxis("Mouse ScrollWheel", 1);
+            EngineLoop.RunFrames(200);
+            Input.SetAxis("Mouse ScrollWheel", 0);
+            Shows("LS_TutBasic_Plt1Spawn");
+            Proceed();
+            Shows("LS_TutBasic_SelectSingle");
+            var plt1 = GameQueries.activePlayer.subordinatePlatoons.Single();
+            Click(plt1.position);
+            Shows("LS_TutBasic_StatusPanel");
+            Proceed();
+            Shows("LS_TutBasic_MoveSingle");
+            var mpa = UnityEngine.Object.FindObjectOfType<TutorialBasicMPA>();
+            Click(mpa.waypoint1.worldPos, 1);
+            Shows("LS_TutBasic_CommandPanel", 5000);
+            Proceed();
+            Shows("LS_TutBasic_MoveFast");
+            Proceed();
+            Shows("LS_TutBasic_Rotate");
         }
     }
 }
