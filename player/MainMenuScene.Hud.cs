@@ -65,8 +65,8 @@ namespace meldefen.Player
             tasksPanel.layoutTransform = Child(tasks, "Layout");
             tasksPanel.vpGoalsGO = Child(tasks, "VPGoals").gameObject;
             tasksPanel.taskPrefab = RootPrefab<MissionTask>("MissionTask");
-            var deployment = RootPrefab<DeploymentModeLabel>("DeploymentModeLabel");
-            return new List<GameObject> { announcer, victoryBar, tasks, deployment };
+            // The deployment label is the command HUD's (MainMenuScene.Controls.cs).
+            return new List<GameObject> { announcer, victoryBar, tasks };
         }
     }
 }

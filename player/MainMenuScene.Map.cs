@@ -48,7 +48,6 @@ namespace meldefen.Player
 
             Child(root, "LOSMap", typeof(LOSMap)).GetComponent<LOSMap>().map = new byte[0];
             Child(root, "MobilityMap", typeof(MobilityMap)).GetComponent<MobilityMap>().map = new byte[0];
-            MakeTutorialMarkup(root);
             SceneFields.Fill(root);
             root.SetActive(true);
             // The background area's own path is the map's rectangle, at MapInfo's sizes.

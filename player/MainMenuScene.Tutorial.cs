@@ -14,6 +14,7 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.TutorialMenu;
 using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.TacticsMissions;
 using TMPro;
 using UnityEngine;
@@ -30,6 +31,7 @@ namespace meldefen.Player
     public partial class MainMenuScene
     {
         public List<TutorialOption> tutorialOptions;
+        public MapDescriptor tutorialMap;
         public Button tutorialsButton;
         /// <summary>The platoon the enemy's script events spawn.</summary>
         static PlatoonParameters tutorialEnemy;
@@ -60,6 +62,20 @@ namespace meldefen.Player
             cameraRig.heightSlowdownCurve = AnimationCurve.Linear(0, 1, 1, 1);
             var hud = TutorialHUD();
 
+            // The tutorials' map: the placeholder map with the objects the chains find in its markup.
+            tutorialMap = Asset<MapDescriptor>("TutorialMap");
+            tutorialMap.internalName = "TutorialMap";
+            tutorialMap.atmoses = map.atmoses;
+            RegisterMap(tutorialMap.internalName);
+            var markup = EngineLoop.SceneBuilders[tutorialMap.internalName];
+            EngineLoop.SceneBuilders[tutorialMap.internalName] = s =>
+            {
+                markup(s);
+                var root = SceneRoot("Tutorials", s);
+                MakeTutorialMarkup(root);
+                root.SetActive(true);
+            };
+
             var chains = new ScriptChainParametersBase[]
             {
                 BasicChain(platoons, force.mainBody),
@@ -88,7 +104,7 @@ namespace meldefen.Player
 
                 var option = Add<TutorialOption>(name, menu);
                 option.button = option.gameObject.AddComponent<Button>();
-                option.mapDesc = map;
+                option.mapDesc = tutorialMap;
                 option.gmParams = gmParams;
                 option.gmSetup = gmSetup;
                 return option;
@@ -119,6 +135,8 @@ namespace meldefen.Player
             var defender = Asset<AISetupParameters>("TutorialDefenderAI");
             defender.missionPlanner = Asset<DefensiveMissionPlanner>("TutorialDefenderPlanner");
             chain.defAISetup = new CombinedCmdrSetup(defender, eSides.Blue, force, chain.zeroIncome);
+            chain.naiTacAid = (TacAidArticle)RuntimeHelpers.GetUninitializedObject(typeof(TacAidArticle));
+            chain.naiTacAid.tacAidParameters = Asset<Regiments.TacAids.SensorTacAidParameters>("TutorialNAI");
             chain.enyTAPlt = tutorialEnemy;
             chain.adaTF = enemyForce.mainBody;
             chain.enyGroup1 = chain.enyGroup2 = chain.enyGroup3 = new List<PlatoonParameters> { tutorialEnemy };
@@ -147,7 +165,7 @@ namespace meldefen.Player
         /// What the chains find in the map's markup scene, placed as a map maker would: each
         /// tutorial's point array, its points around the map's centre, and its script events,
         /// each with the from and to points of its spawn (enemy spawns east of the player's).
-        /// The map's scene builder calls it with the markup scene's root.
+        /// The tutorials' map's scene builder calls it with a root in its markup scene.
         /// </summary>
         public static void MakeTutorialMarkup(GameObject parent)
         {

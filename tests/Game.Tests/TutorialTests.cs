@@ -5,6 +5,7 @@ using meldefen.Localization;
 using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.GUI;
+using meldefen.Regiments.GUI.PlayerGUI.Command;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
@@ -61,7 +62,7 @@ namespace meldefen.Tests
             option.button.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
             NoErrors();
-            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+            Assert.Same(scene.tutorialMap, MapLoadingController.active.activeScene);
             Assert.Same(option.gmParams, GameController.active.gmParams);
             Assert.Same(option.gmSetup, GameController.active.gmSetup);
         }
@@ -73,6 +74,16 @@ namespace meldefen.Tests
             EngineLoop.RunUntil(() => errors.Count > 0 || TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text == text, maxFrames);
             NoErrors();
             Assert.Equal(text, TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text);
+        }
+
+        /// <summary>Frames run until the panel's hint shows the text.</summary>
+        void HintShows(string locID, int maxFrames = 500)
+        {
+            var text = LocalizationManager.GetString(locID);
+            TMP_Text Hint() => TutorialMessagePanel.active.GetComponentsInChildren<TextMeshProUGUI>().FirstOrDefault(t => t.name == "conditionHint");
+            EngineLoop.RunUntil(() => errors.Count > 0 || Hint()?.text == text, maxFrames);
+            NoErrors();
+            Assert.Equal(text, Hint()?.text);
         }
 
         /// <summary>The panel's proceed button, clicked.</summary>
@@ -102,6 +113,38 @@ namespace meldefen.Tests
             Input.SetMouseButton(button, false);
             EngineLoop.RunFrames(2);
             Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
+        }
+
+        /// <summary>
+        /// The advanced tutorial: welcome, then the platoon types shown one after the other.
+        /// </summary>
+        [Fact]
+        public void TheAdvancedTutorialRunsThroughItsSteps()
+        {
+            Load(1);
+            Shows("LS_TutAdvanced_Welcome");
+            Proceed();
+            Shows("LS_TutAdvanced_Types_1");
+            Proceed();
+            Shows("LS_TutAdvanced_Types_2");
+            Proceed();
+            Shows("LS_TutAdvanced_Types_3");
+            Proceed();
+            Shows("LS_TutAdvanced_Types_4");
+            Proceed();
+            HintShows("LS_TutAdvanced_Types_Hint");
+        }
+
+        /// <summary>
+        /// The session tutorial: welcome, then deployment.
+        /// </summary>
+        [Fact]
+        public void TheSessionTutorialRunsThroughItsSteps()
+        {
+            Load(2);
+            Shows("LS_TutSession_Welcome");
+            Proceed();
+            Shows("LS_TutSession_Deploy_1");
         }
 
         /// <summary>
