@@ -11,7 +11,6 @@ using meldefen.Regiments.GUI.PlayerGUI.Command;
 using meldefen.Regiments.GUI.PlayerGUI.Minimap;
 using meldefen.Regiments.GUI.PlayerGUI.Regiment;
 using meldefen.Regiments.GUI.Tooltips;
-using meldefen.Regiments.GUI.WorldGUI;
 using meldefen.Regiments.UserActions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,7 +20,7 @@ namespace meldefen.Player
     /// <summary>
     /// The player's controls and the HUD they act through: the user actions that
     /// PlayerSetupParameters puts under the player commander (one object each), the command HUD's
-    /// panels, and the platoon label prefabs of PlatoonFactory.
+    /// panels, and what the engineering controls read.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -95,16 +94,19 @@ namespace meldefen.Player
 
         /// <summary>
         /// Adds the command HUD to the player's HUD structures: the command panel with its buttons,
-        /// the platoon list, the task force shop, the deployment points and label, the tac aid
-        /// items and the minimap.
+        /// the platoon list, the task force shop, the deployment points, the tac aid items and the
+        /// minimap.
         /// </summary>
         static void MakeCommandHUD(PlayerSetupParameters setup)
         {
             var hud = Asset<HUDStructure>("CommandHUD");
             hud.structureName = "CommandHUD";
-            hud.hudCanvas = EngineLoop.CreatePrefab("CommandHUD", typeof(RectTransform), typeof(Canvas));
+            // The player's HUD fade group, which the session shows once loaded.
+            hud.hudCanvas = EngineLoop.CreatePrefab("CommandHUD", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup),
+                typeof(FadeGroup), typeof(FadeGroupMarker));
+            hud.hudCanvas.GetComponent<FadeGroupMarker>().markerType = eCanvasMarkers.PlayerHUD;
             hud.elements = new[] { CommandPanelPrefab(), PlatoonListPrefab(), TaskForceShopPrefab(),
-                    HUDPrefab<DeploymentPointsPanel>("DeploymentPointsPanel"), HUDPrefab<DeploymentModeLabel>("DeploymentModeLabel"),
+                    HUDPrefab<DeploymentPointsPanel>("DeploymentPointsPanel"),
                     TacAidPanelPrefab(), HUDPrefab<MinimapCamTraverse>("Minimap") }
                 .Select(e => new HUDStructure.HUDElement { element = e }).ToList();
             hud.debugElements = new List<HUDStructure.HUDElement>();
@@ -172,30 +174,6 @@ namespace meldefen.Player
 
         static GameObject HUDPrefab<T>(string name) where T : Component =>
             Parts(EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(T)));
-
-        /// <summary>
-        /// PlatoonFactory's label prefabs: the platoon label on a world-space canvas of the main
-        /// camera with its selectable area, the supply label, the minimap icon and the artillery
-        /// signatures.
-        /// </summary>
-        static void MakePlatoonLabels(PlatoonFactory factory)
-        {
-            GameObject Label(string name)
-            {
-                var label = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(AttachCanvasToCamera), typeof(PltLabel));
-                label.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
-                label.GetComponent<AttachCanvasToCamera>().camMarker = eCameraMarkers.Main;
-                ((RectTransform)Child(label, "SelectableArea", typeof(LabelSelectableArea))).sizeDelta = new Vector2(60f, 60f);
-                return Parts(label);
-            }
-            factory.guiLabelPrefab = Label("PltLabel");
-            factory.leadLabelPrefab = Label("LeadPltLabel");
-            factory.slaveLabelPrefab = Label("SlavePltLabel");
-            factory.supplyLabelPrefab = HUDPrefab<PltSuppliesCount>("SupplyLabel");
-            factory.pltMinimapIconPrefab = HUDPrefab<PlatoonMiniMapCircleController>("PltMinimapIcon");
-            factory.pltArtySignaturePrefab = HUDPrefab<PltArtySignature>("PltArtySignature");
-            factory.pltArtySignaturePrefab_Small = HUDPrefab<PltArtySignature>("PltArtySignatureSmall");
-        }
 
         /// <summary>
         /// What the engineering controls read: the site manager on the GameManager prefab and each

@@ -116,7 +116,6 @@ namespace meldefen.Player
             pltFactory.pltArtySignaturePrefab_Small = RootPrefab<PltArtySignature>("ArtySignatureSmall");
             pltFactory.pltMinimapIconPrefab = RootPrefab<PlatoonMiniMapCircleController>("PltMinimapIcon");
             SceneFields.Fill(cmdrFactory.baseCmdrInfra);
-            MakePlatoonLabels(cmdrFactory.baseCmdrInfra.GetComponent<PlatoonFactory>());
             cmdrFactory.emptyForceSetup = Force("EmptyForce", eCoalitions.Unrestricted);
             cmdrFactory.noIncomeParameters = Asset<IncomeParameters>("NoIncome");
             cmdrFactory.worldCmdrSetup = Asset<DummySetupParameters>("WorldCmdr");
@@ -132,8 +131,11 @@ namespace meldefen.Player
         /// <summary>A platoon label: a world canvas with the label and its selectable area.</summary>
         static GameObject PltLabelPrefab(string name)
         {
-            var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(PltLabel));
-            Child(prefab, "SelectableArea", typeof(LabelSelectableArea));
+            var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(Regiments.GUI.AttachCanvasToCamera), typeof(PltLabel));
+            // On the main camera's world space, where clicks and boxes pick the platoon.
+            prefab.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+            prefab.GetComponent<Regiments.GUI.AttachCanvasToCamera>().moment = Regiments.GUI.AttachCanvasToCamera.eMoment.OnEnable;
+            ((RectTransform)Child(prefab, "SelectableArea", typeof(LabelSelectableArea))).sizeDelta = new Vector2(60f, 60f);
             SceneFields.Fill(prefab);
             return prefab;
         }
