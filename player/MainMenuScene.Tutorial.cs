@@ -46,13 +46,13 @@ namespace meldefen.Player
             var platoons = new[] { Platoon("TutorialMotorized", eDisplayType.Motorized), Platoon("TutorialMech", eDisplayType.Mechanized),
                 Platoon("TutorialTanks", eDisplayType.Armored) };
             var force = Force("TutorialForce", eCoalitions.NATO, platoons);
+            // Its engineers build the sites of the NATO skirmish force's build list.
+            force.buildList = root.GetComponentInChildren<Regiments.Menu.GUI.SkirmishMenu.SkirmishTFList>(true).natoForces[0].buildList;
             var enemyForce = Force("TutorialEnemyForce", eCoalitions.WARPAC, Platoon("TutorialEnemy", eDisplayType.Armored));
             tutorialEnemy = enemyForce.mainBody.pltArticles[0].platoonParameters;
             var dummy = Asset<DummySetupParameters>("TutorialDummy");
             var income = Asset<IncomeParameters>("TutorialIncome");
 
-            // The player's HUD screen, which the modes' HUD elements join.
-            menuGroups[eCanvasMarkers.PlayerHUD] = MakeFadeGroup(eCanvasMarkers.PlayerHUD);
             Add<UIFocusMarkerManager>("UIFocusMarkerManager");
             AddFocusMarkers(playerSetup);
             // The camera rig's height curves, which scale the moves the tutorial's camera steps

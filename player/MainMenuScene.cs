@@ -108,6 +108,7 @@ namespace meldefen.Player
 
             MakeSkirmishMenu();
             MakeSession();
+            MakeEngineering();
             MakeTutorialMenu();
 
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
