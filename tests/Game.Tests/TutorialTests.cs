@@ -6,6 +6,7 @@ using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI.Command;
+using meldefen.Regiments.GUI.PlayerGUI.Regiment;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
@@ -116,7 +117,9 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The advanced tutorial: welcome, then the platoon types shown one after the other.
+        /// The advanced tutorial: welcome, then the platoon types shown one after the other, up to
+        /// the hint to move the mechanized platoon in its special mode. The path stops there for
+        /// now: the platoon the script events spawn has no special mode.
         /// </summary>
         [Fact]
         public void TheAdvancedTutorialRunsThroughItsSteps()
@@ -136,7 +139,10 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The session tutorial: welcome, then deployment.
+        /// The session tutorial: welcome, then deployment up to the hint to deploy a platoon in the
+        /// marked zone, where the chain waits while nothing is deployed. The path stops there for
+        /// now: deploying teleports the platoon, and PlatoonCore.Teleport hides the move effects
+        /// that the blank visual rig leaves out.
         /// </summary>
         [Fact]
         public void TheSessionTutorialRunsThroughItsSteps()
@@ -145,11 +151,20 @@ namespace meldefen.Tests
             Shows("LS_TutSession_Welcome");
             Proceed();
             Shows("LS_TutSession_Deploy_1");
+            Proceed();
+            Shows("LS_TutSession_Deploy_2");
+            Proceed();
+            HintShows("LS_TutSession_Deploy_2_Hint");
+            // Nothing is deployed: the chain waits on this step.
+            EngineLoop.RunFrames(300);
+            HintShows("LS_TutSession_Deploy_2_Hint", 1);
         }
 
         /// <summary>
-        /// The basic tutorial: welcome, then the camera steps (move, rotate, zoom) through the
-        /// camera's own keys and wheel; a step's wait left unmet keeps the chain on it.
+        /// The basic tutorial: welcome, the camera steps (move, rotate, zoom) through the camera's
+        /// own keys and wheel, a step's wait left unmet keeping the chain on it; the first platoon
+        /// selected with a click and moved with a right click into the marked zone, up to the
+        /// rotate step. The path stops there for now: the rotate order does not turn the platoon.
         /// </summary>
         [Fact]
         public void TheBasicTutorialRunsThroughItsSteps()
