@@ -51,6 +51,9 @@ namespace meldefen.Tests
         /// </summary>
         [Theory]
         [InlineData(0, eSides.Red, eGameResult.Decisive)]
+        [InlineData(1, eSides.White, eGameResult.Draw)]
+        [InlineData(2, eSides.Red, eGameResult.Decisive)]
+        [InlineData(3, eSides.Blue, eGameResult.Total)]
         public void ABattleRunsToItsEndAndUnloads(int mode, eSides winner, eGameResult result)
         {
             PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
@@ -103,6 +106,11 @@ namespace meldefen.Tests
             scene.startButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
             NoErrors();
+            SessionMenu.active.restartButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloading, 100));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
+            Assert.Same(scene.modes[mode], GameController.active.gmParams);
         }
     }
 }
