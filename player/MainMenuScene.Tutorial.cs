@@ -46,15 +46,20 @@ namespace meldefen.Player
             var platoons = new[] { Platoon("TutorialMotorized", eDisplayType.Motorized), Platoon("TutorialMech", eDisplayType.Mechanized),
                 Platoon("TutorialTanks", eDisplayType.Armored) };
             var force = Force("TutorialForce", eCoalitions.NATO, platoons);
+            // Its engineers build the sites of the NATO skirmish force's build list.
+            force.buildList = root.GetComponentInChildren<Regiments.Menu.GUI.SkirmishMenu.SkirmishTFList>(true).natoForces[0].buildList;
             var enemyForce = Force("TutorialEnemyForce", eCoalitions.WARPAC, Platoon("TutorialEnemy", eDisplayType.Armored));
             tutorialEnemy = enemyForce.mainBody.pltArticles[0].platoonParameters;
             var dummy = Asset<DummySetupParameters>("TutorialDummy");
             var income = Asset<IncomeParameters>("TutorialIncome");
 
-            // The player's HUD screen, which the modes' HUD elements join.
-            menuGroups[eCanvasMarkers.PlayerHUD] = MakeFadeGroup(eCanvasMarkers.PlayerHUD);
             Add<UIFocusMarkerManager>("UIFocusMarkerManager");
             AddFocusMarkers(playerSetup);
+            // The camera rig's height curves, which scale the moves the tutorial's camera steps
+            // wait for: flat, the plainest working value.
+            var cameraRig = mapLoadingController.gameManager.GetComponentInChildren<Regiments.Cameras.RegimentsCameraController>(true);
+            cameraRig.inclineCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            cameraRig.heightSlowdownCurve = AnimationCurve.Linear(0, 1, 1, 1);
             var hud = TutorialHUD();
 
             // The tutorials' map: the placeholder map with the objects the chains find in its markup.
@@ -130,6 +135,8 @@ namespace meldefen.Player
             var defender = Asset<AISetupParameters>("TutorialDefenderAI");
             defender.missionPlanner = Asset<DefensiveMissionPlanner>("TutorialDefenderPlanner");
             chain.defAISetup = new CombinedCmdrSetup(defender, eSides.Blue, force, chain.zeroIncome);
+            chain.naiTacAid = (TacAidArticle)RuntimeHelpers.GetUninitializedObject(typeof(TacAidArticle));
+            chain.naiTacAid.tacAidParameters = Asset<Regiments.TacAids.SensorTacAidParameters>("TutorialNAI");
             chain.enyTAPlt = tutorialEnemy;
             chain.adaTF = enemyForce.mainBody;
             chain.enyGroup1 = chain.enyGroup2 = chain.enyGroup3 = new List<PlatoonParameters> { tutorialEnemy };
