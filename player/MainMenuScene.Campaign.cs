@@ -59,7 +59,7 @@ namespace meldefen.Player
             Add<WarfareSaveManager>("WarfareSaveManager");
             Add<ProcOpSaveManager>("ProcOpSaveManager");
             Add<CampaignLoader>("CampaignLoader");
-            Add<YesNoWindowController>("YesNoWindowController");
+            Add<YesWindowController>("YesWindowController");
             Add<SavingWindowController>("SavingWindowController");
             Add<PostPhaseMenu>("PostPhaseMenu");
             Add<LoadProgressController>("LoadProgressController");
@@ -112,7 +112,14 @@ namespace meldefen.Player
             zoneFactory.vpNodeZoneLabelPrefab = Label<NodeZoneVPLabel>("NodeZoneVPLabel");
             zoneFactory.opNodeZoneLabelPrefab = Label<NodeZoneOPLabel>("NodeZoneOPLabel");
 
-            foreach (var element in playerSetup.hudStructures.SelectMany(h => h.elements)) CampaignObjects(element.element);
+            // The player's HUD canvas is the PlayerHUD screen, where the modes' HUD elements go.
+            foreach (var hud in playerSetup.hudStructures)
+            {
+                hud.hudCanvas.AddComponent<CanvasGroup>();
+                hud.hudCanvas.AddComponent<FadeGroup>();
+                hud.hudCanvas.AddComponent<FadeGroupMarker>().markerType = eCanvasMarkers.PlayerHUD;
+                hud.elements.ForEach(e => CampaignObjects(e.element));
+            }
 
             campaign = Campaign();
             RegisterGuids(campaign);
@@ -251,6 +258,7 @@ namespace meldefen.Player
             camp.wfParameters.dummyAI = Filled<DummySetupParameters>("WarfareDummy");
             camp.wfParameters.dummyCamo = Filled<CamoParameters>("WarfareDummyCamo");
             camp.wfParameters.dummyDecals = Filled<DecalParameters>("WarfareDummyDecals");
+            camp.wfParameters.hudElements.Add(Label<EventCardTooltipCaller>("EventCardsPanel"));
             camp.economics = Filled<WarfareEconomicsParameters>("Economics");
             camp.stageIntroMapPrefab = CampaignPrefab("StageIntroMap", typeof(PhaseIntroStageMap));
             var introMap = camp.stageIntroMapPrefab.GetComponent<PhaseIntroStageMap>();
@@ -264,6 +272,7 @@ namespace meldefen.Player
                 stage.blueMobileForceSetup = new CombinedCmdrSetup(AISetup("Stage" + i + "BlueMob", Asset<DefensiveMissionPlanner>("DefensivePlanner")), eSides.Blue, natoForce, income);
                 stage.enyMobileForceSetup = new CombinedCmdrSetup(AISetup("Stage" + i + "RedMob", Asset<OffensiveMissionPlanner>("OffensivePlanner")), eSides.Red, warpacForce, income);
                 stage.blueTokenSpawnList = Spawns("Stage" + i + "BlueToken", natoForce);
+                stage.redTokenSpawnList = Spawns("Stage" + i + "RedToken", warpacForce);
                 stage.redMobForceSpawnList = Spawns("Stage" + i + "RedMob", warpacForce);
                 stage.redTAList = Asset<TAList>("Stage" + i + "RedTacAids");
                 stage.redGarrisonBG = Filled<WarfareGarrisonParameters>("Stage" + i + "RedGarrison");

@@ -75,8 +75,7 @@ namespace meldefen.Tests
         /// <summary>
         /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
         /// phase screen of phase 1; a supply pack bought; an event card picked; launch loads the stage's map and the
-        /// mode, made from the phase's save, makes the stage's zones. The path stops there for
-        /// now, in the session's scene setup (the camera rig), as the skirmish's does.
+        /// mode, made from the phase's save, sets the stage up with its zones.
         /// </summary>
         [Fact]
         public void ANewCampaignInSlotOneOpensItsPhaseScreenAndLaunchesTheMap()
@@ -113,7 +112,8 @@ namespace meldefen.Tests
             Assert.Equal(new[] { cards.cardHand[1] }, setup.eventCards);
             Assert.Equal(0, setup.stageID);
             // The mode is made: the stage's three nodes become zones.
-            EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
             Assert.Equal(3, WarfareGMZoneManager.active.allNodeZones.Count);
         }
 
