@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using meldefen.Localization;
+using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.Commanders;
@@ -8,11 +9,15 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Units;
 using meldefen.Regiments.UserActions;
+using meldefen.Regiments.Zones;
 using Cinemachine;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace meldefen.Player
@@ -30,6 +35,8 @@ namespace meldefen.Player
         public Button debugScreenButton;
         public TaskForceCSVExporter tfExporter;
         public UnitDataCSVExporter unitExporter;
+        /// <summary>Set by a test that asks for the map's test spawners.</summary>
+        public bool placeTestSpawners;
 
         void MakeDebugTools()
         {
@@ -65,6 +72,9 @@ namespace meldefen.Player
             cine.cinePreset = new CinePreset { atmo = map.atmoses[0], guiMode = ToggleGUIUserAction.eGUIToggleModes.All, cineScenarioPrefab = CineScenario() };
 
             MakeSessionDebugTools(nato);
+            var markup = EngineLoop.SceneBuilders[map.internalName];
+            var platoon = nato.mainBody.pltArticles[0].platoonParameters;
+            EngineLoop.SceneBuilders[map.internalName] = s => { markup(s); if (placeTestSpawners) PlaceTestSpawners(s, platoon); };
 
             var tfs = new[] { nato, warpac }.SelectMany(f => f.taskForces.Prepend(f.mainBody)).ToList();
             tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
@@ -88,7 +98,6 @@ namespace meldefen.Player
             var spawner = Child(playerSetup.playerSpawnersControls, "SpawnPlatoon", typeof(SpawnUnitUserAction)).GetComponent<SpawnUnitUserAction>();
             spawner.displayName = "Platoons";
             spawner.platoons = force.mainBody.pltArticles.Select(a => a.platoonParameters).ToList();
-            SceneFields.Fill(playerSetup.playerSpawnersControls);
 
             var panel = EngineLoop.CreatePrefab("SpawnerPanel", typeof(RectTransform), typeof(SpawnerPanel));
             var spawners = Child(panel, "Spawners", typeof(SpawnerSelector)).GetComponent<SpawnerSelector>();
@@ -100,6 +109,27 @@ namespace meldefen.Player
                 header.GetType().GetField("header").SetValue(header, Child(header.gameObject, "Header", typeof(Text)).GetComponent<Text>());
             SceneFields.Fill(panel);
             playerSetup.hudStructures[0].debugElements.Add(new HUDStructure.HUDElement { element = panel });
+        }
+
+        /// <summary>
+        /// The test spawners that a map places: a platoon for the player's slot, moving from one
+        /// point to another, and an objective zone.
+        /// </summary>
+        static void PlaceTestSpawners(Scene scene, PlatoonParameters platoon)
+        {
+            var root = SceneRoot("TestSpawners", scene);
+            var spawnPlt = Child(root, "TEST_SpawnPlt", typeof(FromToPointArray), typeof(TEST_SpawnPlt)).GetComponent<TEST_SpawnPlt>();
+            spawnPlt.side = eSides.Blue;
+            spawnPlt.commanderSlot = eCommanderSlots.Slot1;
+            spawnPlt.platoonParameters = platoon;
+            var points = spawnPlt.GetComponent<FromToPointArray>();
+            points.from = GPMapPoint.MakeMapPoint(new Vector3(0, 0, -100), 20, Color.blue, points.transform);
+            points.to = GPMapPoint.MakeMapPoint(new Vector3(0, 0, 100), 20, Color.blue, points.transform);
+            var zone = Child(root, "DebugZoneSpawner", typeof(DebugZoneSpawner)).GetComponent<DebugZoneSpawner>();
+            zone.zoneType = DebugZoneSpawner.eZoneType.Objective;
+            zone.transform.position = new Vector3(200, 0, 200);
+            SceneFields.Fill(root);
+            root.SetActive(true);
         }
 
         /// <summary>
@@ -163,13 +193,15 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// A support task force offering the main body's platoons.
+        /// A support task force offering one platoon of land vehicles.
         /// </summary>
-        static TaskForceParameters SupportTaskForce(ForceSetupParameters force)
+        TaskForceParameters SupportTaskForce(ForceSetupParameters force)
         {
             var tf = Asset<TaskForceParameters>(force.name + "Support");
             tf.TFType = eTFType.Support;
-            tf.pltArticles = force.mainBody.pltArticles.Select(a => new PlatoonArticle { platoonParameters = a.platoonParameters }).ToList();
+            var armor = Platoon(force.coalition + "Armor", eDisplayType.Armored);
+            armor.unitParameters.unitArchetype = UnitParameters.eUnitArchetype.Land;
+            tf.pltArticles.Add(new PlatoonArticle { platoonParameters = armor });
             return tf;
         }
     }

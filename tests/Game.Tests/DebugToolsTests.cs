@@ -7,7 +7,9 @@ using meldefen.Regiments;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Units;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,6 +56,14 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(3);
         }
 
+        static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(key, false);
+            EngineLoop.RunFrame();
+        }
+
         /// <summary>
         /// Without the combo, debug stays off and the DEBUG screen holds no loader buttons (R, E and
         /// G without Left Shift don't open it); R+E+G+Left Shift held turn debug on and the screen
@@ -89,8 +99,9 @@ namespace meldefen.Tests
         {
             var scene = ToMainMenu();
             var tfs = scene.tfExporter.tfs.Where(tf => tf.TFType == eTFType.Support).ToList();
-            var units = scene.unitExporter.unitParameters;
+            var units = scene.unitExporter.unitParameters.Where(u => u.unitArchetype == UnitParameters.eUnitArchetype.Land).ToList();
             Assert.NotEmpty(tfs);
+            Assert.NotEmpty(units);
 
             PressButton(scene.tfExporter, "PrintTFs");
             var rows = logs.Last().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
@@ -139,12 +150,34 @@ namespace meldefen.Tests
             Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
         }
 
+        /// <summary>
+        /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
+        /// spawner gives the player's commander its platoon.
+        /// </summary>
+        [Fact]
+        public void TheTestSpawnersPlacedOnTheMapSpawnTheirPlatoons()
+        {
+            var scene = ToMainMenu(s =>
+            {
+                s.placeTestSpawners = true;
+                s.debugLoading.debugLoader = s.debugLoaders.OfType<DevModeDebugLoader>().Single();
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+
+            var spawner = UnityEngine.Object.FindObjectOfType<TEST_SpawnPlt>();
+            Assert.NotNull(spawner.lastSpawnedInstance);
+            Assert.Same(GameQueries.activePlayer, spawner.lastSpawnedInstance.commander);
+            Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
+        }
+
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
 
         /// <summary>
         /// A cinematic loader's button on the DEBUG screen loads its map in the developer mode; once
         /// the map is set up its scenario is placed and the cinematic scene reports itself loaded.
-        /// The path stops in the scene set-up for now, so the scenario's mover doesn't run yet.
+        /// The battle starts paused: once the pause key resumes it, the scenario's camera moves
+        /// along its path.
         /// </summary>
         [Fact]
         public void ACineLoaderButtonLoadsItsMap()
@@ -153,6 +186,8 @@ namespace meldefen.Tests
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             var loader = scene.cineLoading.GetComponentInChildren<CineDebugLoader>();
 
+            bool cineLoaded = false;
+            scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
             scene.cineLoading.layout.GetComponentInChildren<Button>().onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
 
@@ -160,10 +195,15 @@ namespace meldefen.Tests
             Assert.Same(loader.cinePreset.atmo, MapLoadingController.active.activeAtmo);
             Assert.Same(loader.gmParameters, GameController.active.gmParams);
 
-            bool cineLoaded = false;
-            scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
             Assert.True(EngineLoop.RunUntil(() => cineLoaded, 200), string.Join("\n", errors));
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CineByPathMover>());
+            var camera = UnityEngine.Object.FindObjectOfType<CineByPathMover>().transform;
+            EngineLoop.RunFrame();
+            var start = camera.position;
+            EngineLoop.RunFrames(50);
+            Assert.True(camera.position.z > start.z + 100f);
+            Assert.Equal(50f, camera.position.y, 3);
+            Assert.Empty(errors);
         }
     }
 }
