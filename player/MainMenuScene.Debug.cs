@@ -91,6 +91,7 @@ namespace meldefen.Player
         void MakeSessionDebugTools(ForceSetupParameters force)
         {
             root.GetComponentInChildren<GLOBALOVERRIDES>(true).allowPltSpawners = true;
+            Add<GUISkins>("GUISkins");
             foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
                          typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction) })
                 Child(playerSetup.playerControls, type.Name, type);

@@ -6,6 +6,8 @@ using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
@@ -87,6 +89,60 @@ namespace meldefen.Tests
             Assert.Equal(scene.cineLoading.GetComponentsInChildren<CineDebugLoader>().Length,
                 scene.cineLoading.layout.GetComponentsInChildren<Button>().Length);
             Assert.False(GLOBALOVERRIDES.IS_DEMO || GLOBALOVERRIDES.HAS_DLC2);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
+        /// spawner panel and a click on the ground spawns a platoon there; once it is selected,
+        /// Delete damages it and Home heals it; F2 opens the overrides and the game speed panel,
+        /// whose slider sets a speed that holds; P ends the session.
+        /// </summary>
+        [Fact]
+        public void InABattleTheDebugKeysSpawnDamageHealAndEndTheSession()
+        {
+            var scene = ToMainMenu();
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            Assert.Empty(errors);
+            if (InputStateController.active.isInDeployment)
+            {
+                DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
+                YesNoWindowController.active.yesButton.onClick.Invoke();
+            }
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+
+            Press(KeyCode.F4);
+            Assert.True(SpawnerPanel.active.spawnerSelectorController.gameObject.activeSelf);
+            var player = GameQueries.activePlayer;
+            int count = player.subordinatePlatoons.Count;
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
+            EngineLoop.RunFrames(100); // the camera settles at its start height
+            Press(KeyCode.Mouse0);
+            Assert.Equal(count + 1, player.subordinatePlatoons.Count);
+            var platoon = player.subordinatePlatoons.Last();
+            Assert.True(Vector3.Distance(CursorData.active.terrainPosition, platoon.position) < 1f);
+
+            Press(KeyCode.F4);
+            Press(KeyCode.Mouse0);
+            Assert.Contains(platoon, player.selection.list);
+            float hp = platoon.health.currentHP;
+            Press(KeyCode.Delete);
+            Assert.True(platoon.health.currentHP < hp);
+            Press(KeyCode.Home);
+            Assert.Equal(hp, platoon.health.currentHP, 3);
+
+            Press(KeyCode.F2);
+            // The game speed panel's slider, 80 % of its 300 px: 2x lies a quarter of the way along.
+            Input.SetMousePosition(new Vector3(300f + 240f * (2f - 0.05f) / 7.95f, Screen.height - 137f));
+            Press(KeyCode.Mouse0);
+            EngineLoop.RunFrames(20);
+            Assert.Equal(2f, Time.timeScale, 1);
+
+            Press(KeyCode.P);
+            Assert.True(GameController.active.isEndOfSession);
             Assert.Empty(errors);
         }
 

@@ -54,7 +54,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame: input, Start, FixedUpdate at the fixed step, Update, Invoke,
-        /// coroutines, LateUpdate, camera rendering callbacks, scene loads, end of frame, Destroy.</summary>
+        /// coroutines, LateUpdate, camera rendering callbacks, OnGUI, scene loads, end of frame, Destroy.</summary>
         public static void RunFrame()
         {
             InFrame = true;
@@ -80,6 +80,7 @@ namespace UnityEngine
                 Coroutines.Run(Coroutines.Phase.Update);
                 CallAll("LateUpdate");
                 Camera.RenderAll();
+                CallAll("OnGUI");
                 Coroutines.Run(Coroutines.Phase.EndOfFrame);
                 ProcessDestroyQueue();
                 if (Application.s_quitRequested && !s_quitSent)

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.GUI (immediate-mode GUI): keeps skin, colours, depth and matrix; draws
-// nothing, and its controls return the value they were given (no click, no drag).
+// nothing. Its controls answer the stand-in's mouse (OnGUI runs once a frame): a button is clicked
+// and a toggle flips when the left button goes down inside it, a slider takes the value under the
+// held left button.
 namespace UnityEngine
 {
     public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
@@ -14,9 +16,17 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { }
         public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+        public static bool Button(Rect position, string text) { return Clicked(position); }
+        public static bool Toggle(Rect position, bool value, string text) { return Clicked(position) ? !value : value; }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+        {
+            return Input.GetMouseButton(0) && position.Contains(mouse)
+                ? Mathf.Lerp(leftValue, rightValue, Mathf.InverseLerp(position.xMin, position.xMax, mouse.x)) : value;
+        }
+
+        // GUI space has its origin at the top left of the screen, the mouse at the bottom left.
+        static Vector2 mouse => new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+        static bool Clicked(Rect position) => Input.GetMouseButtonDown(0) && position.Contains(mouse);
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
     }
