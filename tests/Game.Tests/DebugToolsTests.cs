@@ -181,7 +181,6 @@ namespace meldefen.Tests
 
         /// <summary>
         /// After the logo, the debug loading manager loads the map with its loader's mode and setup.
-        /// The path stops inside the mode's factory for now (see SkirmishTests).
         /// </summary>
         [Theory]
         [InlineData(0)]
@@ -204,7 +203,29 @@ namespace meldefen.Tests
             Assert.Same(Field(loader, "gmParameters"), GameController.active.gmParams);
             Assert.Same(Field(loader, "gmSetup"), GameController.active.gmSetup);
             Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
+            Assert.Empty(errors);
         }
+
+        /// <summary>
+        /// Load-then-unload: the loader's map loads, and a second later unloads back to the main
+        /// menu's scene.
+        /// </summary>
+        [Fact]
+        public void LoadThenUnloadReturnsToTheMainMenu()
+        {
+            var scene = ToMainMenu(s =>
+            {
+                s.debugLoading.debugLoader = s.debugLoaders[0];
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.LoadUnload;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+
+            Assert.Null(MapLoadingController.active.activeScene);
+            Assert.Equal(MainMenuScene.SceneName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Empty(errors);
+        }
+
 
         /// <summary>
         /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
