@@ -62,7 +62,6 @@ namespace meldefen.Player
             Add<YesWindowController>("YesWindowController");
             Add<SavingWindowController>("SavingWindowController");
             Add<PostPhaseMenu>("PostPhaseMenu");
-            Add<LoadProgressController>("LoadProgressController");
         }
 
         /// <summary>

@@ -6,9 +6,13 @@ using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
+using meldefen.Regiments.Units;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
@@ -55,6 +59,14 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(3);
         }
 
+        static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(key, false);
+            EngineLoop.RunFrame();
+        }
+
         /// <summary>
         /// Without the combo, debug stays off and the DEBUG screen holds no loader buttons (R, E and
         /// G without Left Shift don't open it); R+E+G+Left Shift held turn debug on and the screen
@@ -82,6 +94,60 @@ namespace meldefen.Tests
         }
 
         /// <summary>
+        /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
+        /// spawner panel and a click on the ground spawns a platoon there; once it is selected,
+        /// Delete damages it and Home heals it; F2 opens the overrides and the game speed panel,
+        /// whose slider sets a speed that holds; P ends the session.
+        /// </summary>
+        [Fact]
+        public void InABattleTheDebugKeysSpawnDamageHealAndEndTheSession()
+        {
+            var scene = ToMainMenu();
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            Assert.Empty(errors);
+            if (InputStateController.active.isInDeployment)
+            {
+                DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
+                YesNoWindowController.active.yesButton.onClick.Invoke();
+            }
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+
+            Press(KeyCode.F4);
+            Assert.True(SpawnerPanel.active.spawnerSelectorController.gameObject.activeSelf);
+            var player = GameQueries.activePlayer;
+            int count = player.subordinatePlatoons.Count;
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
+            EngineLoop.RunFrames(100); // the camera settles at its start height
+            Press(KeyCode.Mouse0);
+            Assert.Equal(count + 1, player.subordinatePlatoons.Count);
+            var platoon = player.subordinatePlatoons.Last();
+            Assert.True(Vector3.Distance(CursorData.active.terrainPosition, platoon.position) < 1f);
+
+            Press(KeyCode.F4);
+            Press(KeyCode.Mouse0);
+            Assert.Contains(platoon, player.selection.list);
+            float hp = platoon.health.currentHP;
+            Press(KeyCode.Delete);
+            Assert.True(platoon.health.currentHP < hp);
+            Press(KeyCode.Home);
+            Assert.Equal(hp, platoon.health.currentHP, 3);
+
+            Press(KeyCode.F2);
+            // The game speed panel's slider, 80 % of its 300 px: 2x lies a quarter of the way along.
+            Input.SetMousePosition(new Vector3(300f + 240f * (2f - 0.05f) / 7.95f, Screen.height - 137f));
+            Press(KeyCode.Mouse0);
+            EngineLoop.RunFrames(20);
+            Assert.Equal(2f, Time.timeScale, 1);
+
+            Press(KeyCode.P);
+            Assert.True(GameController.active.isEndOfSession);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
         /// The inspector's button runs each exporter: a row per support task force (main bodies
         /// are left out) and a row per land unit of the player's forces.
         /// </summary>
@@ -90,8 +156,9 @@ namespace meldefen.Tests
         {
             var scene = ToMainMenu();
             var tfs = scene.tfExporter.tfs.Where(tf => tf.TFType == eTFType.Support).ToList();
-            var units = scene.unitExporter.unitParameters;
+            var units = scene.unitExporter.unitParameters.Where(u => u.unitArchetype == UnitParameters.eUnitArchetype.Land).ToList();
             Assert.NotEmpty(tfs);
+            Assert.NotEmpty(units);
 
             PressButton(scene.tfExporter, "PrintTFs");
             var rows = logs.Last().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
@@ -115,7 +182,6 @@ namespace meldefen.Tests
 
         /// <summary>
         /// After the logo, the debug loading manager loads the map with its loader's mode and setup.
-        /// The path stops inside the mode's factory for now (see SkirmishTests).
         /// </summary>
         [Theory]
         [InlineData(0)]
@@ -138,6 +204,49 @@ namespace meldefen.Tests
             Assert.Same(Field(loader, "gmParameters"), GameController.active.gmParams);
             Assert.Same(Field(loader, "gmSetup"), GameController.active.gmSetup);
             Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// Load-then-unload: the loader's map loads, and a second later unloads back to the main
+        /// menu's scene.
+        /// </summary>
+        [Fact]
+        public void LoadThenUnloadReturnsToTheMainMenu()
+        {
+            var scene = ToMainMenu(s =>
+            {
+                s.debugLoading.debugLoader = s.debugLoaders[0];
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.LoadUnload;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+
+            Assert.Null(MapLoadingController.active.activeScene);
+            Assert.Equal(MainMenuScene.SceneName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Empty(errors);
+        }
+
+
+        /// <summary>
+        /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
+        /// spawner gives the player's commander its platoon.
+        /// </summary>
+        [Fact]
+        public void TheTestSpawnersPlacedOnTheMapSpawnTheirPlatoons()
+        {
+            var scene = ToMainMenu(s =>
+            {
+                s.placeTestSpawners = true;
+                s.debugLoading.debugLoader = s.debugLoaders.OfType<DevModeDebugLoader>().Single();
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+
+            var spawner = UnityEngine.Object.FindObjectOfType<TEST_SpawnPlt>();
+            Assert.NotNull(spawner.lastSpawnedInstance);
+            Assert.Same(GameQueries.activePlayer, spawner.lastSpawnedInstance.commander);
+            Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
         }
 
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
@@ -145,7 +254,8 @@ namespace meldefen.Tests
         /// <summary>
         /// A cinematic loader's button on the DEBUG screen loads its map in the developer mode; once
         /// the map is set up its scenario is placed and the cinematic scene reports itself loaded.
-        /// The path stops in the scene set-up for now, so the scenario's mover doesn't run yet.
+        /// The battle starts paused: once the pause key resumes it, the scenario's camera moves
+        /// along its path.
         /// </summary>
         [Fact]
         public void ACineLoaderButtonLoadsItsMap()
@@ -154,6 +264,8 @@ namespace meldefen.Tests
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             var loader = scene.cineLoading.GetComponentInChildren<CineDebugLoader>();
 
+            bool cineLoaded = false;
+            scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
             scene.cineLoading.layout.GetComponentInChildren<Button>().onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
 
@@ -161,14 +273,15 @@ namespace meldefen.Tests
             Assert.Same(loader.cinePreset.atmo, MapLoadingController.active.activeAtmo);
             Assert.Same(loader.gmParameters, GameController.active.gmParams);
 
-            bool cineLoaded = false;
-            scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
-            // The map starts paused: the pause key resumes it.
-            Input.SetKey(SettingsManager.active.controlsSettings.Hotkey_Pause, true);
-            EngineLoop.RunFrame();
-            Input.SetKey(SettingsManager.active.controlsSettings.Hotkey_Pause, false);
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
             Assert.True(EngineLoop.RunUntil(() => cineLoaded, 200), string.Join("\n", errors));
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CineByPathMover>());
+            var camera = UnityEngine.Object.FindObjectOfType<CineByPathMover>().transform;
+            EngineLoop.RunFrame();
+            var start = camera.position;
+            EngineLoop.RunFrames(50);
+            Assert.True(camera.position.z > start.z + 100f);
+            Assert.Equal(50f, camera.position.y, 3);
+            Assert.Empty(errors);
         }
     }
 }
