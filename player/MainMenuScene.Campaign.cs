@@ -111,14 +111,8 @@ namespace meldefen.Player
             zoneFactory.vpNodeZoneLabelPrefab = Label<NodeZoneVPLabel>("NodeZoneVPLabel");
             zoneFactory.opNodeZoneLabelPrefab = Label<NodeZoneOPLabel>("NodeZoneOPLabel");
 
-            // The player's HUD canvas is the PlayerHUD screen, where the modes' HUD elements go.
             foreach (var hud in playerSetup.hudStructures)
-            {
-                hud.hudCanvas.AddComponent<CanvasGroup>();
-                hud.hudCanvas.AddComponent<FadeGroup>();
-                hud.hudCanvas.AddComponent<FadeGroupMarker>().markerType = eCanvasMarkers.PlayerHUD;
                 hud.elements.ForEach(e => CampaignObjects(e.element));
-            }
 
             campaign = Campaign();
             RegisterGuids(campaign);

@@ -101,10 +101,8 @@ namespace meldefen.Player
         {
             var hud = Asset<HUDStructure>("CommandHUD");
             hud.structureName = "CommandHUD";
-            // The player's HUD fade group, which the session shows once loaded.
-            hud.hudCanvas = EngineLoop.CreatePrefab("CommandHUD", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup),
-                typeof(FadeGroup), typeof(FadeGroupMarker));
-            hud.hudCanvas.GetComponent<FadeGroupMarker>().markerType = eCanvasMarkers.PlayerHUD;
+            // The player's HUD fade group, which the session shows once loaded, is the session HUD's.
+            hud.hudCanvas = EngineLoop.CreatePrefab("CommandHUD", typeof(RectTransform), typeof(Canvas));
             hud.elements = new[] { CommandPanelPrefab(), PlatoonListPrefab(), TaskForceShopPrefab(),
                     HUDPrefab<DeploymentPointsPanel>("DeploymentPointsPanel"),
                     TacAidPanelPrefab(), HUDPrefab<MinimapCamTraverse>("Minimap") }

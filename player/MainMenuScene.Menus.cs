@@ -203,7 +203,8 @@ namespace meldefen.Player
 
         /// <summary>
         /// The HUD's session parts, each a fade group of its own: the player's HUD with the speed
-        /// panel and the game log, the session menu with its buttons, the task force shop.
+        /// panel and the game log, the session menu with its buttons (the task force shop's group, which
+        /// Escape closes when it is open, is the command HUD's).
         /// </summary>
         static IEnumerable<GameObject> SessionHud()
         {
@@ -218,8 +219,7 @@ namespace meldefen.Player
             var surrender = Child(menu, "SurrenderButton", typeof(Button), typeof(SurrenderUserAction));
             UnityEventTools.AddPersistentListener(surrender.GetComponent<Button>().onClick, surrender.GetComponent<SurrenderUserAction>().ShowDecisionWindow);
             foreach (var group in new[] { hud, menu }) { SceneFields.Fill(group); SceneFields.Fill(group); }
-            // The task force shop's group, which Escape closes when it is open.
-            return new[] { hud, menu, HudGroup(eCanvasMarkers.TaskForceShop) };
+            return new[] { hud, menu };
         }
 
         static GameObject HudGroup(eCanvasMarkers marker)
