@@ -18,6 +18,7 @@ using meldefen.Regiments.Menu;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.PostBattleReports;
 using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Zones;
@@ -104,7 +105,9 @@ namespace meldefen.Player
             campaignButton = Add<Button>("CampaignButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
 
-            // The operations' zone labels, on the session's zone factory.
+            // The operations' session managers and zone labels, on the GameManager prefab.
+            SceneFields.Fill(mapLoadingController.gameManager.AddComponent<PltSiteManager>());
+            SceneFields.Fill(mapLoadingController.gameManager.AddComponent<KillReporter>());
             var zoneFactory = mapLoadingController.gameManager.GetComponent<MapZoneFactory>();
             zoneFactory.nodeZoneLabelPrefab = Label<NodeZoneLabel>("NodeZoneLabel");
             zoneFactory.exitZoneLabelPrefab = Label<ExitZoneLabel>("ExitZoneLabel");
@@ -158,6 +161,7 @@ namespace meldefen.Player
             Add<RegimentManager>("RegimentManager", management);
             Add<OpLogManager>("OpLogManager", management);
             Add<OpLogMessageDisplay>("OpLogMessageDisplay", management);
+            Add<OpLogElements>("OpLogElements", management);
             Add<OpLogMessageList>("OpLogMessageList", management).envelopePrefab = CampaignPrefab("OpLogEnvelope", typeof(OpLogEnvelope));
             Add<PhaseIntroPanel>("PhaseIntroPanel", management);
             Add<PhaseIntroStagesPanel>("PhaseIntroStagesPanel", management);

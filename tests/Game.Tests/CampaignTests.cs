@@ -4,6 +4,7 @@ using System.Linq;
 using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using meldefen.Regiments.SaveStates;
@@ -148,6 +149,69 @@ namespace meldefen.Tests
 
             Launch(saveFolder);
             Assert.True(WarfareSaveManager.active.GetSlot(eSaveSlot.Slot1).isEmptySlot);
+        }
+
+        /// <summary>
+        /// Picks an event card that changes nothing and launches the phase; the battle loads, the pause key
+        /// resumes it, its time limit ends it, and past the post-battle screen the post-phase menu
+        /// shows.
+        /// </summary>
+        void PlayPhase(MainMenuScene scene)
+        {
+            var cards = RegManagerEventCards.active;
+            Click(cards.cardVisuals[cards.cardHand.FindIndex(c => c is NoEventsCardParameters)].button);
+            Click(RegimentManager.active.launchButton);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
+            var pauseKey = SettingsManager.active.controlsSettings.Hotkey_Pause;
+            Input.SetKey(pauseKey, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(pauseKey, false);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || GameController.active.isEndOfSession, 5000));
+            var postBattle = scene.menuGroups[eCanvasMarkers.PostBattleStats];
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || postBattle.isVisible, 200));
+            postBattle.GetComponentInChildren<PostBattleToMenuButton>().GetComponentInChildren<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || PostPhaseMenu.active.fcg.isVisible, 1000));
+            NoErrors();
+        }
+
+        /// <summary>
+        /// The first phase runs to its end, the post-phase menu's proceed saves and opens the next
+        /// phase (the second stage); a relaunch on the same save folder continues the slot at that
+        /// phase, whose end finishes the operation: the results show and the progress file holds
+        /// the operation.
+        /// </summary>
+        [Fact]
+        public void ACampaignRunsItsPhasesToItsResults()
+        {
+            var saveFolder = GameRestart.Run();
+            var scene = Launch(saveFolder);
+            NewCampaignInSlotOne(scene);
+            PlayPhase(scene);
+            Assert.True(PostPhaseMenu.active.proceedButton.gameObject.activeSelf);
+            Click(PostPhaseMenu.active.proceedButton);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+            EngineLoop.RunFrames(5);
+            NoErrors();
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.PhaseManagement].targetT);
+            Assert.Equal(1, RegimentManager.active.phaseID);
+            Assert.Equal(1, RegimentManager.active.phaseSave.stageID);
+
+            scene = Launch(saveFolder);
+            Click(scene.campaignButton);
+            Click(Slot(scene, 0).button);
+            var phases = CampaignMenuPhasesList.active.phaseSaves.Where(p => p.gameObject.activeSelf).ToList();
+            Assert.Equal(2, phases.Count);
+            Click(phases[1].button);
+            PlayPhase(scene);
+            Assert.True(PostPhaseMenu.active.toResultsButton.gameObject.activeSelf);
+            Click(PostPhaseMenu.active.toResultsButton);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || scene.menuGroups[eCanvasMarkers.CampaignResults].targetT == 1f, 1000));
+            NoErrors();
+            Assert.True(WarfareSaveManager.active.GetSlot(eSaveSlot.Slot1).campSaveState.isFinished);
+
+            scene = Launch(saveFolder);
+            Assert.NotNull(WarfareSaveManager.active.progress.Find(scene.campaign));
         }
     }
 }
