@@ -4,14 +4,14 @@ using System.Linq;
 using meldefen.Mapping;
 using meldefen.Player;
 using meldefen.Regiments;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using meldefen.Regiments.GameModes;
-using meldefen.Regiments.GUI.PlayerGUI;
-using meldefen.Regiments.Menu.GUI;
 using Xunit;
 
 namespace meldefen.Tests
@@ -106,6 +106,11 @@ namespace meldefen.Tests
             scene.startButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
             NoErrors();
+            SessionMenu.active.restartButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloading, 100));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
+            Assert.Same(scene.modes[mode], GameController.active.gmParams);
         }
     }
 }
