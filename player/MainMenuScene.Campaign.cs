@@ -105,7 +105,6 @@ namespace meldefen.Player
             campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
 
             // The operations' session managers and zone labels, on the GameManager prefab.
-            SceneFields.Fill(mapLoadingController.gameManager.AddComponent<PltSiteManager>());
             SceneFields.Fill(mapLoadingController.gameManager.AddComponent<KillReporter>());
             var zoneFactory = mapLoadingController.gameManager.GetComponent<MapZoneFactory>();
             zoneFactory.nodeZoneLabelPrefab = Label<NodeZoneLabel>("NodeZoneLabel");
