@@ -67,9 +67,10 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// Without the combo, debug stays off and the DEBUG screen holds no loader buttons (R, E and
-        /// G without Left Shift don't open it); R+E+G+Left Shift held turn debug on and the screen
-        /// gets one button per cinematic loader, while the demo and DLC flags stay at their defaults.
+        /// Without the combo, debug stays off: the DEBUG screen holds no loader buttons (R, E and G
+        /// without Left Shift don't open it) and in a battle P does nothing. R+E+G+Left Shift held
+        /// in the battle turn debug on: P ends the session and the DEBUG screen gets one button per
+        /// cinematic loader, while the demo and DLC flags stay at their defaults.
         /// </summary>
         [Fact]
         public void TheUnlockKeysTurnDebugOnAndWithoutThemDebugDoesNothing()
@@ -78,14 +79,22 @@ namespace meldefen.Tests
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G);
             HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G);
             EngineLoop.RunFrames(150);
-            Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
             scene.debugScreenButton.onClick.Invoke();
             EngineLoop.RunFrames(20);
+            Assert.Equal(1f, scene.cineLoading.transform.parent.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(0, scene.cineLoading.layout.childCount);
 
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            Press(KeyCode.P);
+            Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
+            Assert.False(GameController.active.isEndOfSession);
+
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             Assert.True(GLOBALOVERRIDES.AreDebugActionsAllowed);
-            Assert.Equal(1f, scene.cineLoading.transform.parent.GetComponent<CanvasGroup>().alpha);
+            Press(KeyCode.P);
+            Assert.True(GameController.active.isEndOfSession);
             Assert.Equal(scene.cineLoading.GetComponentsInChildren<CineDebugLoader>().Length,
                 scene.cineLoading.layout.GetComponentsInChildren<Button>().Length);
             Assert.False(GLOBALOVERRIDES.IS_DEMO || GLOBALOVERRIDES.HAS_DLC2);
@@ -96,10 +105,10 @@ namespace meldefen.Tests
         /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
         /// spawner panel and a click on the ground spawns a platoon there; once it is selected,
         /// Delete damages it and Home heals it; F2 opens the overrides and the game speed panel,
-        /// whose slider sets a speed that holds; P ends the session.
+        /// whose slider sets a speed that holds (P ends the session: see the unlock test).
         /// </summary>
         [Fact]
-        public void InABattleTheDebugKeysSpawnDamageHealAndEndTheSession()
+        public void InABattleTheDebugKeysSpawnDamageHealAndChangeTheGameSpeed()
         {
             var scene = ToMainMenu();
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
@@ -140,9 +149,6 @@ namespace meldefen.Tests
             Press(KeyCode.Mouse0);
             EngineLoop.RunFrames(20);
             Assert.Equal(2f, Time.timeScale, 1);
-
-            Press(KeyCode.P);
-            Assert.True(GameController.active.isEndOfSession);
             Assert.Empty(errors);
         }
 
