@@ -95,6 +95,9 @@ namespace meldefen.Player
             foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
                          typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction) })
                 Child(playerSetup.playerControls, type.Name, type);
+            var mapDamage = Child(playerSetup.playerControls, "ApplyMapDamage", typeof(ApplyMapDamageUserAction)).GetComponent<ApplyMapDamageUserAction>();
+            mapDamage.radius = 20f;
+            mapDamage.damage = 1f;
             SceneFields.Fill(playerSetup.playerControls);
             var spawner = Child(playerSetup.playerSpawnersControls, "SpawnPlatoon", typeof(SpawnUnitUserAction)).GetComponent<SpawnUnitUserAction>();
             spawner.displayName = "Platoons";

@@ -103,7 +103,8 @@ namespace meldefen.Tests
 
         /// <summary>
         /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
-        /// spawner panel and a click on the ground spawns a platoon there; once it is selected,
+        /// spawner panel and a click on the ground spawns a platoon there, M damages the ground under
+        /// the cursor; once the platoon is selected,
         /// Delete damages it and Home heals it; F2 opens the overrides and the game speed panel,
         /// whose slider sets a speed that holds (P ends the session: see the unlock test).
         /// </summary>
@@ -133,6 +134,11 @@ namespace meldefen.Tests
             Assert.Equal(count + 1, player.subordinatePlatoons.Count);
             var platoon = player.subordinatePlatoons.Last();
             Assert.True(Vector3.Distance(CursorData.active.terrainPosition, platoon.position) < 1f);
+
+            int damages = MapDamageManager.active.mdrs.Count;
+            Press(KeyCode.M);
+            Assert.Equal(damages + 1, MapDamageManager.active.mdrs.Count);
+            Assert.Equal(20f, MapDamageManager.active.mdrs.Last().radius);
 
             Press(KeyCode.F4);
             Press(KeyCode.Mouse0);
