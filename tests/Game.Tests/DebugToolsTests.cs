@@ -12,6 +12,7 @@ using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Units;
+using meldefen.Regiments.Zones;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
@@ -103,10 +104,10 @@ namespace meldefen.Tests
 
         /// <summary>
         /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
-        /// spawner panel and a click on the ground spawns a platoon there, M damages the ground under
-        /// the cursor; once the platoon is selected,
-        /// Delete damages it and Home heals it; F2 opens the overrides and the game speed panel,
-        /// whose slider sets a speed that holds (P ends the session: see the unlock test).
+        /// spawner panel and a click on the ground spawns a platoon there, M damages the ground
+        /// under the cursor; once the platoon is selected, Delete damages it and Home heals it; F2
+        /// opens the overrides and the game speed panel, whose slider sets a speed that holds (P
+        /// ends the session: see the unlock test).
         /// </summary>
         [Fact]
         public void InABattleTheDebugKeysSpawnDamageHealAndChangeTheGameSpeed()
@@ -241,7 +242,7 @@ namespace meldefen.Tests
 
         /// <summary>
         /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
-        /// spawner gives the player's commander its platoon.
+        /// spawner gives the player's commander its platoon, the zone spawner places its objective.
         /// </summary>
         [Fact]
         public void TheTestSpawnersPlacedOnTheMapSpawnTheirPlatoons()
@@ -258,6 +259,8 @@ namespace meldefen.Tests
             Assert.NotNull(spawner.lastSpawnedInstance);
             Assert.Same(GameQueries.activePlayer, spawner.lastSpawnedInstance.commander);
             Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
+            var zone = Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveZone>());
+            Assert.Equal(new Vector3(200, 0, 200), zone.transform.position);
         }
 
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
