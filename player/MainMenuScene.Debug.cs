@@ -57,6 +57,7 @@ namespace meldefen.Player
             var devMode = Loader<DevModeDebugLoader>(loaders, DevMode(nato, warpac));
             devMode.gmSetup = Setup(new DevGameModeSetup(CmdrSetups(modes[0], nato)));
             debugLoaders = loaders.GetComponentsInChildren<DebugMapLoaderBase>(true).ToList();
+            debugLoading.loadersSequence = debugLoaders;
 
             // The DEBUG screen: the cinematic loaders' buttons, made once debug is allowed.
             var debugScreen = MakeFadeGroup(eCanvasMarkers.DEBUG).gameObject;

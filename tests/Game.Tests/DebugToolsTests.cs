@@ -241,6 +241,24 @@ namespace meldefen.Tests
 
 
         /// <summary>
+        /// A sequence loads each loader's map and mode in turn, unloading between them, and stays
+        /// in the last.
+        /// </summary>
+        [Fact]
+        public void ASequenceLoadsEachLoaderInTurn()
+        {
+            var scene = ToMainMenu(s => s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Sequence);
+            var loaded = new List<GameModeParametersBase>();
+            MapLoadingController.SceneSetUp += () => loaded.Add(GameController.active.gmParams);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || loaded.Count == scene.debugLoaders.Count, 5000));
+            EngineLoop.RunFrames(300);
+
+            Assert.Equal(scene.debugLoaders.Select(l => Field(l, "gmParameters")), loaded);
+            Assert.Same(loaded.Last(), MapLoadingController.active.activeGMParameters);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
         /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
         /// spawner gives the player's commander its platoon, the zone spawner places its objective.
         /// </summary>
