@@ -94,7 +94,7 @@ namespace meldefen.Player
             root.GetComponentInChildren<GLOBALOVERRIDES>(true).allowPltSpawners = true;
             Add<GUISkins>("GUISkins");
             foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
-                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction) })
+                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction), typeof(TogglePltDebugInfoUserAction) })
                 Child(playerSetup.playerControls, type.Name, type);
             var mapDamage = Child(playerSetup.playerControls, "ApplyMapDamage", typeof(ApplyMapDamageUserAction)).GetComponent<ApplyMapDamageUserAction>();
             mapDamage.radius = 20f;

@@ -105,7 +105,8 @@ namespace meldefen.Tests
         /// <summary>
         /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
         /// spawner panel and a click on the ground spawns a platoon there, M damages the ground
-        /// under the cursor; once the platoon is selected, Delete damages it and Home heals it; F2
+        /// under the cursor; once the platoon is selected, Delete damages it, Home heals it and Backspace shows its
+        /// debug panel; F2
         /// opens the overrides and the game speed panel, whose slider sets a speed that holds (P
         /// ends the session: see the unlock test).
         /// </summary>
@@ -149,6 +150,8 @@ namespace meldefen.Tests
             Assert.True(platoon.health.currentHP < hp);
             Press(KeyCode.Home);
             Assert.Equal(hp, platoon.health.currentHP, 3);
+            Press(KeyCode.Backspace);
+            Assert.True(platoon.debug.isShowing);
 
             Press(KeyCode.F2);
             // The game speed panel's slider, 80 % of its 300 px: 2x lies a quarter of the way along.
