@@ -105,10 +105,9 @@ namespace meldefen.Tests
         /// <summary>
         /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
         /// spawner panel and a click on the ground spawns a platoon there, M damages the ground
-        /// under the cursor; once the platoon is selected, Delete damages it, Home heals it and Backspace shows its
-        /// debug panel; F2
-        /// opens the overrides and the game speed panel, whose slider sets a speed that holds (P
-        /// ends the session: see the unlock test).
+        /// under the cursor; once the platoon is selected, Delete damages it, Home heals it and
+        /// Backspace shows its debug panel; F2 opens the overrides and the game speed panel, whose
+        /// slider sets a speed that holds (P ends the session: see the unlock test).
         /// </summary>
         [Fact]
         public void InABattleTheDebugKeysSpawnDamageHealAndChangeTheGameSpeed()
