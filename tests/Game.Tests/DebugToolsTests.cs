@@ -222,6 +222,30 @@ namespace meldefen.Tests
         }
 
         /// <summary>
+        /// In a Meeting Engagement K moves the zones, once debug is unlocked.
+        /// </summary>
+        [Fact]
+        public void InAMeetingEngagementKMovesTheZones()
+        {
+            ToMainMenu(s =>
+            {
+                s.debugLoading.debugLoader = s.debugLoaders.OfType<MeetEngDebugLoader>().Single();
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            bool moved = false;
+            UnityEngine.Object.FindObjectOfType<MeetEngGMZoneManager>().ZonesMoved += () => moved = true;
+            Press(KeyCode.K);
+            Assert.False(moved);
+
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            Press(KeyCode.K);
+            Assert.True(moved);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
         /// Load-then-unload: the loader's map loads, and a second later unloads back to the main
         /// menu's scene.
         /// </summary>
