@@ -67,11 +67,19 @@ namespace meldefen.Tests
             EngineLoop.RunFrame();
         }
 
+        static void ShiftU()
+        {
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.U);
+            Input.SetKey(KeyCode.LeftShift, false);
+        }
+
         /// <summary>
         /// Without the combo, debug stays off: the DEBUG screen holds no loader buttons (R, E and G
-        /// without Left Shift don't open it) and in a battle P does nothing. R+E+G+Left Shift held
-        /// in the battle turn debug on: P ends the session and the DEBUG screen gets one button per
-        /// cinematic loader, while the demo and DLC flags stay at their defaults.
+        /// without Left Shift don't open it) and in a battle Shift+U and P do nothing. R+E+G+Left
+        /// Shift held in the battle turn debug on: Shift+U turns on the ultra-low detail, P ends the
+        /// session and the DEBUG screen gets one button per cinematic loader, while the demo and
+        /// DLC flags stay at their defaults.
         /// </summary>
         [Fact]
         public void TheUnlockKeysTurnDebugOnAndWithoutThemDebugDoesNothing()
@@ -87,13 +95,17 @@ namespace meldefen.Tests
 
             scene.startButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            ShiftU();
             Press(KeyCode.P);
             Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
+            Assert.False(RENDERINGOVERRIDES.ULTRA_LOW_DEF);
             Assert.False(GameController.active.isEndOfSession);
 
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             Assert.True(GLOBALOVERRIDES.AreDebugActionsAllowed);
+            ShiftU();
+            Assert.True(RENDERINGOVERRIDES.ULTRA_LOW_DEF);
             Press(KeyCode.P);
             Assert.True(GameController.active.isEndOfSession);
             Assert.Equal(scene.cineLoading.GetComponentsInChildren<CineDebugLoader>().Length,
