@@ -57,6 +57,7 @@ namespace meldefen.Player
             var devMode = Loader<DevModeDebugLoader>(loaders, DevMode(nato, warpac));
             devMode.gmSetup = Setup(new DevGameModeSetup(CmdrSetups(modes[0], nato)));
             debugLoaders = loaders.GetComponentsInChildren<DebugMapLoaderBase>(true).ToList();
+            debugLoading.loadersSequence = debugLoaders;
 
             // The DEBUG screen: the cinematic loaders' buttons, made once debug is allowed.
             var debugScreen = MakeFadeGroup(eCanvasMarkers.DEBUG).gameObject;
@@ -96,8 +97,11 @@ namespace meldefen.Player
             root.GetComponentInChildren<GLOBALOVERRIDES>(true).allowPltSpawners = true;
             Add<GUISkins>("GUISkins");
             foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
-                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction) })
+                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction), typeof(TogglePltDebugInfoUserAction) })
                 Child(playerSetup.playerControls, type.Name, type);
+            var mapDamage = Child(playerSetup.playerControls, "ApplyMapDamage", typeof(ApplyMapDamageUserAction)).GetComponent<ApplyMapDamageUserAction>();
+            mapDamage.radius = 20f;
+            mapDamage.damage = 1f;
             SceneFields.Fill(playerSetup.playerControls);
             var spawner = Child(playerSetup.playerSpawnersControls, "SpawnPlatoon", typeof(SpawnUnitUserAction)).GetComponent<SpawnUnitUserAction>();
             spawner.displayName = "Platoons";

@@ -13,6 +13,7 @@ using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Units;
+using meldefen.Regiments.Zones;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,10 +68,19 @@ namespace meldefen.Tests
             EngineLoop.RunFrame();
         }
 
+        static void ShiftU()
+        {
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.U);
+            Input.SetKey(KeyCode.LeftShift, false);
+        }
+
         /// <summary>
-        /// Without the combo, debug stays off and the DEBUG screen holds no loader buttons (R, E and
-        /// G without Left Shift don't open it); R+E+G+Left Shift held turn debug on and the screen
-        /// gets one button per cinematic loader, while the demo and DLC flags stay at their defaults.
+        /// Without the combo, debug stays off: the DEBUG screen holds no loader buttons (R, E and G
+        /// without Left Shift don't open it) and in a battle Shift+U and P do nothing. R+E+G+Left
+        /// Shift held in the battle turn debug on: Shift+U turns on the ultra-low detail, P ends the
+        /// session and the DEBUG screen gets one button per cinematic loader, while the demo and
+        /// DLC flags stay at their defaults.
         /// </summary>
         [Fact]
         public void TheUnlockKeysTurnDebugOnAndWithoutThemDebugDoesNothing()
@@ -79,14 +89,26 @@ namespace meldefen.Tests
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G);
             HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G);
             EngineLoop.RunFrames(150);
-            Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
             scene.debugScreenButton.onClick.Invoke();
             EngineLoop.RunFrames(100);
+            Assert.Equal(1f, scene.cineLoading.transform.parent.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(0, scene.cineLoading.layout.childCount);
 
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            ShiftU();
+            Press(KeyCode.P);
+            Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
+            Assert.False(RENDERINGOVERRIDES.ULTRA_LOW_DEF);
+            Assert.False(GameController.active.isEndOfSession);
+
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             Assert.True(GLOBALOVERRIDES.AreDebugActionsAllowed);
-            Assert.Equal(1f, scene.cineLoading.transform.parent.GetComponent<CanvasGroup>().alpha);
+            ShiftU();
+            Assert.True(RENDERINGOVERRIDES.ULTRA_LOW_DEF);
+            Press(KeyCode.P);
+            Assert.True(GameController.active.isEndOfSession);
             Assert.Equal(scene.cineLoading.GetComponentsInChildren<CineDebugLoader>().Length,
                 scene.cineLoading.layout.GetComponentsInChildren<Button>().Length);
             Assert.False(GLOBALOVERRIDES.IS_DEMO || GLOBALOVERRIDES.HAS_DLC2);
@@ -95,12 +117,13 @@ namespace meldefen.Tests
 
         /// <summary>
         /// Debug unlocked in the menu, a skirmish battle offers the debug keys: F4 opens the
-        /// spawner panel and a click on the ground spawns a platoon there; once it is selected,
-        /// Delete damages it and Home heals it; F2 opens the overrides and the game speed panel,
-        /// whose slider sets a speed that holds; P ends the session.
+        /// spawner panel and a click on the ground spawns a platoon there, M damages the ground
+        /// under the cursor; once the platoon is selected, Delete damages it, Home heals it and
+        /// Backspace shows its debug panel; F2 opens the overrides and the game speed panel, whose
+        /// slider sets a speed that holds (P ends the session: see the unlock test).
         /// </summary>
         [Fact]
-        public void InABattleTheDebugKeysSpawnDamageHealAndEndTheSession()
+        public void InABattleTheDebugKeysSpawnDamageHealAndChangeTheGameSpeed()
         {
             var scene = ToMainMenu();
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
@@ -126,6 +149,11 @@ namespace meldefen.Tests
             var platoon = player.subordinatePlatoons.Last();
             Assert.True(Vector3.Distance(CursorData.active.terrainPosition, platoon.position) < 1f);
 
+            int damages = MapDamageManager.active.mdrs.Count;
+            Press(KeyCode.M);
+            Assert.Equal(damages + 1, MapDamageManager.active.mdrs.Count);
+            Assert.Equal(20f, MapDamageManager.active.mdrs.Last().radius);
+
             Press(KeyCode.F4);
             Press(KeyCode.Mouse0);
             Assert.Contains(platoon, player.selection.list);
@@ -134,6 +162,8 @@ namespace meldefen.Tests
             Assert.True(platoon.health.currentHP < hp);
             Press(KeyCode.Home);
             Assert.Equal(hp, platoon.health.currentHP, 3);
+            Press(KeyCode.Backspace);
+            Assert.True(platoon.debug.isShowing);
 
             Press(KeyCode.F2);
             // The game speed panel's slider, 80 % of its 300 px: 2x lies a quarter of the way along.
@@ -141,9 +171,6 @@ namespace meldefen.Tests
             Press(KeyCode.Mouse0);
             EngineLoop.RunFrames(20);
             Assert.Equal(2f, Time.timeScale, 1);
-
-            Press(KeyCode.P);
-            Assert.True(GameController.active.isEndOfSession);
             Assert.Empty(errors);
         }
 
@@ -208,6 +235,30 @@ namespace meldefen.Tests
         }
 
         /// <summary>
+        /// In a Meeting Engagement K moves the zones, once debug is unlocked.
+        /// </summary>
+        [Fact]
+        public void InAMeetingEngagementKMovesTheZones()
+        {
+            ToMainMenu(s =>
+            {
+                s.debugLoading.debugLoader = s.debugLoaders.OfType<MeetEngDebugLoader>().Single();
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            bool moved = false;
+            UnityEngine.Object.FindObjectOfType<MeetEngGMZoneManager>().ZonesMoved += () => moved = true;
+            Press(KeyCode.K);
+            Assert.False(moved);
+
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            Press(KeyCode.K);
+            Assert.True(moved);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
         /// Load-then-unload: the loader's map loads, and a second later unloads back to the main
         /// menu's scene.
         /// </summary>
@@ -229,8 +280,26 @@ namespace meldefen.Tests
 
 
         /// <summary>
+        /// A sequence loads each loader's map and mode in turn, unloading between them, and stays
+        /// in the last.
+        /// </summary>
+        [Fact]
+        public void ASequenceLoadsEachLoaderInTurn()
+        {
+            var scene = ToMainMenu(s => s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Sequence);
+            var loaded = new List<GameModeParametersBase>();
+            MapLoadingController.SceneSetUp += () => loaded.Add(GameController.active.gmParams);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || loaded.Count == scene.debugLoaders.Count, 5000));
+            EngineLoop.RunFrames(300);
+
+            Assert.Equal(scene.debugLoaders.Select(l => Field(l, "gmParameters")), loaded);
+            Assert.Same(loaded.Last(), MapLoadingController.active.activeGMParameters);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
         /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
-        /// spawner gives the player's commander its platoon.
+        /// spawner gives the player's commander its platoon, the zone spawner places its objective.
         /// </summary>
         [Fact]
         public void TheTestSpawnersPlacedOnTheMapSpawnTheirPlatoons()
@@ -247,6 +316,8 @@ namespace meldefen.Tests
             Assert.NotNull(spawner.lastSpawnedInstance);
             Assert.Same(GameQueries.activePlayer, spawner.lastSpawnedInstance.commander);
             Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
+            var zone = Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveZone>());
+            Assert.Equal(new Vector3(200, 0, 200), zone.transform.position);
         }
 
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
