@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using meldefen.Localization;
 using meldefen.Regiments;
 using meldefen.Regiments.Commanders;
+using meldefen.Regiments.AI;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SaveStates;
+using meldefen.Regiments.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,6 +32,7 @@ namespace meldefen.Player
         public Transform procOpSlotsLayout;
         /// <summary>The ProcOp asset set, as a run's data holds it.</summary>
         public ProcOpRunParametersSaveState procOpRun;
+        public ProcOpDebugLoader procOpDebugLoader;
 
         void MakeProcOpMenu()
         {
@@ -53,6 +57,36 @@ namespace meldefen.Player
             Child(results.extraInfoLayout.gameObject, "Heading");
 
             procOpRun = ProcOpRun();
+            procOpDebugLoader = ProcOpLoader();
+        }
+
+        /// <summary>
+        /// The debug loading manager's ProcOp loader: its setup holds the run's parameters and the
+        /// run data as the scene's serializer sets them (phase 0 on stage 0, in slot 3).
+        /// </summary>
+        ProcOpDebugLoader ProcOpLoader()
+        {
+            var loader = Loader<ProcOpDebugLoader>(debugLoading.gameObject, procOpRun.wfParameters);
+            var gmSetup = (ProcOpGameModeSetup)RuntimeHelpers.GetUninitializedObject(typeof(ProcOpGameModeSetup));
+            gmSetup.saveSlotToUse = eSaveSlot.Slot3;
+            gmSetup.difficulty = eModeDifficulty.Medium;
+            gmSetup.advRulesData = new AdvancedRulesData();
+            gmSetup.eventCards = new List<EventCardParametersBase>();
+            gmSetup.procOpSave = new ProcOpSaveState { procOpRunData = procOpRun };
+            gmSetup.runParams = new ProcOpRunParametersInstance
+            {
+                wfParameters = procOpRun.wfParameters,
+                economics = procOpRun.economics,
+                stages = procOpRun.stages,
+                timeLimits = procOpRun.timeLimits,
+                phaseList = procOpRun.phaseList,
+                eventCards = procOpRun.eventCards,
+                playerCmdrSetup = procOpRun.playerCmdrSetup,
+                startingPoints = procOpRun.startingPoints,
+            };
+            loader.gmSetup = gmSetup;
+            RegisterGuids(procOpRun);
+            return loader;
         }
 
         /// <summary>
@@ -62,28 +96,62 @@ namespace meldefen.Player
         /// </summary>
         ProcOpRunParametersSaveState ProcOpRun()
         {
-            var force = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0];
-            var phaseList = Asset<ProcOpPhaseList>("ProcOpPhaseList");
-            phaseList.phaseDescs = new List<ProcOpPhaseDescriptor>
+            var tfList = root.GetComponentInChildren<SkirmishTFList>(true);
+            var natoForce = tfList.natoForces[0];
+            var warpacForce = tfList.warpacForces[0];
+            var income = Filled<IncomeParameters>("ProcOpIncome");
+            var wfParameters = Filled<ProcOpParameters>("ProcOpParameters");
+            wfParameters.blueServAI = AISetup("ProcOpBlueServ", Asset<DefensiveMissionPlanner>("DefensivePlanner"));
+            wfParameters.redServAI = AISetup("ProcOpRedServ", Asset<DefensiveMissionPlanner>("DefensivePlanner"));
+            wfParameters.dummyAI = Filled<DummySetupParameters>("ProcOpDummy");
+            wfParameters.dummyCamo = Filled<CamoParameters>("ProcOpDummyCamo");
+            wfParameters.dummyDecals = Filled<DecalParameters>("ProcOpDummyDecals");
+
+            var stage = new ProcOpStageParams
             {
-                new ProcOpPhaseDescriptor { day = 1, timeString = "06:00", atmos = map.atmoses.ToList() },
+                locID = "LS_ProcOpStage_1", mapDescriptor = map, pointArrayPrefab = ProcOpPointArray(),
+                overrideTimeLimits = true, timeLimitMinutes = 1, extraInfoHints = new string[0],
+                blueMobileForceSetup = new CombinedCmdrSetup(AISetup("ProcOpBlueMob", Asset<DefensiveMissionPlanner>("DefensivePlanner")), eSides.Blue, natoForce, income),
+                enyMobileForceSetup = new CombinedCmdrSetup(AISetup("ProcOpRedMob", Asset<OffensiveMissionPlanner>("OffensivePlanner")), eSides.Red, warpacForce, income),
+                blueTokenSpawnList = Spawns("ProcOpBlueToken", natoForce),
+                redTokenSpawnList = Spawns("ProcOpRedToken", warpacForce),
+                redMobForceSpawnList = Spawns("ProcOpRedMob", warpacForce),
+                redMobForceSpawnLimits = Filled<SpawnLimits>("ProcOpRedMobLimits"),
+                redTAList = Asset<TAList>("ProcOpRedTacAids"),
+                BlueGarrisonBG = Filled<ProcOpGarrisonParameters>("ProcOpBlueGarrison"),
+                redGarrisonBG = Filled<ProcOpGarrisonParameters>("ProcOpRedGarrison"),
+                scripts = Filled<ProcOpStageScripts>("ProcOpStageScripts"),
             };
+            stage.BlueGarrisonBG.spawnList = Spawns("ProcOpBlueGarrison", natoForce);
+            stage.redGarrisonBG.spawnList = Spawns("ProcOpRedGarrison", warpacForce);
+            stage.scripts.phaseScripts.Add(new ProcOpStageScripts.PhaseRecord
+            {
+                atkRecords = new(), opLogRecords = new(), prefabRecords = new(), scriptChainRecords = new(), eventCardRecords = new(),
+            });
+
+            var phaseList = Filled<ProcOpPhaseList>("ProcOpPhaseList");
+            phaseList.phaseDescs.Add(new ProcOpPhaseDescriptor { day = 1, timeString = "06:00", atmos = map.atmoses.ToList() });
             return new ProcOpRunParametersSaveState
             {
                 operationNameLocID = "LS_OpName_1",
-                wfParameters = Asset<ProcOpParameters>("ProcOpParameters"),
-                economics = Asset<ProcOpEconomicsParameters>("ProcOpEconomics"),
-                stages = new List<ProcOpStageParams>
-                {
-                    new ProcOpStageParams { locID = "LS_ProcOpStage_1", mapDescriptor = map, pointArrayPrefab = map.pointArrayPrefab },
-                },
-                timeLimits = new List<OpTimeLimit>(),
+                wfParameters = wfParameters,
+                economics = Filled<ProcOpEconomicsParameters>("ProcOpEconomics"),
+                stages = new List<ProcOpStageParams> { stage },
+                timeLimits = new List<OpTimeLimit> { new OpTimeLimit { phases = 1, elapsedAction = OpTimeLimit.eActionType.EndOperation } },
                 phaseList = phaseList,
                 eventCards = new List<EventCardParametersBase>(),
-                playerCmdrSetup = new CombinedCmdrSetup(Asset<PlayerSetupParameters>("PlayerCmdrSetup"),
-                    eSides.Blue, force, Asset<IncomeParameters>("PlayerIncome")),
+                playerCmdrSetup = new CombinedCmdrSetup(playerSetup, eSides.Blue, natoForce, income),
                 startingPoints = new OpStartingPoints(),
             };
+        }
+
+        /// <summary>The stage's point array prefab: the operation's one OpPA, as a ProcOp array.</summary>
+        static GameObject ProcOpPointArray()
+        {
+            var prefab = OpPointArray("ProcOpStagePointArray");
+            var pa = prefab.GetComponentInChildren<OpPA>(true);
+            Set(pa.transform.parent.gameObject.AddComponent<ProcOpPAArray>(), "PAs", new List<OpPA> { pa });
+            return prefab;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using meldefen.Regiments.Commanders;
 using UnityEngine;
@@ -8,6 +9,7 @@ namespace meldefen.Regiments.GameModes
     /// Per-run settings. The VP thresholds must rise from Minor to Major to Total for the result
     /// ranking to work.
     /// </summary>
+    [Serializable]
     public class ProcOpRunParametersInstance
     {
         //Intro
