@@ -39,7 +39,7 @@ namespace meldefen.Regiments.GameModes
             }
         }
 
-        protected virtual void RefundPltSites()
+        protected virtual void RefundPltSites(int phaseID)
         {
             // Only a positive refund is logged; zero or a negative value leaves the log untouched.
             int epRefund = PltSiteManager.active.Refund();
@@ -47,7 +47,7 @@ namespace meldefen.Regiments.GameModes
             if (epRefund > 0)
             {
                 OpLogManager.active.AddCurrencyLog(
-                    new string[] { "LS_OpLog_EPRefund" }, WarfareInitNexus.active.gmSetup.phaseID, eSides.Blue,
+                    new string[] { "LS_OpLog_EPRefund" }, phaseID, eSides.Blue,
                     CurrencyOpLog.eEventType.Gain, CurrencyOpLog.eCurrency.EP, epRefund);
             }
         }

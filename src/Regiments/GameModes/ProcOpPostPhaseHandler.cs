@@ -270,7 +270,7 @@ namespace meldefen.Regiments.GameModes
         {
             CommonProcessing();
 
-            RefundPltSites();
+            RefundPltSites(gmSetup.phaseID);
 
             pointReport.wasStageDone = true;
             // The bonus is indexed by difficulty, so OPsForCompletion needs an entry for every

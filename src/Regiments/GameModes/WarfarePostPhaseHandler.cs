@@ -238,7 +238,7 @@ namespace meldefen.Regiments.GameModes
         protected void AdvanceStage(int nextStageID, bool isTotalControl)
         {
             CommonProcessing();
-            RefundPltSites();
+            RefundPltSites(gmSetup.phaseID);
 
             pointReport.wasStageDone = true;
             // Indexed by difficulty cast to int, so OPsForCompletion needs an entry for every

@@ -30,6 +30,7 @@ namespace UnityEngine
 
         internal static void Register(Object o) => s_objects[o.GetInstanceID()] = o;
         internal static void Unregister(Object o) => s_objects.Remove(o.GetInstanceID());
+        internal static Object Find(int instanceID) => s_objects.TryGetValue(instanceID, out var o) && !o.m_destroyed ? o : null;
         internal static List<Object> LiveObjects() => s_objects.Values.Where(o => !o.m_destroyed).ToList();
 
         /// <summary>Clears the world for a new run: every GameObject is destroyed (OnDisable/OnDestroy sent), the

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.JsonUtility: public and [SerializeField] fields (not properties), through Newtonsoft.Json.
+// Stand-in for UnityEngine.JsonUtility: public and [SerializeField] fields (not properties), through Newtonsoft.Json;
+// a reference to an engine object is written as its instance ID, which finds it again in the same launch.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +18,7 @@ namespace UnityEngine
                 var members = new List<MemberInfo>();
                 for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                     members.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => Cloner.IsSerialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)));
+                        .Where(f => Cloner.IsSerialized(f)));
                 return members;
             }
 
@@ -26,7 +27,33 @@ namespace UnityEngine
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
                 p.ValueProvider = new NoNulls(p.ValueProvider, p.PropertyType);
+                var element = p.PropertyType.IsArray ? p.PropertyType.GetElementType()
+                    : p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(List<>) ? p.PropertyType.GetGenericArguments()[0] : null;
+                if (typeof(Object).IsAssignableFrom(p.PropertyType)) p.Converter = InstanceIDs.converter;
+                else if (element != null && typeof(Object).IsAssignableFrom(element)) p.ItemConverter = InstanceIDs.converter;
                 return p;
+            }
+
+            sealed class InstanceIDs : JsonConverter
+            {
+                public static readonly InstanceIDs converter = new InstanceIDs();
+                public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+
+                public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+                {
+                    writer.WriteStartObject();
+                    writer.WritePropertyName("instanceID");
+                    writer.WriteValue(value is Object o && o ? o.GetInstanceID() : 0);
+                    writer.WriteEndObject();
+                }
+
+                public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+                {
+                    if (reader.TokenType == JsonToken.Null) return null;
+                    var id = Newtonsoft.Json.Linq.JObject.Load(reader)["instanceID"];
+                    var found = id == null ? null : EngineLoop.Find((int)id);
+                    return objectType.IsInstanceOfType(found) ? found : null;
+                }
             }
 
             /// <summary>As Unity writes them, a null string is "", a null list or array is empty and a null
