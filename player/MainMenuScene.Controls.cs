@@ -94,8 +94,8 @@ namespace meldefen.Player
 
         /// <summary>
         /// Adds the command HUD to the player's HUD structures: the command panel with its buttons,
-        /// the platoon list, the task force shop, the deployment points, the tac aid items and the
-        /// minimap.
+        /// the platoon list, the task force shop, the deployment points, the tac aid items, the
+        /// minimap and the game log.
         /// </summary>
         static void MakeCommandHUD(PlayerSetupParameters setup)
         {
@@ -107,7 +107,7 @@ namespace meldefen.Player
             hud.hudCanvas.GetComponent<FadeGroupMarker>().markerType = eCanvasMarkers.PlayerHUD;
             hud.elements = new[] { CommandPanelPrefab(), PlatoonListPrefab(), TaskForceShopPrefab(),
                     HUDPrefab<DeploymentPointsPanel>("DeploymentPointsPanel"),
-                    TacAidPanelPrefab(), HUDPrefab<MinimapCamTraverse>("Minimap") }
+                    TacAidPanelPrefab(), HUDPrefab<MinimapCamTraverse>("Minimap"), GameLogPrefab() }
                 .Select(e => new HUDStructure.HUDElement { element = e }).ToList();
             hud.debugElements = new List<HUDStructure.HUDElement>();
             (setup.hudStructures ??= new List<HUDStructure>()).Add(hud);
@@ -169,6 +169,14 @@ namespace meldefen.Player
             var item = EngineLoop.CreatePrefab("TacAidItem", typeof(RectTransform), typeof(Button), typeof(TacAidItem));
             item.GetComponent<TacAidItem>().button = item.GetComponent<Button>();
             prefab.GetComponent<TacAidPanel>().tacAidItemPrefab = Parts(item);
+            return prefab;
+        }
+
+        /// <summary>The game log, where zone captures and the like are reported.</summary>
+        static GameObject GameLogPrefab()
+        {
+            var prefab = HUDPrefab<GameLogPanel>("GameLogPanel");
+            prefab.GetComponent<GameLogPanel>().logMessagPrefab = HUDPrefab<GameLogMessageController>("GameLogMessage");
             return prefab;
         }
 

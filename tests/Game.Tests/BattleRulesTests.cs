@@ -55,5 +55,18 @@ namespace meldefen.Tests
                 | System.Reflection.BindingFlags.NonPublic).GetValue(planner));
             Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Distinct().Take(3)));
         }
+            /// <summary>
+        /// In an Attack battle the defending AI commander's roaches form swarms and its planner
+        /// gives each a mission. The path goes that far: no AI attacks in the placeholder Attack
+        /// battle, so no zone passes to an AI yet.
+        /// </summary>
+        [Fact]
+        public void AnAICommanderFormsSwarmsAndGivesThemMissions()
+        {
+            CommandTests.StartBattle(0, errors);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0
+                || GameQueries.AIs.Any(ai => ai.swarmLister.swarms.Count > 0 && ai.swarmLister.swarms.All(swarm => swarm.hasMission)), 500));
+            Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Distinct().Take(3)));
+        }
     }
 }
