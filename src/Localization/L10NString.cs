@@ -39,7 +39,9 @@ namespace meldefen.Localization
 
         ~L10NString()
         {
-            LocalizationManager.active.LanguageChanged -= LanguageChangedHandler;
+            // The manager may be gone first when both are collected together (an unloaded world).
+            if (LocalizationManager.active != null)
+                LocalizationManager.active.LanguageChanged -= LanguageChangedHandler;
         }
 
         void UpdateString()

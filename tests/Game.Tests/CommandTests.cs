@@ -108,10 +108,11 @@ namespace meldefen.Tests
             Click(0, plt.position);
             Assert.Equal(new[] { plt }, player.selection.list);
 
-            // On the map, away from the enemy, so that no enemy label lies under the cursor.
+            // An empty spot in the play field away from the enemy: no enemy label under the cursor.
             var enemies = GameQueries.allPlatoons.Where(p => p.side != plt.side).ToList();
             var away = Enumerable.Range(0, 8).Select(i => Quaternion.Euler(0f, 45f * i, 0f) * Vector3.forward)
-                .Where(d => MapInfo.IsPointOnMap(plt.position + d * 150f)).OrderByDescending(d => enemies.Min(e => Vector3.Distance(e.position, plt.position + d * 80f))).First();
+                .OrderByDescending(d => enemies.Min(e => Vector3.Distance(e.position, plt.position + d * 80f)))
+                .First(d => { PointAt(plt.position + d * 40f); return CursorData.active.isInPlayField && !CursorData.active.isOverEnemyPlt; });
             var target = plt.position + away * 40f;
             Click(1, target);
             Assert.True(plt.ai.HasCommand<MoveCommand>());
