@@ -93,6 +93,7 @@ namespace meldefen.Player
             cursor.cursorGO = Child(cursor.gameObject, "Cursor").gameObject;
 
             MakeSkirmishMenu();
+            MakeBattle();
             MakeMenus();
             MakeSession();
             MakeEngineering();

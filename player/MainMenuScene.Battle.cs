@@ -1,0 +1,30 @@
+using System.Linq;
+using meldefen.Regiments.Commanders;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using UnityEngine;
+
+namespace meldefen.Player
+{
+    /// <summary>
+    /// The battle's own numbers in the content: each mode's income parameters earn deployment
+    /// points over time (a flat income curve at the base rate); the HUD's game log takes the
+    /// battle's messages (zones taken, losses).
+    /// </summary>
+    public partial class MainMenuScene
+    {
+        void MakeBattle()
+        {
+            var log = RootPrefab<GameLogPanel>("GameLogPanel");
+            log.GetComponent<GameLogPanel>().contentTransform = Child(log, "Content");
+            log.GetComponent<GameLogPanel>().logMessagPrefab = RootPrefab<GameLogMessageController>("GameLogMessage");
+            playerSetup.hudStructures[0].elements.Add(new HUDStructure.HUDElement { element = log });
+            foreach (var mode in modes)
+            {
+                var parser = mode.guiSetupPrefab.GetComponent<GameModeSetupParserBase>();
+                foreach (var field in parser.GetType().GetFields().Where(f => f.FieldType == typeof(IncomeParameters) && f.Name != "zeroIncome"))
+                    ((IncomeParameters)field.GetValue(parser)).DPincomeCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using meldefen.Player;
+using meldefen.Regiments;
+using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.SceneManagement;
+using meldefen.Regiments.Settings;
+using UnityEngine;
+using Xunit;
+
+namespace meldefen.Tests
+{
+    /// <summary>
+    /// The battle's own rules in skirmish battles started from the start button: the player's
+    /// orders go through the stand-in's Input (a click on the ground is a ray from the main camera).
+    /// </summary>
+    public partial class BattleTests : IDisposable
+    {
+        readonly List<string> errors = new List<string>();
+
+        public BattleTests()
+        {
+            GameRestart.Run();
+            Application.logMessageReceived += Log;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Log;
+            EngineLoop.Reset();
+        }
+
+        void Log(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
+        }
+
+        void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Take(3)));
+
+        /// <summary>The skirmish mode's battle from the start button to its post-setup.</summary>
+        MainMenuScene StartBattle(int mode)
+        {
+            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
+            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+            bool finished = false;
+            scene.logoSequence.LogoSequenceFinished += () => finished = true;
+            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
+            EngineLoop.RunFrames(10);
+            scene.startButton.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            NoErrors();
+            return scene;
+        }
+
+        static Camera MainCam => CameraMarkerManager.GetCamera(eCameraMarkers.Main);
+
+        static void Click(int button, Vector3 world)
+        {
+            Input.SetMousePosition(MainCam.WorldToScreenPoint(world));
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(button, true);
+            EngineLoop.RunFrame();
+            Input.SetMouseButton(button, false);
+            EngineLoop.RunFrames(20);
+        }
+
+        static void Resume()
+        {
+            var pauseKey = SettingsManager.active.controlsSettings.Hotkey_Pause;
+            Input.SetKey(pauseKey, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(pauseKey, false);
+            EngineLoop.RunFrame();
+            Assert.False(PauseManager.active.isPaused);
+        }
+
+        /// <summary>
+        /// In an Attack battle the player's platoon, ordered by a right click into the defender's
+        /// objective, takes it: the zone turns to the player's side, the attacker's victory points
+        /// rise with the zone held, and the player's income adds deployment points over time.
+        /// </summary>
+        [Fact]
+        public void APlatoonTakesAZoneAndItsSideEarnsPoints()
+        {
+            StartBattle(0);
+            Resume();
+            var player = GameQueries.activePlayer;
+            var plt = player.subordinatePlatoons[0];
+            var zone = ZoneManager.active.objZones.OrderBy(z => Vector3.Distance(z.core.position, plt.position)).First();
+            Assert.False(zone.core.allegiance.BelongsTo(player));
+            var points = player.deploymentPoints.currentPoints;
+
+            Click(0, plt.position);
+            Click(1, zone.core.position);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || zone.core.allegiance.BelongsTo(player), 10000));
+            NoErrors();
+            var vps = VPBank.active.BlueVPs;
+            EngineLoop.RunFrames(300);
+            Assert.True(VPBank.active.BlueVPs > vps);
+            Assert.True(player.deploymentPoints.currentPoints > points);
+            NoErrors();
+        }
+    }
+}
