@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using meldefen.Player;
 using meldefen.Regiments;
+using meldefen.Regiments.AI;
+using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using UnityEngine;
@@ -41,7 +44,7 @@ namespace meldefen.Tests
         void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Take(3)));
 
         /// <summary>The skirmish mode's battle from the start button to its post-setup.</summary>
-        MainMenuScene StartBattle(int mode)
+        MainMenuScene StartBattle(int mode, Action setup = null)
         {
             PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
             var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
@@ -49,6 +52,7 @@ namespace meldefen.Tests
             scene.logoSequence.LogoSequenceFinished += () => finished = true;
             Assert.True(EngineLoop.RunUntil(() => finished, 2000));
             EngineLoop.RunFrames(10);
+            setup?.Invoke();
             scene.startButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
             NoErrors();
@@ -102,6 +106,27 @@ namespace meldefen.Tests
             Assert.True(VPBank.active.BlueVPs > vps);
             Assert.True(player.deploymentPoints.currentPoints > points);
             NoErrors();
+        }
+
+        /// <summary>
+        /// An Attack battle with the second attacker's slot set to a medium AI in the mode's
+        /// setup: the AI commander buys and spawns a platoon, forms a swarm of it and sends the
+        /// swarm to take one of the defender's objectives.
+        /// </summary>
+        [Fact]
+        public void AnAICommanderSpawnsFormsASwarmAndSendsItToTakeAZone()
+        {
+            StartBattle(0, () => UnityEngine.Object.FindObjectOfType<AtkGameModeSetupPanel>().allSlots[1]
+                .GetComponentInChildren<SlotType>(true).slotDropdown.value = 3);
+            Resume();
+            var ai = GameQueries.commanders.Single(c => c.side == eSides.Blue && c.GetComponent<SkitterAI>());
+            var swarms = ai.GetComponent<SkitterSwarmLister>().swarms;
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || swarms.Any(s => s.hasMission), 3000));
+            NoErrors();
+            Assert.NotEmpty(ai.subordinatePlatoons);
+            var mission = Assert.IsType<TakeObjectiveMission>(swarms.Single().mission);
+            Assert.Contains(mission.objZone, ZoneManager.active.objZones);
+            Assert.False(mission.objZone.core.allegiance.BelongsTo(ai));
         }
     }
 }
