@@ -103,7 +103,8 @@ namespace meldefen.Player
             mapDamage.radius = 20f;
             mapDamage.damage = 1f;
             SceneFields.Fill(playerSetup.playerControls);
-            var spawner = Child(playerSetup.playerSpawnersControls, "SpawnPlatoon", typeof(SpawnUnitUserAction)).GetComponent<SpawnUnitUserAction>();
+            // The platoon spawner among the spawner tools offers the force's platoons.
+            var spawner = playerSetup.playerSpawnersControls.GetComponentInChildren<SpawnUnitUserAction>(true);
             spawner.displayName = "Platoons";
             spawner.platoons = force.mainBody.pltArticles.Select(a => a.platoonParameters).ToList();
 

@@ -101,6 +101,7 @@ namespace meldefen.Tests
             StartBattle(0, errors);
             NoErrors();
             Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+            EngineLoop.RunFrames(100); // the camera settles at its start height
             var player = GameQueries.activePlayer;
             var plt = player.subordinatePlatoons[0];
             var panel = CommandPanel.active;
