@@ -25,7 +25,8 @@ namespace meldefen.Tests
                         (field.GetValue(null) as ISingleton)?.Clear();
             foreach (var field in typeof(MapLoadingController).GetFields(BindingFlags.Static | BindingFlags.Public)
                          .Where(f => f.FieldType.Name.StartsWith("EventList")))
-                field.SetValue(null, null);
+                // A new launch starts with empty scene events: handlers left by the last launch are gone.
+                field.SetValue(null, Activator.CreateInstance(field.FieldType));
 
             var folder = saveFolder ?? Path.Combine(Path.GetTempPath(), "meldefen-tests-" + Guid.NewGuid().ToString("N"));
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
