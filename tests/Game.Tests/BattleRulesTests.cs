@@ -12,27 +12,8 @@ using Xunit;
 namespace meldefen.Tests
 {
     /// <summary>Rules the battle's jobs rest on, in a running skirmish battle.</summary>
-    public class BattleRulesTests : IDisposable
+    public class BattleRulesTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-
-        public BattleRulesTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
         /// <summary>
         /// An AI commander made after the scene's set-up (as a script chain makes its AIs) starts
         /// its mission planner on its own set-up call: the planner takes the objective zones.

@@ -20,57 +20,8 @@ namespace meldefen.Tests
     /// The battle's own rules in skirmish battles started from the start button: the player's
     /// orders go through the stand-in's Input (a click on the ground is a ray from the main camera).
     /// </summary>
-    public partial class BattleTests : IDisposable
+    public partial class BattleTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-
-        public BattleTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Take(3)));
-
-        /// <summary>The skirmish mode's battle from the start button to its post-setup.</summary>
-        MainMenuScene StartBattle(int mode, Action setup = null)
-        {
-            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
-            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
-            setup?.Invoke();
-            scene.startButton.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
-            NoErrors();
-            return scene;
-        }
-
-        static Camera MainCam => CameraMarkerManager.GetCamera(eCameraMarkers.Main);
-
-        static void Click(int button, Vector3 world)
-        {
-            Input.SetMousePosition(MainCam.WorldToScreenPoint(world));
-            EngineLoop.RunFrames(2);
-            Input.SetMouseButton(button, true);
-            EngineLoop.RunFrame();
-            Input.SetMouseButton(button, false);
-            EngineLoop.RunFrames(20);
-        }
-
         static void Resume()
         {
             var pauseKey = SettingsManager.active.controlsSettings.Hotkey_Pause;

@@ -15,37 +15,9 @@ using Xunit;
 
 namespace meldefen.Tests
 {
-    public class CampaignTests : IDisposable
+    public class CampaignTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-
-        public CampaignTests() => Application.logMessageReceived += Log;
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        void NoErrors() => Assert.False(errors.Count > 0, errors.FirstOrDefault());
-
-        /// <summary>A launch on the save folder, through the logo sequence to the main menu.</summary>
-        MainMenuScene Launch(string saveFolder)
-        {
-            GameRestart.Run(saveFolder);
-            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
-            NoErrors();
-            return scene;
-        }
+        public CampaignTests() : base(errorLogsCount: true) { }
 
         static T Find<T>(eCanvasMarkers screen, MainMenuScene scene) where T : Component =>
             scene.menuGroups[screen].GetComponentsInChildren<T>(true).First();
@@ -113,7 +85,7 @@ namespace meldefen.Tests
             Assert.Equal(new[] { cards.cardHand[1] }, setup.eventCards);
             Assert.Equal(0, setup.stageID);
             // The mode is made: the stage's three nodes become zones.
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             NoErrors();
             Assert.Equal(3, WarfareGMZoneManager.active.allNodeZones.Count);
         }
@@ -161,7 +133,7 @@ namespace meldefen.Tests
             var cards = RegManagerEventCards.active;
             Click(cards.cardVisuals[cards.cardHand.FindIndex(c => c is NoEventsCardParameters)].button);
             Click(RegimentManager.active.launchButton);
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             NoErrors();
             var pauseKey = SettingsManager.active.controlsSettings.Hotkey_Pause;
             Input.SetKey(pauseKey, true);

@@ -24,68 +24,8 @@ namespace meldefen.Tests
     /// drives the stand-in's Input (a click on the ground is a ray from the main camera) and the
     /// UI's own events.
     /// </summary>
-    public class CommandTests : IDisposable
+    public class CommandTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-
-        public CommandTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Distinct().Take(3)));
-
-        /// <summary>The skirmish mode's battle from the start button to its post-setup.</summary>
-        internal static MainMenuScene StartBattle(int mode, List<string> errors)
-        {
-            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
-            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
-            scene.startButton.onClick.Invoke();
-            EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000);
-            EngineLoop.RunFrames(5);
-            return scene;
-        }
-
-        static Camera MainCam => CameraMarkerManager.GetCamera(eCameraMarkers.Main);
-
-        internal static void PointAt(Vector3 world)
-        {
-            Input.SetMousePosition(MainCam.WorldToScreenPoint(world));
-            EngineLoop.RunFrames(2);
-        }
-
-        internal static void Click(int button, Vector3 world)
-        {
-            PointAt(world);
-            Input.SetMouseButton(button, true);
-            EngineLoop.RunFrame();
-            Input.SetMouseButton(button, false);
-            EngineLoop.RunFrames(20);
-        }
-
-        static void Press(params KeyCode[] keys)
-        {
-            foreach (var key in keys) { Input.SetKey(key, true); EngineLoop.RunFrame(); }
-            foreach (var key in keys.Reverse()) { Input.SetKey(key, false); EngineLoop.RunFrame(); }
-            EngineLoop.RunFrames(20);
-        }
-
         static List<string> Commands(PlatoonCore plt) => plt.ai.GetCommandDebugInfo().ToList();
 
         /// <summary>

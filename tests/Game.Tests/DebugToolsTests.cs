@@ -21,37 +21,14 @@ using Xunit;
 
 namespace meldefen.Tests
 {
-    public class DebugToolsTests : IDisposable
+    public class DebugToolsTests : LaunchHarness
     {
         readonly List<string> logs = new List<string>();
-        readonly List<string> errors = new List<string>();
 
-        public DebugToolsTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
+        protected override void Log(string condition, string stackTrace, LogType type)
         {
             logs.Add(condition);
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        static MainMenuScene ToMainMenu(Action<MainMenuScene> configure = null)
-        {
-            var scene = MainMenuScene.Build(s => { s.steamManager.DISABLE_STEAMSTUFF = true; configure?.Invoke(s); });
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
-            return scene;
+            base.Log(condition, stackTrace, type);
         }
 
         static void HoldKeys(bool down, params KeyCode[] keys)
@@ -95,7 +72,7 @@ namespace meldefen.Tests
             Assert.Equal(0, scene.cineLoading.layout.childCount);
 
             scene.startButton.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             ShiftU();
             Press(KeyCode.P);
             Assert.False(GLOBALOVERRIDES.AreDebugActionsAllowed);
@@ -129,7 +106,7 @@ namespace meldefen.Tests
             HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             scene.startButton.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             Assert.Empty(errors);
             if (InputStateController.active.isInDeployment)
             {
@@ -225,7 +202,7 @@ namespace meldefen.Tests
                 s.debugLoading.debugLoader = loader;
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
 
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
             Assert.Same(Field(loader, "gmParameters"), GameController.active.gmParams);
@@ -245,7 +222,7 @@ namespace meldefen.Tests
                 s.debugLoading.debugLoader = s.debugLoaders.OfType<MeetEngDebugLoader>().Single();
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             bool moved = false;
             UnityEngine.Object.FindObjectOfType<MeetEngGMZoneManager>().ZonesMoved += () => moved = true;
             Press(KeyCode.K);
@@ -270,7 +247,7 @@ namespace meldefen.Tests
                 s.debugLoading.debugLoader = s.debugLoaders[0];
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.LoadUnload;
             });
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
 
             Assert.Null(MapLoadingController.active.activeScene);
@@ -310,7 +287,7 @@ namespace meldefen.Tests
                 s.debugLoading.debugLoader = s.debugLoaders.OfType<DevModeDebugLoader>().Single();
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
 
             var spawner = UnityEngine.Object.FindObjectOfType<TEST_SpawnPlt>();
             Assert.NotNull(spawner.lastSpawnedInstance);
@@ -338,7 +315,7 @@ namespace meldefen.Tests
             bool cineLoaded = false;
             scene.cineLoading.CineSceneLoaded += () => cineLoaded = true;
             scene.cineLoading.layout.GetComponentInChildren<Button>().onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
 
             Assert.Same(loader.mapDescriptor, MapLoadingController.active.activeScene);
             Assert.Same(loader.cinePreset.atmo, MapLoadingController.active.activeAtmo);

@@ -19,26 +19,9 @@ namespace meldefen.Tests
     /// The map-making step as its tools run it: the test places areas with its own shapes under a
     /// small map's markup, calls what the tools call, and reads what the game's code made.
     /// </summary>
-    public class MapGenerationTests : IDisposable
+    public class MapGenerationTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-
-        public MapGenerationTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) errors.Add(condition + "\n" + stackTrace);
-        }
+        public MapGenerationTests() : base(errorLogsCount: true) { }
 
         /// <summary>
         /// The markup of a map of the given size, as its scene holds it: MapInfo, the area data,

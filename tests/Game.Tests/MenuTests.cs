@@ -23,40 +23,9 @@ using Object = UnityEngine.Object;
 
 namespace meldefen.Tests
 {
-    public class MenuTests : IDisposable
+    public class MenuTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-        readonly string saveFolder;
-        MainMenuScene scene;
-
-        public MenuTests()
-        {
-            saveFolder = GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        /// <summary>Starts the game behind the launch check and waits for the main menu.</summary>
-        void Launch()
-        {
-            scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            EngineLoop.RunUntil(() => finished || errors.Count > 0, 2000);
-            EngineLoop.RunFrames(60);
-            Assert.Equal("", string.Join("\n", errors));
-            Assert.True(finished);
-        }
+        public MenuTests() : base(menuFrames: 60) { }
 
         void Click(string button)
         {

@@ -12,37 +12,8 @@ using Xunit;
 
 namespace meldefen.Tests
 {
-    public class ProcOpTests : IDisposable
+    public class ProcOpTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-        MainMenuScene scene;
-
-        public ProcOpTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        void Launch()
-        {
-            scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
-        }
-
         bool Shows(eCanvasMarkers marker) =>
             EngineLoop.RunUntil(() => scene.menuGroups[marker].GetComponent<CanvasGroup>().alpha == 1f, 500);
 
@@ -84,7 +55,7 @@ namespace meldefen.Tests
                 s.debugLoading.debugLoader = s.procOpDebugLoader;
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 3000));
+            AwaitPostSetup(3000);
 
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
             Assert.Same(scene.procOpDebugLoader.gmSetup, ProcOpGameMode.active.gmSetup);

@@ -16,29 +16,8 @@ using Xunit;
 
 namespace meldefen.Tests
 {
-    public class SkirmishTests : IDisposable
+    public class SkirmishTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-
-        public SkirmishTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n----\n", errors.Take(3)));
-
         /// <summary>
         /// One battle of each skirmish mode (Attack, MeetingEngagement, MobileDefense,
         /// StaticDefense), chosen as the saved last mode, from the start button to its end: the
@@ -57,17 +36,13 @@ namespace meldefen.Tests
         public void ABattleRunsToItsEndAndUnloads(int mode, eSides winner, eGameResult result)
         {
             PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastGameMode, mode);
-            var scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
+            var scene = ToMainMenu();
             NoErrors();
             Assert.True(scene.startButton.interactable);
 
             scene.startButton.onClick.Invoke();
             ((SkirmishGameModeSetup)MapLoadingController.active.activeGMSetup).timeLimitInMinutes = 1;
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             NoErrors();
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
             Assert.Same(scene.modes[mode], GameController.active.gmParams);
@@ -104,11 +79,11 @@ namespace meldefen.Tests
             Assert.Equal(MainMenuScene.SceneName, SceneManager.GetActiveScene().name);
 
             scene.startButton.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             NoErrors();
             SessionMenu.active.restartButton.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloading, 100));
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             NoErrors();
             Assert.Same(scene.modes[mode], GameController.active.gmParams);
         }

@@ -18,30 +18,8 @@ using Xunit;
 
 namespace meldefen.Tests
 {
-    public class TutorialTests : IDisposable
+    public class TutorialTests : LaunchHarness
     {
-        readonly List<string> errors = new List<string>();
-        MainMenuScene scene;
-
-        public TutorialTests()
-        {
-            GameRestart.Run();
-            Application.logMessageReceived += Log;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Log;
-            EngineLoop.Reset();
-        }
-
-        void Log(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) errors.Add(condition + "\n" + stackTrace);
-        }
-
-        void NoErrors() => Assert.True(errors.Count == 0, string.Join("\n", errors));
-
         /// <summary>
         /// The main menu's button opens the Tutorials screen; the chain's option loads the map with
         /// its mode parameters and setup.
@@ -51,17 +29,14 @@ namespace meldefen.Tests
             scene = MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
             // The pointer rests mid-screen, off the edges that scroll the camera.
             Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
-            bool finished = false;
-            scene.logoSequence.LogoSequenceFinished += () => finished = true;
-            Assert.True(EngineLoop.RunUntil(() => finished, 2000));
-            EngineLoop.RunFrames(10);
+            AwaitMainMenu(scene);
 
             scene.tutorialsButton.onClick.Invoke();
             EngineLoop.RunFrames(60);
             Assert.True(scene.menuGroups[eCanvasMarkers.Tutorials].gameObject.activeInHierarchy);
             var option = scene.tutorialOptions[chain];
             option.button.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            AwaitPostSetup();
             NoErrors();
             Assert.Same(scene.tutorialMap, MapLoadingController.active.activeScene);
             Assert.Same(option.gmParams, GameController.active.gmParams);
