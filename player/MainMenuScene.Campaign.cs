@@ -65,6 +65,15 @@ namespace meldefen.Player
             Add<PostPhaseMenu>("PostPhaseMenu");
         }
 
+        /// <summary>A fade group for each screen, and the main menu's button that opens the first.</summary>
+        Button MakeScreens(string buttonName, eCanvasMarkers[] screens)
+        {
+            foreach (var marker in screens) menuGroups[marker] = MakeFadeGroup(marker);
+            var button = Add<Button>(buttonName, menuGroups[eCanvasMarkers.MainMenu].gameObject);
+            button.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = screens[0];
+            return button;
+        }
+
         /// <summary>
         /// Gives every asset reachable from the given ones a GUID, as the project's asset
         /// database would, the same on every launch.
@@ -100,9 +109,7 @@ namespace meldefen.Player
 
         void MakeCampaignMenu()
         {
-            foreach (var marker in CampaignScreens) menuGroups[marker] = MakeFadeGroup(marker);
-            campaignButton = Add<Button>("CampaignButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
-            campaignButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.CampaignSlots;
+            campaignButton = MakeScreens("CampaignButton", CampaignScreens);
 
             // The operations' session managers and zone labels, on the GameManager prefab.
             SceneFields.Fill(mapLoadingController.gameManager.AddComponent<KillReporter>());

@@ -36,9 +36,7 @@ namespace meldefen.Player
 
         void MakeProcOpMenu()
         {
-            foreach (var marker in ProcOpScreens) menuGroups[marker] = MakeFadeGroup(marker);
-            procOpButton = Add<Button>("ProcOpButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
-            procOpButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.ProcOpSlots;
+            procOpButton = MakeScreens("ProcOpButton", ProcOpScreens);
 
             var slots = Add<ProcOpSaveSlotsMenu>("ProcOpSaveSlotsMenu", menuGroups[eCanvasMarkers.ProcOpSlots].gameObject);
             slots.layout = procOpSlotsLayout = Child(slots.gameObject, "Layout");
