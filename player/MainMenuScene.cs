@@ -96,6 +96,7 @@ namespace meldefen.Player
             MakeBattle();
             MakeMenus();
             MakeSession();
+            MakeTacAids();
             MakeEngineering();
             MakeDebugTools();
             MakeCampaignMenu();

@@ -5,6 +5,10 @@ using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.AI;
 using meldefen.Regiments.AI.Skitter;
+using meldefen.Regiments.GUI.PlayerGUI.Regiment;
+using meldefen.Regiments.Platoons.Damage;
+using meldefen.Regiments.Projectiles;
+using meldefen.Regiments.TacAids;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Menu.GUI;
@@ -127,6 +131,51 @@ namespace meldefen.Tests
             var mission = Assert.IsType<TakeObjectiveMission>(swarms.Single().mission);
             Assert.Contains(mission.objZone, ZoneManager.active.objZones);
             Assert.False(mission.objZone.core.allegiance.BelongsTo(ai));
+        }
+
+        /// <summary>
+        /// In an Attack battle the player buys each of the force's tac aids (an artillery strike,
+        /// an air strike) through the tac aid panel and a click on the ground: the strike costs its
+        /// tac aid points, is called where the click was, and its rounds (the shells, the
+        /// aircraft's bombs) land around that target, until the strike ends.
+        /// </summary>
+        [Fact]
+        public void AnArtilleryAndAnAirStrikeHitTheTargetArea()
+        {
+            StartBattle(0);
+            Resume();
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f)); // no edge scroll
+            EngineLoop.RunFrames(100); // the camera settles at its start height
+            var player = GameQueries.activePlayer;
+            var impacts = new List<Vector3>();
+            Action<ProjectileAssignment, DamageData> impact = (a, d) => { if (a.tacAid) impacts.Add(a.projectile.position._XZ()); };
+            ProjectileAssignment.OnDamageDataReady += impact;
+            try
+            {
+                var items = UnityEngine.Object.FindObjectsOfType<TacAidItem>().Where(i => i.hasTAI).ToList();
+                Assert.Equal(new[] { typeof(ArtyTacAidParameters), typeof(AirStrikeTacAidParameters) },
+                    items.Select(i => i.taAI.tacAidParameters.GetType()).OrderBy(t => t.Name != nameof(ArtyTacAidParameters)));
+                var target = player.subordinatePlatoons[0].position._XZ() + new Vector3(150, 0, 150);
+                foreach (var item in items)
+                {
+                    var points = player.TAPoints.currentTPs;
+                    Assert.True(EngineLoop.RunUntil(() => item.button.interactable, 1000));
+                    item.button.onClick.Invoke();
+                    Click(0, target);
+                    var strike = UnityEngine.Object.FindObjectsOfType<AbstractTacAidController>().Single();
+                    Assert.InRange(Vector3.Distance(strike.transform.position._XZ(), target), 0, 1);
+                    Assert.Equal(points - item.taAI.price, player.TAPoints.currentTPs);
+                    Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || !strike, 5000));
+                    NoErrors();
+                    // The rounds scatter about the target (wider without line of sight), centred on it.
+                    var area = item.taAI.tacAidParameters.affectedArea;
+                    Assert.NotEmpty(impacts);
+                    Assert.Contains(impacts, i => Vector3.Distance(i, target) <= area);
+                    Assert.InRange(Vector3.Distance(impacts.Aggregate((x, y) => x + y) / impacts.Count, target), 0, area * 2);
+                    impacts.Clear();
+                }
+            }
+            finally { ProjectileAssignment.OnDamageDataReady -= impact; }
         }
     }
 }
