@@ -115,7 +115,8 @@ namespace meldefen.Tests
         /// <summary>
         /// An Attack battle with the second attacker's slot set to a medium AI in the mode's
         /// setup: the AI commander buys and spawns a platoon, forms a swarm of it and sends the
-        /// swarm to take one of the defender's objectives.
+        /// swarm to take one of the defender's objectives; the platoon moves into the zone, which
+        /// changes hands to the AI's side.
         /// </summary>
         [Fact]
         public void AnAICommanderSpawnsFormsASwarmAndSendsItToTakeAZone()
@@ -131,6 +132,12 @@ namespace meldefen.Tests
             var mission = Assert.IsType<TakeObjectiveMission>(swarms.Single().mission);
             Assert.Contains(mission.objZone, ZoneManager.active.objZones);
             Assert.False(mission.objZone.core.allegiance.BelongsTo(ai));
+            // The swarm's platoon moves into the zone and holds it until it passes to the AI's side.
+            var plt = swarms.Single().roachLister.roaches.Single().platoon;
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || mission.objZone.core.queries.IsInside(plt.position), 3000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || mission.objZone.core.allegiance.BelongsTo(ai), 10000));
+            NoErrors();
+            Assert.True(mission.isCompleted);
         }
 
         /// <summary>
