@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using meldefen.Regiments;
@@ -8,6 +9,7 @@ using meldefen.Regiments.GUI.WorldGUI.TacAid;
 using meldefen.Regiments.Projectiles;
 using meldefen.Regiments.Projectiles.Warheads;
 using meldefen.Regiments.TacAids;
+using meldefen.Regiments.Vision;
 using meldefen.Regiments.Units.Rigging;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GUI.PlayerGUI;
@@ -41,11 +43,12 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// One tac aid of each kind that the player's forces offer, bought through the tac aid
-        /// panel: an artillery strike firing shells on a ballistic arc, and an air strike whose
-        /// aircraft drops bombs from its gun-end marker. Each has its target and placement visuals;
-        /// the aircraft's model, icon, flares and sounds are blank placeholders, its rig in the
-        /// rigging list that prepares it.
+        /// One tac aid of each kind that the code offers, in the player's forces and bought through
+        /// the tac aid panel: an artillery strike firing shells on a ballistic arc, an air strike and
+        /// an air patrol whose aircraft fires from its gun-end marker, a buff on the platoons in its
+        /// radius and a sensor. Each has its target and placement visuals; the aircraft's model,
+        /// icon, flares and sounds are blank placeholders, its rig in the rigging list that
+        /// prepares it.
         /// </summary>
         void MakeTacAids()
         {
@@ -54,34 +57,51 @@ namespace meldefen.Player
             shell.GetComponent<ProjectileMover_TAArtyBallistic>().arcCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
             arty.projectileRecords.Add(new ArtyTacAidParameters.ArtyTAProjRecord { projectileToSpawn = shell });
 
-            var air = Asset<AirStrikeTacAidParameters>("AirStrike");
-            air.airUnit = Asset<AirUnitParameters>("StrikeAircraft");
-            air.airUnit.audioRig = Asset<AirUnitAudioRig>("StrikeAircraftAudio");
+            var aircraft = Asset<AirUnitParameters>("Aircraft");
+            aircraft.audioRig = Asset<AirUnitAudioRig>("AircraftAudio");
             foreach (var field in typeof(AirUnitAudioRig).GetFields())
-                field.SetValue(air.airUnit.audioRig, Asset<SoundParameters>("StrikeAircraft" + field.Name));
-            var rig = air.airUnit.visualRig = Asset<AirUnitVisualRig>("StrikeAircraftRig");
-            rig.model = EngineLoop.CreatePrefab("StrikeAircraftModel");
+                field.SetValue(aircraft.audioRig, Asset<SoundParameters>("Aircraft" + field.Name));
+            var rig = aircraft.visualRig = Asset<AirUnitVisualRig>("AircraftRig");
+            rig.model = EngineLoop.CreatePrefab("AircraftModel");
             Child(rig.model, "GunEnd", typeof(ModelPartMarker)).GetComponent<ModelPartMarker>().query = new ModelPartQuery(ModelPart.eModelPart.gun_end);
-            rig.iconPrefab = EngineLoop.CreatePrefab("StrikeAircraftIcon");
-            rig.flaresPrefab = EngineLoop.CreatePrefab("StrikeAircraftFlares", typeof(PoolReturn_ParticleSystems));
+            rig.iconPrefab = EngineLoop.CreatePrefab("AircraftIcon");
+            rig.flaresPrefab = EngineLoop.CreatePrefab("AircraftFlares", typeof(PoolReturn_ParticleSystems));
             Child(rig.flaresPrefab, "Flares", typeof(ParticleSystem));
             root.GetComponentInChildren<UnitRiggingManager>(true).rigLists[0].airRigs.Add(rig);
-            air.airPackage = Asset<AreaAirPackageParameters>("StrikePackage");
-            air.airPackage.weapons.Add(new WeaponData { projectilePrefab = Shell("Bomb", typeof(ProjectileMover_Aimed)) });
+            var weapons = new List<WeaponData> { new WeaponData { projectilePrefab = Shell("AircraftRound", typeof(ProjectileMover_Aimed)) } };
 
-            var tacAids = new TacAidParametersBase[] { arty, air };
-            foreach (var tacAid in tacAids)
+            var air = Asset<AirStrikeTacAidParameters>("AirStrike");
+            air.airUnit = aircraft;
+            air.airPackage = Asset<AreaAirPackageParameters>("StrikePackage");
+            air.airPackage.weapons = weapons;
+            var patrol = Asset<AirPatrolTacAidParameters>("AirPatrol");
+            patrol.airUnit = aircraft;
+            patrol.airPackage = Asset<CAPAirPackageParameters>("PatrolPackage");
+            patrol.airPackage.weapons = weapons;
+            var buff = Asset<AffectTacAidParameters>("Buff");
+            buff.buffEffectPrefab = EngineLoop.CreatePrefab("BuffEffect");
+            var sensor = Asset<SensorTacAidParameters>("Recon");
+            sensor.sensorParameters = Asset<SensorParameters>("ReconSensor");
+            sensor.effectPrefab = RootPrefab<TacAidTargetEffects>("ReconEffect");
+
+            var tacAids = new (TacAidParametersBase tacAid, Type target, Type placement)[] {
+                (arty, typeof(TacAidTargetVisuals), typeof(TacAidPlacementVisuals)),
+                (air, typeof(TacAidTargetVisuals), typeof(AirStrikeTacAidPlacementVisuals)),
+                (patrol, typeof(AirPatrolTacAidTargetVisuals), typeof(AirPatrolTacAidPlacementVisuals)),
+                (buff, typeof(TacAidTargetVisuals), typeof(TacAidPlacementVisuals)),
+                (sensor, typeof(TacAidTargetVisuals), typeof(TacAidPlacementVisuals)) };
+            foreach (var (tacAid, target, placement) in tacAids)
             {
-                tacAid.targetPrefab = RootPrefab<TacAidTargetVisuals>(tacAid.name + "Target");
-                tacAid.placementPrefab = RootPrefab<TacAidPlacementVisuals>(tacAid.name + "Placement");
+                tacAid.targetPrefab = RootPrefab(tacAid.name + "Target", target);
+                tacAid.placementPrefab = RootPrefab(tacAid.name + "Placement", placement);
                 tacAid.placeSound = Asset<SoundParameters>(tacAid.name + "PlaceSound");
             }
             var tfList = root.GetComponentInChildren<SkirmishTFList>(true);
             foreach (var force in tfList.natoForces.Concat(tfList.warpacForces))
-                force.mainBody.tacAidArticles = tacAids.Select(tacAid =>
+                force.mainBody.tacAidArticles = tacAids.Select(t =>
                 {
                     var article = (TacAidArticle)RuntimeHelpers.GetUninitializedObject(typeof(TacAidArticle));
-                    article.tacAidParameters = tacAid;
+                    article.tacAidParameters = t.tacAid;
                     return article;
                 }).ToList();
         }

@@ -159,9 +159,9 @@ namespace meldefen.Tests
             ProjectileAssignment.OnDamageDataReady += impact;
             try
             {
-                var items = UnityEngine.Object.FindObjectsOfType<TacAidItem>().Where(i => i.hasTAI).ToList();
-                Assert.Equal(new[] { typeof(ArtyTacAidParameters), typeof(AirStrikeTacAidParameters) },
-                    items.Select(i => i.taAI.tacAidParameters.GetType()).OrderBy(t => t.Name != nameof(ArtyTacAidParameters)));
+                var items = UnityEngine.Object.FindObjectsOfType<TacAidItem>().Where(i => i.hasTAI
+                    && (i.taAI.tacAidParameters is ArtyTacAidParameters || i.taAI.tacAidParameters is AirStrikeTacAidParameters)).ToList();
+                Assert.Equal(2, items.Count);
                 var target = player.subordinatePlatoons[0].position._XZ() + new Vector3(150, 0, 150);
                 foreach (var item in items)
                 {
