@@ -97,6 +97,7 @@ namespace meldefen.Player
             MakeMenus();
             MakeSession();
             MakeEngineering();
+            MakePlayerPoints();
             MakeDebugTools();
             MakeCampaignMenu();
             MakeTutorialMenu();

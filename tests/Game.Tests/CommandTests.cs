@@ -145,5 +145,74 @@ namespace meldefen.Tests
             Assert.True(plt.isRetreating);
             NoErrors();
         }
+
+        /// <summary>
+        /// In an Attack battle the player buys two platoons through the platoon list (the points
+        /// shown fall by their prices) and sends them with a click; a box dragged around them
+        /// selects both; the fire-mode button holds their fire; a right click on a spotted enemy
+        /// orders them to attack it (the order sets their fire free again); and the mode key,
+        /// rebound in ControlsSettings, presses the mode button for the supply platoon, which
+        /// switches to its special mode.
+        /// </summary>
+        [Fact]
+        public void BoughtPlatoonsAreBoxSelectedAndOrderedToAttackAndSwitchModes()
+        {
+            StartBattle(0, errors);
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+            EngineLoop.RunFrames(100);
+            var player = GameQueries.activePlayer;
+            var panel = CommandPanel.active;
+            var supply = player.subordinatePlatoons.Single();
+            var shown = UnityEngine.Object.FindObjectOfType<DeploymentPointsPanel>().deploymentPointsCount;
+            var items = PlatoonListPanel.active.GetComponentsInChildren<PlatoonItem>().Where(i => i.hasPAI).ToList();
+            Assert.Equal(player.forceSetup.mainBody.pltArticles.Select(a => a.platoonParameters).OrderBy(p => p.name),
+                items.Select(i => i.pai.pltParameters).OrderBy(p => p.name));
+
+            var before = int.Parse(shown.text);
+            var price = items[0].pai.price + items[1].pai.price;
+            items[0].button.onClick.Invoke();
+            items[1].button.onClick.Invoke();
+            EngineLoop.RunFrame();
+            Assert.Equal(before - price, int.Parse(shown.text));
+            Click(0, supply.position + new Vector3(0f, 0f, 40f));
+            Assert.True(EngineLoop.RunUntil(() => player.subordinatePlatoons.Count == 3, 200));
+            Assert.InRange(player.deploymentPoints.currentPoints, before - price, before - price + 5);
+
+            var bought = player.subordinatePlatoons.Where(p => p != supply).ToList();
+            var corners = bought.Select(p => MainCam.WorldToScreenPoint(p.position)).ToList();
+            var margin = new Vector3(20f, 20f, 0f);
+            Input.SetMousePosition(Vector3.Min(corners[0], corners[1]) - margin);
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrame();
+            Input.SetMousePosition(Vector3.Max(corners[0], corners[1]) + margin);
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(bought.OrderBy(p => p.name), player.selection.list.OrderBy(p => p.name));
+
+            panel.fireModCmdButton.button.onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.All(bought, p => Assert.Equal(eFireMode.HoldFire, p.fireMode.currentMode));
+
+            var enemy = GameQueries.allPlatoons.Where(p => p.side != player.side).OrderBy(p => Vector3.Distance(p.position, bought[0].position)).First();
+            PointAt(enemy.position);
+            Assert.Same(enemy, CursorData.active.enemyPlatoon);
+            Assert.True(enemy.IsSpotted());
+            Input.SetMouseButton(1, true);
+            EngineLoop.RunFrame();
+            Input.SetMouseButton(1, false);
+            Assert.All(bought, p => Assert.Same(enemy, (p.ai.commandStream.activeCommand as AttackCommand)?.target));
+            Assert.All(bought, p => Assert.Equal(eFireMode.FireAtWill, p.fireMode.currentMode));
+
+            var settings = SettingsManager.active.controlsSettings;
+            settings.bindDict[ControlsSettings.eHotkeyFunction.Hotkey_SwitchMode] = KeyCode.J;
+            SettingsManager.active.ApplyControlsSettings(settings);
+            Click(0, supply.position);
+            Assert.Equal(new[] { supply }, player.selection.list);
+            Press(KeyCode.J);
+            Assert.True(EngineLoop.RunUntil(() => supply.mode.currentMode == ePltMode.Special, 500));
+            NoErrors();
+        }
     }
 }
