@@ -98,6 +98,7 @@ namespace meldefen.Player
             MakeSession();
             MakeTacAids();
             MakeEngineering();
+            MakePlayerPoints();
             MakeDebugTools();
             MakeCampaignMenu();
             MakeTutorialMenu();
