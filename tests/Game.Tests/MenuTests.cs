@@ -9,6 +9,7 @@ using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Settings;
@@ -277,7 +278,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void InBattleF1SwitchesTheCameraModeAndICyclesTheGUILevels()
+        public void InBattleF1AndShiftF1SwitchTheCameraModeOAndICycleTheCursorAndGUILevels()
         {
             StartBattle();
             Press(KeyCode.F1);
@@ -287,6 +288,25 @@ namespace meldefen.Tests
             Press(KeyCode.F1);
             Assert.Equal(eCamControlMode.Standard, CameraControlManager.active.currentMode);
             Assert.True(RegimentsCameraController.active.enabled);
+
+            // Shift+F1's static camera, once debug is unlocked: no camera moves until it is pressed again.
+            foreach (var down in new[] { true, false })
+            {
+                foreach (var key in new[] { KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift }) Input.SetKey(key, down);
+                EngineLoop.RunFrames(3);
+            }
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.F1);
+            Assert.Equal(eCamControlMode.Standard, CameraControlManager.active.currentMode);
+            Assert.False(RegimentsCameraController.active.enabled || FreeCameraController.active.enabled);
+            Press(KeyCode.F1);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.True(RegimentsCameraController.active.enabled);
+
+            Press(KeyCode.O);
+            Assert.False(CursorController.active.isVisible);
+            Press(KeyCode.O);
+            Assert.True(CursorController.active.isVisible);
 
             var gui = ToggleGUIUserAction.active;
             Press(KeyCode.I);

@@ -20,10 +20,12 @@ namespace meldefen.Regiments.UserActions
             CameraControlManager.active.SwitchMode(eCamControlMode.Cine);
         }
 
-        // Shift with the hotkey both toggles the static camera and, through the block below,
-        // switches the mode.
+        // Shift with the hotkey toggles the static camera and leaves the mode as it is.
         if (Input.GetKeyUp(SettingsManager.active.controlsSettings.Hotkey_CamModeChange) && Input.GetKey(KeyCode.LeftShift))
+        {
           CameraControlManager.active.ToggleStaticCam();
+          return;
+        }
       }
 
       if (Input.GetKeyUp(SettingsManager.active.controlsSettings.Hotkey_CamModeChange))
