@@ -84,7 +84,8 @@ namespace meldefen.Tests
         /// <summary>
         /// In an Attack battle the player's platoon, ordered by a right click into the defender's
         /// objective, takes it: the zone turns to the player's side, the attacker's victory points
-        /// rise with the zone held, and the player's income adds deployment points over time.
+        /// rise with the zone held, the game log tells of it, and the player's income adds
+        /// deployment points over time.
         /// </summary>
         [Fact]
         public void APlatoonTakesAZoneAndItsSideEarnsPoints()
@@ -101,6 +102,8 @@ namespace meldefen.Tests
             Click(1, zone.core.position);
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || zone.core.allegiance.BelongsTo(player), 10000));
             NoErrors();
+            Assert.Contains(GameLogPanel.active.contentTransform.GetComponentsInChildren<TMPro.TextMeshProUGUI>(),
+                t => t.text.Contains(zone.core.displayName) && t.text.EndsWith(" captured"));
             var vps = VPBank.active.BlueVPs;
             EngineLoop.RunFrames(300);
             Assert.True(VPBank.active.BlueVPs > vps);
