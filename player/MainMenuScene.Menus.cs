@@ -12,6 +12,7 @@ using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.PostBattleReports;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 using TMPro;
@@ -230,13 +231,27 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The post-battle screen's layout, where a mode's after-action elements go: Attack's shows
-        /// the time, result, victory points and objectives taken.
+        /// The post-battle screen's layout, where a mode's after-action elements go: each skirmish
+        /// mode's info (the time, result and victory points, and the objectives held where the mode
+        /// has them), and the VP reporter among each mode's report elements.
         /// </summary>
         void MakePostBattleStats(GameObject screen)
         {
             Child(screen, "PostBattleLayout", typeof(StructMarker)).GetComponent<StructMarker>().markerType = eStructureMarkers.PostBattleLayout;
-            modes.OfType<AtkParameters>().Single().AARElements.Add(RootPrefab<PostBattleInfo_Atk>("PostBattleInfo_Atk"));
+            var infos = new[] { typeof(PostBattleInfo_Atk), typeof(PostBattleInfo_MeetEng), typeof(PostBattleInfo_MobDef), typeof(PostBattleInfo_StatDef) };
+            var reporter = EngineLoop.CreatePrefab("VPReporter", typeof(VPReporter));
+            for (int i = 0; i < infos.Length; i++)
+            {
+                var info = EngineLoop.CreatePrefab(infos[i].Name, typeof(RectTransform), infos[i]);
+                // The result's translator is on the result's own text.
+                var panel = info.GetComponent<SkirmishPostBattleInfoBase>();
+                var result = Child(info, "Result", typeof(TextMeshProUGUI), typeof(L10NTextReplacer));
+                (panel.resultText, panel.resultTR) = (result.GetComponent<TextMeshProUGUI>(), result.GetComponent<L10NTextReplacer>());
+                SceneFields.Fill(info);
+                SceneFields.Fill(info);
+                modes[i].AARElements.Add(info);
+                modes[i].ReportElements.Add(reporter);
+            }
         }
 
         Button MenuButton(GameObject parent, string name)

@@ -6,6 +6,8 @@ using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
+using meldefen.Regiments.PostBattleReports;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
@@ -46,7 +48,8 @@ namespace meldefen.Tests
         /// spawners and AI commanders bring stand on the map, the deployment (where the mode has
         /// one) is confirmed through the label's own button, frames run until the mode's time
         /// limit (set short, as the menu's rules would) ends the session with the outcome of the
-        /// mode's rule, the post-battle screen's to-menu button unloads the session, and a
+        /// mode's rule, the post-battle screen shows the mode's info (time, result, the victory
+        /// points the VP reporter recorded at the end), its to-menu button unloads the session, and a
         /// second battle loads again.
         /// </summary>
         [Theory]
@@ -98,6 +101,12 @@ namespace meldefen.Tests
 
             var postBattle = scene.menuGroups[eCanvasMarkers.PostBattleStats];
             Assert.True(EngineLoop.RunUntil(() => postBattle.isVisible, 200));
+            var info = postBattle.GetComponentInChildren<SkirmishPostBattleInfoBase>();
+            Assert.Equal(GameTime.ToPrintableTime(GameController.active.endOfSessionTime.gameSpan), info.timeText.text);
+            Assert.EndsWith(winner == eSides.White ? "Draw" : $" - {result} victory", info.resultText.text);
+            var vps = VPReporter.active.reports.Last();
+            Assert.Equal((GameController.active.endOfSessionTime.gameSpan, VPBank.active.BlueVPs), (vps.time.gameSpan, vps.blueVPs));
+            Assert.Contains(info.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == vps.blueVPs.ToString());
             postBattle.GetComponentInChildren<PostBattleToMenuButton>().GetComponentInChildren<Button>().onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
             NoErrors();
