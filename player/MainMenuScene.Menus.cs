@@ -116,7 +116,14 @@ namespace meldefen.Player
                 article.header = ArticleText(article, "LS_Regipedia_Article_" + id + "_Header");
                 article.text = ArticleText(article, "LS_Regipedia_Article_" + id + "_Desc");
             }
-            Set(Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject), "unitLayout", structure);
+            var units = Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject);
+            Set(units, "unitLayout", structure);
+            var record = RootPrefab<RegipediaUnitRecord>("UnitRecord").GetComponent<RegipediaUnitRecord>();
+            foreach (var label in new[] { "cmdLabel", "ircmLabel", "smokeGrenLabel" })
+                Set(record.specs, label, Child(record.specs.gameObject, label).gameObject);
+            record.weaponsLayout = Child(record.gameObject, "Weapons");
+            Set(units, "unitRecordPrefab", record.gameObject);
+            Set(units, "unitLists", new List<RegipediaShowList> { UnitList(units.gameObject) });
 
             // The showroom where a unit article's model stands, and the camera that orbits it.
             var showroom = Add<RegipediaShowroom>("RegipediaShowroom");
@@ -125,6 +132,26 @@ namespace meldefen.Player
             var orbit = Add<RegipediaCameraInput>("RegipediaCamera");
             orbit.gameObject.AddComponent<Camera>();
             orbit.targetTransform = showroom.transform;
+        }
+
+        /// <summary>
+        /// The unit list of the NATO force's main body (the player's side in a skirmish), one
+        /// record per platoon kind it offers, whose name and flavour text the language files hold.
+        /// </summary>
+        RegipediaShowList UnitList(GameObject manager)
+        {
+            var force = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0];
+            var list = Add<RegipediaShowList>("NATOUnits", manager);
+            (list.listName, list.locID, list.dioramaSide) = ("NATO", "LS_Regipedia_NATO", eDioramaSide.NATO);
+            (list.camo, list.decals) = (force.camoParams, force.decalParams);
+            list.showRecords = force.mainBody.pltArticles.Select(a => a.platoonParameters.unitParameters).Select(unit =>
+            {
+                var name = unit.name.Replace("Unit", "");
+                Set(unit.description, "longNameLocID", "LS_Unit_Long_" + name);
+                (unit.description.flavDescLocID, unit.description.authorLocID) = ("LS_Unit_Flav_" + name, "");
+                return new RegipediaUnitShowRecord { unitParams = unit };
+            }).ToList();
+            return list;
         }
 
         static RegipediaStructureMarker Marker(Transform item, eStructureType type, string locID)

@@ -214,7 +214,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void TheEncyclopediaOpensArticlesFromTheMenuAndTheOperationsButtonAndOrbitsItsShowroom()
+        public void TheEncyclopediaOpensArticlesAndUnitsFromTheMenuAndTheOperationsButtonAndOrbitsItsShowroom()
         {
             Launch();
             Click("RegipediaButton");
@@ -222,6 +222,14 @@ namespace meldefen.Tests
             Object.FindObjectsOfType<RegipediaTreeLeaf>().Single(l => RowShows(l, "Zones")).GetComponentInChildren<Button>(true).onClick.Invoke();
             EngineLoop.RunFrames(30);
             Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Holding zones earns victory points."));
+
+            // A unit's article: its name and flavour text, its model on the side's diorama.
+            Object.FindObjectsOfType<RegipediaTreeLeaf>().Single(l => RowShows(l, "Tank platoon ")).GetComponentInChildren<Button>(true).onClick.Invoke();
+            EngineLoop.RunFrames(30);
+            var unit = Object.FindObjectsOfType<RegipediaUnitRecord>().Single();
+            Assert.Equal(("Tank platoon ", "'Four tanks that lead the attack.'\n"), (unit.unitName.text, unit.description.text));
+            Assert.True(RegipediaShowroom.active.natoDiorama.activeSelf);
+            Assert.Equal(1, RegipediaShowroom.active.unitShow_NATO.transform.childCount);
 
             var camera = RegipediaCameraInput.active.transform;
             var target = RegipediaShowroom.active.transform.position;
