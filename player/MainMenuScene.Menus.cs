@@ -260,13 +260,15 @@ namespace meldefen.Player
         /// <summary>
         /// The post-battle screen's layout, where a mode's after-action elements go: each skirmish
         /// mode's info (the time, result and victory points, and the objectives held where the mode
-        /// has them), and the VP reporter among each mode's report elements.
+        /// has them) and the kill and loss reports, and the VP reporter among each mode's report
+        /// elements.
         /// </summary>
         void MakePostBattleStats(GameObject screen)
         {
             Child(screen, "PostBattleLayout", typeof(StructMarker)).GetComponent<StructMarker>().markerType = eStructureMarkers.PostBattleLayout;
             var infos = new[] { typeof(PostBattleInfo_Atk), typeof(PostBattleInfo_MeetEng), typeof(PostBattleInfo_MobDef), typeof(PostBattleInfo_StatDef) };
             var reporter = EngineLoop.CreatePrefab("VPReporter", typeof(VPReporter));
+            var kills = KillReports();
             for (int i = 0; i < infos.Length; i++)
             {
                 var info = EngineLoop.CreatePrefab(infos[i].Name, typeof(RectTransform), infos[i]);
@@ -276,9 +278,33 @@ namespace meldefen.Player
                 (panel.resultText, panel.resultTR) = (result.GetComponent<TextMeshProUGUI>(), result.GetComponent<L10NTextReplacer>());
                 SceneFields.Fill(info);
                 SceneFields.Fill(info);
-                modes[i].AARElements.Add(info);
+                modes[i].AARElements.AddRange(new[] { info, kills });
                 modes[i].ReportElements.Add(reporter);
             }
+        }
+
+        /// <summary>
+        /// The kills and losses that the kill reporter counted, made in each session as the modes'
+        /// after-action elements: the kills in time order, the kill high scores, each side's
+        /// losses and a row per commander.
+        /// </summary>
+        static GameObject KillReports()
+        {
+            var reports = EngineLoop.CreatePrefab("KillReports", typeof(RectTransform));
+            var kills = Child(reports, "KillReportList", typeof(KillReportList)).GetComponent<KillReportList>();
+            kills.layout = Child(kills.gameObject, "Layout");
+            kills.killReportItemPrefab = RootPrefab<KillReportItem>("KillReportItem");
+            kills.pltLossReportItemPrefab = RootPrefab<LossReportItem>("LossReportItem");
+            var hiScore = Child(reports, "KillHiScore", typeof(KillHiScore)).GetComponent<KillHiScore>();
+            (hiScore.layout, hiScore.parentGO) = (Child(hiScore.gameObject, "Layout"), hiScore.gameObject);
+            hiScore.itemPrefab = RootPrefab<KillHiScoreItem>("KillHiScoreItem");
+            var hiScoreItem = hiScore.itemPrefab.GetComponent<KillHiScoreItem>();
+            (hiScoreItem.victimLayout, hiScoreItem.victimPrefab) = (Child(hiScore.itemPrefab, "Victims"), RootPrefab<KillHiScoreVictimItem>("Victim"));
+            Child(reports, "Losses", typeof(PostBattleLosses)).GetComponent<PostBattleLosses>().lossesReportList =
+                Child(reports, "LossesReportList", typeof(LossesReportList)).GetComponent<LossesReportList>();
+            Set(Child(reports, "CommanderReportList", typeof(CommanderReportList)).GetComponent<CommanderReportList>(), "cmdrReportPrefab", RootPrefab<CommanderReportItem>("CommanderReportItem"));
+            SceneFields.Fill(reports);
+            return reports;
         }
 
         Button MenuButton(GameObject parent, string name)

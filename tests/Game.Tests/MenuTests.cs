@@ -376,6 +376,11 @@ namespace meldefen.Tests
             var info = Object.FindObjectOfType<PostBattleInfo_Atk>();
             Assert.Equal(VPBank.active.BlueVPs.ToString(), info.blueVPText.text);
             Assert.NotEqual("", info.timeText.text);
+            var screen = scene.menuGroups[eCanvasMarkers.PostBattleStats];
+            var player = screen.GetComponentInChildren<CommanderReportList>().GetComponentsInChildren<CommanderReportItem>()
+                .Single(c => RowShows(c, GameQueries.activePlayer.displayName + "\n" + GameQueries.activePlayer.taskForces[0].parameters.displayName));
+            Assert.Equal(new[] { "0", "0", "1.00" }, player.GetComponentsInChildren<L10NTextReplacer>().Select(t => t.text.text));
+            Assert.Equal("0", screen.GetComponentInChildren<LossesReportList>().playerTotal.text);
             Assert.Empty(errors);
         }
 
