@@ -12,6 +12,7 @@ using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SettingsMenu;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
+using meldefen.Regiments.PostBattleReports;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 using TMPro;
@@ -115,7 +116,14 @@ namespace meldefen.Player
                 article.header = ArticleText(article, "LS_Regipedia_Article_" + id + "_Header");
                 article.text = ArticleText(article, "LS_Regipedia_Article_" + id + "_Desc");
             }
-            Set(Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject), "unitLayout", structure);
+            var units = Add<RegipediaUnitManager>("RegipediaUnitManager", view.gameObject);
+            Set(units, "unitLayout", structure);
+            var record = RootPrefab<RegipediaUnitRecord>("UnitRecord").GetComponent<RegipediaUnitRecord>();
+            foreach (var label in new[] { "cmdLabel", "ircmLabel", "smokeGrenLabel" })
+                Set(record.specs, label, Child(record.specs.gameObject, label).gameObject);
+            record.weaponsLayout = Child(record.gameObject, "Weapons");
+            Set(units, "unitRecordPrefab", record.gameObject);
+            Set(units, "unitLists", new List<RegipediaShowList> { UnitList(units.gameObject) });
 
             // The showroom where a unit article's model stands, and the camera that orbits it.
             var showroom = Add<RegipediaShowroom>("RegipediaShowroom");
@@ -124,6 +132,26 @@ namespace meldefen.Player
             var orbit = Add<RegipediaCameraInput>("RegipediaCamera");
             orbit.gameObject.AddComponent<Camera>();
             orbit.targetTransform = showroom.transform;
+        }
+
+        /// <summary>
+        /// The unit list of the NATO force's main body (the player's side in a skirmish), one
+        /// record per platoon kind it offers, whose name and flavour text the language files hold.
+        /// </summary>
+        RegipediaShowList UnitList(GameObject manager)
+        {
+            var force = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0];
+            var list = Add<RegipediaShowList>("NATOUnits", manager);
+            (list.listName, list.locID, list.dioramaSide) = ("NATO", "LS_Regipedia_NATO", eDioramaSide.NATO);
+            (list.camo, list.decals) = (force.camoParams, force.decalParams);
+            list.showRecords = force.mainBody.pltArticles.Select(a => a.platoonParameters.unitParameters).Select(unit =>
+            {
+                var name = unit.name.Replace("Unit", "");
+                Set(unit.description, "longNameLocID", "LS_Unit_Long_" + name);
+                (unit.description.flavDescLocID, unit.description.authorLocID) = ("LS_Unit_Flav_" + name, "");
+                return new RegipediaUnitShowRecord { unitParams = unit };
+            }).ToList();
+            return list;
         }
 
         static RegipediaStructureMarker Marker(Transform item, eStructureType type, string locID)
@@ -230,13 +258,53 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The post-battle screen's layout, where a mode's after-action elements go: Attack's shows
-        /// the time, result, victory points and objectives taken.
+        /// The post-battle screen's layout, where a mode's after-action elements go: each skirmish
+        /// mode's info (the time, result and victory points, and the objectives held where the mode
+        /// has them) and the kill and loss reports, and the VP reporter among each mode's report
+        /// elements.
         /// </summary>
         void MakePostBattleStats(GameObject screen)
         {
             Child(screen, "PostBattleLayout", typeof(StructMarker)).GetComponent<StructMarker>().markerType = eStructureMarkers.PostBattleLayout;
-            modes.OfType<AtkParameters>().Single().AARElements.Add(RootPrefab<PostBattleInfo_Atk>("PostBattleInfo_Atk"));
+            var infos = new[] { typeof(PostBattleInfo_Atk), typeof(PostBattleInfo_MeetEng), typeof(PostBattleInfo_MobDef), typeof(PostBattleInfo_StatDef) };
+            var reporter = EngineLoop.CreatePrefab("VPReporter", typeof(VPReporter));
+            var kills = KillReports();
+            for (int i = 0; i < infos.Length; i++)
+            {
+                var info = EngineLoop.CreatePrefab(infos[i].Name, typeof(RectTransform), infos[i]);
+                // The result's translator is on the result's own text.
+                var panel = info.GetComponent<SkirmishPostBattleInfoBase>();
+                var result = Child(info, "Result", typeof(TextMeshProUGUI), typeof(L10NTextReplacer));
+                (panel.resultText, panel.resultTR) = (result.GetComponent<TextMeshProUGUI>(), result.GetComponent<L10NTextReplacer>());
+                SceneFields.Fill(info);
+                SceneFields.Fill(info);
+                modes[i].AARElements.AddRange(new[] { info, kills });
+                modes[i].ReportElements.Add(reporter);
+            }
+        }
+
+        /// <summary>
+        /// The kills and losses that the kill reporter counted, made in each session as the modes'
+        /// after-action elements: the kills in time order, the kill high scores, each side's
+        /// losses and a row per commander.
+        /// </summary>
+        static GameObject KillReports()
+        {
+            var reports = EngineLoop.CreatePrefab("KillReports", typeof(RectTransform));
+            var kills = Child(reports, "KillReportList", typeof(KillReportList)).GetComponent<KillReportList>();
+            kills.layout = Child(kills.gameObject, "Layout");
+            kills.killReportItemPrefab = RootPrefab<KillReportItem>("KillReportItem");
+            kills.pltLossReportItemPrefab = RootPrefab<LossReportItem>("LossReportItem");
+            var hiScore = Child(reports, "KillHiScore", typeof(KillHiScore)).GetComponent<KillHiScore>();
+            (hiScore.layout, hiScore.parentGO) = (Child(hiScore.gameObject, "Layout"), hiScore.gameObject);
+            hiScore.itemPrefab = RootPrefab<KillHiScoreItem>("KillHiScoreItem");
+            var hiScoreItem = hiScore.itemPrefab.GetComponent<KillHiScoreItem>();
+            (hiScoreItem.victimLayout, hiScoreItem.victimPrefab) = (Child(hiScore.itemPrefab, "Victims"), RootPrefab<KillHiScoreVictimItem>("Victim"));
+            Child(reports, "Losses", typeof(PostBattleLosses)).GetComponent<PostBattleLosses>().lossesReportList =
+                Child(reports, "LossesReportList", typeof(LossesReportList)).GetComponent<LossesReportList>();
+            Set(Child(reports, "CommanderReportList", typeof(CommanderReportList)).GetComponent<CommanderReportList>(), "cmdrReportPrefab", RootPrefab<CommanderReportItem>("CommanderReportItem"));
+            SceneFields.Fill(reports);
+            return reports;
         }
 
         Button MenuButton(GameObject parent, string name)

@@ -9,6 +9,7 @@ using meldefen.Regiments.Cameras;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.GUI;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Settings;
@@ -182,7 +183,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void TheEncyclopediaOpensArticlesFromTheMenuAndTheOperationsButtonAndOrbitsItsShowroom()
+        public void TheEncyclopediaOpensArticlesAndUnitsFromTheMenuAndTheOperationsButtonAndOrbitsItsShowroom()
         {
             Launch();
             Click("RegipediaButton");
@@ -190,6 +191,14 @@ namespace meldefen.Tests
             Object.FindObjectsOfType<RegipediaTreeLeaf>().Single(l => RowShows(l, "Zones")).GetComponentInChildren<Button>(true).onClick.Invoke();
             EngineLoop.RunFrames(30);
             Assert.True(RowShows(Object.FindObjectsOfType<RegipediaGenericArticle>().Single(), "Holding zones earns victory points."));
+
+            // A unit's article: its name and flavour text, its model on the side's diorama.
+            Object.FindObjectsOfType<RegipediaTreeLeaf>().Single(l => RowShows(l, "Tank platoon ")).GetComponentInChildren<Button>(true).onClick.Invoke();
+            EngineLoop.RunFrames(30);
+            var unit = Object.FindObjectsOfType<RegipediaUnitRecord>().Single();
+            Assert.Equal(("Tank platoon ", "'Four tanks that lead the attack.'\n"), (unit.unitName.text, unit.description.text));
+            Assert.True(RegipediaShowroom.active.natoDiorama.activeSelf);
+            Assert.Equal(1, RegipediaShowroom.active.unitShow_NATO.transform.childCount);
 
             var camera = RegipediaCameraInput.active.transform;
             var target = RegipediaShowroom.active.transform.position;
@@ -246,7 +255,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void InBattleF1SwitchesTheCameraModeAndICyclesTheGUILevels()
+        public void InBattleF1AndShiftF1SwitchTheCameraModeOAndICycleTheCursorAndGUILevels()
         {
             StartBattle();
             Press(KeyCode.F1);
@@ -256,6 +265,25 @@ namespace meldefen.Tests
             Press(KeyCode.F1);
             Assert.Equal(eCamControlMode.Standard, CameraControlManager.active.currentMode);
             Assert.True(RegimentsCameraController.active.enabled);
+
+            // Shift+F1's static camera, once debug is unlocked: no camera moves until it is pressed again.
+            foreach (var down in new[] { true, false })
+            {
+                foreach (var key in new[] { KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift }) Input.SetKey(key, down);
+                EngineLoop.RunFrames(3);
+            }
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.F1);
+            Assert.Equal(eCamControlMode.Standard, CameraControlManager.active.currentMode);
+            Assert.False(RegimentsCameraController.active.enabled || FreeCameraController.active.enabled);
+            Press(KeyCode.F1);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.True(RegimentsCameraController.active.enabled);
+
+            Press(KeyCode.O);
+            Assert.False(CursorController.active.isVisible);
+            Press(KeyCode.O);
+            Assert.True(CursorController.active.isVisible);
 
             var gui = ToggleGUIUserAction.active;
             Press(KeyCode.I);
@@ -317,6 +345,11 @@ namespace meldefen.Tests
             var info = Object.FindObjectOfType<PostBattleInfo_Atk>();
             Assert.Equal(VPBank.active.BlueVPs.ToString(), info.blueVPText.text);
             Assert.NotEqual("", info.timeText.text);
+            var screen = scene.menuGroups[eCanvasMarkers.PostBattleStats];
+            var player = screen.GetComponentInChildren<CommanderReportList>().GetComponentsInChildren<CommanderReportItem>()
+                .Single(c => RowShows(c, GameQueries.activePlayer.displayName + "\n" + GameQueries.activePlayer.taskForces[0].parameters.displayName));
+            Assert.Equal(new[] { "0", "0", "1.00" }, player.GetComponentsInChildren<L10NTextReplacer>().Select(t => t.text.text));
+            Assert.Equal("0", screen.GetComponentInChildren<LossesReportList>().playerTotal.text);
             Assert.Empty(errors);
         }
 
