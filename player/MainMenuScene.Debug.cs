@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
@@ -10,6 +11,7 @@ using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.UserActions;
@@ -85,6 +87,27 @@ namespace meldefen.Player
             // it is given each as a land unit.
             unitExporter.unitParameters = tfs.SelectMany(tf => tf.pltArticles).Select(a => a.platoonParameters.unitParameters).Distinct()
                 .Select(u => { var land = Object.Instantiate(u); land.unitArchetype = Regiments.Units.UnitParameters.eUnitArchetype.Land; return land; }).ToList();
+        }
+
+        /// <summary>
+        /// The debug loading manager's loaders of the other modes: the campaign's first stage and
+        /// phase in slot 3, the campaign and ProcOp slot 3's first phase save, and the first
+        /// tutorial.
+        /// </summary>
+        void MakeModeDebugLoaders()
+        {
+            var warfare = Loader<WarfareDebugLoader>(debugLoading.gameObject, campaign.wfParameters);
+            // The scene's serializer makes the setup without running its constructor.
+            warfare.gmSetup = (WarfareGameModeSetup)RuntimeHelpers.GetUninitializedObject(typeof(WarfareGameModeSetup));
+            warfare.gmSetup.campDesc = campaign;
+            warfare.gmSetup.saveSlotToUse = eSaveSlot.Slot3;
+            warfare.gmSetup.overwritePhaseInCampSave = true;
+            warfare.gmSetup.difficulty = eModeDifficulty.Medium;
+            warfare.gmSetup.advRulesData = new AdvancedRulesData();
+            warfare.gmSetup.eventCards = new List<EventCardParametersBase>();
+            Add<WarfareSaveLoader>(nameof(WarfareSaveLoader), debugLoading.gameObject);
+            Add<ProcOpSaveLoader>(nameof(ProcOpSaveLoader), debugLoading.gameObject);
+            Add<TutorialLoader>(nameof(TutorialLoader), debugLoading.gameObject).tutOption = tutorialOptions[0];
         }
 
         /// <summary>

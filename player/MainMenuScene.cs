@@ -104,6 +104,7 @@ namespace meldefen.Player
             Add<MainMenuScreenGroupManager>("MainMenuScreenGroupManager").groupsToDisableDuringPlay =
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
             MakeProcOpMenu();
+            MakeModeDebugLoaders();
         }
 
         T Add<T>(string name, GameObject parent = null) where T : Component => (T)Add(typeof(T), name, parent);

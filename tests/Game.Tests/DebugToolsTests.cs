@@ -208,30 +208,76 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// After the logo, the debug loading manager loads the map with its loader's mode and setup.
+        /// After the logo, the debug loading manager loads the map with its loader's mode and setup:
+        /// a skirmish mode's or the developer mode's, the campaign's first stage (the Warfare loader
+        /// inits slot 3 and the stage's zones are made) and the first tutorial on its own map.
         /// </summary>
         [Theory]
-        [InlineData(0)]
-        [InlineData(1)]
-        [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(4)]
-        public void EachDebugLoaderLoadsItsMapAndMode(int index)
+        [InlineData(nameof(AtkDebugLoader))]
+        [InlineData(nameof(MeetEngDebugLoader))]
+        [InlineData(nameof(MobDefDebugLoader))]
+        [InlineData(nameof(StatDefDebugLoader))]
+        [InlineData(nameof(DevModeDebugLoader))]
+        [InlineData(nameof(WarfareDebugLoader))]
+        [InlineData(nameof(TutorialLoader))]
+        public void EachDebugLoaderLoadsItsMapAndMode(string name)
         {
-            DebugMapLoaderBase loader = null;
-            var scene = ToMainMenu(s =>
+            var scene = LoadWith(name);
+            var loader = scene.debugLoading.debugLoader;
+
+            object map = scene.map, mode = loader.GetType().GetField("gmParameters")?.GetValue(loader), setup = loader.GetType().GetField("gmSetup")?.GetValue(loader);
+            if (loader is TutorialLoader tutorial)
+                (map, mode, setup) = (tutorial.tutOption.mapDesc, tutorial.tutOption.gmParams, tutorial.tutOption.gmSetup);
+            Assert.Same(map, MapLoadingController.active.activeScene);
+            Assert.Same(mode, GameController.active.gmParams);
+            Assert.Same(setup, GameController.active.gmSetup);
+            Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
+            if (mode == scene.campaign.wfParameters)
+                Assert.Equal(3, WarfareGMZoneManager.active.allNodeZones.Count);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// The save loaders set a battle up from slot 3 as its debug loader left it, on a relaunch.
+        /// The campaign's loads the stage's map and mode as far as its event cards: it takes the
+        /// phase screen's selected card, and with none chosen (the loader runs before the screen
+        /// is seen) the card executor meets an empty card. ProcOp's stops before its map: its run
+        /// data's load gives no stages.
+        /// </summary>
+        [Fact]
+        public void TheSaveLoadersSetUpFromTheirSlotsAsFarAsTheyRun()
+        {
+            var folder = Application.persistentDataPath;
+            LoadWith(nameof(WarfareDebugLoader));
+            GameRestart.Run(folder);
+            var scene = LoadWith(nameof(WarfareSaveLoader));
+            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+            Assert.Contains("EventCardExecutor.Setup", Assert.Single(errors));
+
+            GameRestart.Run(folder);
+            LoadWith(nameof(ProcOpDebugLoader));
+            GameRestart.Run(folder);
+            errors.Clear();
+            // The loader throws in the logo's end event, whose later handlers it keeps from running.
+            MainMenuScene.Build(s =>
             {
-                loader = s.debugLoaders[index];
-                s.debugLoading.debugLoader = loader;
+                s.steamManager.DISABLE_STEAMSTUFF = true;
+                s.debugLoading.debugLoader = s.debugLoading.GetComponentInChildren<ProcOpSaveLoader>(true);
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 1000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0, 2000));
+            Assert.Contains("ProcOpGameModeSetup.get_stageDesc", Assert.Single(errors));
+        }
 
-            Assert.Same(scene.map, MapLoadingController.active.activeScene);
-            Assert.Same(Field(loader, "gmParameters"), GameController.active.gmParams);
-            Assert.Same(Field(loader, "gmSetup"), GameController.active.gmSetup);
-            Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
-            Assert.Empty(errors);
+        MainMenuScene LoadWith(string loader)
+        {
+            var scene = ToMainMenu(s =>
+            {
+                s.debugLoading.debugLoader = s.debugLoading.GetComponentsInChildren<DebugMapLoaderBase>(true).Single(l => l.GetType().Name == loader);
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 3000));
+            return scene;
         }
 
         /// <summary>
