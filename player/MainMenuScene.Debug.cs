@@ -4,6 +4,9 @@ using System.Runtime.CompilerServices;
 using meldefen.Localization;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
+using meldefen.Regiments.Atmospehrics;
+using meldefen.Regiments.Audio;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.Commanders;
 using meldefen.Regiments.GameModes;
@@ -39,6 +42,8 @@ namespace meldefen.Player
         public UnitDataCSVExporter unitExporter;
         /// <summary>Set by a test that asks for the map's test spawners.</summary>
         public bool placeTestSpawners;
+        /// <summary>Set by a test that asks for the map's time-of-day controller.</summary>
+        public bool placeTimeOfDay;
 
         void MakeDebugTools()
         {
@@ -77,7 +82,12 @@ namespace meldefen.Player
             MakeSessionDebugTools(nato);
             var markup = EngineLoop.SceneBuilders[map.internalName];
             var platoon = nato.mainBody.pltArticles[0].platoonParameters;
-            EngineLoop.SceneBuilders[map.internalName] = s => { markup(s); if (placeTestSpawners) PlaceTestSpawners(s, platoon); };
+            EngineLoop.SceneBuilders[map.internalName] = s =>
+            {
+                markup(s);
+                if (placeTestSpawners) PlaceTestSpawners(s, platoon);
+                if (placeTimeOfDay) PlaceTimeOfDay(s);
+            };
 
             var tfs = new[] { nato, warpac }.SelectMany(f => f.taskForces.Prepend(f.mainBody)).ToList();
             tfExporter = Add<TaskForceCSVExporter>("TaskForceCSVExporter");
@@ -108,6 +118,12 @@ namespace meldefen.Player
             Add<WarfareSaveLoader>(nameof(WarfareSaveLoader), debugLoading.gameObject);
             Add<ProcOpSaveLoader>(nameof(ProcOpSaveLoader), debugLoading.gameObject);
             Add<TutorialLoader>(nameof(TutorialLoader), debugLoading.gameObject).tutOption = tutorialOptions[0];
+
+            // The music the session's music manager plays: one calm and one combat clip.
+            var audio = Filled<AudioEnvironmentParameters>("AudioEnvironment");
+            audio.musicClips_LoTempo.Add(AudioClip.Create("CalmMusic", 44100 * 60, 2, 44100, false));
+            audio.musicClips_HiTempo.Add(AudioClip.Create("CombatMusic", 44100 * 60, 2, 44100, false));
+            map.audioEnv = tutorialMap.audioEnv = audio;
         }
 
         /// <summary>
@@ -120,12 +136,19 @@ namespace meldefen.Player
             root.GetComponentInChildren<GLOBALOVERRIDES>(true).allowPltSpawners = true;
             Add<GUISkins>("GUISkins");
             foreach (var type in new[] { typeof(OverridesUserAction), typeof(TimeScaleUserAction), typeof(EndSessionUserAction),
-                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction), typeof(TogglePltDebugInfoUserAction) })
+                         typeof(ApplyPltDamageUserAction), typeof(RestorePltHealthUserAction), typeof(TogglePltDebugInfoUserAction),
+                         typeof(MusicManagerUserAction), typeof(StaticAtmosphereManagerDebugGUI) })
                 Child(playerSetup.playerControls, type.Name, type);
             var mapDamage = Child(playerSetup.playerControls, "ApplyMapDamage", typeof(ApplyMapDamageUserAction)).GetComponent<ApplyMapDamageUserAction>();
             mapDamage.radius = 20f;
             mapDamage.damage = 1f;
             SceneFields.Fill(playerSetup.playerControls);
+            // The session's music, the cinematic camera's input and panel, and the grass keys.
+            mapLoadingController.soundManager.AddComponent<MusicManager>();
+            var gameManager = mapLoadingController.gameManager;
+            gameManager.transform.Find("CameraRig").gameObject.AddComponent<CineCameraInput>();
+            Child(gameManager, "CineCameraDebugGUI", typeof(CineCameraDebugGUI));
+            Child(gameManager, "GRASS_DEBUG", typeof(GRASS_DEBUG));
             // The platoon spawner among the spawner tools offers the force's platoons.
             var spawner = playerSetup.playerSpawnersControls.GetComponentInChildren<SpawnUnitUserAction>(true);
             spawner.displayName = "Platoons";
@@ -161,6 +184,28 @@ namespace meldefen.Player
             zone.zoneType = DebugZoneSpawner.eZoneType.Objective;
             zone.transform.position = new Vector3(200, 0, 200);
             SceneFields.Fill(root);
+            root.SetActive(true);
+        }
+
+        /// <summary>
+        /// A time-of-day controller in the map's markup with two phases of a minute each and a
+        /// blank sky material.
+        /// </summary>
+        static void PlaceTimeOfDay(Scene scene)
+        {
+            var root = SceneRoot("TimeOfDay", scene);
+            var tod = Child(root, "TimeOfDay", typeof(TimeOfDayController)).GetComponent<TimeOfDayController>();
+            tod.tods = new[] { "Morning", "Noon" }.Select((name, i) =>
+            {
+                var phase = Asset<TimeOfDayParameters>(name);
+                phase.lengthInSeconds = 60;
+                phase.SunElevation = 20 + 40 * i;
+                phase.LightColor = phase.AmbientColor = Color.white;
+                phase.LightIntensity = phase.AmbientIntensity = 1;
+                return phase;
+            }).ToList();
+            tod.startFrom = 0;
+            tod.skyBoxSourceMat = new Material((Shader)null);
             root.SetActive(true);
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using meldefen.Player;
 using meldefen.Regiments;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
@@ -269,10 +270,11 @@ namespace meldefen.Tests
             Assert.Contains("ProcOpGameModeSetup.get_stageDesc", Assert.Single(errors));
         }
 
-        MainMenuScene LoadWith(string loader)
+        MainMenuScene LoadWith(string loader, Action<MainMenuScene> configure = null)
         {
             var scene = ToMainMenu(s =>
             {
+                configure?.Invoke(s);
                 s.debugLoading.debugLoader = s.debugLoading.GetComponentsInChildren<DebugMapLoaderBase>(true).Single(l => l.GetType().Name == loader);
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
@@ -364,6 +366,82 @@ namespace meldefen.Tests
             Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
             var zone = Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveZone>());
             Assert.Equal(new Vector3(200, 0, 200), zone.transform.position);
+        }
+
+        /// <summary>
+        /// In a campaign battle, once debug is unlocked, F2 opens the panels: the overrides' cheats
+        /// (invulnerable units, free and instant support) and their accuracy multiplier, the
+        /// atmosphere's transients, manual weather, manual time of day whose next phase moves the
+        /// sun, and the music's next clip. F3 turns the camera cinematic, where G opens its panel
+        /// and pauses the game and G again resumes; Alt+1 and Alt+8 set the grass keywords and
+        /// Alt+0 clears them; Shift+P ends the stage and Alt+P loses the operation.
+        /// </summary>
+        [Fact]
+        public void InACampaignBattleTheDebugPanelsAndKeysAct()
+        {
+            LoadWith(nameof(WarfareDebugLoader), s => s.placeTimeOfDay = true);
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            var sun = StructMarkerManager.GetGO(eStructureMarkers.MainSun).transform;
+            Assert.True(sun.eulerAngles.x < 30f);
+            var tracks = new List<AudioClip>();
+            Regiments.Audio.MusicManager.active.NewTrackEvent += tracks.Add;
+
+            Press(KeyCode.F2);
+            ClickAt(292, 62); // UnitInvulnerability
+            ClickAt(170, 412); // FreeTAs
+            ClickAt(200, 437); // InstantTAs
+            ClickAt(75 + 160 * (2f - 0.1f) / 2.9f, 562); // AccMod, 2x
+            var atmosphere = Regiments.Atmospehrics.StaticAtmosphereManager.active;
+            bool transients = atmosphere.updateTransients;
+            ClickAt(305, 92); // the atmosphere's Update Transients
+            ClickAt(610, 42); // Manual Weather Control
+            ClickAt(310, 42); // Manual Time Control
+            ClickAt(310, 117); // the next time of day
+            ClickAt(320, 262); // the music's Play Random
+            EngineLoop.RunFrames(10);
+            Assert.True(GLOBALOVERRIDES.active.UnitInvulnerability);
+            Assert.True(GLOBALOVERRIDES.active.FreeTAs && GLOBALOVERRIDES.active.InstantTAs);
+            Assert.Equal(2f, GLOBALOVERRIDES.active.AccMod, 2);
+            Assert.NotEqual(transients, atmosphere.updateTransients);
+            Assert.True(UnityEngine.Object.FindObjectOfType<Regiments.Atmospehrics.WeatherController>().manualTimeControl);
+            Assert.True(sun.eulerAngles.x > 50f);
+            Assert.Equal("CalmMusic", Assert.Single(tracks).name);
+
+            Press(KeyCode.F3);
+            Assert.Equal(eCamControlMode.Cine, CameraControlManager.active.currentMode);
+            Press(KeyCode.G);
+            Assert.True(PauseManager.active.isPaused);
+            Press(KeyCode.G);
+            Assert.False(PauseManager.active.isPaused);
+
+            Input.SetKey(KeyCode.LeftAlt, true);
+            Press(KeyCode.Alpha1);
+            Press(KeyCode.Alpha8);
+            Assert.True(Shader.IsKeywordEnabled("DEBUG_TRAMPLE_OFF") && Shader.IsKeywordEnabled("DEBUG_ALL_OFF"));
+            Press(KeyCode.Alpha0);
+            Assert.False(Shader.IsKeywordEnabled("DEBUG_TRAMPLE_OFF") || Shader.IsKeywordEnabled("DEBUG_ALL_OFF"));
+            Input.SetKey(KeyCode.LeftAlt, false);
+
+            var mode = (WarfareGameMode)GameController.active.gameMode;
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.P);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.True(GameController.active.isEndOfSession);
+            Assert.Equal(ePhaseEndResult.StageEnd, mode.postBattleHandler.phaseEnd);
+            Input.SetKey(KeyCode.LeftAlt, true);
+            Press(KeyCode.P);
+            Input.SetKey(KeyCode.LeftAlt, false);
+            Assert.Equal(ePhaseEndResult.OperationEnd, mode.postBattleHandler.phaseEnd);
+            Assert.Equal(0, VPBank.active.BlueVPs);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        static void ClickAt(float x, float guiY)
+        {
+            Input.SetMousePosition(new Vector3(x, Screen.height - guiY));
+            Press(KeyCode.Mouse0);
         }
 
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
