@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using meldefen.Player;
 using meldefen.Regiments;
+using meldefen.Regiments.Cameras;
 using meldefen.Regiments.Cameras.Cinematics;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
@@ -185,30 +186,77 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// After the logo, the debug loading manager loads the map with its loader's mode and setup.
+        /// After the logo, the debug loading manager loads the map with its loader's mode and setup:
+        /// a skirmish mode's or the developer mode's, the campaign's first stage (the Warfare loader
+        /// inits slot 3 and the stage's zones are made) and the first tutorial on its own map.
         /// </summary>
         [Theory]
-        [InlineData(0)]
-        [InlineData(1)]
-        [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(4)]
-        public void EachDebugLoaderLoadsItsMapAndMode(int index)
+        [InlineData(nameof(AtkDebugLoader))]
+        [InlineData(nameof(MeetEngDebugLoader))]
+        [InlineData(nameof(MobDefDebugLoader))]
+        [InlineData(nameof(StatDefDebugLoader))]
+        [InlineData(nameof(DevModeDebugLoader))]
+        [InlineData(nameof(WarfareDebugLoader))]
+        [InlineData(nameof(TutorialLoader))]
+        public void EachDebugLoaderLoadsItsMapAndMode(string name)
         {
-            DebugMapLoaderBase loader = null;
-            var scene = ToMainMenu(s =>
+            var scene = LoadWith(name);
+            var loader = scene.debugLoading.debugLoader;
+
+            object map = scene.map, mode = loader.GetType().GetField("gmParameters")?.GetValue(loader), setup = loader.GetType().GetField("gmSetup")?.GetValue(loader);
+            if (loader is TutorialLoader tutorial)
+                (map, mode, setup) = (tutorial.tutOption.mapDesc, tutorial.tutOption.gmParams, tutorial.tutOption.gmSetup);
+            Assert.Same(map, MapLoadingController.active.activeScene);
+            Assert.Same(mode, GameController.active.gmParams);
+            Assert.Same(setup, GameController.active.gmSetup);
+            Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
+            if (mode == scene.campaign.wfParameters)
+                Assert.Equal(3, WarfareGMZoneManager.active.allNodeZones.Count);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// The save loaders set a battle up from slot 3 as its debug loader left it, on a relaunch.
+        /// The campaign's loads the stage's map and mode as far as its event cards: it takes the
+        /// phase screen's selected card, and with none chosen (the loader runs before the screen
+        /// is seen) the card executor meets an empty card. ProcOp's stops before its map: its run
+        /// data's load gives no stages.
+        /// </summary>
+        [Fact]
+        public void TheSaveLoadersSetUpFromTheirSlotsAsFarAsTheyRun()
+        {
+            var folder = Application.persistentDataPath;
+            LoadWith(nameof(WarfareDebugLoader));
+            GameRestart.Run(folder);
+            var scene = LoadWith(nameof(WarfareSaveLoader));
+            Assert.Same(scene.map, MapLoadingController.active.activeScene);
+            Assert.Contains("EventCardExecutor.Setup", Assert.Single(errors));
+
+            GameRestart.Run(folder);
+            LoadWith(nameof(ProcOpDebugLoader));
+            GameRestart.Run(folder);
+            errors.Clear();
+            // The loader throws in the logo's end event, whose later handlers it keeps from running.
+            MainMenuScene.Build(s =>
             {
-                loader = s.debugLoaders[index];
-                s.debugLoading.debugLoader = loader;
+                s.steamManager.DISABLE_STEAMSTUFF = true;
+                s.debugLoading.debugLoader = s.debugLoading.GetComponentInChildren<ProcOpSaveLoader>(true);
                 s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
             });
-            AwaitPostSetup();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0, 2000));
+            Assert.Contains("ProcOpGameModeSetup.get_stageDesc", Assert.Single(errors));
+        }
 
-            Assert.Same(scene.map, MapLoadingController.active.activeScene);
-            Assert.Same(Field(loader, "gmParameters"), GameController.active.gmParams);
-            Assert.Same(Field(loader, "gmSetup"), GameController.active.gmSetup);
-            Assert.NotNull(GameController.active.transform.Find(GameController.active.gmParams.name));
-            Assert.Empty(errors);
+        MainMenuScene LoadWith(string loader, Action<MainMenuScene> configure = null)
+        {
+            var scene = ToMainMenu(s =>
+            {
+                configure?.Invoke(s);
+                s.debugLoading.debugLoader = s.debugLoading.GetComponentsInChildren<DebugMapLoaderBase>(true).Single(l => l.GetType().Name == loader);
+                s.debugLoading.autoloadMode = DebugLoadingManager.eAutoloadMode.Single;
+            });
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isPostSetupComplete, 3000));
+            return scene;
         }
 
         /// <summary>
@@ -295,6 +343,82 @@ namespace meldefen.Tests
             Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
             var zone = Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveZone>());
             Assert.Equal(new Vector3(200, 0, 200), zone.transform.position);
+        }
+
+        /// <summary>
+        /// In a campaign battle, once debug is unlocked, F2 opens the panels: the overrides' cheats
+        /// (invulnerable units, free and instant support) and their accuracy multiplier, the
+        /// atmosphere's transients, manual weather, manual time of day whose next phase moves the
+        /// sun, and the music's next clip. F3 turns the camera cinematic, where G opens its panel
+        /// and pauses the game and G again resumes; Alt+1 and Alt+8 set the grass keywords and
+        /// Alt+0 clears them; Shift+P ends the stage and Alt+P loses the operation.
+        /// </summary>
+        [Fact]
+        public void InACampaignBattleTheDebugPanelsAndKeysAct()
+        {
+            LoadWith(nameof(WarfareDebugLoader), s => s.placeTimeOfDay = true);
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            var sun = StructMarkerManager.GetGO(eStructureMarkers.MainSun).transform;
+            Assert.True(sun.eulerAngles.x < 30f);
+            var tracks = new List<AudioClip>();
+            Regiments.Audio.MusicManager.active.NewTrackEvent += tracks.Add;
+
+            Press(KeyCode.F2);
+            ClickAt(292, 62); // UnitInvulnerability
+            ClickAt(170, 412); // FreeTAs
+            ClickAt(200, 437); // InstantTAs
+            ClickAt(75 + 160 * (2f - 0.1f) / 2.9f, 562); // AccMod, 2x
+            var atmosphere = Regiments.Atmospehrics.StaticAtmosphereManager.active;
+            bool transients = atmosphere.updateTransients;
+            ClickAt(305, 92); // the atmosphere's Update Transients
+            ClickAt(610, 42); // Manual Weather Control
+            ClickAt(310, 42); // Manual Time Control
+            ClickAt(310, 117); // the next time of day
+            ClickAt(320, 262); // the music's Play Random
+            EngineLoop.RunFrames(10);
+            Assert.True(GLOBALOVERRIDES.active.UnitInvulnerability);
+            Assert.True(GLOBALOVERRIDES.active.FreeTAs && GLOBALOVERRIDES.active.InstantTAs);
+            Assert.Equal(2f, GLOBALOVERRIDES.active.AccMod, 2);
+            Assert.NotEqual(transients, atmosphere.updateTransients);
+            Assert.True(UnityEngine.Object.FindObjectOfType<Regiments.Atmospehrics.WeatherController>().manualTimeControl);
+            Assert.True(sun.eulerAngles.x > 50f);
+            Assert.Equal("CalmMusic", Assert.Single(tracks).name);
+
+            Press(KeyCode.F3);
+            Assert.Equal(eCamControlMode.Cine, CameraControlManager.active.currentMode);
+            Press(KeyCode.G);
+            Assert.True(PauseManager.active.isPaused);
+            Press(KeyCode.G);
+            Assert.False(PauseManager.active.isPaused);
+
+            Input.SetKey(KeyCode.LeftAlt, true);
+            Press(KeyCode.Alpha1);
+            Press(KeyCode.Alpha8);
+            Assert.True(Shader.IsKeywordEnabled("DEBUG_TRAMPLE_OFF") && Shader.IsKeywordEnabled("DEBUG_ALL_OFF"));
+            Press(KeyCode.Alpha0);
+            Assert.False(Shader.IsKeywordEnabled("DEBUG_TRAMPLE_OFF") || Shader.IsKeywordEnabled("DEBUG_ALL_OFF"));
+            Input.SetKey(KeyCode.LeftAlt, false);
+
+            var mode = (WarfareGameMode)GameController.active.gameMode;
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.P);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.True(GameController.active.isEndOfSession);
+            Assert.Equal(ePhaseEndResult.StageEnd, mode.postBattleHandler.phaseEnd);
+            Input.SetKey(KeyCode.LeftAlt, true);
+            Press(KeyCode.P);
+            Input.SetKey(KeyCode.LeftAlt, false);
+            Assert.Equal(ePhaseEndResult.OperationEnd, mode.postBattleHandler.phaseEnd);
+            Assert.Equal(0, VPBank.active.BlueVPs);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        static void ClickAt(float x, float guiY)
+        {
+            Input.SetMousePosition(new Vector3(x, Screen.height - guiY));
+            Press(KeyCode.Mouse0);
         }
 
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
