@@ -59,6 +59,8 @@ namespace meldefen.Player
             SceneFields.Fill(rigList);
             rigList.allParams = platoons.Select(p => p.unitParameters).ToList();
             rigging.rigLists = new List<UnitRiggingList> { rigList };
+            // The rigs' folder: the templates made in a session stay in the first scene for the next.
+            Child(root, GLOBALS.RIGS_FOLDER);
             var icons = root.GetComponentInChildren<PlatoonIcons>(true);
             foreach (eDisplayType type in Enum.GetValues(typeof(eDisplayType))) icons.iconsByType[type] = SceneFields.BlankSprite();
             foreach (eDisplayMod mod in Enum.GetValues(typeof(eDisplayMod))) icons.modifierIcons[mod] = SceneFields.BlankSprite();

@@ -118,12 +118,17 @@ namespace UnityEngine
 
         internal IEnumerable<Component> OwnComponents(Type type) => m_components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToList();
 
-        IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
+        /// <summary>
+        /// The object and its children. Rooted (as GetComponentsInChildren searches), the object is
+        /// searched though inactive, and below it each child by its own active state.
+        /// </summary>
+        IEnumerable<GameObject> SelfAndDescendants(bool includeInactive, bool rooted = false)
         {
-            if (!includeInactive && !activeForQueries) yield break;
+            if (!includeInactive && !(rooted ? !m_destroyed : activeForQueries)) yield break;
             yield return this;
             foreach (var child in transform.m_children.ToList())
-                foreach (var g in child.gameObject.SelfAndDescendants(includeInactive)) yield return g;
+                if (!rooted || includeInactive || child.gameObject.m_activeSelf)
+                    foreach (var g in child.gameObject.SelfAndDescendants(includeInactive, rooted)) yield return g;
         }
 
         IEnumerable<GameObject> SelfAndAncestors(bool includeInactive)
@@ -138,7 +143,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => SelfAndDescendants(includeInactive).SelectMany(g => g.OwnComponents(type)).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => SelfAndDescendants(includeInactive, true).SelectMany(g => g.OwnComponents(type)).ToArray();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
