@@ -23,6 +23,9 @@ namespace meldefen.Tests
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (typeof(ISingleton).IsAssignableFrom(field.FieldType) || field.GetValue(null) is ISingleton)
                         (field.GetValue(null) as ISingleton)?.Clear();
+                    // A static event of a type that sets no statics of its own starts a launch empty.
+                    else if (typeof(Delegate).IsAssignableFrom(field.FieldType) && type.TypeInitializer == null && !field.IsInitOnly)
+                        field.SetValue(null, null);
             foreach (var field in typeof(MapLoadingController).GetFields(BindingFlags.Static | BindingFlags.Public)
                          .Where(f => f.FieldType.Name.StartsWith("EventList")))
                 // A new launch starts with empty scene events: handlers left by the last launch are gone.
