@@ -14,6 +14,7 @@ using meldefen.Regiments.UserActions;
 using meldefen.Regiments.Zones;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -144,6 +145,44 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(2);
             Assert.True(plt.isRetreating);
             NoErrors();
+        }
+
+        /// <summary>
+        /// Mobile Defense has a deployment phase: the battle waits paused, the platoon list offers
+        /// the force's platoons, a click on one sets its price aside from the points shown, a click in a
+        /// deployment zone buys it into the spawn zone (deploying it at the click is where the
+        /// path stops for now), and
+        /// confirming the deployment through the label's button opens the battle's input.
+        /// </summary>
+        [Fact]
+        public void APlatoonIsBoughtAndDeployedBeforeTheBattleStarts()
+        {
+            StartBattle(2, errors);
+            EngineLoop.RunFrames(200); // the camera settles at its start height
+            Assert.True(InputStateController.active.isInDeployment);
+            Assert.True(PauseManager.active.isPaused);
+            var player = GameQueries.activePlayer;
+            var shown = UnityEngine.Object.FindObjectOfType<DeploymentPointsPanel>().deploymentPointsCount;
+            var items = PlatoonListPanel.active.GetComponentsInChildren<PlatoonItem>().Where(i => i.hasPAI).ToList();
+            Assert.Equal(player.forceSetup.mainBody.pltArticles.Select(a => a.platoonParameters).OrderBy(p => p.name),
+                items.Select(i => i.pai.pltParameters).OrderBy(p => p.name));
+
+            var before = int.Parse(shown.text);
+            var price = items[0].pai.price;
+            items[0].button.onClick.Invoke();
+            EngineLoop.RunFrame();
+            Assert.Equal(before - price, int.Parse(shown.text));
+            NoErrors();
+            Click(0, ZoneManager.active.deploymentZones.First().core.position);
+            var plt = player.subordinatePlatoons.Single(p => p.parameters == items[0].pai.pltParameters);
+            Assert.Equal(before - price, player.deploymentPoints.currentPoints);
+            Assert.Contains(ZoneManager.active.spawnZones, z => z.core.allegiance.BelongsTo(player) && Vector3.Distance(z.core.position, plt.position) < 50f);
+            // The path stops here for now: deploying teleports the platoon to the click, and
+            // PlatoonCore.Teleport hides the move effects that the blank visual rig leaves out.
+
+            DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
+            YesNoWindowController.active.yesButton.onClick.Invoke();
+            Assert.True(InputStateController.active.isNormal);
         }
 
         /// <summary>
