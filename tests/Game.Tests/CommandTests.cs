@@ -149,10 +149,10 @@ namespace meldefen.Tests
 
         /// <summary>
         /// Mobile Defense has a deployment phase: the battle waits paused, the platoon list offers
-        /// the force's platoons, a click on one sets its price aside from the points shown, a click in a
-        /// deployment zone buys it into the spawn zone (deploying it at the click is where the
-        /// path stops for now), and
-        /// confirming the deployment through the label's button opens the battle's input.
+        /// the force's platoons, a click on one sets its price aside from the points shown, a
+        /// click in a deployment zone buys it into the spawn zone (deploying it at the click is
+        /// where the path stops for now), and confirming the deployment through the label's
+        /// button opens the battle's input.
         /// </summary>
         [Fact]
         public void APlatoonIsBoughtAndDeployedBeforeTheBattleStarts()
