@@ -2,8 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using meldefen.Localization;
+using meldefen.Mapping.PropAreaConstruction;
 using meldefen.Mapping.GPPoints;
 using meldefen.Regiments;
+using meldefen.Regiments.AI;
+using meldefen.Regiments.AI.Swarm;
 using meldefen.Regiments.Atmospehrics;
 using meldefen.Regiments.Audio;
 using meldefen.Regiments.Cameras;
@@ -42,6 +45,8 @@ namespace meldefen.Player
         public UnitDataCSVExporter unitExporter;
         /// <summary>Set by a test that asks for the map's test spawners.</summary>
         public bool placeTestSpawners;
+        /// <summary>Set by a test that asks for the map's AI swarm spawners (for the red AI's slot 1).</summary>
+        public bool placeSwarmSpawners;
         /// <summary>Set by a test that asks for the map's time-of-day controller.</summary>
         public bool placeTimeOfDay;
 
@@ -87,6 +92,7 @@ namespace meldefen.Player
                 markup(s);
                 if (placeTestSpawners) PlaceTestSpawners(s, platoon);
                 if (placeTimeOfDay) PlaceTimeOfDay(s);
+                if (placeSwarmSpawners) PlaceSwarmSpawners(s, platoon);
             };
 
             var tfs = new[] { nato, warpac }.SelectMany(f => f.taskForces.Prepend(f.mainBody)).ToList();
@@ -183,8 +189,76 @@ namespace meldefen.Player
             var zone = Child(root, "DebugZoneSpawner", typeof(DebugZoneSpawner)).GetComponent<DebugZoneSpawner>();
             zone.zoneType = DebugZoneSpawner.eZoneType.Objective;
             zone.transform.position = new Vector3(200, 0, 200);
+            PlaceShowrooms(root);
             SceneFields.Fill(root);
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// The showrooms that lay their models out on the map's set-up: two blank prefabs, a prop
+        /// and the prop as the one level of a LOD prop (a 2 by 4 by 2 placeholder mesh).
+        /// </summary>
+        static void PlaceShowrooms(GameObject root)
+        {
+            var prop = Asset<MultiPropParameters>("ShowroomProp");
+            var mesh = new Mesh { vertices = new[] { new Vector3(-1, 0, -1), new Vector3(1, 4, 1) } };
+            Set(prop, "_renderDatas", new List<RenderData> { new RenderData(mesh, new List<Material> { new Material((Shader)null) }) });
+            Set(prop, "_optionalTRSrefGOs", new List<GameObject>());
+            var lod = Asset<LODPropParameters>("ShowroomLODProp");
+            lod.lodLevels = new List<MapPropLODLevel> { new MapPropLODLevel(prop, 500) };
+            var prefabs = Child(root, "PrefabShowroom", typeof(PrefabShowroom)).GetComponent<PrefabShowroom>();
+            prefabs.prefabs = new List<GameObject> { EngineLoop.CreatePrefab("ShowroomModelA"), EngineLoop.CreatePrefab("ShowroomModelB") };
+            var props = Child(root, "PropShowroom", typeof(PropShowroom)).GetComponent<PropShowroom>();
+            props.props = new List<MultiPropParameters> { prop };
+            var lods = Child(root, "LODPropShowroom", typeof(LODPropShowroom)).GetComponent<LODPropShowroom>();
+            lods.props = new List<LODPropParameters> { lod };
+            for (int i = 0; i < 3; i++)
+                new Component[] { prefabs, props, lods }[i].transform.position = new Vector3(-300 + 100 * i, 0, -300);
+        }
+
+        /// <summary>
+        /// One AI swarm spawner of each kind for the red AI commander of slot 1, each with the
+        /// platoon kind and its points in the red half of the map; the hold swarm's zone spawner
+        /// makes its zone when the swarm spawns.
+        /// </summary>
+        static void PlaceSwarmSpawners(Scene scene, PlatoonParameters platoon)
+        {
+            var root = SceneRoot("SwarmSpawners", scene);
+            var kinds = new[] { typeof(AIDebug_SpawnSwarm), typeof(AIDebug_SpawnStaticSwarm), typeof(AIDebug_SpawnPatrolSwarm),
+                typeof(AIDebug_SpawnObjectiveSwarm), typeof(AIDebug_SpawnHoldSwarm), typeof(AIDebug_SpawnAASwarm),
+                typeof(AIDebug_SpawnHeloSwarm), typeof(AIDebug_SpawnDSArtySwarm), typeof(AIDebug_SpawnGSArtySwarm) };
+            for (int i = 0; i < kinds.Length; i++)
+            {
+                var go = Child(root, kinds[i].Name, kinds[i]).gameObject;
+                var spawner = go.GetComponent<AIDebugBase>();
+                spawner.side = eSides.Red;
+                spawner.commanderSlot = eCommanderSlots.Slot1;
+                var at = new Vector3(-400 + i * 100, 0, 300);
+                GPMapPoint Point(Vector3 pos) => GPMapPoint.MakeMapPoint(pos, 20, Color.red, go.transform);
+                if (go.GetComponent<FromToPointArray>() is FromToPointArray fromTo)
+                    (fromTo.from, fromTo.to) = (Point(at), Point(at + new Vector3(0, 0, -100)));
+                if (go.GetComponent<SinglePointArray>() is SinglePointArray single)
+                    single.point = Point(at);
+                if (go.GetComponent<MultiplePointArray>() is MultiplePointArray multiple)
+                    multiple.points = new List<GPMapPoint> { Point(at), Point(at + new Vector3(0, 0, -100)) };
+                SceneFields.Fill(go);
+                ((List<PlatoonParameters>)kinds[i].GetField("platoonParams").GetValue(spawner)).Add(platoon);
+                // The anti-air swarm follows a combat swarm: it spawns once those have.
+                if (spawner is AIDebug_SpawnAASwarm) spawner.delay = 1f;
+                if (kinds[i].GetField("zoneSpawner") is { } zoneField)
+                    zoneField.SetValue(spawner, ZoneSpawner(go, at, eSides.Blue));
+            }
+            root.SetActive(true);
+        }
+
+        static DebugZoneSpawner ZoneSpawner(GameObject parent, Vector3 at, eSides allegiance)
+        {
+            var zone = Child(parent, "DebugZoneSpawner", typeof(DebugZoneSpawner)).GetComponent<DebugZoneSpawner>();
+            zone.zoneType = DebugZoneSpawner.eZoneType.Objective;
+            zone.allegiance = allegiance;
+            zone.onStart = false;
+            zone.transform.position = at;
+            return zone;
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
@@ -347,7 +348,8 @@ namespace meldefen.Tests
 
         /// <summary>
         /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
-        /// spawner gives the player's commander its platoon, the zone spawner places its objective.
+        /// spawner gives the player's commander its platoon, the zone spawner places its objective,
+        /// and the showrooms lay out their prefabs (on their grid), prop and LOD prop.
         /// </summary>
         [Fact]
         public void TheTestSpawnersPlacedOnTheMapSpawnTheirPlatoons()
@@ -366,6 +368,13 @@ namespace meldefen.Tests
             Assert.Same(scene.tfExporter.tfs[0].pltArticles[0].platoonParameters, spawner.lastSpawnedInstance.parameters);
             var zone = Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveZone>());
             Assert.Equal(new Vector3(200, 0, 200), zone.transform.position);
+
+            var prefabs = UnityEngine.Object.FindObjectOfType<PrefabShowroom>();
+            Assert.Equal(prefabs.prefabs.Count, prefabs.transform.childCount);
+            Assert.Equal(prefabs.transform.position + new Vector3(5, 3, 0), prefabs.transform.GetChild(1).position);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<PropShowroom>().GetComponentInChildren<Mapping.PropAreaConstruction.MapPropArray>());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LODPropShowroom>().GetComponentInChildren<Mapping.PropAreaConstruction.MapPropLODArray>());
+            Assert.Empty(errors);
         }
 
         /// <summary>
@@ -438,10 +447,72 @@ namespace meldefen.Tests
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
+        /// <summary>
+        /// On a new campaign's phase screen, once debug is unlocked, = adds operation points and
+        /// Shift+= victory points, - and Shift+- take them away, and P (its VPs left unclaimed
+        /// confirmed) moves the phase on to the next stage.
+        /// </summary>
+        [Fact]
+        public void OnTheCampaignScreenTheDebugKeysChangePointsAndStage()
+        {
+            var scene = ToMainMenu();
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            Through(scene, eCanvasMarkers.MainMenu, scene.campaignButton);
+            Through(scene, eCanvasMarkers.CampaignSlots, scene.menuGroups[eCanvasMarkers.CampaignSlots].GetComponentInChildren<CampaignSaveSlot>(true).button);
+            var selection = scene.menuGroups[eCanvasMarkers.CampaignSelection];
+            Through(scene, eCanvasMarkers.CampaignSelection, selection.GetComponentInChildren<CampaignItem>(true).button);
+            Through(scene, eCanvasMarkers.CampaignSelection, selection.GetComponentInChildren<CampaignSelectionDifficultyLevels>(true).mediumButton);
+            Through(scene, eCanvasMarkers.CampaignSelection, selection.GetComponentInChildren<CampaignInfoPanel>(true).acceptButton);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.PhaseManagement].targetT);
+
+            var save = RegimentManager.active.phaseSave;
+            int ops = save.playerSave.OPs, vps = save.playerSave.VPs;
+            Press(KeyCode.Equals);
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press(KeyCode.Equals);
+            Assert.Equal((ops + 100, vps + 100), (save.playerSave.OPs, save.playerSave.VPs));
+            Press(KeyCode.Minus);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Press(KeyCode.Minus);
+            Assert.Equal((ops, vps), (save.playerSave.OPs, save.playerSave.VPs));
+
+            Press(KeyCode.P);
+            YesNoWindowController.active.yesButton.onClick.Invoke();
+            Assert.Equal(1, RegimentManager.active.phaseSave.stageID);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        static void Through(MainMenuScene scene, eCanvasMarkers screen, Button button)
+        {
+            Assert.Equal(1f, scene.menuGroups[screen].targetT);
+            button.onClick.Invoke();
+            EngineLoop.RunFrames(5);
+        }
+
         static void ClickAt(float x, float guiY)
         {
             Input.SetMousePosition(new Vector3(x, Screen.height - guiY));
             Press(KeyCode.Mouse0);
+        }
+
+        /// <summary>
+        /// The AI swarm spawners placed on the map act on its set-up: in a Meeting Engagement the
+        /// red AI commander forms a swarm of each spawner's kind, with the spawner's mission
+        /// (the artillery and helicopter swarms take theirs once there is a swarm to support).
+        /// </summary>
+        [Fact]
+        public void TheSwarmSpawnersPlacedOnTheMapFormTheirSwarms()
+        {
+            LoadWith(nameof(MeetEngDebugLoader), s => s.placeSwarmSpawners = true);
+            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+            var skitter = CommandersManager.active.GetCommanderAtSlot(eSides.Red, eCommanderSlots.Slot1).GetComponent<Regiments.AI.Skitter.SkitterAI>();
+            List<string> missions = null;
+            EngineLoop.RunUntil(() => errors.Count > 0 ||
+                (missions = skitter.swarmLister.swarms.Where(s => s.hasMission).Select(s => s.mission.GetType().Name).ToList()).Count >= 9, 300);
+            Assert.Equal(new[] { "ArtyGeneralSupportMission", "ArtySupportMission", "FollowSwarmMission", "HeloSupportMission", "HoldObjectiveMission",
+                "MoveToPositionMission", "PatrolMission", "StaticDefMission", "TakeObjectiveMission" }, missions.Distinct().OrderBy(m => m));
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
         static object Field(object target, string name) => target.GetType().GetField(name).GetValue(target);
