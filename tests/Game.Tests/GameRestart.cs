@@ -31,6 +31,8 @@ namespace meldefen.Tests
                 // A new launch starts with empty scene events: handlers left by the last launch are gone.
                 field.SetValue(null, Activator.CreateInstance(field.FieldType));
 
+            // A test's launch throws the same dice on every run, so where defenders stand is the same.
+            UnityEngine.Random.InitState(0);
             var folder = saveFolder ?? Path.Combine(Path.GetTempPath(), "meldefen-tests-" + Guid.NewGuid().ToString("N"));
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             Application.persistentDataPath = folder;
