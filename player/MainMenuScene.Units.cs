@@ -42,10 +42,13 @@ namespace meldefen.Player
             SceneFields.Fill(rig.trenchPrefab);
         }
 
-        /// <summary>A texture set whose three textures are one blank texture.</summary>
+        /// <summary>
+        /// A texture set whose three textures are one blank texture, imported with streaming mip
+        /// maps as the rigs request its mip levels.
+        /// </summary>
         static TextureAssRefSet TextureSet()
         {
-            var texture = new Texture2D(1, 1) { name = "BlankUnitTexture" };
+            var texture = new Texture2D(1, 1) { name = "BlankUnitTexture", streamingMipmaps = true };
             Resources.Add(texture.name, texture);
             var key = new AssetReference(texture.name);
             return new TextureAssRefSet { albedoRef = key, normalRef = key, maskRef = key };
