@@ -149,10 +149,9 @@ namespace meldefen.Tests
 
         /// <summary>
         /// Mobile Defense has a deployment phase: the battle waits paused, the platoon list offers
-        /// the force's platoons, a click on one sets its price aside from the points shown, a
-        /// click in a deployment zone buys it into the spawn zone (deploying it at the click is
-        /// where the path stops for now), and confirming the deployment through the label's
-        /// button opens the battle's input.
+        /// the force's platoons, a click on one and a click in a deployment zone buy it into the
+        /// spawn zone and deploy it at the click, the points shown fall by its price, and
+        /// confirming the deployment through the label's button opens the battle's input.
         /// </summary>
         [Fact]
         public void APlatoonIsBoughtAndDeployedBeforeTheBattleStarts()
@@ -172,13 +171,13 @@ namespace meldefen.Tests
             items[0].button.onClick.Invoke();
             EngineLoop.RunFrame();
             Assert.Equal(before - price, int.Parse(shown.text));
+            var target = ZoneManager.active.deploymentZones.First().core.position;
+            Click(0, target);
             NoErrors();
-            Click(0, ZoneManager.active.deploymentZones.First().core.position);
             var plt = player.subordinatePlatoons.Single(p => p.parameters == items[0].pai.pltParameters);
-            Assert.Equal(before - price, player.deploymentPoints.currentPoints);
-            Assert.Contains(ZoneManager.active.spawnZones, z => z.core.allegiance.BelongsTo(player) && Vector3.Distance(z.core.position, plt.position) < 50f);
-            // The path stops here for now: deploying teleports the platoon to the click, and
-            // PlatoonCore.Teleport hides the move effects that the blank visual rig leaves out.
+            // The far placeholder camera projects the click to within some metres of the point.
+            Assert.True(Vector3.Distance(plt.position, target) < 25f);
+            Assert.Equal(before - price, int.Parse(shown.text));
 
             DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
             YesNoWindowController.active.yesButton.onClick.Invoke();
