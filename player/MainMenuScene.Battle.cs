@@ -20,8 +20,8 @@ namespace meldefen.Player
 {
     /// <summary>
     /// The battle's own numbers in the content: each mode's income parameters earn deployment
-    /// points over time (a flat income curve at the base rate), an Attack battle's AI allies start
-    /// with points to buy their first platoons.
+    /// points over time (a flat income curve at the base rate), the player and an Attack battle's AI
+    /// allies start with points to buy their first platoons.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -36,8 +36,9 @@ namespace meldefen.Player
                     income.DPincomeCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
                     // An Attack battle's allied AI starts with the price of two platoons to buy.
                     if (parser is AtkGameModeSetupParser && field.Name.StartsWith("ai")) income.startingDP = 800;
-                    // The player starts with the tac aid points to call each of the force's tac aids once.
-                    if (field.Name == "playerIncome") income.startingTP = 20;
+                    // The player starts with the price of two platoons and the tac aid points to call
+                    // each of the force's tac aids once.
+                    if (field.Name == "playerIncome") (income.startingDP, income.startingTP) = (800, 20);
                 }
             }
         }

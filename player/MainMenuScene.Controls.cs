@@ -196,15 +196,6 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The player's starting deployment points in each skirmish mode: the price of two platoons.
-        /// </summary>
-        void MakePlayerPoints()
-        {
-            foreach (var parser in modes.Select(m => m.guiSetupPrefab.GetComponent<Regiments.Menu.GUI.SkirmishMenu.GameModeSetupParserBase>()))
-                ((IncomeParameters)parser.GetType().GetField("playerIncome").GetValue(parser)).startingDP = 800;
-        }
-
-        /// <summary>
         /// What a saved prefab holds below its scripts: the components SceneFields makes, and a
         /// child object for each part field (a GameObject or Transform that names no prefab); three
         /// passes reach the parts of parts.

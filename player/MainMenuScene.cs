@@ -98,7 +98,6 @@ namespace meldefen.Player
             MakeSession();
             MakeTacAids();
             MakeEngineering();
-            MakePlayerPoints();
             MakeDebugTools();
             MakeCampaignMenu();
             MakeTutorialMenu();
