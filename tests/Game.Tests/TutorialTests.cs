@@ -164,7 +164,8 @@ namespace meldefen.Tests
         /// The basic tutorial: welcome, the camera steps (move, rotate, zoom) through the camera's
         /// own keys and wheel, a step's wait left unmet keeping the chain on it; the first platoon
         /// selected with a click and moved with a right click into the marked zone, up to the
-        /// rotate step. The path stops there for now: the rotate order does not turn the platoon.
+        /// rotate step. The path stops there for now: the player's platoons are squads, whose mover
+        /// counts any end rotation as reached, and a vehicle needs a model with a hull marker.
         /// </summary>
         [Fact]
         public void TheBasicTutorialRunsThroughItsSteps()
