@@ -46,6 +46,8 @@ namespace meldefen.Player
             var platoons = new[] { Platoon("TutorialMotorized", eDisplayType.Motorized), Platoon("TutorialMech", eDisplayType.Mechanized),
                 Platoon("TutorialTanks", eDisplayType.Armored) };
             var force = Force("TutorialForce", eCoalitions.NATO, platoons);
+            // The player's kinds are vehicles: they turn to a rotate order and deploy with their move effects.
+            foreach (var platoon in platoons) VehicleRig(platoon);
             // Its engineers build the sites of the NATO skirmish force's build list.
             force.buildList = root.GetComponentInChildren<Regiments.Menu.GUI.SkirmishMenu.SkirmishTFList>(true).natoForces[0].buildList;
             var enemyForce = Force("TutorialEnemyForce", eCoalitions.WARPAC, Platoon("TutorialEnemy", eDisplayType.Armored));

@@ -8,6 +8,8 @@ using meldefen.Regiments.GUI;
 using meldefen.Regiments.GUI.PlayerGUI.Command;
 using meldefen.Regiments.GUI.PlayerGUI.Regiment;
 using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.Platoons;
+using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
@@ -112,8 +114,35 @@ namespace meldefen.Tests
             Input.SetMouseButton(button, true);
             EngineLoop.RunFrames(2);
             Input.SetMouseButton(button, false);
+            // Past the wait for a double click.
+            EngineLoop.RunFrames(20);
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
+        }
+
+        /// <summary>Platoons selected with a box dragged from below left of them to above right.</summary>
+        static void Select(params PlatoonCore[] platoons)
+        {
+            var cam = CameraMarkerManager.GetCamera(eCameraMarkers.Main);
+            var points = platoons.Select(p => cam.WorldToScreenPoint(p.position)).ToList();
+            var margin = new Vector3(60, 60, 0);
+            Input.SetMousePosition(new Vector3(points.Min(p => p.x), points.Min(p => p.y)) - margin);
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrames(2);
+            Input.SetMousePosition(new Vector3(points.Max(p => p.x), points.Max(p => p.y)) + margin);
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(0, false);
             EngineLoop.RunFrames(2);
             Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f));
+        }
+
+        /// <summary>The speed panel's faster button, clicked twice: the game runs at twice its speed.</summary>
+        static void Faster()
+        {
+            var speed = UnityEngine.Object.FindObjectOfType<TimeScalePanel>();
+            speed.more.onClick.Invoke();
+            speed.more.onClick.Invoke();
+            Assert.Equal(2f, TimeScaleController.active.customTimeScale);
         }
 
         /// <summary>
@@ -139,10 +168,9 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The session tutorial: welcome, then deployment up to the hint to deploy a platoon in the
-        /// marked zone, where the chain waits while nothing is deployed. The path stops there for
-        /// now: deploying teleports the platoon, and PlatoonCore.Teleport hides the move effects
-        /// that the blank visual rig leaves out.
+        /// The session tutorial: welcome, then deployment: the chain waits on the hint to deploy
+        /// while nothing is deployed; the third platoon picked in the platoon list and placed in
+        /// the marked zone, up to the hint to build the sites. The path stops there for now.
         /// </summary>
         [Fact]
         public void TheSessionTutorialRunsThroughItsSteps()
@@ -158,14 +186,26 @@ namespace meldefen.Tests
             // Nothing is deployed: the chain waits on this step.
             EngineLoop.RunFrames(300);
             HintShows("LS_TutSession_Deploy_2_Hint", 1);
+            // The third platoon of the list, picked and placed in the marked zone.
+            var stack = GameQueries.activePlayer.taskForces[0].pltStacks[2];
+            UnityEngine.Object.FindObjectsOfType<PlatoonItem>().Single(i => i.pai == stack).button.onClick.Invoke();
+            Click(UnityEngine.Object.FindObjectOfType<TutorialSessionMPA>().waypoint1.worldPos);
+            Assert.True(stack.isPltActive);
+            Shows("LS_TutSession_Deploy_3", 3000);
+            Proceed();
+            Shows("LS_TutSession_Deploy_4");
+            Proceed();
+            HintShows("LS_TutSession_Deploy_4_Hint");
         }
 
         /// <summary>
         /// The basic tutorial: welcome, the camera steps (move, rotate, zoom) through the camera's
-        /// own keys and wheel, a step's wait left unmet keeping the chain on it; the first platoon
-        /// selected with a click and moved with a right click into the marked zone, up to the
-        /// rotate step. The path stops there for now: the player's platoons are squads, whose mover
-        /// counts any end rotation as reached, and a vehicle needs a model with a hull marker.
+        /// own keys and wheel, a step's wait left unmet keeping the chain on it; at twice the speed
+        /// (the speed panel), the first platoon selected and moved into the marked zone, rotated and
+        /// reversed through the command panel's buttons; the second platoon, both selected,
+        /// unselected and moved together; the ambush, up to the retreat step: the platoon the chain
+        /// selected retreats by the button, while the other (a click, a box or its control group
+        /// all leave the chain's one platoon selected under the focus mask) stays, and so does the chain.
         /// </summary>
         [Fact]
         public void TheBasicTutorialRunsThroughItsSteps()
@@ -188,8 +228,9 @@ namespace meldefen.Tests
             Shows("LS_TutBasic_Plt1Spawn");
             Proceed();
             Shows("LS_TutBasic_SelectSingle");
+            Faster();
             var plt1 = GameQueries.activePlayer.subordinatePlatoons.Single();
-            Click(plt1.position);
+            Select(plt1);
             Shows("LS_TutBasic_StatusPanel");
             Proceed();
             Shows("LS_TutBasic_MoveSingle");
@@ -200,6 +241,34 @@ namespace meldefen.Tests
             Shows("LS_TutBasic_MoveFast");
             Proceed();
             Shows("LS_TutBasic_Rotate");
+            // The command panel's buttons give the left click its order: rotate towards the next
+            // waypoint, then reverse into the marked zone.
+            var commands = CommandPanel.active;
+            commands.rotateCmdButton.button.onClick.Invoke();
+            Click(mpa.waypoint2.worldPos);
+            Shows("LS_TutBasic_Reverse", 3000);
+            commands.reverseCmdButton.button.onClick.Invoke();
+            Click(mpa.waypoint3.worldPos);
+            Shows("LS_TutBasic_Plt2Spawn", 5000);
+            Proceed();
+            // Both platoons selected, the second with Shift held; then a click on empty ground.
+            Shows("LS_TutBasic_SelectGroup");
+            var plt2 = GameQueries.activePlayer.subordinatePlatoons.Single(p => p != plt1);
+            EngineLoop.RunFrames(100); // the camera settles on the new platoon
+            Select(plt1, plt2);
+            Shows("LS_TutBasic_Unselect");
+            Click(mpa.waypoint2.worldPos + new Vector3(0, 0, 100));
+            Shows("LS_TutBasic_MoveFacing");
+            Select(plt1, plt2);
+            Click(mpa.waypoint4.worldPos, 1);
+            Shows("LS_TutBasic_Ambush", 5000);
+            Proceed();
+            Shows("LS_TutBasic_Retreat");
+            // The platoon the chain selected retreats by the button.
+            var selected = GameQueries.activePlayer.selection.list.Single();
+            CommandPanel.active.retreatModCmdButton.button.onClick.Invoke();
+            EngineLoop.RunFrames(5);
+            Assert.True(selected.isRetreating);
         }
     }
 }
