@@ -160,11 +160,10 @@ namespace meldefen.Player
             cmdrFactory.worldCmdrSetup = Asset<DummySetupParameters>("WorldCmdr");
         }
 
-        /// <summary>A platoon label: a world canvas, following its platoon, with the label and its selectable area.</summary>
+        /// <summary>A platoon label: a world canvas with the label and its selectable area.</summary>
         static GameObject PltLabelPrefab(string name)
         {
-            var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(Regiments.GUI.AttachCanvasToCamera), typeof(PltLabel),
-                typeof(FollowPlatoonForLabel));
+            var prefab = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(Canvas), typeof(Regiments.GUI.AttachCanvasToCamera), typeof(PltLabel));
             // On the main camera's world space, where clicks and boxes pick the platoon.
             prefab.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
             prefab.GetComponent<Regiments.GUI.AttachCanvasToCamera>().moment = Regiments.GUI.AttachCanvasToCamera.eMoment.OnEnable;
