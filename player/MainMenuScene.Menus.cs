@@ -122,6 +122,7 @@ namespace meldefen.Player
             foreach (var label in new[] { "cmdLabel", "ircmLabel", "smokeGrenLabel" })
                 Set(record.specs, label, Child(record.specs.gameObject, label).gameObject);
             record.weaponsLayout = Child(record.gameObject, "Weapons");
+            record.weaponRecordPrefab = RootPrefab<RegipediaWeaponRecord>("WeaponRecord");
             Set(units, "unitRecordPrefab", record.gameObject);
             Set(units, "unitLists", new List<RegipediaShowList> { UnitList(units.gameObject) });
 
