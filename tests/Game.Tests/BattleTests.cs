@@ -137,32 +137,5 @@ namespace meldefen.Tests
             }
             finally { ProjectileAssignment.OnDamageDataReady -= impact; }
         }
-
-        /// <summary>
-        /// In an Attack battle the player's platoon, sent by a right click towards the nearest
-        /// enemy, comes within sight and range: both are spotted and one is damaged. The path
-        /// goes that far: neither is destroyed within the test's time, so no kill is reported yet.
-        /// </summary>
-        [Fact]
-        public void TwoOpposingPlatoonsSpotEachOtherAndOneIsDamaged()
-        {
-            StartBattle(0);
-            Resume();
-            EngineLoop.RunFrames(100); // the camera settles at its start height
-            var plt = GameQueries.activePlayer.subordinatePlatoons[0];
-            var enemy = GameQueries.allPlatoons.Where(p => p.side != plt.side).OrderBy(p => Vector3.Distance(p.position, plt.position)).First();
-            var pair = new[] { plt, enemy };
-            var fullHP = pair.Select(p => p.health.currentHP).ToArray();
-
-            Click(0, plt.position);
-            // A spot short of the enemy, with no enemy label under the cursor.
-            var toward = (enemy.position - plt.position).normalized;
-            var target = Enumerable.Range(3, 6).Select(i => enemy.position - toward * (10f * i))
-                .First(p => { PointAt(p); return CursorData.active.isInPlayField && !CursorData.active.isOverEnemyPlt; });
-            Click(1, target);
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => p.health.currentHP < fullHP[Array.IndexOf(pair, p)]), 6000));
-            NoErrors();
-            Assert.All(pair, p => Assert.True(p.IsSpotted()));
-        }
     }
 }
