@@ -113,19 +113,8 @@ namespace meldefen.Player
         /// </summary>
         static GameObject Shell(string name, Type mover)
         {
-            var prefab = EngineLoop.CreatePrefab(name, typeof(ProjectileNexus), typeof(ProjectileCore), typeof(ProjectileValues), typeof(ProjectileWarheads), mover);
+            var prefab = Projectile(name, typeof(ProjectileNexus), typeof(ProjectileCore), typeof(ProjectileValues), typeof(ProjectileWarheads), mover);
             var nexus = prefab.GetComponent<ProjectileNexus>();
-            nexus.core = prefab.GetComponent<ProjectileCore>();
-            nexus.values = prefab.GetComponent<ProjectileValues>();
-            nexus.warheads = prefab.GetComponent<ProjectileWarheads>();
-            nexus.movement = prefab.GetComponent<ProjectileMover_Basic>();
-            foreach (var module in prefab.GetComponents<ProjectileBaseClass>())
-            {
-                module.core = nexus.core;
-                module.values = nexus.values;
-                module.warheads = nexus.warheads;
-                module.movement = nexus.movement;
-            }
             var warhead = Asset<AreaWarhead>(name + "Warhead");
             var damage = Asset<AreaDamageParameters>(name + "Damage");
             damage.damageRadius = damage.suppressionRadius = 50;

@@ -11,6 +11,10 @@ using meldefen.Regiments.Projectiles;
 using meldefen.Regiments.TacAids;
 using meldefen.Regiments.GameModes;
 using meldefen.Regiments.GUI.PlayerGUI;
+using meldefen.Regiments.GUI.PlayerGUI.PostBattleStats;
+using meldefen.Regiments.PostBattleReports;
+using meldefen.Regiments.UserActions;
+using UnityEngine.UI;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.SceneManagement;
@@ -37,24 +41,36 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// In an Attack battle the player's platoon, ordered by a right click into the defender's
-        /// objective, takes it: the zone turns to the player's side, the attacker's victory points
-        /// rise with the zone held, the game log tells of it, and the player's income adds
-        /// deployment points over time.
+        /// In an Attack battle the player buys two combat platoons through the platoon list and
+        /// orders them by a right click into the defender's nearest objective (a defender's guns
+        /// cover the spawn zone and the way there, so the unarmed supply platoon is not sent);
+        /// they take it: the zone turns to the player's side, the attacker's victory points rise
+        /// with the zone held, the game log tells of it, and the player's income adds deployment
+        /// points over time.
         /// </summary>
         [Fact]
         public void APlatoonTakesAZoneAndItsSideEarnsPoints()
         {
             StartBattle(0);
             Resume();
+            EngineLoop.RunFrames(100); // the camera settles at its start height
             var player = GameQueries.activePlayer;
-            var plt = player.subordinatePlatoons[0];
-            var zone = ZoneManager.active.objZones.OrderBy(z => Vector3.Distance(z.core.position, plt.position)).First();
+            var supply = player.subordinatePlatoons[0];
+            var spawn = supply.position;
+            var zone = ZoneManager.active.objZones.OrderBy(z => Vector3.Distance(z.core.position, spawn)).First();
             Assert.False(zone.core.allegiance.BelongsTo(player));
-            var points = player.deploymentPoints.currentPoints;
 
-            Click(0, plt.position);
-            Click(1, zone.core.position);
+            foreach (var item in PlatoonListPanel.active.GetComponentsInChildren<PlatoonItem>().Where(i => i.hasPAI).Take(2))
+                item.button.onClick.Invoke();
+            EngineLoop.RunFrame();
+            Click(0, spawn + new Vector3(0f, 0f, 40f));
+            Assert.True(EngineLoop.RunUntil(() => player.subordinatePlatoons.Count(p => p != supply) == 2, 200));
+            var points = player.deploymentPoints.currentPoints;
+            foreach (var plt in player.subordinatePlatoons.Where(p => p != supply).ToList())
+            {
+                Click(0, plt.position);
+                Click(1, zone.core.position);
+            }
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || zone.core.allegiance.BelongsTo(player), 10000));
             NoErrors();
             Assert.Contains(GameLogPanel.active.contentTransform.GetComponentsInChildren<TMPro.TextMeshProUGUI>(),
@@ -136,6 +152,65 @@ namespace meldefen.Tests
                 }
             }
             finally { ProjectileAssignment.OnDamageDataReady -= impact; }
+        }
+
+        /// <summary>
+        /// In an Attack battle the player buys a tank platoon through the platoon list and sends
+        /// it by a right click towards the nearest enemy: within sight and range both are
+        /// spotted, one is damaged and then destroyed, and the kill reporter reports its loss
+        /// with the losing and the killing commanders. The player then surrenders through the
+        /// session menu, and the post-battle screen lists the loss, the vehicles killed with their
+        /// killer, and a killer of three or more vehicles among the kill high scores.
+        /// </summary>
+        [Fact]
+        public void TwoOpposingPlatoonsSpotEachOtherAndOneIsDamagedAndDestroyed()
+        {
+            var scene = StartBattle(0);
+            Resume();
+            EngineLoop.RunFrames(100); // the camera settles at its start height
+            var player = GameQueries.activePlayer;
+            var supply = player.subordinatePlatoons[0];
+            PlatoonListPanel.active.GetComponentsInChildren<PlatoonItem>()
+                .First(i => i.hasPAI && i.pai.pltParameters.displayType == eDisplayType.Armored).button.onClick.Invoke();
+            EngineLoop.RunFrame();
+            Click(0, supply.position + new Vector3(0f, 0f, 40f));
+            Assert.True(EngineLoop.RunUntil(() => player.subordinatePlatoons.Any(p => p != supply), 200));
+            var plt = player.subordinatePlatoons.First(p => p != supply);
+            var enemy = GameQueries.allPlatoons.Where(p => p.side != plt.side).OrderBy(p => Vector3.Distance(p.position, plt.position)).First();
+            var pair = new[] { plt, enemy };
+
+            Click(0, plt.position);
+            // A spot short of the enemy, with no enemy label under the cursor.
+            var toward = (enemy.position - plt.position).normalized;
+            var target = Enumerable.Range(3, 6).Select(i => enemy.position - toward * (10f * i))
+                .First(p => { PointAt(p); return CursorData.active.isInPlayField && !CursorData.active.isOverEnemyPlt; });
+            Click(1, target);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => p.health.currentHP < p.health.maxHPTotal), 6000));
+            NoErrors();
+            Assert.All(pair, p => Assert.True(p.IsSpotted()));
+
+            // A direct hit takes at most the unit it strikes; the platoon is destroyed with its last unit.
+            var commanders = pair.Select(p => p.commander).ToArray();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => !p), 3000));
+            NoErrors();
+            var lost = Array.FindIndex(pair, p => !p);
+            var (loser, killer) = (pair[lost], pair[1 - lost]);
+            var report = KillReporter.active.pltLossReports.Single(r => r.lossCallsign == loser.callsign);
+            Assert.Equal(killer.callsign, report.killerCallsign);
+            Assert.Same(commanders[lost], report.losingCmdr);
+            Assert.Same(commanders[1 - lost], report.killingCmdr);
+
+            Press(KeyCode.Escape);
+            FadeGroupMarkerManager.GetFadeGroup(eCanvasMarkers.SessionMenu).GetComponentInChildren<SurrenderUserAction>().GetComponent<Button>().onClick.Invoke();
+            YesNoWindowController.active.yesButton.onClick.Invoke();
+            var screen = scene.menuGroups[eCanvasMarkers.PostBattleStats];
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || screen.GetComponent<CanvasGroup>().alpha == 1f, 200));
+            NoErrors();
+            var list = screen.GetComponentInChildren<KillReportList>();
+            Assert.Contains(list.GetComponentsInChildren<LossReportItem>(), i => i.text.text.Contains(loser.callsign));
+            Assert.Equal(KillReporter.active.unitLossReports.Count, list.GetComponentsInChildren<KillReportItem>().Length);
+            Assert.Contains(list.GetComponentsInChildren<KillReportItem>(), i => i.killer.text.text.Contains(killer.callsign) && i.loss.text.text.Contains(loser.callsign));
+            Assert.Contains(screen.GetComponentInChildren<KillHiScore>().GetComponentsInChildren<KillHiScoreItem>(), i => i.killer.text.text.Contains(killer.callsign));
         }
     }
 }

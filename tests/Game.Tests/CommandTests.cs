@@ -41,7 +41,9 @@ namespace meldefen.Tests
         {
             StartBattle(0, errors);
             NoErrors();
-            Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
+            // The orders are given under the battle's opening pause: a defender's guns reach the
+            // spawn zone once the battle runs.
+            Assert.True(PauseManager.active.isPaused);
             EngineLoop.RunFrames(100); // the camera settles at its start height
             var player = GameQueries.activePlayer;
             var plt = player.subordinatePlatoons[0];
@@ -80,6 +82,12 @@ namespace meldefen.Tests
             Press(KeyCode.K);
             Assert.Empty(Commands(plt));
 
+            // A platoon retreats once it has been two seconds in the battle: the battle runs, and
+            // the group is picked again (the command buttons take the selection's state as it changes).
+            Press(settings.Hotkey_Pause);
+            Assert.True(EngineLoop.RunUntil(() => plt.timeAlive >= 2f, 200));
+            Click(0, plt.position + away * 150f);
+            Press(KeyCode.Alpha1);
             Assert.True(panel.retreatModCmdButton.button.interactable);
             panel.retreatModCmdButton.button.onClick.Invoke();
             EngineLoop.RunFrames(2);
