@@ -85,12 +85,17 @@ namespace meldefen.Tests
             var mission = Assert.IsType<TakeObjectiveMission>(swarms.Single().mission);
             Assert.Contains(mission.objZone, ZoneManager.active.objZones);
             Assert.False(mission.objZone.core.allegiance.BelongsTo(ai));
-            // The swarm's platoon moves into the zone. Whether the zone then changes hands rests on
-            // the defenders: a defending platoon in the zone ties a single attacker, and the zone
-            // stays the defender's.
-            var plt = swarms.Single().roachLister.roaches.Single().platoon;
+            // The swarm's platoon moves into the zone, and the zone passes to the AI's side: the
+            // defender's hold runs down over the zone's capture time, then the attackers' side
+            // captures it with the AI's platoon inside, and the mission is complete.
+            var swarm = swarms.Single();
+            var plt = swarm.roachLister.roaches.Single().platoon;
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || mission.objZone.core.queries.IsInside(plt.position), 3000));
             NoErrors();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || mission.objZone.core.allegiance.BelongsTo(ai), 6000));
+            NoErrors();
+            Assert.Contains(plt, mission.objZone.core.pltLister.platoons);
+            Assert.True(mission.isCompleted);
         }
 
         /// <summary>
