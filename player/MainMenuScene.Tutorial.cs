@@ -35,6 +35,8 @@ namespace meldefen.Player
         public Button tutorialsButton;
         /// <summary>The platoon the enemy's script events spawn.</summary>
         static PlatoonParameters tutorialEnemy;
+        /// <summary>The platoons the player's script events spawn: the mechanized kind where an event names it, else the tanks.</summary>
+        static PlatoonParameters tutorialMech, tutorialTanks;
 
         void MakeTutorialMenu()
         {
@@ -48,6 +50,9 @@ namespace meldefen.Player
             var force = Force("TutorialForce", eCoalitions.NATO, platoons);
             // The player's kinds are vehicles: they turn to a rotate order and deploy with their move effects.
             foreach (var platoon in platoons) VehicleRig(platoon);
+            // The mechanized kind carries its squad, which its special mode dismounts.
+            (tutorialMech, tutorialTanks) = (platoons[1], platoons[2]);
+            tutorialMech.squadRig = TutorialSquad();
             // Its engineers build the sites of the NATO skirmish force's build list.
             force.buildList = root.GetComponentInChildren<Regiments.Menu.GUI.SkirmishMenu.SkirmishTFList>(true).natoForces[0].buildList;
             var enemyForce = Force("TutorialEnemyForce", eCoalitions.WARPAC, Platoon("TutorialEnemy", eDisplayType.Armored));
@@ -111,6 +116,25 @@ namespace meldefen.Player
                 option.gmSetup = gmSetup;
                 return option;
             }).ToList();
+        }
+
+        /// <summary>
+        /// The mechanized kind's squad: a blank soldier model with its baked animation (one frame,
+        /// no bones) and one blank texture set each for the body, skin and helmet.
+        /// </summary>
+        static Regiments.Dismounts.Rigging.UnitSquadRig TutorialSquad()
+        {
+            var squad = Asset<Regiments.Dismounts.Rigging.UnitSquadRig>("TutorialMechSquad");
+            var rig = squad.boidVisualRig = Asset<Regiments.Dismounts.Rigging.BoidVisualRig>("TutorialMechBoidRig");
+            rig.gpuAnims = Asset<GPUSkinningAnimation>("TutorialBoidAnims");
+            rig.gpuAnims.textureWidth = rig.gpuAnims.textureHeight = 1;
+            rig.gpuAnimsRawData = new TextAsset(new byte[8]);
+            rig.propFadePrefab = EngineLoop.CreatePrefab("TutorialPropFade");
+            rig.trenchPrefab = EngineLoop.CreatePrefab("TutorialBoidTrench");
+            rig.mainRefSets = new List<Regiments.TextureAssRefSet> { TextureSet() };
+            rig.skinRefSets = new List<Regiments.TextureAssRefSet> { TextureSet() };
+            rig.helmetRefSets = new List<Regiments.TextureAssRefSet> { TextureSet() };
+            return squad;
         }
 
         static TutorialBasicScriptChainParameters BasicChain(PlatoonParameters[] platoons, TaskForceParameters reinforcements)
@@ -223,7 +247,7 @@ namespace meldefen.Player
             bool enemy = name.StartsWith("eny");
             scriptEvent.side = enemy ? eSides.Red : eSides.Blue;
             scriptEvent.commanderSlot = enemy ? eCommanderSlots.Dummy : eCommanderSlots.Slot1;
-            if (scriptEvent is SpawnPlatoonScriptEvent) Set(scriptEvent, "platoonParameters", tutorialEnemy);
+            if (scriptEvent is SpawnPlatoonScriptEvent) Set(scriptEvent, "platoonParameters", enemy ? tutorialEnemy : name.Contains("Mech") ? tutorialMech : tutorialTanks);
             var from = new Vector3(enemy ? 700 : 0, 0, 60 * (index % 6) - 150);
             foreach (var points in go.GetComponents<FromToPointArray>())
             {

@@ -121,9 +121,10 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The advanced tutorial: welcome, then the platoon types shown one after the other, up to
-        /// the hint to move the mechanized platoon in its special mode. The path stops there for
-        /// now: the platoon the script events spawn has no special mode.
+        /// The advanced tutorial: welcome, then the platoon types shown one after the other; the
+        /// mechanized platoon moved in its special mode into the marked zone, up to the flank
+        /// exercise's hint. The path stops there for now: the exercise ends when the enemy group
+        /// or the player's platoons are destroyed.
         /// </summary>
         [Fact]
         public void TheAdvancedTutorialRunsThroughItsSteps()
@@ -140,6 +141,18 @@ namespace meldefen.Tests
             Shows("LS_TutAdvanced_Types_4");
             Proceed();
             HintShows("LS_TutAdvanced_Types_Hint");
+            // The mechanized platoon, selected by the chain, goes to its special mode through the
+            // command panel's button and is moved into the marked zone.
+            CommandPanel.active.modeCmdButton.button.onClick.Invoke();
+            var mpa = UnityEngine.Object.FindObjectOfType<meldefen.Regiments.TacticsMissions.TutorialAdvancedMPA>();
+            Click(mpa.waypointMech.worldPos, 1);
+            Shows("LS_TutAdvanced_Types_5", 5000);
+            Proceed();
+            Shows("LS_TutAdvanced_Flank_1");
+            Proceed();
+            Shows("LS_TutAdvanced_Flank_2");
+            Proceed();
+            HintShows("LS_TutAdvanced_Flank_Hint");
         }
 
         /// <summary>
@@ -178,9 +191,11 @@ namespace meldefen.Tests
         /// own keys and wheel, a step's wait left unmet keeping the chain on it; at twice the speed
         /// (the speed panel), the first platoon selected and moved into the marked zone, rotated and
         /// reversed through the command panel's buttons; the second platoon, both selected,
-        /// unselected and moved together; the ambush, up to the retreat step: the platoon the chain
-        /// selected retreats by the button, while the other (a click, a box or its control group
-        /// all leave the chain's one platoon selected under the focus mask) stays, and so does the chain.
+        /// unselected and moved together; the ambush and the retreat: the platoon the chain selected
+        /// retreats by the button, the other added to the selection with Shift and retreated too;
+        /// the reinforcements deployed from the platoon list into the start zone, up to the hint
+        /// to destroy the ambush. The path stops there for now: the step waits for the enemy's
+        /// destruction.
         /// </summary>
         [Fact]
         public void TheBasicTutorialRunsThroughItsSteps()
@@ -244,6 +259,28 @@ namespace meldefen.Tests
             CommandPanel.active.retreatModCmdButton.button.onClick.Invoke();
             EngineLoop.RunFrames(5);
             Assert.True(selected.isRetreating);
+            // The other platoon, added to the selection with Shift held, retreats too; both
+            // drive back into the start zone.
+            var other = plt1 == selected ? plt2 : plt1;
+            Input.SetKey(KeyCode.LeftShift, true);
+            Click(other.position);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.True(other.isSelected);
+            CommandPanel.active.retreatModCmdButton.button.onClick.Invoke();
+            Shows("LS_TutBasic_Retreat_1", 5000);
+            Proceed();
+            Shows("LS_TutBasic_Deploy_1");
+            Proceed();
+            Shows("LS_TutBasic_Deploy_2");
+            var stack = GameQueries.activePlayer.taskForces.SelectMany(tf => tf.pltStacks).First(s => !s.isPltActive);
+            UnityEngine.Object.FindObjectsOfType<PlatoonItem>().First(i => i.pai == stack).button.onClick.Invoke();
+            Click(mpa.plrSpawnPoint.worldPos);
+            Assert.True(stack.isPltActive);
+            Shows("LS_TutBasic_Reinforcements_1", 3000);
+            Proceed();
+            Shows("LS_TutBasic_Reinforcements_2");
+            Proceed();
+            HintShows("LS_TutBasic_Reinforcements_Hint");
         }
     }
 }
