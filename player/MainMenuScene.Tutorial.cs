@@ -111,6 +111,7 @@ namespace meldefen.Player
                 option.gmSetup = gmSetup;
                 return option;
             }).ToList();
+            MakeSessionTutorial(force, hud, (TutorialSessionScriptChainParameters)chains[2]);
         }
 
         static TutorialBasicScriptChainParameters BasicChain(PlatoonParameters[] platoons, TaskForceParameters reinforcements)

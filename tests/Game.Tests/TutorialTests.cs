@@ -13,6 +13,7 @@ using meldefen.Regiments.GUI.PlayerGUI;
 using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
+using meldefen.Regiments.Menu.GUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -171,6 +172,47 @@ namespace meldefen.Tests
             Shows("LS_TutSession_Deploy_4");
             Proceed();
             HintShows("LS_TutSession_Deploy_4_Hint");
+            // Two garrisons and a mortar, each built through its button: a click sets the site, a
+            // second its facing.
+            var mpa = UnityEngine.Object.FindObjectOfType<TutorialSessionMPA>();
+            var panel = CommandPanel.active;
+            foreach (var (button, point) in new[] { (panel.builtPltSite_Garrison_CmdButton, mpa.deployPoint1),
+                         (panel.builtPltSite_Garrison_CmdButton, mpa.deployPoint2), (panel.builtPltSite_Mortar_CmdButton, mpa.deployPoint3) })
+            {
+                button.button.onClick.Invoke();
+                EngineLoop.RunFrames(2);
+                Click(point.worldPos);
+                Click(mpa.deployFace.worldPos);
+            }
+            Shows("LS_TutSession_Deploy_5");
+            Proceed();
+            HintShows("LS_TutSession_Deploy_5_Hint");
+            DeploymentModeLabel.active.GetComponentInChildren<Button>().onClick.Invoke();
+            YesNoWindowController.active.yesButton.onClick.Invoke();
+            Shows("LS_TutSession_DP_1");
+            Proceed();
+            Shows("LS_TutSession_DP_2");
+            Proceed();
+            Shows("LS_TutSession_DP_3");
+            Proceed();
+            Shows("LS_TutSession_TF_1", 1000);
+            Proceed();
+            Shows("LS_TutSession_TF_2");
+            Proceed();
+            HintShows("LS_TutSession_TF_2_Hint");
+            UnityEngine.Object.FindObjectOfType<OpenTaskForcePanelButton>().button.onClick.Invoke();
+            Shows("LS_TutSession_TF_3");
+            Proceed();
+            HintShows("LS_TutSession_TF_3_Hint");
+            var shop = TaskForceShopPanel.active;
+            shop.listTransform.GetComponentInChildren<TaskForceShopItemButton>().button.onClick.Invoke();
+            EngineLoop.RunFrame();
+            shop.buyButton.onClick.Invoke();
+            Shows("LS_TutSession_TA_1");
+            Proceed();
+            Shows("LS_TutSession_TA_2");
+            Proceed();
+            HintShows("LS_TutSession_TA_Hint");
         }
 
         /// <summary>
