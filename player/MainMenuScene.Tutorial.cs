@@ -116,6 +116,7 @@ namespace meldefen.Player
                 option.gmSetup = gmSetup;
                 return option;
             }).ToList();
+            MakeSessionTutorial(force, hud, (TutorialSessionScriptChainParameters)chains[2]);
         }
 
         /// <summary>
