@@ -12,6 +12,7 @@ using meldefen.Regiments.GUI.PlayerGUI.DebugPanels;
 using meldefen.Regiments.Menu.GUI;
 using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using meldefen.Regiments.MissionScript;
+using meldefen.Regiments.SaveStates;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Units;
@@ -217,21 +218,36 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// The save loaders set a battle up from slot 3 as its debug loader left it, on a relaunch.
-        /// The campaign's loads the stage's map and mode as far as its event cards: it takes the
-        /// phase screen's selected card, and with none chosen (the loader runs before the screen
-        /// is seen) the card executor meets an empty card. ProcOp's stops before its map: its run
+        /// The save loaders set a battle up from slot 3 on a relaunch. The campaign's: slot 3 made
+        /// through the campaign screens with random event cards (the phase screen picks the card
+        /// as it opens); the loader opens the slot's phase on the phase screen, and its battle
+        /// loads with that card and sets the stage up. ProcOp's stops before its map: its run
         /// data's load gives no stages.
         /// </summary>
         [Fact]
         public void TheSaveLoadersSetUpFromTheirSlotsAsFarAsTheyRun()
         {
             var folder = Application.persistentDataPath;
-            LoadWith(nameof(WarfareDebugLoader));
+            var scene = ToMainMenu();
+            void Click(Button button) { button.onClick.Invoke(); EngineLoop.RunFrames(5); }
+            T Find<T>(eCanvasMarkers screen) where T : Component => scene.menuGroups[screen].GetComponentsInChildren<T>(true).First();
+            Click(scene.campaignButton);
+            Click(scene.menuGroups[eCanvasMarkers.CampaignSlots].GetComponentsInChildren<CampaignSaveSlot>(true)[2].button);
+            Click(Find<CampaignItem>(eCanvasMarkers.CampaignSelection).button);
+            CampaignSelectionAdvancedRules.active.cardMode.GetComponentInChildren<Toggle>(true).isOn = true;
+            Click(Find<CampaignInfoPanel>(eCanvasMarkers.CampaignSelection).acceptButton);
+            var card = RegManagerEventCards.active.cardHand[0];
+            Assert.Same(card, RegManagerEventCards.active.selectedCard);
+
             GameRestart.Run(folder);
-            var scene = LoadWith(nameof(WarfareSaveLoader));
+            scene = LoadWith(nameof(WarfareSaveLoader));
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
-            Assert.Contains("EventCardExecutor.Setup", Assert.Single(errors));
+            Assert.Same(scene.campaign.wfParameters, GameController.active.gmParams);
+            var setup = (WarfareGameModeSetup)GameController.active.gmSetup;
+            Assert.Equal(eSaveSlot.Slot3, setup.saveSlotToUse);
+            Assert.Equal(new[] { card.name }, setup.eventCards.Select(c => c.name));
+            Assert.Equal(3, WarfareGMZoneManager.active.allNodeZones.Count);
 
             GameRestart.Run(folder);
             LoadWith(nameof(ProcOpDebugLoader));

@@ -1,4 +1,5 @@
 using meldefen.Regiments.GameModes;
+using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using meldefen.Regiments.SaveStates;
 using UnityEngine;
 
@@ -19,7 +20,10 @@ namespace meldefen.Regiments.SceneManagement
             WarfareSaveSlotRecord slotRecord = WarfareSaveManager.active.GetSlot(saveSlotToUse);
 
             WarfareGameModeSetup gmSetup = new WarfareGameModeSetup(slotRecord, phaseID);
-            // Event cards come from the current phase card set, not from the save.
+            // The phase screen is set to the slot's phase, as the debug loader does: the event
+            // cards come from its card set (dealt from the save; Random mode picks one).
+            PhaseIntroPanel.active.Init(slotRecord, phaseID);
+            RegimentManager.active.Init(slotRecord, phaseID);
             gmSetup.eventCards = RegManagerEventCards.active.GetPhaseCardSet();
 
             if(clearNonHeadSaves)
