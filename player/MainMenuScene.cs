@@ -106,6 +106,7 @@ namespace meldefen.Player
                 new List<GameObject> { menuGroups[eCanvasMarkers.MainMenu].gameObject };
             MakeProcOpMenu();
             MakeModeDebugLoaders();
+            MakeShowrooms();
         }
 
         T Add<T>(string name, GameObject parent = null) where T : Component => (T)Add(typeof(T), name, parent);

@@ -15,6 +15,7 @@ using meldefen.Regiments.MissionScript;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Units;
+using meldefen.Regiments.Units.Rigging;
 using meldefen.Regiments.Zones;
 using Sirenix.OdinInspector;
 using UnityEngine;
@@ -326,7 +327,9 @@ namespace meldefen.Tests
         /// <summary>
         /// The map's test spawners, placed when asked for, act on the map's set-up: the platoon
         /// spawner gives the player's commander its platoon, the zone spawner places its objective,
-        /// and the showrooms lay out their prefabs (on their grid), prop and LOD prop.
+        /// and the showrooms lay out their prefabs (on their grid), prop and LOD prop, the player's
+        /// vehicle kinds (turrets turned), a helicopter at flying height, the air tac aids' aircraft and a soldier
+        /// playing its clip.
         /// </summary>
         [Fact]
         public void TheTestSpawnersPlacedOnTheMapSpawnTheirPlatoons()
@@ -351,6 +354,16 @@ namespace meldefen.Tests
             Assert.Equal(prefabs.transform.position + new Vector3(5, 3, 0), prefabs.transform.GetChild(1).position);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<PropShowroom>().GetComponentInChildren<Mapping.PropAreaConstruction.MapPropArray>());
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<LODPropShowroom>().GetComponentInChildren<Mapping.PropAreaConstruction.MapPropLODArray>());
+            var units = UnityEngine.Object.FindObjectOfType<UnitShowroom>();
+            Assert.Equal(units.rigs.Count, units.transform.childCount);
+            Assert.All(units.transform.Cast<Transform>(), unit => Assert.Equal(Quaternion.Euler(0, units.turretRot, 0),
+                ModelPart.FindGO(ModelPart.turret, unit.gameObject).transform.localRotation));
+            var helos = UnityEngine.Object.FindObjectOfType<HeloShowroom>();
+            Assert.Equal(helos.transform.position + Vector3.up * GLOBALS.TREETOP_FLY_LEVEL, Assert.Single(helos.transform.Cast<Transform>()).position);
+            var aircraft = UnityEngine.Object.FindObjectOfType<AirUnitShowroom>();
+            Assert.Equal(aircraft.rigs.Count, aircraft.transform.childCount);
+            var boid = Assert.Single(UnityEngine.Object.FindObjectOfType<BoidShowroom>().transform.Cast<Transform>());
+            Assert.True(boid.GetComponent<Regiments.Dismounts.BoidAnimator>().IsPlaying);
             Assert.Empty(errors);
         }
 

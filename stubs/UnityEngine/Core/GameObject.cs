@@ -119,7 +119,7 @@ namespace UnityEngine
         internal IEnumerable<Component> OwnComponents(Type type) => m_components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToList();
 
         /// <summary>
-        /// The object and its children. Rooted (as GetComponentsInChildren searches), the object is
+        /// The object and its children. Rooted (as GetComponent(s)InChildren search), the object is
         /// searched though inactive, and below it each child by its own active state.
         /// </summary>
         IEnumerable<GameObject> SelfAndDescendants(bool includeInactive, bool rooted = false)
@@ -139,7 +139,7 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) =>
-            SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+            SelfAndDescendants(includeInactive, true).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
