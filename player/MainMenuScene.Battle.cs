@@ -34,8 +34,9 @@ namespace meldefen.Player
                 {
                     var income = (IncomeParameters)field.GetValue(parser);
                     income.DPincomeCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
-                    // An Attack battle's allied AI starts with the price of two platoons to buy.
-                    if (parser is AtkGameModeSetupParser && field.Name.StartsWith("ai")) income.startingDP = 800;
+                    // An Attack battle's allied AI starts with the price of two platoons to buy, after
+                    // the start points' attenuation for the second attacker (0.7).
+                    if (parser is AtkGameModeSetupParser && field.Name.StartsWith("ai")) income.startingDP = 1200;
                     // The player starts with the price of two platoons and the tac aid points to call
                     // each of the force's tac aids once.
                     if (field.Name == "playerIncome") (income.startingDP, income.startingTP) = (800, 20);

@@ -68,8 +68,9 @@ namespace meldefen.Tests
 
         /// <summary>
         /// An Attack battle with the second attacker's slot set to a medium AI in the mode's
-        /// setup: the AI commander buys and spawns a platoon, forms a swarm of it and sends the
-        /// swarm to take one of the defender's objectives; the swarm's platoon moves into the zone.
+        /// setup: the AI commander buys and spawns its platoons, forms a swarm and sends the
+        /// swarm to take one of the defender's objectives; the swarm moves into the zone and the
+        /// zone passes to the AI's side.
         /// </summary>
         [Fact]
         public void AnAICommanderSpawnsFormsASwarmAndSendsItToTakeAZone()
@@ -85,16 +86,15 @@ namespace meldefen.Tests
             var mission = Assert.IsType<TakeObjectiveMission>(swarms.Single().mission);
             Assert.Contains(mission.objZone, ZoneManager.active.objZones);
             Assert.False(mission.objZone.core.allegiance.BelongsTo(ai));
-            // The swarm's platoon moves into the zone, and the zone passes to the AI's side: the
-            // defender's hold runs down over the zone's capture time, then the attackers' side
-            // captures it with the AI's platoon inside, and the mission is complete.
-            var swarm = swarms.Single();
-            var plt = swarm.roachLister.roaches.Single().platoon;
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || mission.objZone.core.queries.IsInside(plt.position), 3000));
+            // The swarm moves into the zone, and the zone passes to the AI's side: the defender's
+            // hold runs down over the zone's capture time, then the attackers' side captures it
+            // with the AI's platoons inside, and the mission is complete.
+            var plts = swarms.Single().roachLister.roaches.Select(r => r.platoon).ToList();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || plts.Any(p => mission.objZone.core.queries.IsInside(p.position)), 3000));
             NoErrors();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || mission.objZone.core.allegiance.BelongsTo(ai), 6000));
             NoErrors();
-            Assert.Contains(plt, mission.objZone.core.pltLister.platoons);
+            Assert.Contains(mission.objZone.core.pltLister.platoons, ai.subordinatePlatoons.Contains);
             Assert.True(mission.isCompleted);
         }
 
