@@ -6,7 +6,6 @@ using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using meldefen.Regiments.Units;
 using meldefen.Regiments.Units.Rigging;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 
 namespace meldefen.Player
 {
@@ -54,11 +53,7 @@ namespace meldefen.Player
             var rig = Asset<UnitHeloMPSVisualRig>("HelicopterRig");
             unit.visualRig = rig;
             rig.physicsRig = Asset<UnitPhysicsRig>("HelicopterPhysicsRig");
-            var model = EngineLoop.CreatePrefab("HelicopterModel");
-            foreach (var part in new[] { "hull", "rotor_main", "blades_main", "rotor_tail", "blades_tail" })
-                Child(model, part);
-            Resources.Add(model.name, model);
-            rig.meshObjectARef = new AssetReference(model.name);
+            BlankModel(rig, "HelicopterModel", "hull", "rotor_main", "blades_main", "rotor_tail", "blades_tail");
             rig.mainRefSet = TextureSet();
             unit.weaponRig = Asset<UnitWeaponRig>("HelicopterWeaponRig");
             return unit;

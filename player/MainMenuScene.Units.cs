@@ -27,11 +27,7 @@ namespace meldefen.Player
             var rig = Asset<UnitLandMPSVisualRig>(platoon.name + "LandRig");
             rig.physicsRig = unit.visualRig.physicsRig;
             unit.visualRig = rig;
-            var model = EngineLoop.CreatePrefab(platoon.name + "Model");
-            foreach (var part in new[] { "hull", "turret", "gun", "gun_end" })
-                Child(model, part);
-            Resources.Add(model.name, model);
-            rig.meshObjectARef = new AssetReference(model.name);
+            BlankModel(rig, platoon.name + "Model", "hull", "turret", "gun", "gun_end");
             rig.mainRefSet = TextureSet();
             rig.moveEffects = Asset<UnitLandMoveEffectsRig>(platoon.name + "MoveEffects");
             var effect = EngineLoop.CreatePrefab(platoon.name + "Effect", typeof(PresentationElements));
@@ -40,6 +36,19 @@ namespace meldefen.Player
                 rig.moveEffects.moveWaterPrefab = rig.propFadePrefab = effect;
             rig.trenchPrefab = EngineLoop.CreatePrefab(platoon.name + "Trench", typeof(UnitTrenchController), typeof(FadeMPIUpdater));
             SceneFields.Fill(rig.trenchPrefab);
+        }
+
+        /// <summary>
+        /// A blank model for a model rig, loaded by its address, with empty parts named as its
+        /// riggers find them.
+        /// </summary>
+        static void BlankModel(UnitModelVisualRigBase rig, string name, params string[] parts)
+        {
+            var model = EngineLoop.CreatePrefab(name);
+            foreach (var part in parts)
+                Child(model, part);
+            Resources.Add(model.name, model);
+            rig.meshObjectARef = new AssetReference(model.name);
         }
 
         /// <summary>
