@@ -262,6 +262,7 @@ namespace meldefen.Tests
             // The other platoon, added to the selection with Shift held, retreats too; both
             // drive back into the start zone.
             var other = plt1 == selected ? plt2 : plt1;
+            EngineLoop.RunFrames(100); // the camera settles
             Input.SetKey(KeyCode.LeftShift, true);
             Click(other.position);
             Input.SetKey(KeyCode.LeftShift, false);
@@ -272,7 +273,9 @@ namespace meldefen.Tests
             Shows("LS_TutBasic_Deploy_1");
             Proceed();
             Shows("LS_TutBasic_Deploy_2");
-            var stack = GameQueries.activePlayer.taskForces.SelectMany(tf => tf.pltStacks).First(s => !s.isPltActive);
+            // The reinforcements' tank platoon, picked in the platoon list and placed in the start zone.
+            var stack = GameQueries.activePlayer.taskForces.SelectMany(tf => tf.pltStacks)
+                .First(s => !s.isPltActive && s.pltParameters.displayType == eDisplayType.Armored);
             UnityEngine.Object.FindObjectsOfType<PlatoonItem>().First(i => i.pai == stack).button.onClick.Invoke();
             Click(mpa.plrSpawnPoint.worldPos);
             Assert.True(stack.isPltActive);
