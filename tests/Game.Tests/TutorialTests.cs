@@ -14,6 +14,8 @@ using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.TacAids;
+using meldefen.Regiments.GameModes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -213,6 +215,30 @@ namespace meldefen.Tests
             Shows("LS_TutSession_TA_2");
             Proceed();
             HintShows("LS_TutSession_TA_Hint");
+            // The sensor tac aid, called on the enemy at the marked point, spots it.
+            var sensor = UnityEngine.Object.FindObjectsOfType<TacAidItem>().Single(i => i.hasTAI && i.taAI.tacAidParameters is SensorTacAidParameters);
+            Assert.True(EngineLoop.RunUntil(() => sensor.button.interactable, 500));
+            sensor.button.onClick.Invoke();
+            Click(mpa.waypointTA.worldPos);
+            Shows("LS_TutSession_Session_1", 1000);
+            Proceed();
+            Shows("LS_TutSession_Session_2");
+            Proceed();
+            Shows("LS_TutSession_Session_3");
+            Proceed();
+            Shows("LS_TutSession_Session_4");
+            Proceed();
+            HintShows("LS_TutSession_Session_Hint");
+            Faster();
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            for (int k = 0; k < 20; k++)
+            {
+                EngineLoop.RunFrames(250);
+                Console.WriteLine("ms " + sw.ElapsedMilliseconds); sw.Restart();
+                NoErrors();
+                var red = GameQueries.allPlatoons.Where(p => p.side == eSides.Red).Select(p => p.position.ToString()).ToList();
+                Console.WriteLine($"t={GameTime.active.gameSpan.TotalSeconds} blue={VPBank.active.BlueVPs} red={VPBank.active.RedVPs} text={TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text} reds={string.Join(",", red)}");
+            }
         }
 
         /// <summary>

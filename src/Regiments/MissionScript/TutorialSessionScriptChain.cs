@@ -1060,7 +1060,7 @@ namespace meldefen.Regiments.MissionScript
             List<RoachAI> list = new List<RoachAI>();
             for (int i = 0; i < pltParams.Count; i++)
             {
-                RoachAI component = SpawnPlatoon(pltParams[i], point.rndWorldPos, eSides.Red, eCommanderSlots.Slot1).GetComponent<RoachAI>();
+                RoachAI component = SpawnPlatoon(pltParams[i], point.rndWorldPos, eSides.Red, eCommanderSlots.ServiceAI).GetComponent<RoachAI>();
                 list.Add(component);
             }
             SwarmAI swarmAI = attackerAI.swarmLister.FormSwarm(eSwarmType.Combat, list);
