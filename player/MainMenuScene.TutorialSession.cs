@@ -30,6 +30,8 @@ namespace meldefen.Player
 
             force.taskForces = new List<TaskForceParameters> { TaskForce("TutorialTaskForce", force), TaskForce("TutorialADA", force) };
             chain.adaTF = force.taskForces[1];
+            // The enemy's kind is a vehicle too: the rounds that hit it shake it.
+            VehicleRig(tutorialEnemy);
             // The sensor of the skirmish forces' tac aids, with its visuals.
             chain.naiTacAid.tacAidParameters = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0].mainBody.tacAidArticles
                 .Select(a => a.tacAidParameters).OfType<SensorTacAidParameters>().First();

@@ -229,16 +229,21 @@ namespace meldefen.Tests
             Shows("LS_TutSession_Session_4");
             Proceed();
             HintShows("LS_TutSession_Session_Hint");
+            // At twice the speed, the waves run on: the garrisons' guns take on the attackers.
             Faster();
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            for (int k = 0; k < 20; k++)
-            {
-                EngineLoop.RunFrames(250);
-                Console.WriteLine("ms " + sw.ElapsedMilliseconds); sw.Restart();
-                NoErrors();
-                var red = GameQueries.allPlatoons.Where(p => p.side == eSides.Red).Select(p => p.position.ToString()).ToList();
-                Console.WriteLine($"t={GameTime.active.gameSpan.TotalSeconds} blue={VPBank.active.BlueVPs} red={VPBank.active.RedVPs} text={TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text} reds={string.Join(",", red)}");
-            }
+            Shows("LS_TutSession_ADA_1", 6000);
+            Proceed();
+            Shows("LS_TutSession_ADA_2");
+            Proceed();
+            Shows("LS_TutSession_ADA_3");
+            Proceed();
+            HintShows("LS_TutSession_Session_Hint");
+            Shows("LS_TutSession_Session_Success", 6000);
+            Proceed();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+            EngineLoop.RunFrames(60);
+            NoErrors();
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.MainMenu].GetComponent<CanvasGroup>().alpha);
         }
 
         /// <summary>

@@ -136,10 +136,34 @@ namespace UnityEngine
         [SerializeField] Mesh m_mesh;
         Vector3[] m_vertices;
         int[] m_triangles;
+        // A grid over the mesh's local x and z: each cell lists the triangles whose box meets it,
+        // so a cast tests only the triangles under its path (a stamp per triangle tests each once).
+        const int GridSize = 32;
+        List<int>[] m_cells;
+        int[] m_stamps;
+        int m_castId;
 
         // As in the engine, the collider takes the mesh's shape when the mesh is assigned.
         public Mesh sharedMesh { get => m_mesh; set { m_mesh = value; m_vertices = null; } }
         public override Bounds bounds => sharedMesh != null ? WorldBox(transform.localToWorldMatrix, sharedMesh.bounds) : base.bounds;
+
+        int CellX(float x, Bounds box) => Mathf.Clamp((int)((x - box.min.x) / Mathf.Max(box.size.x, 1e-6f) * GridSize), 0, GridSize - 1);
+        int CellZ(float z, Bounds box) => Mathf.Clamp((int)((z - box.min.z) / Mathf.Max(box.size.z, 1e-6f) * GridSize), 0, GridSize - 1);
+
+        void MakeGrid(Bounds box)
+        {
+            m_vertices = sharedMesh.vertices;
+            m_triangles = sharedMesh.triangles;
+            m_cells = new List<int>[GridSize * GridSize];
+            m_stamps = new int[m_triangles.Length / 3];
+            for (int i = 0; i + 2 < m_triangles.Length; i += 3)
+            {
+                Vector3 a = m_vertices[m_triangles[i]], b = m_vertices[m_triangles[i + 1]], c = m_vertices[m_triangles[i + 2]];
+                for (int x = CellX(Mathf.Min(a.x, Mathf.Min(b.x, c.x)), box); x <= CellX(Mathf.Max(a.x, Mathf.Max(b.x, c.x)), box); x++)
+                    for (int z = CellZ(Mathf.Min(a.z, Mathf.Min(b.z, c.z)), box); z <= CellZ(Mathf.Max(a.z, Mathf.Max(b.z, c.z)), box); z++)
+                        (m_cells[x * GridSize + z] ??= new List<int>()).Add(i);
+            }
+        }
 
         // Casts meet the mesh's triangles (either face); a sphere cast is the ray stopped short by
         // the radius along the surface normal.
@@ -147,30 +171,42 @@ namespace UnityEngine
         {
             hit = default;
             if (sharedMesh == null) return false;
-            if (m_vertices == null) { m_vertices = sharedMesh.vertices; m_triangles = sharedMesh.triangles; }
             var m = transform.localToWorldMatrix;
             var inv = m.inverse;
             Vector3 o = inv.MultiplyPoint3x4(ray.origin), d = inv.MultiplyVector(ray.direction);
             var box = sharedMesh.bounds;
             box.Expand(0.001f);
-            if (!box.Contains(o) && (!box.IntersectRay(new Ray(o, d), out float enter) || enter / d.magnitude > maxDistance + radius)) return false;
+            if (m_vertices == null) MakeGrid(box);
+            float enter = 0f;
+            if (!box.Contains(o) && (!box.IntersectRay(new Ray(o, d), out enter) || enter / d.magnitude > maxDistance + radius)) return false;
             float best = float.PositiveInfinity;
             Vector3 bestNormal = Vector3.zero;
-            for (int i = 0; i + 2 < m_triangles.Length; i += 3)
+            void Test(int i)
             {
                 Vector3 a = m_vertices[m_triangles[i]], e1 = m_vertices[m_triangles[i + 1]] - a, e2 = m_vertices[m_triangles[i + 2]] - a;
                 var p = Vector3.Cross(d, e2);
                 float det = Vector3.Dot(e1, p);
-                if (Mathf.Abs(det) < 1e-12f) continue;
+                if (Mathf.Abs(det) < 1e-12f) return;
                 var tv = o - a;
                 float u = Vector3.Dot(tv, p) / det;
-                if (u < 0f || u > 1f) continue;
+                if (u < 0f || u > 1f) return;
                 var q = Vector3.Cross(tv, e1);
                 float v = Vector3.Dot(d, q) / det, t = Vector3.Dot(e2, q) / det;
-                if (v < 0f || u + v > 1f || t < 0f || t >= best) continue;
+                if (v < 0f || u + v > 1f || t < 0f || t >= best) return;
                 best = t;
                 bestNormal = Vector3.Cross(e1, e2);
             }
+            // The path's stretch inside the box, up to the farthest hit a sphere cast may still take.
+            float tStart = enter / d.magnitude, tEnd = Mathf.Min(maxDistance + 10f * radius + 0.01f, tStart + box.size.magnitude / d.magnitude);
+            Vector3 from = o + d * tStart, to = o + d * tEnd;
+            int x0 = CellX(Mathf.Min(from.x, to.x), box), x1 = CellX(Mathf.Max(from.x, to.x), box);
+            int z0 = CellZ(Mathf.Min(from.z, to.z), box), z1 = CellZ(Mathf.Max(from.z, to.z), box);
+            m_castId++;
+            for (int x = x0; x <= x1; x++)
+                for (int z = z0; z <= z1; z++)
+                    if (m_cells[x * GridSize + z] is List<int> cell)
+                        foreach (int i in cell)
+                            if (m_stamps[i / 3] != m_castId) { m_stamps[i / 3] = m_castId; Test(i); }
             if (float.IsPositiveInfinity(best)) return false;
             var normal = inv.transpose.MultiplyVector(bestNormal).normalized;
             if (Vector3.Dot(normal, ray.direction) > 0f) normal = -normal;
