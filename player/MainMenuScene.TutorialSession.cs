@@ -15,8 +15,8 @@ namespace meldefen.Player
     /// What the session tutorial's steps read beyond the tutorials' shared content: the tutorial
     /// HUD's timer panel and the task force shop's open button, each with the focus marker the
     /// steps point at; the task force the player buys in the shop, the air defence task force the
-    /// chain gives the player, whose two stacks the script events spawn, and the sensor tac aid
-    /// the player calls on the enemy.
+    /// chain gives the player, whose two stacks the markup's script events spawn, the sensor tac
+    /// aid the player calls on the enemy, the enemy's air strike, and the enemy kind's vehicle rig.
     /// </summary>
     public partial class MainMenuScene
     {
@@ -28,13 +28,27 @@ namespace meldefen.Player
             open.GetComponent<OpenTaskForcePanelButton>().button = open.GetComponent<Button>();
             SceneFields.Fill(hud);
 
-            force.taskForces = new List<TaskForceParameters> { TaskForce("TutorialTaskForce", force), TaskForce("TutorialADA", force) };
-            chain.adaTF = force.taskForces[1];
+            force.taskForces = new List<TaskForceParameters> { TaskForce("TutorialTaskForce", force) };
+            chain.adaTF = TaskForce("TutorialADA", force);
             // The enemy's kind is a vehicle too: the rounds that hit it shake it.
             VehicleRig(tutorialEnemy);
             // The sensor of the skirmish forces' tac aids, with its visuals.
-            chain.naiTacAid.tacAidParameters = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0].mainBody.tacAidArticles
-                .Select(a => a.tacAidParameters).OfType<SensorTacAidParameters>().First();
+            var tacAids = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0].mainBody.tacAidArticles.Select(a => a.tacAidParameters).ToList();
+            chain.naiTacAid.tacAidParameters = tacAids.OfType<SensorTacAidParameters>().First();
+
+            // In the map's markup, the enemy's air strike is the forces' air strike, and the air
+            // defence spawns take the first two stacks of the air defence task force, the third
+            // task force the player holds by then (after the main body and the one bought).
+            var strike = tacAids.OfType<AirStrikeTacAidParameters>().First();
+            var markup = EngineLoop.SceneBuilders[tutorialMap.internalName];
+            EngineLoop.SceneBuilders[tutorialMap.internalName] = s =>
+            {
+                markup(s);
+                var events = s.GetRootGameObjects().Select(r => r.GetComponentInChildren<TutorialSessionScriptEvents>(true)).First(e => e != null);
+                events.enyAirstrike.tacAid = strike;
+                (events.adaSpawn_SAM.tfID, events.adaSpawn_SAM.stackID) = (2, 0);
+                (events.adaSpawn_AAA.tfID, events.adaSpawn_AAA.stackID) = (2, 1);
+            };
         }
 
         /// <summary>A task force of the force's main body platoons.</summary>
