@@ -41,7 +41,6 @@ namespace meldefen.Regiments.AI.Roach
                 delaySwitchTimer.TimerElapsed -= DelayTimerElapsedHandler;
                 TimerManager.active.RemovePersistentTimer(delaySwitchTimer);
             }
-            if (ambushCooldown != null) TimerManager.active.RemovePersistentTimer(ambushCooldown);
         }
 
         public virtual bool IsSuitable()
