@@ -14,6 +14,8 @@ using meldefen.Regiments.Cameras;
 using meldefen.Regiments.SceneManagement;
 using meldefen.Regiments.Settings;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.TacAids;
+using meldefen.Regiments.GameModes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -159,7 +161,13 @@ namespace meldefen.Tests
         /// <summary>
         /// The session tutorial: welcome, then deployment: the chain waits on the hint to deploy
         /// while nothing is deployed; the third platoon picked in the platoon list and placed in
-        /// the marked zone, up to the hint to build the sites. The path stops there for now.
+        /// the marked zone; two garrisons and a mortar built through their buttons at the marked
+        /// points; deployment confirmed; the deployment points; the task force shop opened by its
+        /// button and a task force bought; the sensor tac aid called on the enemy, which spots it;
+        /// at twice the speed the two waves (the garrisons' guns take them on) to the air defence
+        /// steps and the last wave. The path stops there for now: the last wave's branch waits
+        /// for its swarm to be destroyed or the points, and the garrisons stop firing once their
+        /// defensive AI's hold mission is complete.
         /// </summary>
         [Fact]
         public void TheSessionTutorialRunsThroughItsSteps()
@@ -226,6 +234,33 @@ namespace meldefen.Tests
             Shows("LS_TutSession_TA_2");
             Proceed();
             HintShows("LS_TutSession_TA_Hint");
+            // The sensor tac aid, called on the enemy at the marked point, spots it.
+            var sensor = UnityEngine.Object.FindObjectsOfType<TacAidItem>().Single(i => i.hasTAI && i.taAI.tacAidParameters is SensorTacAidParameters);
+            Assert.True(EngineLoop.RunUntil(() => sensor.button.interactable, 500));
+            sensor.button.onClick.Invoke();
+            Click(mpa.waypointTA.worldPos);
+            Shows("LS_TutSession_Session_1", 1000);
+            Proceed();
+            Shows("LS_TutSession_Session_2");
+            Proceed();
+            Shows("LS_TutSession_Session_3");
+            Proceed();
+            Shows("LS_TutSession_Session_4");
+            Proceed();
+            HintShows("LS_TutSession_Session_Hint");
+            // At twice the speed, the waves run on: the garrisons' guns take on the attackers.
+            Faster();
+            Shows("LS_TutSession_ADA_1", 6000);
+            Proceed();
+            Shows("LS_TutSession_ADA_2");
+            Proceed();
+            Shows("LS_TutSession_ADA_3");
+            Proceed();
+            // The last wave and the enemy's air strike: the chain waits for the wave to be
+            // destroyed (or the points); the path stops here for now (see README).
+            HintShows("LS_TutSession_Session_Hint");
+            EngineLoop.RunFrames(800);
+            NoErrors();
         }
 
         /// <summary>
