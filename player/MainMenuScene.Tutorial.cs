@@ -57,9 +57,9 @@ namespace meldefen.Player
             force.buildList = root.GetComponentInChildren<Regiments.Menu.GUI.SkirmishMenu.SkirmishTFList>(true).natoForces[0].buildList;
             var enemyForce = Force("TutorialEnemyForce", eCoalitions.WARPAC, Platoon("TutorialEnemy", eDisplayType.Armored));
             tutorialEnemy = enemyForce.mainBody.pltArticles[0].platoonParameters;
-            // The kinds are armed: the chains' exercises end when one side's platoons are destroyed.
+            // The player's kinds are armed: the chains' exercises end when the enemy's platoons are destroyed.
             VehicleRig(tutorialEnemy);
-            foreach (var platoon in platoons.Append(tutorialEnemy)) Armament(platoon);
+            foreach (var platoon in platoons) Armament(platoon);
             var dummy = Asset<DummySetupParameters>("TutorialDummy");
             var income = Asset<IncomeParameters>("TutorialIncome");
 

@@ -30,8 +30,6 @@ namespace meldefen.Player
 
             force.taskForces = new List<TaskForceParameters> { TaskForce("TutorialTaskForce", force) };
             chain.adaTF = TaskForce("TutorialADA", force);
-            // The enemy's kind is a vehicle too: the rounds that hit it shake it.
-            VehicleRig(tutorialEnemy);
             // The sensor of the skirmish forces' tac aids, with its visuals.
             var tacAids = root.GetComponentInChildren<SkirmishTFList>(true).natoForces[0].mainBody.tacAidArticles.Select(a => a.tacAidParameters).ToList();
             chain.naiTacAid.tacAidParameters = tacAids.OfType<SensorTacAidParameters>().First();
