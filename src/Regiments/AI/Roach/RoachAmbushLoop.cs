@@ -41,6 +41,7 @@ namespace meldefen.Regiments.AI.Roach
                 delaySwitchTimer.TimerElapsed -= DelayTimerElapsedHandler;
                 TimerManager.active.RemovePersistentTimer(delaySwitchTimer);
             }
+            TimerManager.active.RemovePersistentTimer(ambushCooldown);
         }
 
         public virtual bool IsSuitable()
