@@ -111,6 +111,7 @@ namespace meldefen.Player
                 gmSetup.allowDeployment = chain is TutorialSessionScriptChainParameters;
                 gmSetup.timeLimitInMinutes = 20;
                 gmSetup.vpLimit = 1000;
+                gmSetup.advRulesData = new AdvancedRulesData();
 
                 var option = Add<TutorialOption>(name, menu);
                 option.button = option.gameObject.AddComponent<Button>();
