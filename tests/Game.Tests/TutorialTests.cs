@@ -122,10 +122,20 @@ namespace meldefen.Tests
         }
 
         /// <summary>
+        /// The player's platoons, selected and sent with a right click to a point short of the
+        /// enemy's first platoon, where their guns reach it.
+        /// </summary>
+        static void Attack()
+        {
+            var enemy = UnityEngine.Object.FindObjectsOfType<PlatoonCore>().First(p => p.side != GameQueries.activePlayer.side);
+            Select(GameQueries.activePlayer.subordinatePlatoons.ToArray());
+            Click(enemy.position + new Vector3(-60, 0, 0), 1);
+        }
+
+        /// <summary>
         /// The advanced tutorial: welcome, then the platoon types shown one after the other; the
-        /// mechanized platoon moved in its special mode into the marked zone, up to the flank
-        /// exercise's hint. The path stops there for now: the exercise ends when the enemy group
-        /// or the player's platoons are destroyed.
+        /// mechanized platoon moved in its special mode into the marked zone; the flank exercise,
+        /// its platoons sent at the enemy group, ending when one side's platoons are destroyed.
         /// </summary>
         [Fact]
         public void TheAdvancedTutorialRunsThroughItsSteps()
@@ -154,6 +164,13 @@ namespace meldefen.Tests
             Shows("LS_TutAdvanced_Flank_2");
             Proceed();
             HintShows("LS_TutAdvanced_Flank_Hint");
+            // The flank platoons, arrived, are sent at the enemy group; the guns decide it: the
+            // enemy, halted and facing them, wins, and the fail path leads on to the engineers.
+            EngineLoop.RunFrames(1500);
+            Attack();
+            // The path stops after this step for now: the engineers' exercise spawns obstacles
+            // that the map's script events don't describe yet.
+            Shows("LS_TutAdvanced_Flank_Fail", 6000);
         }
 
         /// <summary>
