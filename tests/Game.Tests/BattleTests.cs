@@ -165,7 +165,8 @@ namespace meldefen.Tests
         /// spotted, one is damaged and then destroyed, and the kill reporter reports its loss
         /// with the losing and the killing commanders. The player then surrenders through the
         /// session menu, and the post-battle screen lists the loss, the vehicles killed with their
-        /// killer, and a killer of three or more vehicles among the kill high scores.
+        /// killer, and a killer of three or more vehicles among the kill high scores (with none, the
+        /// high scores are hidden).
         /// </summary>
         [Fact]
         public void TwoOpposingPlatoonsSpotEachOtherAndOneIsDamagedAndDestroyed()
@@ -215,7 +216,11 @@ namespace meldefen.Tests
             Assert.Contains(list.GetComponentsInChildren<LossReportItem>(), i => i.text.text.Contains(loser.callsign));
             Assert.Equal(KillReporter.active.unitLossReports.Count, list.GetComponentsInChildren<KillReportItem>().Length);
             Assert.Contains(list.GetComponentsInChildren<KillReportItem>(), i => i.killer.text.text.Contains(killer.callsign) && i.loss.text.text.Contains(loser.callsign));
-            Assert.Contains(screen.GetComponentInChildren<KillHiScore>().GetComponentsInChildren<KillHiScoreItem>(), i => i.killer.text.text.Contains(killer.callsign));
+            // The high scores list a killer of three or more units; with none the panel is hidden.
+            var hiScore = screen.GetComponentInChildren<KillHiScore>(true);
+            if (KillReporter.active.unitLossReports.Count(r => r.killerStack?.callsign == killer.callsign) >= 3)
+                Assert.Contains(hiScore.GetComponentsInChildren<KillHiScoreItem>(), i => i.killer.text.text.Contains(killer.callsign));
+            else Assert.False(hiScore.parentGO.activeSelf);
         }
     }
 }
