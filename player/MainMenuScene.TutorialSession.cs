@@ -16,7 +16,7 @@ namespace meldefen.Player
     /// HUD's timer panel and the task force shop's open button, each with the focus marker the
     /// steps point at; the task force the player buys in the shop, the air defence task force the
     /// chain gives the player, whose two stacks the markup's script events spawn, the sensor tac
-    /// aid the player calls on the enemy, the enemy's air strike, and the enemy kind's vehicle rig.
+    /// aid the player calls on the enemy, and the enemy's air strike.
     /// </summary>
     public partial class MainMenuScene
     {
