@@ -22,7 +22,11 @@ namespace meldefen.Player
             var vehicles = platoons.Select(p => p.unitParameters.visualRig).OfType<UnitLandMPSVisualRig>().ToList();
             var aircraft = root.GetComponentInChildren<UnitRiggingManager>(true).rigLists[0].airRigs;
             var helo = Helicopter();
-            var soldier = Soldier();
+            var soldier = Soldier("Soldier");
+            soldier.gpuAnims.bones = new[] { new GPUSkinningBone { name = "pelvis" } };
+            const string idle = "stand_idle_rifle"; // the clip that the showroom plays
+            soldier.gpuAnims.clips = new[] { new GPUSkinningClip { name = idle, hash = idle.GetHashCode(), length = 1, fps = 1,
+                frames = new[] { new GPUSkinningFrame { matrices = new[] { Matrix4x4.identity } } } } };
             var markup = EngineLoop.SceneBuilders[map.internalName];
             EngineLoop.SceneBuilders[map.internalName] = s =>
             {
@@ -60,20 +64,17 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// A soldier: the GPU-skinned rig over a blank mesh, one bone and the idle clip that the
-        /// showroom plays (one frame), a blank texture set each for body, skin and helmet.
+        /// A blank soldier: the GPU-skinned rig over a blank mesh, its baked animation one texel
+        /// with no bones or clips (a caller adds those it plays), a blank texture set each for body,
+        /// skin and helmet.
         /// </summary>
-        static BoidVisualRig Soldier()
+        static BoidVisualRig Soldier(string name)
         {
-            var rig = Asset<BoidVisualRig>("SoldierRig");
-            rig.gpuAnims = ScriptableObject.CreateInstance<GPUSkinningAnimation>();
-            rig.gpuAnims.bones = new[] { new GPUSkinningBone { name = "pelvis" } };
-            const string idle = "stand_idle_rifle";
-            rig.gpuAnims.clips = new[] { new GPUSkinningClip { name = idle, hash = idle.GetHashCode(), length = 1, fps = 1,
-                frames = new[] { new GPUSkinningFrame { matrices = new[] { Matrix4x4.identity } } } } };
+            var rig = Asset<BoidVisualRig>(name + "Rig");
+            rig.gpuAnims = Asset<GPUSkinningAnimation>(name + "Anims");
             (rig.gpuAnims.textureWidth, rig.gpuAnims.textureHeight) = (1, 1);
             rig.gpuAnimsRawData = new TextAsset(new byte[8]);
-            rig.propFadePrefab = EngineLoop.CreatePrefab("SoldierPropFade");
+            rig.propFadePrefab = EngineLoop.CreatePrefab(name + "PropFade");
             (rig.mainRefSets, rig.skinRefSets, rig.helmetRefSets) = (new List<TextureAssRefSet> { TextureSet() },
                 new List<TextureAssRefSet> { TextureSet() }, new List<TextureAssRefSet> { TextureSet() });
             return rig;

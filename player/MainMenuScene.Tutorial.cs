@@ -124,21 +124,13 @@ namespace meldefen.Player
         }
 
         /// <summary>
-        /// The mechanized kind's squad: a blank soldier model with its baked animation (one frame,
-        /// no bones) and one blank texture set each for the body, skin and helmet.
+        /// The mechanized kind's squad: a blank soldier (<see cref="Soldier"/>) with its trench.
         /// </summary>
         static Regiments.Dismounts.Rigging.UnitSquadRig TutorialSquad()
         {
             var squad = Asset<Regiments.Dismounts.Rigging.UnitSquadRig>("TutorialMechSquad");
-            var rig = squad.boidVisualRig = Asset<Regiments.Dismounts.Rigging.BoidVisualRig>("TutorialMechBoidRig");
-            rig.gpuAnims = Asset<GPUSkinningAnimation>("TutorialBoidAnims");
-            rig.gpuAnims.textureWidth = rig.gpuAnims.textureHeight = 1;
-            rig.gpuAnimsRawData = new TextAsset(new byte[8]);
-            rig.propFadePrefab = EngineLoop.CreatePrefab("TutorialPropFade");
-            rig.trenchPrefab = EngineLoop.CreatePrefab("TutorialBoidTrench");
-            rig.mainRefSets = new List<Regiments.TextureAssRefSet> { TextureSet() };
-            rig.skinRefSets = new List<Regiments.TextureAssRefSet> { TextureSet() };
-            rig.helmetRefSets = new List<Regiments.TextureAssRefSet> { TextureSet() };
+            squad.boidVisualRig = Soldier("TutorialMechBoid");
+            squad.boidVisualRig.trenchPrefab = EngineLoop.CreatePrefab("TutorialBoidTrench");
             return squad;
         }
 
