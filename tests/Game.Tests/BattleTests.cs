@@ -148,10 +148,16 @@ namespace meldefen.Tests
                     Assert.Equal(points - item.taAI.price, player.TAPoints.currentTPs);
                     Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || !strike, 5000));
                     NoErrors();
-                    // The rounds scatter about the target (wider without line of sight), centred on it.
+                    // The rounds scatter about the target, centred on it, each within its round's
+                    // scatter (whether any lands inside the affected area is the dice's): a shell's
+                    // two offsets of its arty offset (half again without line of sight), an aimed
+                    // round's miss of up to its offset radius across and two radii over.
                     var area = item.taAI.tacAidParameters.affectedArea;
+                    var scatter = item.taAI.tacAidParameters is ArtyTacAidParameters arty
+                        ? 2 * ArtyTarget.NoLOSDispersionMod * arty.projectileRecords[0].projectileToSpawn.GetComponent<ProjectileValues>().accuracyToArtyOffset
+                        : (Mathf.Sqrt(2) + 2) * ((AirStrikeTacAidParameters)item.taAI.tacAidParameters).airPackage.weapons[0].projectilePrefab.GetComponent<ProjectileMover_Aimed>().maxOffsetRadius;
                     Assert.NotEmpty(impacts);
-                    Assert.Contains(impacts, i => Vector3.Distance(i, target) <= area);
+                    Assert.All(impacts, i => Assert.InRange(Vector3.Distance(i, target), 0, scatter));
                     Assert.InRange(Vector3.Distance(impacts.Aggregate((x, y) => x + y) / impacts.Count, target), 0, area * 2);
                     impacts.Clear();
                 }
