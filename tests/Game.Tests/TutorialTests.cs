@@ -287,9 +287,9 @@ namespace meldefen.Tests
         /// reversed through the command panel's buttons; the second platoon, both selected,
         /// unselected and moved together; the ambush and the retreat: the platoon the chain selected
         /// retreats by the button, the other added to the selection with Shift and retreated too;
-        /// the reinforcements deployed from the platoon list into the start zone, up to the hint
-        /// to destroy the ambush. The path stops there for now: the step waits for the enemy's
-        /// destruction.
+        /// the reinforcements deployed from the platoon list into the start zone; the ambush
+        /// destroyed by the tank platoon, clicked and sent at it; the success message, and the
+        /// last step ends the session back to the main menu.
         /// </summary>
         [Fact]
         public void TheBasicTutorialRunsThroughItsSteps()
@@ -378,6 +378,23 @@ namespace meldefen.Tests
             Shows("LS_TutBasic_Reinforcements_2");
             Proceed();
             HintShows("LS_TutBasic_Reinforcements_Hint");
+            // The retreated platoons leave the field; the tank platoon, clicked, is sent between
+            // the two ambush platoons, where its guns reach both, and destroys them.
+            Assert.True(EngineLoop.RunUntil(() => GameQueries.activePlayer.subordinatePlatoons.Count == 1, 3000));
+            var tank = GameQueries.activePlayer.subordinatePlatoons.Single();
+            Click(tank.position);
+            Assert.True(tank.isSelected);
+            var ambush = UnityEngine.Object.FindObjectsOfType<PlatoonCore>().Where(p => p.side != tank.side).ToList();
+            Assert.Equal(2, ambush.Count);
+            Click(new Vector3(ambush.Average(p => p.position.x) - 50, 0, ambush.Average(p => p.position.z)), 1);
+            Shows("LS_TutBasic_End_Success", 3000);
+            Assert.All(ambush, p => Assert.True(p == null));
+            // Proceed: the message fades and the session ends back to the main menu.
+            Proceed();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+            EngineLoop.RunFrames(60);
+            NoErrors();
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.MainMenu].GetComponent<CanvasGroup>().alpha);
         }
     }
 }
