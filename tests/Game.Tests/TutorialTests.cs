@@ -182,9 +182,9 @@ namespace meldefen.Tests
         /// points; deployment confirmed; the deployment points; the task force shop opened by its
         /// button and a task force bought; the sensor tac aid called on the enemy, which spots it;
         /// at twice the speed the two waves (the garrisons' guns take them on) to the air defence
-        /// steps and the last wave. The path stops there for now: the last wave's branch waits
-        /// for its swarm to be destroyed or the points, and the garrisons stop firing once their
-        /// defensive AI's hold mission is complete.
+        /// steps and the last wave, whose attacker the player's platoons, sent at it with a right
+        /// click, destroy (the garrisons hold the zone without firing); the success message's
+        /// proceed ends the session and the main menu is back.
         /// </summary>
         [Fact]
         public void TheSessionTutorialRunsThroughItsSteps()
@@ -274,9 +274,31 @@ namespace meldefen.Tests
             Shows("LS_TutSession_ADA_3");
             Proceed();
             // The last wave and the enemy's air strike: the chain waits for the wave to be
-            // destroyed (or the points); the path stops here for now (see README).
+            // destroyed (or the points). The garrisons hold the zone without firing; the player's
+            // own platoons, selected, are sent with a right click at the attacker, once it is
+            // spotted on its way to the zone, and destroy it.
             HintShows("LS_TutSession_Session_Hint");
-            EngineLoop.RunFrames(800);
+            var player = GameQueries.activePlayer;
+            PlatoonCore Attacker() => GameQueries.allPlatoons.Where(p => p.side != player.side && p.IsSpotted())
+                .OrderBy(p => Vector3.Distance(p.position, mpa.waypointDefend.worldPos)).FirstOrDefault();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || Attacker() != null, 3000));
+            NoErrors();
+            var attacker = Attacker();
+            Select(player.subordinatePlatoons.ToArray());
+            PointAt(attacker.position);
+            Assert.Same(attacker, CursorData.active.enemyPlatoon);
+            Input.SetMouseButton(1, true);
+            EngineLoop.RunFrame();
+            Input.SetMouseButton(1, false);
+            Shows("LS_TutSession_Session_Success", 6000);
+            // The success message's proceed ends the session: the main menu is back.
+            eSessionEndType? ended = null;
+            GameController.active.SessionFinished += t => ended = t;
+            Proceed();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 2000));
+            EngineLoop.RunFrames(60);
+            Assert.Equal(eSessionEndType.EarlyExit, ended);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.MainMenu].GetComponent<CanvasGroup>().alpha);
             NoErrors();
         }
 
