@@ -37,6 +37,8 @@ namespace meldefen.Player
         static PlatoonParameters tutorialEnemy;
         /// <summary>The platoons the player's script events spawn: the mechanized kind where an event names it, else the tanks.</summary>
         static PlatoonParameters tutorialMech, tutorialTanks;
+        /// <summary>The obstacle the markup's obstacle events place: the skirmish modes' own.</summary>
+        static ObstacleParameters tutorialObstacle;
 
         void MakeTutorialMenu()
         {
@@ -60,6 +62,7 @@ namespace meldefen.Player
             // The player's kinds are armed: the chains' exercises end when the enemy's platoons are destroyed.
             VehicleRig(tutorialEnemy);
             foreach (var platoon in platoons) Armament(platoon);
+            tutorialObstacle = modes[0].obstacleParams;
             var dummy = Asset<DummySetupParameters>("TutorialDummy");
             var income = Asset<IncomeParameters>("TutorialIncome");
 
@@ -71,6 +74,9 @@ namespace meldefen.Player
             cameraRig.inclineCurve = AnimationCurve.Linear(0, 1, 1, 1);
             cameraRig.heightSlowdownCurve = AnimationCurve.Linear(0, 1, 1, 1);
             var hud = TutorialHUD();
+            // The advanced chain's supply step points at the supply points panel.
+            Child(hud, nameof(SupplyPointsPanel), typeof(SupplyPointsPanel), typeof(UIFocusMarker)).GetComponent<UIFocusMarker>().markerType = eFocusMarkers.SupplyPoints;
+            SceneFields.Fill(hud);
 
             // The tutorials' map: the placeholder map with the objects the chains find in its markup.
             tutorialMap = Asset<MapDescriptor>("TutorialMap");
@@ -92,6 +98,8 @@ namespace meldefen.Player
                 Asset<TutorialAdvancedScriptChainParameters>("TutorialAdvancedScript"),
                 SessionChain(force, enemyForce, income),
             };
+            // The advanced chain's last exercise grants the player's main body once more.
+            ((TutorialAdvancedScriptChainParameters)chains[1]).caTF = force.mainBody;
             tutorialOptions = chains.Select(chain =>
             {
                 var name = chain.name.Replace("Script", "");
@@ -250,8 +258,11 @@ namespace meldefen.Player
             var scriptEvent = (SingleCmdrScriptEventBase)go.AddComponent(type);
             scriptEvent.manualActivation = true;
             bool enemy = name.StartsWith("eny");
-            scriptEvent.side = enemy ? eSides.Red : eSides.Blue;
-            scriptEvent.commanderSlot = enemy ? eCommanderSlots.Dummy : eCommanderSlots.Slot1;
+            // An obstacle is the enemy's, in the player's way.
+            bool red = enemy || scriptEvent is SpawnObstacleScriptEvent;
+            scriptEvent.side = red ? eSides.Red : eSides.Blue;
+            scriptEvent.commanderSlot = red ? eCommanderSlots.Dummy : eCommanderSlots.Slot1;
+            if (scriptEvent is SpawnObstacleScriptEvent obstacle) obstacle.parameters = tutorialObstacle;
             if (scriptEvent is SpawnPlatoonScriptEvent) Set(scriptEvent, "platoonParameters", enemy ? tutorialEnemy : name.Contains("Mech") ? tutorialMech : tutorialTanks);
             var from = new Vector3(enemy ? 700 : 0, 0, 60 * (index % 6) - 150);
             foreach (var points in go.GetComponents<FromToPointArray>())

@@ -137,7 +137,13 @@ namespace meldefen.Tests
         /// <summary>
         /// The advanced tutorial: welcome, then the platoon types shown one after the other; the
         /// mechanized platoon moved in its special mode into the marked zone; the flank exercise,
-        /// its platoons sent at the enemy group, ending when one side's platoons are destroyed.
+        /// its platoons sent at the enemy group, ending when one side's platoons are destroyed; at
+        /// twice the speed, the engineers each driven into one of the enemy's obstacles until both
+        /// are breached; the recon platoon moved into the marked zone holding its fire (the command
+        /// panel's button); the artillery step's enemy platoon attacked and destroyed; the supply
+        /// step (the MLRS platoon's ammunition is full); the combined-arms assault's hint, two
+        /// platoons of the granted task force deployed from the platoon list. The path stops there
+        /// for now (see the comment at the end).
         /// </summary>
         [Fact]
         public void TheAdvancedTutorialRunsThroughItsSteps()
@@ -170,9 +176,73 @@ namespace meldefen.Tests
             // path leads on to the engineers.
             EngineLoop.RunFrames(1500);
             Attack();
-            // The path stops after this step for now: the engineers' exercise spawns obstacles
-            // that the map's script events don't describe yet.
             Shows("LS_TutAdvanced_Flank_Success", 6000);
+            Proceed();
+            // The engineers' exercise: the enemy's obstacles placed, each breached by one of the
+            // engineer platoons driven into it, at twice the speed.
+            Shows("LS_TutAdvanced_Eng_1");
+            var obstacles = UnityEngine.Object.FindObjectsOfType<MobilityObstacleArray>();
+            Assert.Equal(2, obstacles.Length);
+            Proceed();
+            Shows("LS_TutAdvanced_Eng_2");
+            Proceed();
+            Shows("LS_TutAdvanced_Eng_3");
+            Proceed();
+            HintShows("LS_TutAdvanced_Eng_Hint");
+            Faster();
+            foreach (var (engineers, obstacle) in GameQueries.activePlayer.subordinatePlatoons.ToList().Zip(obstacles))
+            {
+                Click(engineers.position);
+                Click(obstacle.GetPosition(), 1);
+            }
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || obstacles.All(o => o.isBreached), 4000));
+            NoErrors();
+            Shows("LS_TutAdvanced_Recon_1", 1000);
+            Proceed();
+            // The recon platoon, selected by the chain, holds its fire through the command panel's
+            // button and is moved into the marked zone.
+            Shows("LS_TutAdvanced_Recon_2");
+            Proceed();
+            HintShows("LS_TutAdvanced_Recon_Hint");
+            CommandPanel.active.fireModCmdButton.button.onClick.Invoke();
+            Click(mpa.waypointRecon.worldPos, 1);
+            Shows("LS_TutAdvanced_Arty_1", 3000);
+            Proceed();
+            Shows("LS_TutAdvanced_Arty_2");
+            Proceed();
+            HintShows("LS_TutAdvanced_Arty_Hint");
+            // The enemy platoon, attacked by the player's platoons, is destroyed.
+            Attack();
+            Shows("LS_TutAdvanced_Arty_Win", 6000);
+            Proceed();
+            Shows("LS_TutAdvanced_Supply_1");
+            Proceed();
+            // The supply exercise: the MLRS platoon's ammunition is full, so its hint passes.
+            Shows("LS_TutAdvanced_Supply_2");
+            Proceed();
+            Shows("LS_TutAdvanced_Supply_3");
+            Proceed();
+            HintShows("LS_TutAdvanced_Supply_3_Hint");
+            Shows("LS_TutAdvanced_Supply_4");
+            Proceed();
+            // The combined-arms assault: the granted task force's platoons, picked in the platoon
+            // list, are placed in the start zone.
+            Shows("LS_TutAdvanced_CA_1");
+            Proceed();
+            Shows("LS_TutAdvanced_CA_2");
+            Proceed();
+            Shows("LS_TutAdvanced_CA_3");
+            Proceed();
+            HintShows("LS_TutAdvanced_CA_Hint");
+            foreach (var stack in GameQueries.activePlayer.taskForces.Last().pltStacks.Take(2).ToList())
+            {
+                UnityEngine.Object.FindObjectsOfType<PlatoonItem>().First(i => i.pai == stack).button.onClick.Invoke();
+                Click(mpa.plrSpawnPoint.worldPos);
+                Assert.True(stack.isPltActive);
+            }
+            // The path stops here for now: sent at the enemy group, the platoons don't meet the
+            // hint's wait (a platoon in the area, the group destroyed) within 6000 frames.
+            NoErrors();
         }
 
         /// <summary>
