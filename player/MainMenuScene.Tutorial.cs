@@ -249,7 +249,8 @@ namespace meldefen.Player
 
         /// <summary>
         /// A script event started by its chain: an enemy's ("eny") from the red dummy commander, far
-        /// east, else the player's; a spawn goes from its point to one 150 m west of it.
+        /// east, else the player's; a spawn goes from its point to one 150 m west of it; an obstacle
+        /// (the skirmish modes' own) is the enemy's, at its point.
         /// </summary>
         static Component ScriptEvent(GameObject parent, string name, System.Type type, int index)
         {

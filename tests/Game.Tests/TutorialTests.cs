@@ -141,9 +141,10 @@ namespace meldefen.Tests
         /// twice the speed, the engineers each driven into one of the enemy's obstacles until both
         /// are breached; the recon platoon moved into the marked zone holding its fire (the command
         /// panel's button); the artillery step's enemy platoon attacked and destroyed; the supply
-        /// step (the MLRS platoon's ammunition is full); the combined-arms assault's hint, two
-        /// platoons of the granted task force deployed from the platoon list. The path stops there
-        /// for now (see the comment at the end).
+        /// step (the MLRS platoon's ammunition is full); the combined-arms assault: two platoons of
+        /// the granted task force deployed from the platoon list destroy the enemy group in the
+        /// marked area, then its counterattack; the last message, after which the chain ends the
+        /// session and the main menu is back.
         /// </summary>
         [Fact]
         public void TheAdvancedTutorialRunsThroughItsSteps()
@@ -226,7 +227,7 @@ namespace meldefen.Tests
             Shows("LS_TutAdvanced_Supply_4");
             Proceed();
             // The combined-arms assault: the granted task force's platoons, picked in the platoon
-            // list, are placed in the start zone.
+            // list and placed in the start zone.
             Shows("LS_TutAdvanced_CA_1");
             Proceed();
             Shows("LS_TutAdvanced_CA_2");
@@ -240,9 +241,23 @@ namespace meldefen.Tests
                 Click(mpa.plrSpawnPoint.worldPos);
                 Assert.True(stack.isPltActive);
             }
-            // The path stops here for now: sent at the enemy group, the platoons don't meet the
-            // hint's wait (a platoon in the area, the group destroyed) within 6000 frames.
+            // The enemy group's platoons, attacked one after the other, are destroyed; then its
+            // counterattack's.
+            EngineLoop.RunFrames(300);
+            Attack();
+            EngineLoop.RunFrames(1500);
+            Attack();
+            HintShows("LS_TutAdvanced_CA_Hint_2", 3000);
+            // The counterattack arrives in the area before it is attacked.
+            EngineLoop.RunFrames(500);
+            Attack();
+            // The last message, then the chain ends the session and the main menu is back.
+            Shows("LS_TutAdvanced_CA_Success", 3000);
+            Proceed();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+            EngineLoop.RunFrames(60);
             NoErrors();
+            Assert.True(scene.menuGroups[eCanvasMarkers.MainMenu].gameObject.activeInHierarchy);
         }
 
         /// <summary>
