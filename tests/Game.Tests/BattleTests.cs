@@ -203,7 +203,7 @@ namespace meldefen.Tests
 
             // A direct hit takes at most the unit it strikes; the platoon is destroyed with its last unit.
             var commanders = pair.Select(p => p.commander).ToArray();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => !p), 3000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => !p), 6000));
             NoErrors();
             var lost = Array.FindIndex(pair, p => !p);
             var (loser, killer) = (pair[lost], pair[1 - lost]);

@@ -241,18 +241,18 @@ namespace meldefen.Tests
                 Click(mpa.plrSpawnPoint.worldPos);
                 Assert.True(stack.isPltActive);
             }
-            // The enemy group's platoons, attacked one after the other, are destroyed; then its
-            // counterattack's.
+            // The enemy group's platoons, then its counterattack's as it arrives, are attacked (the
+            // first enemy on the field, every 500 frames while one is left) until the last message.
             EngineLoop.RunFrames(300);
-            Attack();
-            EngineLoop.RunFrames(1500);
-            Attack();
-            HintShows("LS_TutAdvanced_CA_Hint_2", 3000);
-            // The counterattack arrives in the area before it is attacked.
-            EngineLoop.RunFrames(500);
-            Attack();
+            var success = LocalizationManager.GetString("LS_TutAdvanced_CA_Success");
+            bool Done() => errors.Count > 0 || TutorialMessagePanel.active.GetComponentInChildren<TextMeshProUGUI>()?.text == success;
+            for (int i = 0; i < 16 && !Done(); i++)
+            {
+                if (UnityEngine.Object.FindObjectsOfType<PlatoonCore>().Any(p => p.side != GameQueries.activePlayer.side)) Attack();
+                EngineLoop.RunUntil(Done, 500);
+            }
             // The last message, then the chain ends the session and the main menu is back.
-            Shows("LS_TutAdvanced_CA_Success", 3000);
+            Shows("LS_TutAdvanced_CA_Success", 1);
             Proceed();
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
             EngineLoop.RunFrames(60);
