@@ -203,6 +203,8 @@ namespace meldefen.Tests
 
             // A direct hit takes at most the unit it strikes; the platoon is destroyed with its last unit.
             var commanders = pair.Select(p => p.commander).ToArray();
+            // Both still on the field, the player orders the attack on the enemy by a right click on it.
+            if (pair.All(p => p)) Click(1, enemy.position);
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => !p), 6000));
             NoErrors();
             var lost = Array.FindIndex(pair, p => !p);

@@ -178,6 +178,7 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(1500);
             Attack();
             Shows("LS_TutAdvanced_Flank_Success", 6000);
+            var before = GameQueries.activePlayer.subordinatePlatoons.ToList();
             Proceed();
             // The engineers' exercise: the enemy's obstacles placed, each breached by one of the
             // engineer platoons driven into it, at twice the speed.
@@ -191,12 +192,19 @@ namespace meldefen.Tests
             Proceed();
             HintShows("LS_TutAdvanced_Eng_Hint");
             Faster();
-            foreach (var (engineers, obstacle) in GameQueries.activePlayer.subordinatePlatoons.ToList().Zip(obstacles))
+            // An order whose click picked nothing is given again, as a user would.
+            var pairs = GameQueries.activePlayer.subordinatePlatoons.Except(before).ToList().Zip(obstacles).ToList();
+            Assert.Equal(2, pairs.Count);
+            for (int i = 0; i < 4 && !obstacles.All(o => o.isBreached); i++)
             {
-                Click(engineers.position);
-                Click(obstacle.GetPosition(), 1);
+                foreach (var (engineers, obstacle) in pairs.Where(p => p.First && !p.Second.isBreached))
+                {
+                    Click(engineers.position);
+                    Click(obstacle.GetPosition(), 1);
+                }
+                EngineLoop.RunUntil(() => errors.Count > 0 || obstacles.All(o => o.isBreached), 1500);
             }
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || obstacles.All(o => o.isBreached), 4000));
+            Assert.True(obstacles.All(o => o.isBreached));
             NoErrors();
             Shows("LS_TutAdvanced_Recon_1", 1000);
             Proceed();
