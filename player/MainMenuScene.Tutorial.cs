@@ -74,9 +74,6 @@ namespace meldefen.Player
             cameraRig.inclineCurve = AnimationCurve.Linear(0, 1, 1, 1);
             cameraRig.heightSlowdownCurve = AnimationCurve.Linear(0, 1, 1, 1);
             var hud = TutorialHUD();
-            // The advanced chain's supply step points at the supply points panel.
-            Child(hud, nameof(SupplyPointsPanel), typeof(SupplyPointsPanel), typeof(UIFocusMarker)).GetComponent<UIFocusMarker>().markerType = eFocusMarkers.SupplyPoints;
-            SceneFields.Fill(hud);
 
             // The tutorials' map: the placeholder map with the objects the chains find in its markup.
             tutorialMap = Asset<MapDescriptor>("TutorialMap");
@@ -176,7 +173,8 @@ namespace meldefen.Player
 
         /// <summary>
         /// The tutorial's own HUD elements: the message panel with its text, hint and proceed
-        /// button, and the focus mask with its dimming and focus frame layers.
+        /// button, the focus mask with its dimming and focus frame layers, and the supply points
+        /// panel with its focus marker.
         /// </summary>
         static GameObject TutorialHUD()
         {
@@ -188,6 +186,8 @@ namespace meldefen.Player
             Set(panel, "proceedButton", Child(panel.gameObject, "ProceedButton", typeof(Button)).GetComponent<Button>());
             var mask = Child(hud, "UIFocusMask").gameObject.AddComponent<UIFocusMask>();
             Set(mask, "maskTr", Child(mask.gameObject, "Mask"));
+            // The advanced chain's supply step points at the supply points panel.
+            Child(hud, nameof(SupplyPointsPanel), typeof(SupplyPointsPanel), typeof(UIFocusMarker)).GetComponent<UIFocusMarker>().markerType = eFocusMarkers.SupplyPoints;
             SceneFields.Fill(hud);
             return hud;
         }

@@ -75,6 +75,23 @@ namespace meldefen.Tests
             button.onClick.Invoke();
         }
 
+        /// <summary>
+        /// The last message's proceed: the chain ends the session early, the map unloads and the
+        /// main menu is back.
+        /// </summary>
+        void ProceedToMainMenu(int maxFrames = 1000)
+        {
+            eSessionEndType? ended = null;
+            GameController.active.SessionFinished += t => ended = t;
+            Proceed();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, maxFrames));
+            EngineLoop.RunFrames(60);
+            NoErrors();
+            Assert.Equal(eSessionEndType.EarlyExit, ended);
+            Assert.True(scene.menuGroups[eCanvasMarkers.MainMenu].gameObject.activeInHierarchy);
+            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.MainMenu].GetComponent<CanvasGroup>().alpha);
+        }
+
         /// <summary>A key held for some frames, then released.</summary>
         static void Hold(KeyCode key, int frames)
         {
@@ -261,11 +278,7 @@ namespace meldefen.Tests
             }
             // The last message, then the chain ends the session and the main menu is back.
             Shows("LS_TutAdvanced_CA_Success", 1);
-            Proceed();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
-            EngineLoop.RunFrames(60);
-            NoErrors();
-            Assert.True(scene.menuGroups[eCanvasMarkers.MainMenu].gameObject.activeInHierarchy);
+            ProceedToMainMenu();
         }
 
         /// <summary>
@@ -385,13 +398,7 @@ namespace meldefen.Tests
             Input.SetMouseButton(1, false);
             Shows("LS_TutSession_Session_Success", 6000);
             // The success message's proceed ends the session: the main menu is back.
-            eSessionEndType? ended = null;
-            GameController.active.SessionFinished += t => ended = t;
-            Proceed();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 2000));
-            EngineLoop.RunFrames(60);
-            Assert.Equal(eSessionEndType.EarlyExit, ended);
-            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.MainMenu].GetComponent<CanvasGroup>().alpha);
+            ProceedToMainMenu(2000);
             NoErrors();
         }
 
@@ -505,11 +512,7 @@ namespace meldefen.Tests
             Shows("LS_TutBasic_End_Success", 3000);
             Assert.All(ambush, p => Assert.True(p == null));
             // Proceed: the message fades and the session ends back to the main menu.
-            Proceed();
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
-            EngineLoop.RunFrames(60);
-            NoErrors();
-            Assert.Equal(1f, scene.menuGroups[eCanvasMarkers.MainMenu].GetComponent<CanvasGroup>().alpha);
+            ProceedToMainMenu();
         }
     }
 }
