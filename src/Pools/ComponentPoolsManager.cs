@@ -107,8 +107,7 @@ namespace meldefen.Pools
         }
 
         /// <summary>
-        /// Only destroys the pool folders. The pools stay in the list, so later lookups still find
-        /// them.
+        /// Destroys the pool folders and empties the list, so later lookups make new pools.
         /// </summary>
         public void Clear()
         {
@@ -116,6 +115,7 @@ namespace meldefen.Pools
             {
                 UnityEngine.Object.Destroy(p.poolFolder);
             });
+            this.pools.Clear();
         }
 
         private ComponentPool<T> InitializePool(GameObject prefab, int count)

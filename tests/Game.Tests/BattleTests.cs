@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using meldefen.Fadeables;
 using meldefen.Player;
 using meldefen.Regiments;
 using meldefen.Regiments.AI;
 using meldefen.Regiments.AI.Skitter;
 using meldefen.Regiments.GUI.PlayerGUI.Regiment;
+using meldefen.Regiments.Platoons;
 using meldefen.Regiments.Platoons.Damage;
 using meldefen.Regiments.Projectiles;
 using meldefen.Regiments.TacAids;
@@ -178,6 +180,44 @@ namespace meldefen.Tests
         public void TwoOpposingPlatoonsSpotEachOtherAndOneIsDamagedAndDestroyed()
         {
             var scene = StartBattle(0);
+            var pair = SendATankAtTheNearestEnemy(Damaged);
+            var enemy = pair[1];
+            Assert.All(pair, p => Assert.True(p.IsSpotted()));
+
+            // A direct hit takes at most the unit it strikes; the platoon is destroyed with its last unit.
+            var commanders = pair.Select(p => p.commander).ToArray();
+            // Both still on the field, the player orders the attack on the enemy by a right click on it.
+            if (pair.All(p => p)) Click(1, enemy.position);
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => !p), 6000));
+            NoErrors();
+            var lost = Array.FindIndex(pair, p => !p);
+            var (loser, killer) = (pair[lost], pair[1 - lost]);
+            var report = KillReporter.active.pltLossReports.Single(r => r.lossCallsign == loser.callsign);
+            Assert.Equal(killer.callsign, report.killerCallsign);
+            Assert.Same(commanders[lost], report.losingCmdr);
+            Assert.Same(commanders[1 - lost], report.killingCmdr);
+
+            var screen = Surrender(scene);
+            var list = screen.GetComponentInChildren<KillReportList>();
+            Assert.Contains(list.GetComponentsInChildren<LossReportItem>(), i => i.text.text.Contains(loser.callsign));
+            Assert.Equal(KillReporter.active.unitLossReports.Count, list.GetComponentsInChildren<KillReportItem>().Length);
+            Assert.Contains(list.GetComponentsInChildren<KillReportItem>(), i => i.killer.text.text.Contains(killer.callsign) && i.loss.text.text.Contains(loser.callsign));
+            // The high scores list a killer of three or more units; with none the panel is hidden.
+            var hiScore = screen.GetComponentInChildren<KillHiScore>(true);
+            if (KillReporter.active.unitLossReports.Count(r => r.killerStack?.callsign == killer.callsign) >= 3)
+                Assert.Contains(hiScore.GetComponentsInChildren<KillHiScoreItem>(), i => i.killer.text.text.Contains(killer.callsign));
+            else Assert.False(hiScore.parentGO.activeSelf);
+        }
+
+        static bool Damaged(PlatoonCore[] pair) => pair.Any(p => p.health.currentHP < p.health.maxHPTotal);
+
+        /// <summary>
+        /// In a battle just started the player buys a tank platoon through the platoon list and
+        /// sends it by a right click to a spot short of the nearest enemy; frames run until the
+        /// pair (the tank, the enemy) meets the condition, without errors.
+        /// </summary>
+        PlatoonCore[] SendATankAtTheNearestEnemy(Func<PlatoonCore[], bool> until)
+        {
             Resume();
             EngineLoop.RunFrames(100); // the camera settles at its start height
             var player = GameQueries.activePlayer;
@@ -197,38 +237,41 @@ namespace meldefen.Tests
             var target = Enumerable.Range(3, 6).Select(i => enemy.position - toward * (10f * i))
                 .First(p => { PointAt(p); return CursorData.active.isInPlayField && !CursorData.active.isOverEnemyPlt; });
             Click(1, target);
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => p.health.currentHP < p.health.maxHPTotal), 6000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || until(pair), 6000));
             NoErrors();
-            Assert.All(pair, p => Assert.True(p.IsSpotted()));
+            return pair;
+        }
 
-            // A direct hit takes at most the unit it strikes; the platoon is destroyed with its last unit.
-            var commanders = pair.Select(p => p.commander).ToArray();
-            // Both still on the field, the player orders the attack on the enemy by a right click on it.
-            if (pair.All(p => p)) Click(1, enemy.position);
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || pair.Any(p => !p), 6000));
-            NoErrors();
-            var lost = Array.FindIndex(pair, p => !p);
-            var (loser, killer) = (pair[lost], pair[1 - lost]);
-            var report = KillReporter.active.pltLossReports.Single(r => r.lossCallsign == loser.callsign);
-            Assert.Equal(killer.callsign, report.killerCallsign);
-            Assert.Same(commanders[lost], report.losingCmdr);
-            Assert.Same(commanders[1 - lost], report.killingCmdr);
-
+        /// <summary>The player surrenders through the session menu, and the post-battle screen shows.</summary>
+        FadeGroup Surrender(MainMenuScene scene)
+        {
             Press(KeyCode.Escape);
             FadeGroupMarkerManager.GetFadeGroup(eCanvasMarkers.SessionMenu).GetComponentInChildren<SurrenderUserAction>().GetComponent<Button>().onClick.Invoke();
             YesNoWindowController.active.yesButton.onClick.Invoke();
             var screen = scene.menuGroups[eCanvasMarkers.PostBattleStats];
             Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || screen.GetComponent<CanvasGroup>().alpha == 1f, 200));
             NoErrors();
-            var list = screen.GetComponentInChildren<KillReportList>();
-            Assert.Contains(list.GetComponentsInChildren<LossReportItem>(), i => i.text.text.Contains(loser.callsign));
-            Assert.Equal(KillReporter.active.unitLossReports.Count, list.GetComponentsInChildren<KillReportItem>().Length);
-            Assert.Contains(list.GetComponentsInChildren<KillReportItem>(), i => i.killer.text.text.Contains(killer.callsign) && i.loss.text.text.Contains(loser.callsign));
-            // The high scores list a killer of three or more units; with none the panel is hidden.
-            var hiScore = screen.GetComponentInChildren<KillHiScore>(true);
-            if (KillReporter.active.unitLossReports.Count(r => r.killerStack?.callsign == killer.callsign) >= 3)
-                Assert.Contains(hiScore.GetComponentsInChildren<KillHiScoreItem>(), i => i.killer.text.text.Contains(killer.callsign));
-            else Assert.False(hiScore.parentGO.activeSelf);
+            return screen;
+        }
+
+        /// <summary>
+        /// Two battles in one launch: in the first the tank goes at the enemy until a round is
+        /// fired (its pool is made), and the player surrenders and goes back to the main menu
+        /// through the post-battle screen; in the second, from the start button, one of the pair
+        /// damages the other with no exception (the unload cleared the pools with their folders).
+        /// </summary>
+        [Fact]
+        public void APlatoonFiresAndDamagesInTheLaunchsSecondBattle()
+        {
+            var scene = StartBattle(0);
+            SendATankAtTheNearestEnemy(_ => UnityEngine.Object.FindObjectOfType<ProjectileCore>());
+            Surrender(scene).GetComponentInChildren<PostBattleToMenuButton>().GetComponentInChildren<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || MapLoadingController.active.isUnloadingComplete, 1000));
+            NoErrors();
+            scene.startButton.onClick.Invoke();
+            AwaitPostSetup();
+            NoErrors();
+            SendATankAtTheNearestEnemy(Damaged);
         }
     }
 }
