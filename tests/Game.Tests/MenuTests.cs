@@ -16,6 +16,7 @@ using meldefen.Regiments.Settings;
 using meldefen.Fadeables;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.SkirmishMenu;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -96,6 +97,11 @@ namespace meldefen.Tests
             Assert.True(Shows(eCanvasMarkers.MainMenu));
 
             Click("SkirmishButton");
+            // The mode selector names each mode.
+            var modes = scene.menuGroups[eCanvasMarkers.Skirmish].GetComponentInChildren<GameModeSelectionPanel>()
+                .GetComponentInChildren<TMP_Dropdown>(true).options.Select(o => o.text).ToList();
+            Assert.Equal(4, modes.Distinct().Count());
+            Assert.DoesNotContain(modes, t => t.StartsWith("err_"));
             Press(KeyCode.Escape);
             Assert.True(Shows(eCanvasMarkers.MainMenu));
             Click("SettingsButton");
