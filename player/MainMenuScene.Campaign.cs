@@ -65,10 +65,18 @@ namespace meldefen.Player
             Add<PostPhaseMenu>("PostPhaseMenu");
         }
 
-        /// <summary>A fade group for each screen, and the main menu's button that opens the first.</summary>
+        /// <summary>
+        /// A fade group for each screen, and the main menu's button that opens the first. Each
+        /// screen's Back button and Escape lead to the screen before: from the slots to the main
+        /// menu, from a new slot's screen and the phases to the slots, from a phase's screen and
+        /// the results to the phases. On the campaign's phase screen Escape stays the op log's,
+        /// which closes an open message there.
+        /// </summary>
         Button MakeScreens(string buttonName, eCanvasMarkers[] screens)
         {
             foreach (var marker in screens) menuGroups[marker] = MakeFadeGroup(marker);
+            for (int i = 0; i < screens.Length; i++)
+                BackButton(screens[i], i == 0 ? eCanvasMarkers.MainMenu : screens[i < 3 ? 0 : 2], screens[i] != eCanvasMarkers.PhaseManagement);
             var button = Add<Button>(buttonName, menuGroups[eCanvasMarkers.MainMenu].gameObject);
             button.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = screens[0];
             return button;

@@ -72,9 +72,10 @@ namespace meldefen.Player
             debugLoading.loadersSequence = debugLoaders;
 
             // The DEBUG screen: the cinematic loaders' buttons, made once debug is allowed.
-            var debugScreen = MakeFadeGroup(eCanvasMarkers.DEBUG).gameObject;
+            var debugScreen = (menuGroups[eCanvasMarkers.DEBUG] = MakeFadeGroup(eCanvasMarkers.DEBUG)).gameObject;
             debugScreenButton = Add<Button>("DebugButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             debugScreenButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.DEBUG;
+            BackButton(eCanvasMarkers.DEBUG);
             cineLoading = Add<CineLoadingManager>("CineLoadingManager", debugScreen);
             cineLoading.layout = Child(debugScreen, "Layout");
             cineLoading.buttonTemplate = Prefab<L10NTextReplacer>("CineLoaderButton", typeof(TextMeshProUGUI));

@@ -45,8 +45,7 @@ namespace meldefen.Player
             foreach (var marker in screens)
             {
                 menuGroups[marker] = MakeFadeGroup(marker);
-                menuGroups[marker].gameObject.AddComponent<ToLastFadeGroupKeyListener>();
-                MenuButton(menuGroups[marker].gameObject, "BackButton" + marker).gameObject.AddComponent<ToLastScreenTransitionButton>();
+                BackButton(marker);
             }
             menuGroups[eCanvasMarkers.Skirmish].gameObject.AddComponent<ScreenTransitionKeyListener>().canvasMarker = eCanvasMarkers.MainMenu;
             foreach (var marker in screens.Prepend(eCanvasMarkers.Skirmish))
@@ -311,6 +310,26 @@ namespace meldefen.Player
         Button MenuButton(GameObject parent, string name)
         {
             return buttons[name] = Add<Button>(name, parent);
+        }
+
+        /// <summary>
+        /// The screen's Back button and Escape, both to the screen <paramref name="to"/> where it
+        /// is given, else to the screen shown before; Escape only where <paramref name="escape"/>.
+        /// </summary>
+        void BackButton(eCanvasMarkers marker, eCanvasMarkers? to = null, bool escape = true)
+        {
+            var screen = menuGroups[marker].gameObject;
+            var back = MenuButton(screen, "BackButton" + marker).gameObject;
+            if (to is eCanvasMarkers target)
+            {
+                back.AddComponent<ScreenTransitionButton>().canvasMarker = target;
+                if (escape) screen.AddComponent<ScreenTransitionKeyListener>().canvasMarker = target;
+            }
+            else
+            {
+                back.AddComponent<ToLastScreenTransitionButton>();
+                if (escape) screen.AddComponent<ToLastFadeGroupKeyListener>();
+            }
         }
     }
 }

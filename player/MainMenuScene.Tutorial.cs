@@ -45,6 +45,7 @@ namespace meldefen.Player
             var menu = (menuGroups[eCanvasMarkers.Tutorials] = MakeFadeGroup(eCanvasMarkers.Tutorials)).gameObject;
             tutorialsButton = Add<Button>("TutorialsButton", menuGroups[eCanvasMarkers.MainMenu].gameObject);
             tutorialsButton.gameObject.AddComponent<ScreenTransitionButton>().canvasMarker = eCanvasMarkers.Tutorials;
+            BackButton(eCanvasMarkers.Tutorials);
 
             // The player's force offers three platoon kinds; the enemy's is the dummies'.
             var platoons = new[] { Platoon("TutorialMotorized", eDisplayType.Motorized), Platoon("TutorialMech", eDisplayType.Mechanized),

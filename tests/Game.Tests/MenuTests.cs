@@ -16,6 +16,7 @@ using meldefen.Regiments.Settings;
 using meldefen.Fadeables;
 using meldefen.Regiments.GUI.PlayerGUI.Regipedia;
 using meldefen.Regiments.Menu.GUI;
+using meldefen.Regiments.Menu.GUI.CampaignMenu;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,9 +29,11 @@ namespace meldefen.Tests
     {
         public MenuTests() : base(menuFrames: 60) { }
 
-        void Click(string button)
+        void Click(string button) => Click(scene.buttons[button]);
+
+        static void Click(Button button)
         {
-            scene.buttons[button].onClick.Invoke();
+            button.onClick.Invoke();
             EngineLoop.RunFrames(60);
         }
 
@@ -102,6 +105,27 @@ namespace meldefen.Tests
             Click("BackButtonSettings");
             Assert.True(Shows(eCanvasMarkers.MainMenu));
             Assert.False(Shows(eCanvasMarkers.Settings));
+
+            Click(scene.tutorialsButton);
+            Assert.True(Shows(eCanvasMarkers.Tutorials));
+            Press(KeyCode.Escape);
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
+            Click(scene.debugScreenButton);
+            Assert.True(Shows(eCanvasMarkers.DEBUG));
+            Click("BackButtonDEBUG");
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
+            Click(scene.procOpButton);
+            Assert.True(Shows(eCanvasMarkers.ProcOpSlots));
+            Press(KeyCode.Escape);
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
+            // A step at a time: a new slot's campaign choice back to the slots, and on to the main menu.
+            Click(scene.campaignButton);
+            Click(scene.menuGroups[eCanvasMarkers.CampaignSlots].GetComponentInChildren<CampaignSaveSlot>(true).button);
+            Assert.True(Shows(eCanvasMarkers.CampaignSelection));
+            Press(KeyCode.Escape);
+            Assert.True(Shows(eCanvasMarkers.CampaignSlots));
+            Click("BackButtonCampaignSlots");
+            Assert.True(Shows(eCanvasMarkers.MainMenu));
             Assert.Empty(errors);
         }
 
