@@ -26,10 +26,11 @@ namespace meldefen.Tests
         /// placeholder map loads (a ground cast finds height 0), the platoons that the mode's
         /// spawners and AI commanders bring stand on the map, the deployment (where the mode has
         /// one) is confirmed through the label's own button, frames run until the mode's time
-        /// limit (set short, as the menu's rules would) ends the session with the outcome of the
-        /// mode's rule, the post-battle screen shows the mode's info (time, result, the victory
-        /// points the VP reporter recorded at the end), its to-menu button unloads the session, and a
-        /// second battle loads again.
+        /// limit (set short, as the menu's rules would; Static Defense's past its first wave, whose
+        /// attackers stand on the map) ends the session with the outcome of the mode's rule, the
+        /// post-battle screen shows the mode's info (time, result, the victory points the VP
+        /// reporter recorded at the end), its to-menu button unloads the session, and a second
+        /// battle loads again.
         /// </summary>
         [Theory]
         [InlineData(0, eSides.Red, eGameResult.Decisive)]
@@ -44,7 +45,7 @@ namespace meldefen.Tests
             Assert.True(scene.startButton.interactable);
 
             scene.startButton.onClick.Invoke();
-            ((SkirmishGameModeSetup)MapLoadingController.active.activeGMSetup).timeLimitInMinutes = 1;
+            ((SkirmishGameModeSetup)MapLoadingController.active.activeGMSetup).timeLimitInMinutes = mode == 3 ? 2 : 1;
             AwaitPostSetup();
             NoErrors();
             Assert.Same(scene.map, MapLoadingController.active.activeScene);
@@ -68,8 +69,10 @@ namespace meldefen.Tests
             Input.SetKey(pauseKey, false);
             EngineLoop.RunFrame();
             Assert.False(PauseManager.active.isPaused);
-            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || GameController.active.isEndOfSession, 5000));
+            Assert.True(EngineLoop.RunUntil(() => errors.Count > 0 || GameController.active.isEndOfSession, 7000));
             NoErrors();
+            // More attackers than the opening probe's 200 buys (two recons): the wave's came.
+            if (mode == 3) Assert.True(GameQueries.redPlatoons.Count > 2);
             GameController.active.gameMode.GetOutcome(out var side, out var outcome);
             Assert.Equal((winner, result), (side, outcome));
             Assert.Equal((side, outcome), (GameController.active.winningSide, GameController.active.gameResult));
