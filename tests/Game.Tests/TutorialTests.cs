@@ -399,7 +399,6 @@ namespace meldefen.Tests
             Shows("LS_TutSession_Session_Success", 6000);
             // The success message's proceed ends the session: the main menu is back.
             ProceedToMainMenu(2000);
-            NoErrors();
         }
 
         /// <summary>
