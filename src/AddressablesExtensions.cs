@@ -30,10 +30,7 @@ namespace meldefen
         public static GameObject InstantiateSync(this GameObject gameObject, Transform transform = null)
         {
             // false means placement is relative to the parent, not in world space.
-            var opHandle = Addressables.InstantiateAsync(gameObject, transform, false);
-            opHandle.WaitForCompletion();
-
-            return opHandle.Result;
+            return Object.Instantiate(gameObject, transform, false);
         }
     }
 }
