@@ -15,6 +15,7 @@ namespace meldefen
 		public bool isLeaf;
 		public int depth;
 		public List<ITreeObject<T>> items;
+		private Bounds splitBounds;
 
 		public BVHNode(Bounds parentBounds, List<ITreeObject<T>> objects, int depth)
 		{
@@ -24,10 +25,14 @@ namespace meldefen
 			// compute this node bounds
 			// by combining the bounds of given objects
 			nodeBounds = parentBounds;
+			splitBounds = parentBounds;
 			// Bounds start from the quarter handed down by the parent, so a node covers at least
 			// its quarter plus every object bound inside it.
 			for (int i = 0; i < objects.Count; i++)
+			{
 				nodeBounds.Encapsulate(objects[i].bounds);
+				splitBounds.Encapsulate(objects[i].position);
+			}
 
 			// if this node should be a leaf
 			// or it has an overlapping position,
@@ -81,13 +86,13 @@ namespace meldefen
 		private Bounds FormQuarterBounds(int splitQuarter)
 		{
 			var half = new Vector3();
-			half.x = nodeBounds.extents.x / 2;
+			half.x = splitBounds.extents.x / 2;
 			half.x = splitQuarter < 2 ? half.x : -half.x;
-			half.z = nodeBounds.extents.z / 2;
+			half.z = splitBounds.extents.z / 2;
 			half.z = splitQuarter % 2 == 0 ? half.z : -half.z;
-			var quarterCenter = nodeBounds.center + half;
+			var quarterCenter = splitBounds.center + half;
 
-			return new Bounds(quarterCenter, nodeBounds.size / 2);
+			return new Bounds(quarterCenter, splitBounds.size / 2);
 		}
 
 		private List<ITreeObject<T>> SplitTreeObjects(ref List<ITreeObject<T>> listSource, Bounds splitBounds)
@@ -177,6 +182,11 @@ namespace meldefen
 		/// </summary>
 		public void GetOverlappingObjects(ref List<T> results, Bounds bounds)
 		{
+			if (isLeaf)
+			{
+				if (items.Count > 0 && items[0].IntersectsWith(bounds)) results.AddRange(items.Select(item => item.reference).ToList());
+				return;
+			}
 			for (int i = 0; i < children.Count; i++)
 			{
 				var child = children[i];
@@ -190,6 +200,11 @@ namespace meldefen
 
 		public void GetOverlappingPositions(ref List<Vector3> results, Bounds bounds)
 		{
+			if (isLeaf)
+			{
+				if (items.Count > 0 && items[0].IntersectsWith(bounds)) results.AddRange(items.Select(item => item.position).ToList());
+				return;
+			}
 			for (int i = 0; i < children.Count; i++)
 			{
 				var child = children[i];
