@@ -209,7 +209,9 @@ namespace meldefen {
 		public virtual void AddShape(MShape shape) {
 			// Boundaries are offset as filled polygons (etClosedPolygon), not as closed lines, so
 			// the inside stays filled.
-			AddPath(shape.boundaryPath, eAddType.Poly);
+			var cBoundary = ClipperLibConversion.UPathToCPath(shape.boundary);
+			if(!Clipper.Orientation(cBoundary)) cBoundary.Reverse();
+			clipper.AddPath(cBoundary, JoinType.jtSquare, EndType.etClosedPolygon);
 			shape.holes.ForEach(h => AddHole(h));
 		}
 
