@@ -59,9 +59,8 @@ namespace meldefen
                 }
                 break;
             }
-            // Lerp clamps t to 0..1, so with a period above 1 the colour holds at colorB for the
-            // part of the cycle where t exceeds 1.
-            this.currentColor = UnityEngine.Color.Lerp(colorA, colorB, t);
+            // t is divided by period so the blend spans the full 0..1 range over each cycle.
+            this.currentColor = UnityEngine.Color.Lerp(colorA, colorB, t / period);
         }
 
         public float getT { get { return t; } }
