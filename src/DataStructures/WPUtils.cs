@@ -348,7 +348,7 @@ public static class WPUtils
 
     public static Vector3 GetRandomPointOnBitmap(Texture2D bitmap)
     {
-        var result = RandomizePosition(Vector3.zero, bitmap.width, bitmap.height);
+        var result = RandomizePosition(new Vector3(bitmap.width / 2f, 0, bitmap.height / 2f), bitmap.width / 2f, bitmap.height / 2f);
 
         return result;
     }
