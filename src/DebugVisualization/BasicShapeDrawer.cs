@@ -71,11 +71,11 @@ namespace meldefen.DebugVisualization
             });
         }
         public void MShape (MShape mShape, Color color) {
-            // Draws through the Gizmo basics from Visualizer, not this drawer. Dividing a Color by
+            // Draws through this drawer. Dividing a Color by
             // 2 also halves its alpha.
-            Visualizer.basics(eVisType.Gizmo).Path(mShape.boundary, color);
+            Path(mShape.boundary, color);
             mShape.holes.ForEach(h => {
-                Visualizer.basics(eVisType.Gizmo).Path(h, color / 2);
+                Path(h, color / 2);
             });
         }
 
