@@ -48,23 +48,22 @@ namespace meldefen.DebugVisualization
             {
                 var a = upper[i];
                 var b = upper[(i + 1) % 4];
-                // Box edges use a fixed 1 second duration with depth testing off, ignoring
-                // displayDuration and depthTest.
-                Debug.DrawLine(a, b, color, 1f, false);
+                // Box edges use displayDuration and depthTest, like the other shapes.
+                Debug.DrawLine(a, b, color, this.displayDuration, this.depthTest);
             }
 
             for (int i = 0; i < 4; i++)
             {
                 var a = bottom[i];
                 var b = bottom[(i + 1) % 4];
-                Debug.DrawLine(a, b, color, 1f, false);
+                Debug.DrawLine(a, b, color, this.displayDuration, this.depthTest);
             }
 
             // Upper and bottom share the same corner order, so index i joins the two corners that
             // sit directly above each other.
             for (int i = 0; i < 4; i++)
             {
-                Debug.DrawLine(upper[i], bottom[i], color, 1f, false);
+                Debug.DrawLine(upper[i], bottom[i], color, this.displayDuration, this.depthTest);
             }
         }
 
