@@ -50,6 +50,7 @@ namespace meldefen.Fadeables
 			// Already fully shown, so the target is set at once and no delay is started.
 			if (fadeT == 1f)
 			{
+				StopAllCoroutines();
 				targetT = 1f;
 				return;
 			}
@@ -69,6 +70,7 @@ namespace meldefen.Fadeables
 
 			if (fadeT == 0f)
 			{
+				StopAllCoroutines();
 				targetT = 0f;
 				return;
 			}
