@@ -31,16 +31,17 @@ namespace meldefen.Formations
                 if (anchors.Count != 0)
                 {
                     var centers = Vector3.zero;
+                    int counted = 0;
                     anchors.ForEach(a =>
                     {
                         if (a.unit != null && !a.unit.formationLocked)
                         {
                             centers += a.position;
+                            counted++;
                         }
                     });
-                    // Divides by all anchors, including units that were skipped, so skipped units
-                    // pull the average towards zero.
-                    return centers / anchors.Count;
+                    // Divides by the counted anchors only, so skipped units do not affect the average.
+                    return counted > 0 ? centers / counted : Vector3.zero;
                 }
                 return Vector3.zero;
             }
