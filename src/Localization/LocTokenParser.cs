@@ -128,9 +128,9 @@ namespace meldefen.Localization
                     break;
                 }
 
-                // Replace changes every occurrence of the token, not just the one found at
-                // sigIndex.
-                item = item.Replace(locToken, outItem);
+                // Only the occurrence found at sigIndex is replaced; later occurrences are found
+                // by following passes.
+                item = item.Substring(0, sigIndex) + outItem + item.Substring(stopIndex);
                 success = true;
             }
 
