@@ -44,14 +44,14 @@ namespace meldefen
 
         public static Vector3 GetRandomPlayPoint(bool alignToTerrain = true)
         {
-            // Extents are halves of integer sizes, so odd sizes lose half a unit. The length
-            // extent is passed as x and the width extent as z.
-            return RandomPoint(playLength / 2, playWidth / 2, alignToTerrain);
+            // Extents are halves of integer sizes, so odd sizes lose half a unit. The width
+            // extent is passed as x and the length extent as z.
+            return RandomPoint(playWidth / 2, playLength / 2, alignToTerrain);
         }
 
         public static Vector3 GetRandomPoint(bool alignToTerrain = true)
         {
-            return RandomPoint(length / 2, width / 2, alignToTerrain);
+            return RandomPoint(width / 2, length / 2, alignToTerrain);
         }
 
         static Vector3 RandomPoint(float xExt, float zExt, bool alignToTerrain = true)
