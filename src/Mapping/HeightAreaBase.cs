@@ -28,12 +28,12 @@ namespace meldefen.Mapping {
         /* access */
         public List<MShape> GetSlopeShapes() {
             // Widens both edges by the blend so the slope ring also covers the blend margins.
-            return GetSlope(slopeBlend, slopeBlend);
+            return GetSlope(-slopeBlend, -slopeBlend);
         }
 
         /// <summary>
-        /// Pulls the outer edge in by offsetValue and leaves the inner edge as is, which gives a
-        /// narrower ring.
+        /// Pushes the outer edge out by offsetValue and leaves the inner edge as is, which gives a
+        /// wider ring.
         /// </summary>
         public List<MShape> GetADACutSlopeShapes(float offsetValue) {
             return GetSlope(-offsetValue, 0);
