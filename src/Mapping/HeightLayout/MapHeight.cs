@@ -281,7 +281,7 @@ namespace meldefen.Mapping.HeightLayout {
 
         public float GetHeight( Vector3 pos ) {
             // Positions outside the tile read as height 0, not as the nearest sample.
-            if ( !IsAffecting( pos ) ) return 0;
+            if ( !IsAffecting( new Vector3( pos.x, bounds.center.y, pos.z ) ) ) return 0;
 
             GetCellIdByPos( pos, out int xx, out int zz );
             // The sample is the nearest one at or below the position. No interpolation is done.
@@ -329,8 +329,8 @@ namespace meldefen.Mapping.HeightLayout {
     }
 
     /// <summary>
-    /// Combines one provider into the sample heights. Only samples inside the outline, or within
-    /// slopeBlend outside it, are changed.
+    /// Combines one provider into the sample heights. Only samples at least slopeBlend inside the
+    /// outline are changed.
     /// </summary>
     [BurstCompile]
     public struct HDPHeightAdjustJob : IJobFor {
@@ -367,8 +367,8 @@ namespace meldefen.Mapping.HeightLayout {
             var height = mhdHeights[index];
             var dist = distances[index];
 
-            // Distances are negative inside the outline. Adding slopeBlend lets the band
-            // slopeBlend wide just outside the outline through as well.
+            // Distances are negative inside the outline. Adding slopeBlend keeps the band
+            // slopeBlend wide just inside the outline out, so the slope starts that far in.
             dist += slopeBlend;
 
             if ( dist > 0 )
