@@ -51,8 +51,10 @@ namespace meldefen.Mapping
             // of 16-bit meshes.
             mesh.indexFormat = IndexFormat.UInt32;
 
-            // One slot per cell; cells with type 0 leave their slot at its default.
+            // Room for one slot per cell; quads are packed from the start and the array is trimmed
+            // to the filled count.
             CombineInstance[] combineInstances = new CombineInstance[losMap.Length];
+            int count = 0;
             // One cell value is reused across the loop, each byte overwriting its fields.
             LOSCell celly = new LOSCell();
 
@@ -73,9 +75,11 @@ namespace meldefen.Mapping
                     Matrix4x4 matrix = Matrix4x4.TRS(position + Vector3.up * (5 + celly.heightLevel * 5), Quaternion.identity, Vector3.one);
                     var combineInstance = MeshUtilities.MakeCombineInstance(cubeMesh, matrix, -1);
 
-                    combineInstances[i] = combineInstance;
+                    combineInstances[count++] = combineInstance;
                 }
             }
+
+            Array.Resize(ref combineInstances, count);
 
             // Merges all quads into one submesh with their matrices applied.
             mesh.CombineMeshes(combineInstances, true, true, false);
