@@ -12,9 +12,9 @@ namespace meldefen.Mapping.Markup.MapPaths
 
         public override List<Vector3> GetActualPoints(bool inWorldspace = true)
         {
-            var points = base.GetActualPoints(inWorldspace);
-            // Reversal acts on the list returned by the base, so this flips the cached list in
-            // place on every call.
+            var points = new List<Vector3>(base.GetActualPoints(inWorldspace));
+            // Reversal acts on a copy of the list returned by the base, so the cached list
+            // keeps its order.
             points.Reverse();
             return points;
         }
