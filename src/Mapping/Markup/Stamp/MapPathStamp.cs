@@ -45,17 +45,18 @@ namespace meldefen.Mapping.Markup.Stamp
 
         /// <summary>
         /// Returns every grid point inside the shape, plus count more jittered copies of random
-        /// grid points. The result size is grid count plus count.
+        /// grid points. The result size is grid count plus count, or 0 for an empty grid.
         /// </summary>
         public List<Vector3> GetInnerPoints(int count)
         {
             List<Vector3> innerPoints = GetGridPoints();
+            int gridCount = innerPoints.Count;
 
-            for (var i = 0; i < count; i++)
+            for (var i = 0; gridCount > 0 && i < count; i++)
             {
-                // The upper bound of int Range is exclusive, so the last grid point is never
-                // picked. An empty grid gives Range(0,-1) and then fails on indexing.
-                int id = UnityEngine.Random.Range(0, innerPoints.Count - 1);
+                // The upper bound of int Range is exclusive, so every grid point can be picked.
+                // An empty grid adds no extra points.
+                int id = UnityEngine.Random.Range(0, gridCount);
                 Vector3 point = innerPoints[id];
 
                 point = WPUtils.RandomizePosition(point, this.specScatter, this.specScatter);
