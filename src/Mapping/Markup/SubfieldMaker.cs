@@ -128,8 +128,8 @@ namespace meldefen.Mapping.Markup
             if (targetHaystackArea != null)
                 AddSubfieldShape(targetHaystackArea, haystackFieldPaths);
 
-            // Hedge lines are only made when the first tree area is set. targetSecTreeArea is then
-            // used without a null check.
+            // Hedge lines are only made when the first tree area is set. Secondary lines are
+            // dropped when targetSecTreeArea is not set.
             if (targetTreeArea != null)
             {
                 List<bool>   hedgeLinesRolls = GetRolls(openPaths.Count, hedgingChance);
@@ -147,7 +147,8 @@ namespace meldefen.Mapping.Markup
                 }
 
                 AddTreeLineShape(targetTreeArea, firstTreePaths);
-                AddTreeLineShape(targetSecTreeArea, secondTreePaths);
+                if (targetSecTreeArea != null)
+                    AddTreeLineShape(targetSecTreeArea, secondTreePaths);
             }
         }
 
