@@ -53,7 +53,8 @@ namespace meldefen.Mapping.Markup.TensorShapes
 
         protected virtual void ControlPointsChangedHandler()
         {
-            cachedBounds = path.bounds;
+            List<Vector3> boundsPoints = GetPath();
+            cachedBounds = boundsPoints != null && boundsPoints.Count > 0 ? boundsPoints.GetBounds() : path.bounds;
             CacheEigenVectors();
         }
 
