@@ -54,6 +54,8 @@ namespace meldefen.Mapping.MeshSubdivision
 
         protected Dictionary<Edge, HashSet<Tri>> edgeDictionary;
 
+        private HashSet<Tri> keptTris;
+
         protected float maxHeightDiff;
 
         protected bool     trSet;
@@ -90,10 +92,11 @@ namespace meldefen.Mapping.MeshSubdivision
         {
             newVertices = new Dictionary<uint, int>();
             edgeDictionary = new Dictionary<Edge, HashSet<Tri>>();
+            keptTris = new HashSet<Tri>();
 
             List<Tri> allTris = GetInitialTriangles();
-            // The edge map is filled from the original triangles, while the index list below also
-            // starts with them, so subdivided parents stay in the output alongside their children.
+            // The edge map is filled from the original triangles, while the kept set below also
+            // starts with them; each subdivided parent is dropped from it in favour of its children.
             ParseTrianglesToDictionary(allTris);
 
             int[] oldTris = mesh.triangles;
@@ -103,7 +106,7 @@ namespace meldefen.Mapping.MeshSubdivision
                 int   i2  = oldTris[i + 1];
                 int   i3  = oldTris[i + 2];
                 Tri tri = new Tri(i1, i2, i3);
-                AddNewTriangle(tri);
+                keptTris.Add(tri);
             }
 
             List<Edge> edgesToRemove = new List<Edge>();
@@ -140,6 +143,9 @@ namespace meldefen.Mapping.MeshSubdivision
                 trisToAdd.Clear();
             }
             while (!iter);
+
+            foreach (Tri t in keptTris)
+                AddNewTriangle(t);
 
             ApplyChanges();
             CleanUp();
@@ -186,29 +192,31 @@ namespace meldefen.Mapping.MeshSubdivision
             Tri t3 = new Tri(tri.i3, midpoint31, midpoint23);
             Tri t4 = new Tri(midpoint12, midpoint23, midpoint31);
 
+            keptTris.Remove(tri);
+
             // Tri is a struct with default equality, so the same index triple is not added twice
             // in one pass.
             if (!triList.Contains(t1))
             {
-                AddNewTriangle(t1);
+                keptTris.Add(t1);
                 triList.Add(t1);
             }
 
             if (!triList.Contains(t2))
             {
-                AddNewTriangle(t2);
+                keptTris.Add(t2);
                 triList.Add(t2);
             }
 
             if (!triList.Contains(t3))
             {
-                AddNewTriangle(t3);
+                keptTris.Add(t3);
                 triList.Add(t3);
             }
 
             if (!triList.Contains(t4))
             {
-                AddNewTriangle(t4);
+                keptTris.Add(t4);
                 triList.Add(t4);
             }
         }
