@@ -54,7 +54,8 @@ namespace meldefen.Mapping.MeshSubdivision
                 vertices.Add(localToWorldMatrix.MultiplyPoint3x4(mesh.vertices[i]));
             }
 
-            normals = new List<Vector3>(mesh.normals);
+            Matrix4x4 normalMatrix = localToWorldMatrix.inverse.transpose;
+            normals = new List<Vector3>(mesh.normals.Select(n => normalMatrix.MultiplyVector(n).normalized));
             colors = new List<Color>(mesh.colors);
             uv = new List<Vector2>(mesh.uv);
             uv4 = new List<Vector2>(mesh.uv4);
