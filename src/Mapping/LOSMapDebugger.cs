@@ -83,6 +83,10 @@ namespace meldefen.Mapping
 
             // Merges all quads into one submesh with their matrices applied.
             mesh.CombineMeshes(combineInstances, true, true, false);
+            foreach (var combineInstance in combineInstances)
+            {
+                DestroyImmediate(combineInstance.mesh);
+            }
             return mesh;
         }
 

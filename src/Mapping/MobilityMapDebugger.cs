@@ -83,6 +83,10 @@ namespace meldefen.Mapping
             // Merging into one submesh with matrices applied and no lightmap data gives a single
             // draw for the whole debug view.
             mesh.CombineMeshes(combines.ToArray(), true, true, false);
+            foreach (var combine in combines)
+            {
+                DestroyImmediate(combine.mesh);
+            }
 
             return mesh;
         }
