@@ -135,8 +135,8 @@ namespace meldefen.Mapping.OSM
             {
                 XmlNodeList childXmlNode = way.Value.ChildNodes;
 
-                // Each matching tag child adds its own path. A way with two matching tags is
-                // therefore added twice.
+                // The first matching tag child adds the path. A way with two matching tags is
+                // therefore added only once.
                 foreach (XmlNode cNode in childXmlNode)
                 {
                     if (!FitsTag(cNode, kTag, vTag))
@@ -156,6 +156,7 @@ namespace meldefen.Mapping.OSM
                     }
 
                     wayPath.Add(path);
+                    break;
                 }
             }
 
