@@ -41,7 +41,11 @@ namespace meldefen.Mapping.Parceling
             // rows.
             if (Random.value > 0.5f)
             {
-                finalSplitLines.Add(FormSplitLine(parcel, pBounds.center, rowDir, lineLength));
+                SplitLine centerLine = FormSplitLine(parcel, pBounds.center, rowDir, lineLength);
+                if (centerLine != null)
+                {
+                    finalSplitLines.Add(centerLine);
+                }
                 finalSplitLines.AddRange(FormSplitLines(parcel, stepVec, rowDir, lineLength, stepVec * rowStep));
                 finalSplitLines.AddRange(FormSplitLines(parcel, -stepVec, rowDir, lineLength, -stepVec * rowStep));
             }
