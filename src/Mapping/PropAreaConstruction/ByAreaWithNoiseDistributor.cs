@@ -54,6 +54,7 @@ namespace meldefen.Mapping.PropAreaConstruction
             pts = Filter.FilterPoints(pts, areaShape, Filter.eFiltrationType.KeepIn);
 
             var outputPts = new List<Vector3>();
+            var seed = Random.value;
             for (int i = 0; i < pts.Count; i++)
             {
                 var pt = pts[i];
@@ -62,9 +63,9 @@ namespace meldefen.Mapping.PropAreaConstruction
                 var x01 = Mathf.InverseLerp(bounds.min.x, bounds.max.x, pt.x);
                 var z01 = Mathf.InverseLerp(bounds.min.z, bounds.max.z, pt.z);
                 
-                // A new random value is passed for every point, so noise is not consistent between
-                // points or runs.
-                var v = SimplexNoise.SeamlessNoise(x01, z01, scale, scale,Random.value);
+                // One random value is shared by all points, so noise is consistent between
+                // points but not between runs.
+                var v = SimplexNoise.SeamlessNoise(x01, z01, scale, scale,seed);
 
                 if (v > threshold)
                 {
