@@ -59,7 +59,7 @@ namespace meldefen.Mapping.PropAreaConstruction
 						// Row i sits PassParams.perRowOffset * i beyond the road width plus
 						// roadExtraWidth. For later rows the chance falls as baseChance / i; for
 						// example, 0.8 becomes 0.4 at row 2.
-						var parameters = new PassParams(road.points, i, area.totalWidth + roadExtraWidth, baseChance/i);
+						var parameters = new PassParams(road.points, i, area.totalWidth + roadExtraWidth, baseChance/Mathf.Max(1, i));
 						DistributionPass(parameters, eSide.left);
 						DistributionPass(parameters, eSide.right);
 					}
