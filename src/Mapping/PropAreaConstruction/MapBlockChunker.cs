@@ -21,6 +21,8 @@ namespace meldefen.Mapping.PropAreaConstruction
                 AddData(result, ref chunkData);
             }
 
+            chunkData.PostProcess();
+
             return Chunkify(chunkData);
         }
 
@@ -40,6 +42,8 @@ namespace meldefen.Mapping.PropAreaConstruction
                 AddData(trses[i], blockParams[i], ref chunkData);
             }
 
+            chunkData.PostProcess();
+
             return Chunkify(chunkData);
         }
 
@@ -53,9 +57,8 @@ namespace meldefen.Mapping.PropAreaConstruction
                 AddData(block.transform.localToWorldMatrix, block.blockParams, ref chunkData);
             }
 
-            // Only this overload runs PostProcess, so lights from PreplacedLight and
-            // PreplacedVariableLight reach the lights list only when chunking MapBlock components;
-            // the other overloads build no lights from those records.
+            // PostProcess moves lights from PreplacedLight and PreplacedVariableLight into the
+            // lights list; every overload runs it before chunking.
             chunkData.PostProcess();
 
             return Chunkify(chunkData);
