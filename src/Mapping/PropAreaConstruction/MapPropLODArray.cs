@@ -104,9 +104,8 @@ namespace meldefen.Mapping.PropAreaConstruction
         public MapPropLODLevel(IChunkable chunkable, float drawRange)
         {
             this.chunkable = chunkable ?? throw new ArgumentNullException(nameof(chunkable));
-            // The multiplier is applied here and again during band setup, so ranges built by this
-            // constructor are scaled twice.
-            this.drawRange = drawRange * RENDERINGOVERRIDES.PROP_LOD_MULT;
+            // The multiplier is applied during band setup, so the unscaled range is stored here.
+            this.drawRange = drawRange;
         }
     }
 }
