@@ -46,14 +46,14 @@ namespace meldefen.Mapping
             float step = roadParamsB.totalWidth / 2 + roadParamsB.intersectDecalLength;
             Vector3 tangent = (segEnd - segStart).normalized;
 
-            Vector3 p_b = PathUtils.GetClosestPoint(xPoint + tangent * step * 1.0f, pathA.points);
-            Vector3 p_c = PathUtils.GetClosestPoint(xPoint + tangent * step * 0.75f, pathA.points);
+            Vector3 p_b = PathUtils.GetClosestPoint(xPoint + tangent * step * 0.25f, pathA.points);
+            Vector3 p_c = PathUtils.GetClosestPoint(xPoint + tangent * step * 0.5f, pathA.points);
 
             path.Add(p_b);
             path.Add(p_c);
 
-            Vector3 p_d = PathUtils.GetClosestPoint(xPoint + tangent * step * 0.5f, pathA.points);
-            Vector3 p_e = PathUtils.GetClosestPoint(xPoint + tangent * step * 0.25f, pathA.points);
+            Vector3 p_d = PathUtils.GetClosestPoint(xPoint + tangent * step * 0.75f, pathA.points);
+            Vector3 p_e = PathUtils.GetClosestPoint(xPoint + tangent * step * 1.0f, pathA.points);
 
             path.Add(p_d);
             path.Add(p_e);
