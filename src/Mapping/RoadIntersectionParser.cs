@@ -28,20 +28,26 @@ namespace meldefen.Mapping
         }
 
         /// <summary>
-        /// Repeatedly pops the last section and re-splits it against path B until a pass yields no
-        /// new split, so one crossing per pass is enough to finally cut every section.
+        /// For each existing section, repeatedly pops the last section and re-splits it against path B
+        /// until a pass yields no new split, so one crossing per pass is enough to finally cut every section.
         /// </summary>
         public void ParsePath(MPath mPathB, RoadParameters roadParamsB)
         {
             MPath mPathA;
             bool hadNewPaths;
-            do
+            List<MPath> pendingPaths = new List<MPath>(sectionPaths);
+            sectionPaths.Clear();
+            foreach (MPath pendingPath in pendingPaths)
             {
-                mPathA = sectionPaths.Last();
-                sectionPaths.RemoveAt(sectionPaths.Count - 1);
+                sectionPaths.Add(pendingPath);
+                do
+                {
+                    mPathA = sectionPaths.Last();
+                    sectionPaths.RemoveAt(sectionPaths.Count - 1);
 
-                ParsePath(mPathA, mPathB, roadParamsB, out hadNewPaths);
-            } while (hadNewPaths);
+                    ParsePath(mPathA, mPathB, roadParamsB, out hadNewPaths);
+                } while (hadNewPaths);
+            }
 
             // The same crossing can be found again when a section is re-parsed, so duplicates are
             // dropped with the comparer.
