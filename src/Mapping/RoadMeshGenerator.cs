@@ -182,14 +182,18 @@ namespace meldefen.Mapping
             for (int i = 0; i < vertices.Count; i++)
             {
                 Vector3 vertice = vertices[i];
-                // Vertices may be in meshTransform local space at this point, but are queried as
-                // if they were positions.
+                // Vertices may be in meshTransform local space at this point, so they are
+                // converted to world positions for the query and back afterwards.
+                if (meshTransform != null)
+                    vertice = meshTransform.TransformPoint(vertice);
                 float height = MapHeightQueries.GetHeightAt(vertice);
                 if (height > 0)
                     height += 0.05f;
                 if (height < 0)
                     height = Mathf.Lerp(0.05f, 0.1f, Mathf.Abs(height) / 3f);
                 vertice = Vector3.up * height + vertice._XZ();
+                if (meshTransform != null)
+                    vertice = meshTransform.InverseTransformPoint(vertice);
                 vertices[i] = vertice;
             }
         }
