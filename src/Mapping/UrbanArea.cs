@@ -40,10 +40,6 @@ namespace meldefen.Mapping
 
             gos.Add(ConstructTrees(prefix + "Trees", distribProposal));
 
-            // ConstructTrees runs twice with the same name, so two tree objects are produced from
-            // the same proposal.
-            gos.Add(ConstructTrees(prefix + "Trees", distribProposal));
-
             gos.AddRange(ConstructUrbanDecals(distribProposal));
 
             gos.Add(NavShapes.Make(eNavType.Urban, urbanShapes).gameObject);
