@@ -111,7 +111,10 @@ namespace meldefen.Mapping
 				// Add last point
 				if (!path.isClosed && (i == path.IterCount - 1))
 				{
-					poleTRSes.Add(Matrix4x4.TRS(p1, rot, Vector3.one));
+					var lastTrs = Matrix4x4.TRS(p1 + Vector3.up * parameters.yOffset, rot, Vector3.one);
+					if (TRSPostProc != null)
+						lastTrs = TRSPostProc(lastTrs);
+					poleTRSes.Add(lastTrs);
 				}
 			}
 		}
