@@ -73,7 +73,7 @@ namespace meldefen.Math3d
                 length = dotNumerator / dotDenominator;
 
                 //used this line to get vector of required length
-                Vector3 n = Modify.SetVectorLength(lineVec, length);
+                Vector3 n = lineVec * length;
                 intersection = linePoint + n;
                 return true;
             }
