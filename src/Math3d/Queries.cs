@@ -280,6 +280,8 @@ namespace meldefen.Math3d
 
             List<Mesh> meshes = TriangleNETGeometry.MakeMeshes(shape, areaConstraint);
 
+            if (meshes.Count == 0) return new List<Vector3>();
+
             return GetPointsInMesh(meshes[0], pointCount);
         }
 
