@@ -11,6 +11,13 @@ public class OdinSerializedSceneBehaviour : SerializedMonoBehaviour
         MapLoadingController.SceneUnloading += SceneUnloading_Internal;
     }
 
+    protected virtual void OnDestroy()
+    {
+        MapLoadingController.SceneActivated -= SceneActive_Internal;
+        MapLoadingController.SceneSetUp -= SceneSetUp_Internal;
+        MapLoadingController.SceneUnloading -= SceneUnloading_Internal;
+    }
+
     private void SceneActive_Internal()
     {
         // Unsubscribes before the callback so the hook fires only once even if the event is raised
