@@ -23,6 +23,11 @@ namespace meldefen
         [Space(5)]
         private RectTransform rectTr;
 
+        private void Update()
+        {
+            Sample();
+        }
+
         private void Sample()
         {
             rectTr = GetComponent<RectTransform>();
