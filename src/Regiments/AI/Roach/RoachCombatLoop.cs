@@ -155,6 +155,12 @@ namespace meldefen.Regiments.AI.Roach
                     UnityEngine.Random.Range(1f, 1.3f);
                 atkCmd = (AssaultCommand) new AssaultOrder(platoon, currentThreat.threatPlatoon, speedMod).Issue()[0];
             }
+            else if (maneuverPointReached && (atkCmd == null || atkCmd.IsExecuted()))
+            {
+                // Once the assault has finished, mode None makes the next reconsider pick a threat
+                // and mode again.
+                currentMode = eCombatMode.None;
+            }
         }
 
         protected virtual void ReconsiderMode()
