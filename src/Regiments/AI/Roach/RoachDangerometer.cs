@@ -80,7 +80,7 @@ namespace meldefen.Regiments.AI.Roach
         }
         private bool IsUseless()
         {
-            if (!IsDegenerateSwarm(this.roach.swarm))
+            if (this.roach.swarm != null && IsDegenerateSwarm(this.roach.swarm))
             {
                 if (this.roach.skitter.swarmLister.swarms.Exists((s) => s.position.XZDistTo(this.roach.position) <= 350f * GLOBALOVERRIDES.RANGE_MOD && !IsDegenerateSwarm(s)))
                 {
@@ -117,7 +117,7 @@ namespace meldefen.Regiments.AI.Roach
 
         private bool IsDegenerateSwarm(SwarmAI swarm)
         {
-            return swarm.roachLister.roaches.Exists((r) => r.IsCombatRoach() && !r.platoon.isRetreating);
+            return !swarm.roachLister.roaches.Exists((r) => r.IsCombatRoach() && !r.platoon.isRetreating);
         }
 
         /// <summary>
