@@ -122,11 +122,10 @@ namespace meldefen.Regiments.AI.Roach
                     move.Init(platoon, atkPos);
                     AddLoopStep(move, OnRepositionComplete);
 
-                    break; //exit forloop
+                    return; //exit, keeping the threat for OnRepositionComplete
                 }
             }
-            // Cleared after the order is queued, so OnRepositionComplete always finds it null and
-            // completes without attacking.
+            // Cleared only when no attack position was found this tick.
             currentThreat = null;
         }
 
