@@ -111,12 +111,12 @@ namespace meldefen.Regiments.AI.Roach
         }
         #region Helper Methods
         /// <summary>
-        /// The previous behaviour's loops are destroyed and its list cleared.
+        /// The previous behaviour's loops are destroyed and its list cleared, unless it is the fallback.
         /// </summary>
         public void SetBehaviour(RoachBehaviour behaviour)
         {
             AbortLoop();
-            if (activeBehaviour != null)
+            if (activeBehaviour != null && activeBehaviour != this.fallbackBehaviour)
             {
                 activeBehaviour.OnDestroy();
             }
