@@ -173,7 +173,7 @@ namespace meldefen.Regiments.AI.Roach
       MoveToPOILoopStep step =
         new MoveToPOILoopStep(roach, thisPOI, peekPOI, !platoon.parameters.isHelicopter && distance >= 800f);
       // The modulo wraps a looping path back to its first point.
-      currentPOIid = (currentPOIid + 1) % POIs.Count;
+      currentPOIid = loopPath ? (currentPOIid + 1) % POIs.Count : currentPOIid + 1;
       AddLoopStep(step, OnLegCompleted);
     }
 
