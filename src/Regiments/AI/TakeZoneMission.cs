@@ -35,7 +35,7 @@ namespace meldefen.Regiments.AI
         /// </summary>
         public override bool isCompleted
         {
-            get => (wasAborted == true) || (zone.allegiance.BelongsTo(taskedSwarm.skitter.side));
+            get => (wasAborted == true) || (taskedSwarm.skitter != null && zone.allegiance.BelongsTo(taskedSwarm.skitter.side));
         }
     }
 }
