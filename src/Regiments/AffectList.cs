@@ -177,7 +177,7 @@ namespace meldefen.Regiments
                     modifierList.Add(new Modifier(eModifierType.ChanceToTargetDismounts, 3f));
                     modifierList.Add(new Modifier(eModifierType.CoverBoidDirDmgRes, 3.5f));
                     modifierList.Add(new Modifier(eModifierType.CoverBoidAreaDmgRes, 7.5f));
-                    modifierList.Add(new Modifier(eModifierType.FlatAccuracy, 0.02f));
+                    modifierList.Add(new Modifier(eModifierType.FlatAccuracy, eModifierOperation.Add, 0.02f));
                     modifierList.Add(new Modifier(eModifierType.ShotNoise, eModifierOperation.Add, -0.33f));
                     modifierList.Add(new Modifier(eModifierType.AdditionalStealthMeters, eModifierOperation.Add, 75f));
                     return new Affect("LS_Affect_Prepared", type, modifierList);
