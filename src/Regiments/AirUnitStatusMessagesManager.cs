@@ -55,9 +55,10 @@ namespace meldefen.Regiments
             // visibility for all.
             if (!isVisibleForAll && ! MessageVisibility.IsVisible(unit.caller)) { return; }
             
-            // Find returns null when no list is registered for the unit, and the AddMessage call
-            // below would then throw.
+            // Find returns null when no list is registered for the unit; the message is then
+            // dropped.
             AirUnitStatusMessagesList chosenList = receivers.Find(r => r.airUnit == unit);
+            if (chosenList == null) { return; }
 
             // Both dictionaries must have an entry for every message type used, or the indexer
             // throws KeyNotFoundException.
