@@ -130,7 +130,7 @@ namespace meldefen.Regiments.Aircraft
       var flyDist = core.airUnitParameters.speed * evacTime;
       var evacDir = (Quaternion.Euler(0, UnityEngine.Random.Range(-evacMaxAngle, evacMaxAngle), 0) *
                      transform.forward._XZ()) * flyDist;
-      evacDir = new Vector3(evacDir.x, evacHeight, evacDir.z);
+      evacDir = new Vector3(transform.position.x + evacDir.x, evacHeight, transform.position.z + evacDir.z);
       return evacDir;
     }
 
