@@ -48,12 +48,12 @@ namespace meldefen.Regiments.Aircraft
             eSides ourSide = airUnit.side;
 
             // An air search returns straight away and skips the platoon filters below; GetRandom
-            // picks among enemy aircraft in range that are already evacuating.
+            // picks among enemy aircraft in range that are not evacuating.
             if (searchAir)
             {
                 eSides enemySide = DiplomacyUtils.GetOppositeSide(ourSide);
                 return GameQueries.airUnits
-                    .Where(a => a.side == enemySide && a.position.XZDistTo(targetPos) <= searchRadius && a.isEvacing)
+                    .Where(a => a.side == enemySide && a.position.XZDistTo(targetPos) <= searchRadius && !a.isEvacing)
                     .GetRandom();
             }
 
