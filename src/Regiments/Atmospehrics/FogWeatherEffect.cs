@@ -54,7 +54,7 @@ namespace meldefen.Regiments.Atmospehrics {
 			emitVal -= emitCount;
 
 
-			for(int j = 0; j < emitCount; j++) {
+			for(int j = 0; j < emitCount && bakedPosCount > 0; j++) {
 				// Random.Range with int arguments excludes the maximum, so the index stays in
 				// bounds.
 				int i = Random.Range(0, bakedPosCount);
