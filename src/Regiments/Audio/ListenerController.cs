@@ -22,8 +22,8 @@ namespace meldefen.Regiments.Audio
 				// The listener follows the main camera only between scene setup and unloading, and
 				// waits at the origin otherwise.
 				listener.transform.position = mainCam.transform.position;
-				// The 180 degree turn about Y reverses left and right compared with the camera.
-				listener.transform.rotation = mainCam.transform.rotation * Quaternion.Euler(0f, 180f, 0f);
+				// The listener takes the camera's rotation, so left and right match the view.
+				listener.transform.rotation = mainCam.transform.rotation;
 			}
 			else
 			{
