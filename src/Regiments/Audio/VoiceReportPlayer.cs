@@ -59,6 +59,9 @@ namespace meldefen.Regiments.Audio
       {
          base.Stop();
 
+         bkgTargetVolume = 0;
+         isPlaying = false;
+
          startSquelchAS.Stop();
          endSquelchAS.Stop();
       }
