@@ -37,12 +37,12 @@ namespace meldefen.Regiments
             startingHeight = position.y;
             distanceToTarget = position.HorizontalDistance(moveTarget.point);
             // Flight time is horizontal distance over speed: 100 units at maxSpeed 20 takes 5 s;
-            // zero distance gives zero time and division by zero below.
+            // zero distance gives zero time and no vertical launch speed.
             totalFlightTime = distanceToTarget / maxSpeed;
             float ySpeedEnd = moveTarget.point.y;
             // Vertical launch speed that lands on the target height: v0 = (yEnd - y0 + g*t*t/2) /
             // t. With y0 0, yEnd 0, g 10, t 5, v0 = 25.
-            initialSpeedY = (ySpeedEnd - startingHeight + (freefallAcceleration * totalFlightTime * totalFlightTime / 2)) / totalFlightTime;
+            initialSpeedY = totalFlightTime > 0 ? (ySpeedEnd - startingHeight + (freefallAcceleration * totalFlightTime * totalFlightTime / 2)) / totalFlightTime : 0f;
         }
 
         #endregion
@@ -66,7 +66,7 @@ namespace meldefen.Regiments
             float distanceTraveled = position.HorizontalDistance(moveTarget.point);
             // Elapsed flight time comes from the fraction of horizontal distance covered: halfway
             // through a 5 s flight gives 2.5 s.
-            float flightTime = (totalFlightTime * (distanceToTarget - distanceTraveled)) / distanceToTarget;
+            float flightTime = distanceToTarget > 0 ? (totalFlightTime * (distanceToTarget - distanceTraveled)) / distanceToTarget : 0f;
             return startingHeight + (initialSpeedY * flightTime) - (freefallAcceleration * flightTime * flightTime / 2);
         }
 
