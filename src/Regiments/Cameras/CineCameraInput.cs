@@ -27,6 +27,7 @@ namespace meldefen.Regiments.Cameras
         const string mouseWheel = "Mouse ScrollWheel";
 
         Quaternion desiredRotation;
+        bool wasFreeLook;
         bool adjustFollowOffset = true;
 
         public float rotFollowMult = 1f;
@@ -41,6 +42,7 @@ namespace meldefen.Regiments.Cameras
         {
             if (CameraControlManager.active.currentMode != eCamControlMode.Cine)
             {
+                wasFreeLook = false;
                 return;
             }
 
@@ -132,6 +134,12 @@ namespace meldefen.Regiments.Cameras
             {
                 cc.lookOffset += posOffset;
             }
+            bool freeLook = cc.lookMode == CineCameraController.eLookAtMode.Free;
+            if (freeLook && !wasFreeLook)
+            {
+                desiredRotation = camTr.rotation;
+            }
+            wasFreeLook = freeLook;
             Vector3 rotOffset;
             UpdateRot(out rotOffset);
             if (cc.lookMode == CineCameraController.eLookAtMode.Free)
