@@ -15,7 +15,7 @@ namespace meldefen.Regiments
         {
             // In queued mode a platoon that already has a mode change queued gets a parameterless
             // command rather than the group target.
-            if (additiveCommand)
+            if (additiveCommand && IsValidPlatoon(platoon))
             {
                 if (platoon.ai.HasCommand<ChangeModeCommand>())
                     platoon.ai.AddCommand(new ChangeModeCommand());
