@@ -74,8 +74,6 @@ namespace meldefen.Regiments.Commanders {
 
             var lead = SpawnPlatoonCore(pcd, "_PltLdr");
 
-            lead.events.OnFullSpawned();
-
             // construction
             var companyConstructor = new CompanyConstructor(commander, lead, pcd, unitCounts);
             var slaves = companyConstructor.Construct(pcd);
