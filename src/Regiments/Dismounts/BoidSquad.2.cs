@@ -154,9 +154,8 @@ namespace meldefen.Regiments.Dismounts
                 boid.Mount();
             }
 
-            // Unlike the infantry squad, the formation offset is used as it stands, without adding
-            // unit.position.
-            Vector3 initPos = spawnInFormation ? formPositions[boid.index] : unit.position;
+            // As in the infantry squad, the formation offset is added to unit.position.
+            Vector3 initPos = spawnInFormation ? unit.position + formPositions[boid.index] : unit.position;
             initPos = initPos.GetCoarseAlignedPosition();
             aliveBoidCount++;
             boid.SetPosRot(initPos, unit.rotation);
