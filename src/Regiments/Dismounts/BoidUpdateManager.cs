@@ -85,12 +85,12 @@ namespace meldefen.Regiments.Dismounts
             }
 
             this.dataJob.deltaTime = Time.deltaTime;
-            // Jobs cover boidCount + 1 slots, so one slot past the live range is also processed.
-            this.modelJob.maxCount = this.boidCount + 1;
+            // Jobs cover boidCount slots, so only the live range is processed.
+            this.modelJob.maxCount = this.boidCount;
 
             // The transform job depends on the data job, and Complete blocks so results are ready
             // before they are copied back.
-            var dataHandle = dataJob.ScheduleParallel(boidCount + 1, 16, defaultDependency);
+            var dataHandle = dataJob.ScheduleParallel(boidCount, 16, defaultDependency);
             var modelHandle = modelJob.Schedule(modelArray, dataHandle);
             modelHandle.Complete();
 
