@@ -190,9 +190,9 @@ namespace meldefen.Regiments.Dismounts.Rigging
             BoidMPIUpdater bmiShared = deadTemplate.GetComponent<BoidMPIUpdater>();
 
             BoidAnimator deadAnimator = deadTemplate.AddComponent<BoidAnimator>();
-            // Animator is initialised from the live template while sharing the dead copy's own
+            // Animator is initialised on the dead copy while sharing the dead copy's own
             // updater.
-            deadAnimator.Init(template, gpuAnims, bmiShared);
+            deadAnimator.Init(deadTemplate, gpuAnims, bmiShared);
             deadTemplate.AddComponent<DeadBoidController>().Init(deadTemplate, deadAnimator, bmiShared);
 
             return deadTemplate;
