@@ -15,7 +15,7 @@ namespace meldefen.Regiments.GFX
     /// </summary>
     private void OnEnable()
     {
-      pSystems = GetComponent<ParticleSystem>().AsList();
+      pSystems = new List<ParticleSystem>(GetComponentsInChildren<ParticleSystem>());
       emitParams = new ParticleSystem.EmitParams();
 
       for (int ii = 0; ii < pSystems.Count; ii++)
