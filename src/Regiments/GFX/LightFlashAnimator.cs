@@ -38,6 +38,7 @@ namespace meldefen.Regiments.GFX
 
         private void OnEnable()
         {
+            light.intensity = 0;
             StartCoroutine(FlashSequence());
         }
 
