@@ -156,8 +156,10 @@ namespace meldefen.Regiments
 				RAMBO_MODE = false;
 			}
 
-			// Uses the value Update last computed; on first load the static starts false, so these
-			// objects get hidden unless it was already set.
+			// Computes the debug gate from the current restriction before deciding whether to hide
+			// these objects.
+			AreDebugActionsAllowed = debugActionRestriction == eDebugActionsRestriction.Always
+				|| (debugActionRestriction == eDebugActionsRestriction.AllowedOnPrompt) && WPUtils.isEditor;
 			if (!AreDebugActionsAllowed && !disableIfNoDebug.IsNullOrEmpty())
 			{
 				disableIfNoDebug.ForEach(go => go.SetActive(false));
