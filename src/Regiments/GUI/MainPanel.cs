@@ -28,9 +28,16 @@ namespace meldefen.Regiments.GUI
         }
 
         /// <summary>
-        /// Unsubscribes on disable, but subscription happens only in scene setup, so a re-enabled
-        /// panel stops reacting to selection changes.
+        /// Unsubscribes on disable; OnEnable subscribes again once scene setup has run.
         /// </summary>
+        private void OnEnable()
+        {
+            if (!isSetUpDone)
+                return;
+            player.selection.OnSelectionChanged.AddListener(SelectionChangedHandler);
+            SelectionChangedHandler();
+        }
+
         private void OnDisable()
         {
             player.selection.OnSelectionChanged.RemoveListener(SelectionChangedHandler);
