@@ -18,6 +18,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Minimap
         {
             CombatHintManager.active.NewCombatHappened += NewCombatHappenedHandler;
             combatHint.color = combatHint.color._SwitchAlpha(0);
+            coroutineActive = false;
         }
 
         void OnDisable()
