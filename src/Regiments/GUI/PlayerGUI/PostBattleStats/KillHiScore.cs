@@ -71,8 +71,8 @@ namespace meldefen.Regiments.GUI.PlayerGUI.PostBattleStats
                 vicRecord.count++;
             }
 
-            // Sorts by descending total adjusted price of the victim types, so the most valuable
-            // kills come first.
+            // Sorts by descending total adjusted price of the kills, so the most valuable kills
+            // come first.
             recordList.Sort();
             var hasItem = false;
             for (var i = 0; i < recordList.Count; i++)
@@ -128,7 +128,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.PostBattleStats
 
             /// <summary>
             /// Orders by descending value: the other record's total minus this one's. Each victim
-            /// type counts once at its adjusted price, whatever its count.
+            /// type counts its adjusted price once per kill.
             /// </summary>
             public int CompareTo(HiScoreRecord other)
             {
@@ -137,8 +137,8 @@ namespace meldefen.Regiments.GUI.PlayerGUI.PostBattleStats
                     return 1;
                 }
 
-                return other.victims.Sum(v => v.lossParams.GetAdjustedPrice(1))
-                       - victims.Sum(v => v.lossParams.GetAdjustedPrice(1));
+                return other.victims.Sum(v => v.lossParams.GetAdjustedPrice(1) * v.count)
+                       - victims.Sum(v => v.lossParams.GetAdjustedPrice(1) * v.count);
             }
         }
 
