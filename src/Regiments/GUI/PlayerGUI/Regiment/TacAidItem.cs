@@ -45,14 +45,10 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Regiment
 
         //---
 
-        void Start()
-        {
-            StartCoroutine(UpdateIndication());
-        }
-
         void OnEnable()
         {
             button.onClick.AddListener(ButtonClickHandler);
+            StartCoroutine(UpdateIndication());
         }
 
         void OnDisable()
