@@ -74,7 +74,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Regiment
                                                  .Select(tf => tf.tacAidArticleInstances)
                                                  .ToFlatList();
 
-                for (int i = 0; i < articles.Count; i++)
+                for (int i = 0; i < Mathf.Min(articles.Count, items.Count); i++)
                 {
                     items[i].taVis.Show();
                     items[i].SetArticle(articles[i]);
