@@ -89,6 +89,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Regipedia {
 					case eStructureType.Leaf:
 					case eStructureType.UnitLeaf: {
 						item = MakeTreeObject<RegipediaTreeLeaf>(child.name, leafPrefab, parentItem);
+						item.SetIndent(indent);
 
 						RegipediaTreeLeaf leaf = item as RegipediaTreeLeaf;
 						string[] ids = GetStructMarkerLocIDs(structMarker);
