@@ -55,9 +55,10 @@ namespace meldefen.Regiments.GUI
         {
             if (colorAnim != null)
             {
-                // colAnim is not set to null here, so after StopBlinking, Update keeps reading the
+                // colAnim is set to null here, so after StopBlinking, Update no longer reads the
                 // stopped animator's colour.
                 colorAnim.OnDestroy();
+                colorAnim = null;
             }
         }
     }
