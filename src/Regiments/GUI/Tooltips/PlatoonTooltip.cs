@@ -161,16 +161,16 @@ namespace meldefen.Regiments.GUI.Tooltips
                 var textField = i % 2 == 0 ? squadList_L : squadList_R;
 
                 var boid = distBoids[i].Key;
-                // The localization lookup runs on the whole assembled string, count and weapon
-                // text included, not only on the locID.
-                var countString = distBoids[i].Value.ToString() + " x " + boid.locID;
+                // The localization lookup runs only on the locID, not on the count or weapon
+                // text.
+                var countString = distBoids[i].Value.ToString() + " x " + LocalizationManager.GetString(boid.locID);
 
                 if (boid.weaponStatsImportant)
                 {
                     countString += "\n" + boid.GetWeaponString().TagColor(Color.white);
                 }
 
-                textField.text += LocalizationManager.GetString(countString) + "\n";
+                textField.text += countString + "\n";
             }
 
         }
