@@ -65,9 +65,12 @@ namespace meldefen.Regiments.GUI
             update |= forceUpdate;
 
 
-            // When the cached positions are missing or their count differs, update stays false, so
-            // such a change only shows after SetTransforms or ForceUpdate.
-            if (!forceUpdate && previousPositions != null && previousPositions.Length == transforms.Length)
+            // When the cached positions are missing or their count differs, the line is rebuilt.
+            if (previousPositions == null || previousPositions.Length != transforms.Length)
+            {
+                update = true;
+            }
+            else if (!forceUpdate)
             {
                 for (int i = 0; i < transforms.Length; i++)
                 {
