@@ -223,10 +223,10 @@ namespace meldefen.Regiments.GUI.WorldGUI
 			for (int i = 0; i < artyPlts.Count; i++)
 			{
 				var minRange = artyPlts[i].weaponQueries.GetViableMinimumRange(eTargetType.ArtyTarget);
-				// Guns with no minimum range get no inner ring; their pooled line keeps whatever
-				// it last drew.
+				// Guns with no minimum range get no inner ring; their pooled line is hidden.
 				if(minRange <= 0)
 				{
+					minRangeLines.lines[i].Hide();
 					continue;
 				}
 
