@@ -21,9 +21,9 @@ namespace meldefen.Regiments.GUI.WorldGUI
             var mapHeight = MapHeightQueries.GetCoarseHeightAt(transform.position);
             var pos = Mathf.Clamp(cameraTransform.position.y, mapHeight + minHeight, mapHeight + maxHeight);
 
-            // The clamped height is added onto the parent's position, so it adds to the parent's
-            // own height instead of being an absolute world height.
-            rectTransform.position = rectTransform.parent.position + (Vector3.up * pos);
+            // The clamped height is an absolute world height, so the parent's own height is
+            // taken out of it before it is added onto the parent's position.
+            rectTransform.position = rectTransform.parent.position + (Vector3.up * (pos - rectTransform.parent.position.y));
         }
     }
 }
