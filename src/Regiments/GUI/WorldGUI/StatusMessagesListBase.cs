@@ -38,10 +38,10 @@ namespace meldefen.Regiments.GUI.WorldGUI
             statMsg.SetMessage(msg, sprite, color);
             messages.Add(statMsg);
 
-            // Keeps at most three messages; the fourth evicts the newest entry, the one just
-            // added.
+            // Keeps at most three messages; the fourth evicts the oldest entry, the first
+            // one in the list.
             if (messages.Count > 3) {
-                RemoveMessage(messages.Last()); 
+                RemoveMessage(messages[0]); 
             }
         }
 
