@@ -31,8 +31,8 @@ namespace meldefen.Regiments.GameModes
             this.staticDefForce = staticDefForce;
             this.caForce = caForce;
 
-            // Counted once here; AtkParameters.GetAttackersMult uses it as an array index, so it
-            // must stay below the length of attackersMults.
+            // Counted once here; AtkParameters.GetAttackersMult uses it minus one as an array
+            // index, so it must stay between one and the length of attackersMults.
             this.attackerCount = cmdrSetups.Where(cs => cs.side == attacker).Count();
         }
     }

@@ -43,7 +43,7 @@ namespace meldefen.Regiments.GameModes
         /// </summary>
         [Space(3)] public float[] difficultyMults = new float[] { .75f, 1f, 1.15f, 1.33f };
         /// <summary>
-        /// Indexed by attacker count. With four entries, four attackers would index past the end.
+        /// Indexed by attacker count minus one, so four entries cover one to four attackers.
         /// </summary>
         public float[] attackersMults = new float[] { 1f, 1.4f, 1.8f, 2.2f };
 
@@ -72,7 +72,7 @@ namespace meldefen.Regiments.GameModes
 
         public float GetAttackersMult(int attackersCount)
         {
-            return attackersMults[attackersCount];
+            return attackersMults[attackersCount - 1];
         }
 
         public override GameModeBase MakeGameMode(GameModeSetup gmSetup, out GameModeFactoryBase factory)
