@@ -46,8 +46,8 @@ namespace meldefen.Regiments.GameModes
 					ProcessTAAI(t);
 				});
 			
-			// Platoon stacks come from the active player only, whatever commander is passed in.
-			GameQueries.activePlayer.taskForces
+			// Platoon stacks come from the commander passed in.
+			cmdr.taskForces
 				.Select(tf => tf.pltStacks)
 				.ToFlatList()
 				.ForEach(s => {
