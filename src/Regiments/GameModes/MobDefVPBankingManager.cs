@@ -23,10 +23,13 @@ namespace meldefen.Regiments.GameModes
 
         /// <summary>
         /// Moves banked points into the side's VP total while a transport that is not retreating
-        /// sits in a spawn zone.
+        /// sits in a spawn zone, until the session ends.
         /// </summary>
         private void Update()
         {
+            if (GameController.active.isEndOfSession)
+                return;
+
             var transportPlts = transport.transportPlts;
             var banks = transport.banks;
 

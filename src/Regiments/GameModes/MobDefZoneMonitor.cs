@@ -58,9 +58,9 @@ namespace meldefen.Regiments.GameModes
             // successive frames.
             if(activeZoneCount < nexus.parameters.maxSimulatenousZones)
             {
-                // Only zones in the Enabled or Drained state qualify for reuse. Zones in other
+                // Only zones in the Disabled or Drained state qualify for reuse. Zones in other
                 // states are left alone.
-                ShuffleRecord sr = shuffle.Find(s => s.wasUsed == false && (s.zone.state == EvacZone.eCapZoneState.Enabled || s.zone.state == EvacZone.eCapZoneState.Drained));
+                ShuffleRecord sr = shuffle.Find(s => s.wasUsed == false && (s.zone.state == EvacZone.eCapZoneState.Disabled || s.zone.state == EvacZone.eCapZoneState.Drained));
 
                 if(sr != null)
                 {
@@ -86,7 +86,7 @@ namespace meldefen.Regiments.GameModes
             {
                 // Reshuffled zones are marked unused and their core objects are hidden until they
                 // are picked again.
-                if (sr.zone.state == EvacZone.eCapZoneState.Enabled || sr.zone.state == EvacZone.eCapZoneState.Drained)
+                if (sr.zone.state == EvacZone.eCapZoneState.Disabled || sr.zone.state == EvacZone.eCapZoneState.Drained)
                 {
                     sr.wasUsed = false;
                     sr.zone.core.SetActive(false);
