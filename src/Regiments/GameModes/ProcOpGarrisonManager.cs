@@ -119,8 +119,8 @@ namespace meldefen.Regiments.GameModes
 
                 if (zoneRecord == null)
                 {
-                    // This return stops every remaining save, not just the current one.
-                    return;
+                    // This skips only the current save; the remaining saves still load.
+                    continue;
                 }
 
                 var bg = GUIDManager.GuidToSO<ProcOpGarrisonParameters>(garSave.bgParamsGuid);
