@@ -227,11 +227,11 @@ namespace meldefen.Regiments.GameModes
         }
 
         /// <summary>
-        /// Random mode needs a selected card here, otherwise selectedCard is null. Otherwise the
-        /// header depends on hand size: full, one or none left, or partial.
+        /// In Random mode the selected card's hint sets the header. Otherwise, or with no card
+        /// selected, the header depends on hand size: full, one or none left, or partial.
         /// </summary>
         public void UpdateQuestion() {
-            if (cardMode == eEventCardMode.Random) {
+            if (cardMode == eEventCardMode.Random && selectedCard != null) {
                 questionHeader.SetID(selectedCard.effectPositivity_Hint >= 0 ? randomCard_Good : randomCard_Bad);
             }
             else if (active.cardHand.Count == RegManagerEventCards.handSize)
