@@ -192,7 +192,7 @@ namespace meldefen.Regiments.GameModes
 
             // The group is registered only after the last platoon spawns, so GroupsUpdate does not
             // see it earlier.
-            var convoyGroup = new ConvoyGroup(eSides.Blue, nodes, spawnedPlts);
+            var convoyGroup = new ConvoyGroup(side, nodes, spawnedPlts);
             groups.Add(convoyGroup);
         }
 
