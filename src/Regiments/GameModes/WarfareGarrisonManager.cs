@@ -114,7 +114,7 @@ namespace meldefen.Regiments.GameModes
                 var nodeGarr = nexus.zoneManager.garrisonRecords.Find(r => r.garrZone.guid == garSave.garrisonGuid);
 
                 if(nodeGarr == null){
-                    return;
+                    continue;
                 }
 
                 var bgParams = GUIDManager.GuidToSO<WarfareGarrisonParameters>(garSave.bgParamsGuid);
@@ -177,7 +177,7 @@ namespace meldefen.Regiments.GameModes
                     var price = plt.parameters.price;
 
                     plt.health.RestoreHealth01(1, true);
-                    restoreBudget = 0;
+                    restoreBudget -= hpDif * price;
                 }
             }
         }
