@@ -124,8 +124,8 @@ namespace meldefen.Regiments.GameModes
                 actualPhaseEnd = ePhaseEndResult.OperationEnd_ForceLose;
                 endHint = "LS_WFPhaseEndHint_SpawnsLost";
             }
-            else if (phaseEnd == ePhaseEndResult.StageEnd
-                     || (phaseEnd == ePhaseEndResult.StageEnd_TotalControl && nextStageID >= gmSetup.campDesc.stages.Count))
+            else if ((phaseEnd == ePhaseEndResult.StageEnd || phaseEnd == ePhaseEndResult.StageEnd_TotalControl)
+                     && nextStageID >= gmSetup.campDesc.stages.Count)
             {
                 actualPhaseEnd = ePhaseEndResult.OperationEnd;
                 endHint = "LS_WFPhaseEndHint_LastStage";
