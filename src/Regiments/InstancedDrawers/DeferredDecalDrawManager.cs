@@ -66,6 +66,7 @@ namespace meldefen.Regiments.InstancedDrawers
         {
             // Also released here because the object may be destroyed without the scene unloading
             // first.
+            Camera.onPreRender -= OnPreRenderHandler;
             this.ReleaseRecords();                
         }
 
@@ -203,6 +204,10 @@ namespace meldefen.Regiments.InstancedDrawers
 
             // New batches start with a capacity of 512.
             DrawBatch resultBatch = new DrawBatch(512, createMPIA == null ? null : createMPIA());
+            if (bufferLength > 0)
+            {
+                resultBatch.EnsureSize(bufferLength);
+            }
             drawRecords.Add(new DrawRecord( data, resultBatch));
             if (isCollecting)
             {
