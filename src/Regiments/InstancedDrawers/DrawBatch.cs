@@ -191,12 +191,18 @@ namespace meldefen.Regiments.InstancedDrawers
             if ( count > curSize ) Expand(Mathf.Max(curSize+count, TRSes.Length*2));
         }
         /// <summary>
-        /// The old buffer's contents are not copied; after growing, the batch is no longer writing,
-        /// and instances must be written again in a new cycle.
+        /// The matrices written so far in the open cycle are copied to the new buffer and writing
+        /// continues in it.
         /// </summary>
         protected virtual void Expand( int newCapacity )
         {
             wasWriting = isWriting;
+            Matrix4x4[] kept = null;
+            if ( wasWriting && TRSes.isWriting )
+            {
+                kept = new Matrix4x4[Mathf.Min(drawCount, TRSes.Length)];
+                NativeArray<Matrix4x4>.Copy(TRSes.bufferNatArray, kept, kept.Length);
+            }
             curSize = newCapacity;
 
             if ( hasMPIA ) mpia.Expand(newCapacity);
@@ -214,6 +220,11 @@ namespace meldefen.Regiments.InstancedDrawers
             mpb.SetBuffer(propID, propertiesBuffer);
 
             isWriting = false;
+            if ( wasWriting )
+            {
+                StartWrite();
+                if ( kept != null ) NativeArray<Matrix4x4>.Copy(kept, TRSes.bufferNatArray, kept.Length);
+            }
         }
     }
 }

@@ -66,11 +66,12 @@ namespace meldefen.Regiments.InstancedDrawers
             prevBuffer?.Release();
             prevBuffer = new ComputeBuffer(newCapacity, 64, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             // A write in progress on the old buffer is closed with the current count before the
-            // array is pointed at the new buffer.
+            // array is pointed at the new buffer, where it goes on.
             if (wasWriting) {
                 prevTRSes.EndWrite(drawCount);
             }
             prevTRSes.parentBuffer = prevBuffer;
+            if (wasWriting) prevTRSes.BeginWrite();
             mpb.SetBuffer(prevID, prevBuffer);
         }
     }
