@@ -168,7 +168,7 @@ namespace meldefen.Regiments.InstancedDrawers
 
         public bool Equals( DrawData other )
         {
-            return other.meshID == meshID && 
+            return !ReferenceEquals(other, null) && other.meshID == meshID && 
                     other.matID == matID && 
                     other.layer == layer && 
                     other.subMeshID == subMeshID
