@@ -85,7 +85,7 @@ namespace meldefen.Regiments.InstancedDrawers
             ++registerCount;
             // Grows before registrations reach capacity: doubling up to 2000, then adding 1000 at
             // a time, so 1000 becomes 2000 and 3000 becomes 4000.
-            if (registerCount >= TRSes.Length) {
+            if (Math.Max(registerCount, index + 1) >= TRSes.Length) {
 
                 ExpandDrawData(TRSes.Length > 2000 ? TRSes.Length + 1000 : TRSes.Length * 2);
             }
