@@ -66,6 +66,7 @@ namespace meldefen.Regiments.InstancedDrawers
             TRADrawManager.active.UnregisterPDU(FAId_1);
             TRADrawManager.active.UnregisterClear(FAId_2);
             TRADrawManager.active.Unregister(drawBatch, drawBatchID);
+            hasDrawBatch = false;
         }
 
         public void Init(UnitDrawPermissions permissions, int layer, Mesh mesh, Material mat, int subMeshID = 0, bool doMotionPass = false)
@@ -109,7 +110,6 @@ namespace meldefen.Regiments.InstancedDrawers
             // registers again.
             drawBatch = null;
             hasDrawBatch = false;
-            DrawManager.active.UnregisterClear(FAId_2);
         }
 
         public void Recache(bool forceSearch = false)
