@@ -41,6 +41,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
         private bool nextScreenRequested;
 
+        private Coroutine showRoutine;
+
         private void Awake()
         {
             // Removes any screens placed in the scene, so only the spawned sequence is shown.
@@ -73,6 +75,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
         {
             // Calling SetDesc again throws away the screens of the previous sequence before new
             // ones are spawned.
+            if ( showRoutine != null ) StopCoroutine( showRoutine );
             screenFolder.ClearChildrenImmediate();
 
             ifcg.FadeIn( 0.15f );
@@ -80,7 +83,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
             header.SetID( introSequence.headerLocID );
 
-            StartCoroutine( Show() );
+            showRoutine = StartCoroutine( Show() );
         }
 
         public void Hide()
