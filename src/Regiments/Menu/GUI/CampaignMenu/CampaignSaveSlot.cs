@@ -148,8 +148,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
             tooltipCaller.gameObject.SetActive( false );
 
-            // The clear button is hidden only for a record that is both empty and valid.
-            clearButton.gameObject.SetActive( slotRecord == null || slotRecord.isEmptySlot == false || slotRecord.isValidSlot == false );
+            // The clear button is hidden when there is no record, or for a record that is both empty and valid.
+            clearButton.gameObject.SetActive( slotRecord != null && ( slotRecord.isEmptySlot == false || slotRecord.isValidSlot == false ) );
 
             highlight.enabled = false;
         }
