@@ -42,6 +42,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             var rt = introMapGO.GetComponent<RectTransform>();
             rt.offsetMin = Vector2.zero;
             rt.offsetMax = Vector2.zero;
+            this.introMapGO.GetComponent<PhaseIntroStageMap>().Init(slotRecord, phaseSave);
         }
         private void PhaseSaveChangedHandler()
         {
