@@ -91,6 +91,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
             this.opCounter.Init(phaseSave);
             this.phaseCounter.Init(slotRecord, phaseSave, phaseID);
+            this.mainTFItem.Init(phaseSave, 0);
             for (int i = 1; i < 4; i++)
             {
                 // Items are 0-based while task force ids start at 1, hence i-1.
