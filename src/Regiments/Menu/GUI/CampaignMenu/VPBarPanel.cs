@@ -55,9 +55,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
       float vpTotalCoeff = vp_Total / barMax;
       
       float vpBarWidth = vpBarParent.rect.width;
-      // The fill uses maxTotal while the markers use barMax, so the fill and the markers are on
-      // different scales. A zero maxTotal gives a division by zero.
-      vpBar.fillAmount = (float)vps / (float)maxTotal;
+      // The fill uses barMax like the markers, so the fill and the markers are on the same scale.
+      vpBar.fillAmount = (float)vps / barMax;
 
 			if(vpCount != null)
 				vpCount.text = vps.ToString();
