@@ -37,9 +37,8 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
             }
             else
             {
-                // An index past the end gives random. The check uses Count <= num, so the last map
-                // is never restored and falls back to random.
-                this.currentSelection = (availableMaps.Count <= num) ? null : availableMaps[num - 1];
+                // An index past the end gives random.
+                this.currentSelection = (availableMaps.Count < num) ? null : availableMaps[num - 1];
             }
             if (GLOBALOVERRIDES.IS_DEMO)
             {
@@ -107,14 +106,13 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
         }
 
         /// <summary>
-        /// The stored index is a position in the mode-filtered list, while Awake reads it against
-        /// the full availableMaps, so the two can refer to different maps.
+        /// The stored index is a position in the full availableMaps, as Awake reads it.
         /// </summary>
         private void DropdownValueChangedHandler(int index)
         {
             this.currentSelection = (index == 0) ? null : this.gmValidMaps[index - 1];
             this.infoDisplay.SetMapDescriptor(this.currentSelection);
-            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastMap, index);
+            PlayerPrefs.SetInt(SettingsPrefKeys.Skirmish_LastMap, (this.currentSelection == null) ? 0 : (MapSelectionList.active.availableMaps.IndexOf(this.currentSelection) + 1));
             // Raises the event without a null check, so it throws if nothing is subscribed.
             this.OnMapChanged(this.currentSelection);
         }
