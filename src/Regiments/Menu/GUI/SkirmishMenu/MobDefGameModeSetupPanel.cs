@@ -60,10 +60,12 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
                 {
                     if (plrCoal != defSetup.coalition)
                     {
-                        // If no allowed defender matches the coalition, this yields -1, which is
-                        // passed to SetIndex as it is.
+                        // Yields -1 if no allowed defender has this coalition.
                         int defIndex = this.gmParser.defenderForces.FindIndex(f => f.coalition == plrCoal);
-                        this.staticDefOptions.SetIndex(defIndex);
+                        if (defIndex >= 0)
+                        {
+                            this.staticDefOptions.SetIndex(defIndex);
+                        }
                     }
                     if (plrCoal == atkSetup.coalition)
                     {

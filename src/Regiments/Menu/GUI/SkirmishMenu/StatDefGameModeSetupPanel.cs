@@ -71,7 +71,10 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
                     {
                         // Yields -1 if no allowed defender has this coalition.
                         int defIndex = this.gmParser.defenderForces.FindIndex(f => f.coalition == plrCoal);
-                        this.staticDefOptions.SetIndex(defIndex);
+                        if (defIndex >= 0)
+                        {
+                            this.staticDefOptions.SetIndex(defIndex);
+                        }
                     }
                     if (plrCoal == atkSetup.coalition)
                     {
