@@ -31,12 +31,12 @@ YesNoWindowController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Escape counts as choosing "no", and this check runs every frame even while the window is
+	/// Escape counts as choosing "no"; this check runs every frame but is ignored while the window is
 	/// hidden.
 	/// </summary>
 	void Update()
 	{
-		if ( Input.GetKeyDown( KeyCode.Escape ) )
+		if ( !isHidden && Input.GetKeyDown( KeyCode.Escape ) )
 		{
 			NoButtonClickHandler();
 		}
