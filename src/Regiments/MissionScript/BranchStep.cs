@@ -26,6 +26,9 @@ namespace meldefen.Regiments.MissionScript
 
         public override void OnDestroy()
         {
+            if (state != eState.Completed)
+                MBUpdateManager.active.Unsubscribe(UpdateHandler);
+
             this.branches.ForEach(b =>
             {
                 b.advanceConditions.ForEach(c => c.OnDestroy());
