@@ -44,6 +44,9 @@ namespace meldefen.Regiments.MissionScript
 
         public override void OnDestroy()
         {
+            if (state != eState.Completed)
+                MBUpdateManager.active.Unsubscribe(UpdateHandler);
+
             this.advanceConditions.ForEach(c => c.OnDestroy());
         }
 
@@ -78,14 +81,14 @@ namespace meldefen.Regiments.MissionScript
         }
 
         /// <summary>
-        /// A condition added while the step is Active is activated at once. Otherwise it is
+        /// A condition added after the step has Executed is activated at once. Otherwise it is
         /// activated with the rest on the step's first update.
         /// </summary>
         public void AddAdvanceCondition(ICondition mbCondition)
         {
             this.advanceConditions.Add(mbCondition);
 
-            if (state == eState.Active)
+            if (state == eState.Executed)
                 mbCondition.Activate();
         }
 
