@@ -46,6 +46,14 @@ public abstract class ScriptEventBase : SceneBehaviour {
         // Automatic start waits for post-setup so every scene object exists.
         StartScriptEvent();
 
+        if(delay > 0f && timer != null) {
+            timer.TimerElapsed += FireEvent;
+        } else {
+            FireEvent();
+        }
+    }
+
+    private void FireEvent() {
         // Fires once, then listeners are dropped so they are not called again.
         EventFired?.Invoke();
         EventFired = null;
