@@ -44,7 +44,7 @@ namespace meldefen.Regiments.Navigation
 
             if (!TrySamplePositionExhaustingly(to, out NavMeshHit hit_to, navFilter)) { return false; }
 
-            if (!NavMesh.CalculatePath(hit_from.position, hit_to.position, navFilter, navPath))
+            if (!NavMesh.CalculatePath(hit_from.position, hit_to.position, navFilter, navPath) || navPath.status != NavMeshPathStatus.PathComplete)
             {
                 return false; //failure is obtained mostly when there is really no valid path.
             }
