@@ -91,9 +91,9 @@ namespace meldefen.Regiments
             float length = GetPathLength();
             int maxIndex = buffer.Count;
             // Offsets past the whole trail clamp to the oldest point, and that point is returned
-            // in world space, not local space.
+            // in local space like the others.
             if (length < offset)
-                return buffer.ElementAt(0);
+                return thisTransform.InverseTransformPoint(buffer.ElementAt(0));
 
             float minSum = 0;
             // Walks from the live position back toward older points. t is the fraction of the way
