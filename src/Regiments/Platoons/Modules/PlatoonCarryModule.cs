@@ -25,6 +25,7 @@ namespace meldefen.Regiments.Platoons.Modules
 
         // In seconds.
         private const float unloadDuration = 6f;
+        private Coroutine unloadingCoroutine;
 
 
         public void Init(PlatoonParameters carryPlt)
@@ -48,7 +49,7 @@ namespace meldefen.Regiments.Platoons.Modules
             state = eState.Unloading;
             // Immobilization has no expiry; only DoUnload or AbortUnloading lifts it.
             modifiers.EnableAffect(eAffectType.Affect_Immobilization, Mathf.Infinity);
-            StartCoroutine(UnloadingCoroutine());
+            unloadingCoroutine = StartCoroutine(UnloadingCoroutine());
         }
 
 
@@ -66,6 +67,12 @@ namespace meldefen.Regiments.Platoons.Modules
         {
             if (state != eState.Unloading)
                 return;
+
+            if (unloadingCoroutine != null)
+            {
+                StopCoroutine(unloadingCoroutine);
+                unloadingCoroutine = null;
+            }
 
             state = eState.Idle;
             unloadProgress = 0f;
