@@ -90,8 +90,8 @@ namespace meldefen.Regiments.Platoons.Modules
                 dot = Vector3.Dot(moveDir, obstDir);
                 // dot -0.5 or lower gives 1, dot 0 or higher gives 0.
                 float mod = Mathf.Lerp(1f, 0f, Mathf.InverseLerp(-0.5f, 0f, dot));
-                // Scales linearly with distance: 0 at contact, 1 at the consider distance.
-                float dmod = Mathf.Lerp(0f, 1f, dist / consDist);
+                // Scales linearly with distance: 1 at contact, 0 at the consider distance.
+                float dmod = Mathf.Lerp(1f, 0f, dist / consDist);
 
                 affectVal = Mathf.Max(affectVal, mod * dmod);
             }
