@@ -44,8 +44,8 @@ namespace meldefen.Regiments.Platoons
         protected override void Awake()
         {
             base.Awake();
-            // Fixed 300 records reused every scan; ParseSensorTargets does not check the bound, so
-            // more visible reports than that would overrun it.
+            // Fixed 300 records reused every scan; ParseSensorTargets stops at the bound, so
+            // visible reports beyond that are not recorded for the scan.
             targetRecords = new TargetableRecord[300];
             for (int i = 0; i < 300; i++)
             {
@@ -161,6 +161,8 @@ namespace meldefen.Regiments.Platoons
         {
             for (int i = 0; i < sensor.reportList.Count; i++)
             {
+                if (tgtCount >= targetRecords.Length)
+                    return;
                 VisibilityReport vR = sensor.reportList[i];
                 // Targets without line of sight are skipped.
                 if (vR.visibility == eVisibility.NoLOS)
