@@ -21,7 +21,8 @@ namespace meldefen.Regiments.Platoons
         {
             // The damage multiplier falls off with horizontal distance from the impact point to
             // the platoon.
-            float mod = areaDamage.parameters.GetDmgFalloffMod(impactPoint.DistTo(platoon.positionXZ));
+            Vector3 impactXZ = new Vector3(impactPoint.x, 0f, impactPoint.z);
+            float mod = areaDamage.parameters.GetDmgFalloffMod(impactXZ.DistTo(platoon.positionXZ));
 
             float dmg = areaDamage.damage * mod;
 

@@ -79,7 +79,7 @@ namespace meldefen.Regiments.Platoons
         /// </summary>
         private void CalculateAreaDamage(AreaDamage areaDamage, Vector3 impactPoint, ref DamageData dmgData)
         {
-            var distance = Vector3Extensions.DistTo(impactPoint, positionXZ);
+            var distance = Vector3Extensions.XZDistTo(impactPoint, positionXZ);
             var frontalArmor = GetArmorAtDirection(eHitDirection.Frontal, eHitArea.Hull, false);
             var lateralArmor = GetArmorAtDirection(eHitDirection.Side, eHitArea.Hull, false);
             var resistenceMod = modifiers.GetModifierValue(eModifierType.UniversalAreaDmgRes);

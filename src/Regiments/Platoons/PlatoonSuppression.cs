@@ -179,9 +179,9 @@ namespace meldefen.Regiments.Platoons
 		
 		public void ReceiveAreaSuppression(AreaDamage areaDamage, Vector3 impactPoint)
 		{
-			// The suppression amount falls off with the distance from the impact point to the
-			// platoon's flattened position.
-			float falloff = areaDamage.parameters.GetSuppressFalloffMod((impactPoint).DistTo(positionXZ));
+			// The suppression amount falls off with the horizontal distance from the impact point to
+			// the platoon.
+			float falloff = areaDamage.parameters.GetSuppressFalloffMod((impactPoint).XZDistTo(positionXZ));
 			float supAmount = areaDamage.parameters.suppressionValue * falloff;
 			
 			supAmount /= GetResistance();
