@@ -31,6 +31,8 @@ namespace meldefen.Regiments.Platoons
                 if (dismSquads.squads[i].aliveBoidCount > 0) { validIndices.Add(i); }
             }
 
+            if (validIndices.Count == 0) { return null; }
+
             int index = validIndices.GetRandom();
 
             return dismSquads.squads[index].ClaimIndividualTarget(0f);
