@@ -130,8 +130,8 @@ namespace meldefen.Regiments.Platoons
             if (RENDERINGOVERRIDES.FORCE_LOD) return RENDERINGOVERRIDES.LOD;
 
             // Only the full cull distance uses the height factor; the LOD bands ignore it, e.g. at
-            // LODMult 1: above 1250 none, 300–1250 LOD2, 175–300 LOD1, below LOD0.
-            if (camDist > modelDrawDist * GLOBALS.LODMult * camHeightMult) return eUPRLODFlags.None;
+            // LODMult 1: above 1250 (2000 for helicopters) none, 300–1250 LOD2, 175–300 LOD1, below LOD0.
+            if (camDist > (parameters.isHelicopter ? heloDrawDist : modelDrawDist) * GLOBALS.LODMult * camHeightMult) return eUPRLODFlags.None;
             else if (camDist > lodLevel1 * GLOBALS.LODMult) return eUPRLODFlags.LOD2;
             else if (camDist > lodLevel0 * GLOBALS.LODMult) return eUPRLODFlags.LOD1;
             else return eUPRLODFlags.LOD0;
