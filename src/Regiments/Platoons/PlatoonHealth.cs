@@ -89,7 +89,10 @@ namespace meldefen.Regiments.Platoons
             // if the platoon has no alive boids, all damage must be applied to combat units
             if (platoon.parameters.isOnlyDismounts && platoon.dismounts.aliveBoidCount == 0)
             {
-                dmgData.killedUnits.AddRange(platoon.units);
+                foreach (UnitCore unit in platoon.units)
+                {
+                    if (!dmgData.killedUnits.Contains(unit)) dmgData.killedUnits.Add(unit);
+                }
             }
 
             if (dmgData.damage > 0)
