@@ -15,11 +15,12 @@ namespace meldefen.Regiments.Platoons
         }
 
         /// <summary>
-        /// Does not call base, so the Teleported subscription and the periodic update coroutine are
-        /// not started here.
+        /// Calls base, so the Teleported subscription and the periodic update coroutine are
+        /// started, then clears obstacle and cover state.
         /// </summary>
         public override void OnCustomSpawnInit()
         {
+            base.OnCustomSpawnInit();
             isObstructed = false;
             maxObstacleID = -1;
             mobility.obstacleVal = 0;
