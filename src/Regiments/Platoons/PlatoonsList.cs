@@ -45,9 +45,10 @@ namespace meldefen.Regiments.Platoons
         public void Add(PlatoonCore platoon, bool additive = false)
         {
             // A non-additive add clears the selection first. If the platoon is then rejected, the
-            // list ends up empty with no event raised, so centerOfMass is not recomputed.
+            // list ends up empty and the event is still raised if anything was cleared.
+            bool hadItems = list.Count > 0;
             if (!additive) { list.Clear(); }
-            if (TryAdd(platoon)) { OnSelectionChanged.Invoke(); }
+            if (TryAdd(platoon) || (!additive && hadItems)) { OnSelectionChanged.Invoke(); }
         }
 
         protected bool TryAdd(PlatoonCore platoon)
@@ -60,8 +61,7 @@ namespace meldefen.Regiments.Platoons
 
         public void Remove(PlatoonCore platoon)
         {
-            if (!Contains(platoon)) { return; }
-            list.Remove(platoon);
+            if (!list.Remove(platoon)) { return; }
             OnSelectionChanged.Invoke();
         }
 
