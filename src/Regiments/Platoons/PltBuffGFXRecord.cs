@@ -87,7 +87,7 @@ namespace meldefen.Regiments.Platoons
         {
             for (int i = 0; i < this.records.Count; i++)
             {
-                this.records[i].psys.Stop();
+                if (this.records[i].psys != null) { this.records[i].psys.Stop(); }
             }
         }
 
