@@ -142,7 +142,9 @@ namespace meldefen.Regiments.Platoons
         {
             // The zone is a square of side twice the radius on XZ, not a circle, so corners reach
             // farther than the radius.
-            var strikeZone = new Bounds(position, Vector3.one._XZ() * strikeZoneRadius * 2);
+            var strikeZoneSize = Vector3.one._XZ() * strikeZoneRadius * 2;
+            strikeZoneSize.y = float.PositiveInfinity;
+            var strikeZone = new Bounds(position, strikeZoneSize);
 
             float value = 0;
             for (int i = 0; i < enemySQPs.Count; i++)
