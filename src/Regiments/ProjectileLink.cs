@@ -42,11 +42,10 @@ namespace meldefen.Regiments
             if (projectile.values.delayDivAtAssault != 1)
             {
                 // 0 at 50 units or closer, 1 at 100 or beyond. At 75 units this is 0.5, so the
-                // divisor is delayDivAtAssault * 0.625.
+                // divisor is halfway between delayDivAtAssault and 1.
                 float posInAgro = Mathf.InverseLerp(50, 100, WPUtils.HorizontalDistance(atkReq.target.GetPosition(), platoon.position));
-                // Beyond 100 units the divisor falls to a quarter of delayDivAtAssault, which
-                // lengthens the delay whenever delayDivAtAssault is below 4.
-                float delayMod = projectile.values.delayDivAtAssault * Mathf.Lerp(1, .25f, posInAgro);
+                // Beyond 100 units the divisor is 1, so the delay stays at its base value.
+                float delayMod = Mathf.Lerp(projectile.values.delayDivAtAssault, 1, posInAgro);
                 delayTime /= delayMod;
             }
 
