@@ -44,9 +44,8 @@ namespace meldefen.Regiments.Projectiles
 
             if (updateOnEnableOnly)
             {
-                // This path only reads the scale; ApplyScale is never called here, so the
-                // transform keeps its scale.
-                GetScale();
+                // This path scales once on enable and does not keep updating.
+                ApplyScale(GetScale());
                 return;
             }
             // The coroutine stops when the object is disabled, and enabling it again starts a new
