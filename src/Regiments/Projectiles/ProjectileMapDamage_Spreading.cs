@@ -29,8 +29,8 @@ namespace meldefen.Regiments.Projectiles
                 actualMDD.radius = Mathf.Lerp(0, mapDamageData.radius, time / spreadTime);
                 MapDamageManager.active.ApplyMapDamage(position, actualMDD);
 
-                // Damage is applied every third frame to limit calls. The last call happens before
-                // time reaches spreadTime, so it stays just under the full radius.
+                // Damage is applied every third frame to limit calls. The last call in this loop happens before
+                // time reaches spreadTime, so a final call follows at the full radius.
                 time += Time.deltaTime;
                 yield return null;
                 time += Time.deltaTime;
@@ -38,6 +38,9 @@ namespace meldefen.Regiments.Projectiles
                 time += Time.deltaTime;
                 yield return null;
             }
+
+            actualMDD.radius = mapDamageData.radius;
+            MapDamageManager.active.ApplyMapDamage(position, actualMDD);
         }
     }
 }
