@@ -51,6 +51,7 @@ namespace meldefen.Regiments
                 {
                     // Stops the last, partial row once every prop has been placed.
                     if (propI >= props.Count) { break; }
+                    if (props[propI] == null) { propI++; continue; }
 
                     // The offset moves before spawning, so even the first prop sits one width plus
                     // gap to the right of the origin, never on it.
@@ -124,8 +125,7 @@ namespace meldefen.Regiments
                 for (int pC = 0; pC < propPerRow; pC++)
                 {
                     if (propI >= props.Count) { break; }
-                    // A null entry is skipped here without moving the offset, whereas Reload reads
-                    // distribSize from every entry.
+                    // A null entry is skipped here without moving the offset, as it is in Reload.
                     if (props[propI] == null) { propI++; continue; }
 
                     offset += Vector3.right * (props[propI].distribSize.x + xSpace);
