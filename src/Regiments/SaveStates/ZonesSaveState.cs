@@ -147,8 +147,6 @@ namespace meldefen.Regiments.SaveStates
                 if (record.hasOPData)
                     nodeZone.GetComponentInChildren<PhaseOPZone>().SetData(
                         record.opData);
-
-                this.nodeRecords.Add(record);
             }
         }
     }
