@@ -110,9 +110,9 @@ namespace meldefen.Regiments.Settings
             
             if (RENDERINGOVERRIDES.ULTRA_LOW_DEF)
             {
-                // Unlike the other branches, this writes ctaa without a null check and needs
-                // CTAA_PC on the main camera.
-                ctaa.CTAA_Enabled = false;
+                // Like the other branches, this writes ctaa only when CTAA_PC is on the main
+                // camera.
+                if (ctaa != null) ctaa.CTAA_Enabled = false;
                 ppl.antialiasingMode = PostProcessLayer.Antialiasing.None;
                 return;
             }
