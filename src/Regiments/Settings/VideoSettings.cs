@@ -192,8 +192,8 @@ namespace meldefen.Regiments.Settings
 
 			BrightnessMult = GetFloat (SettingsPrefKeys.Video_Brightness, 1.0f, 0.1f, 2.0f);
 			ContrastMult = GetFloat (SettingsPrefKeys.Video_Contrast, 1.0f, 0.1f, 2.0f);
-			// Level 3 is allowed here, but SelectLODMult throws on 3.
-			LODLevel = GetInt (SettingsPrefKeys.Video_LODLevel, 0, 0, 3);
+			// Clamped to the levels SelectLODMult supports.
+			LODLevel = GetInt (SettingsPrefKeys.Video_LODLevel, 0, 0, 2);
 			ShadowQuality = GetInt (SettingsPrefKeys.Video_ShadowQ, 0, 0, 3);
 			AAQuality = GetInt (SettingsPrefKeys.Video_AAQ, 0, 0, 3);
 			PPQuality = GetInt (SettingsPrefKeys.Video_PPQ, 0, 0, 3);
@@ -265,7 +265,6 @@ namespace meldefen.Regiments.Settings
 				// The requested resolution is captured before the move, so it can be matched again
 				// on the new monitor.
 				var prevRes = resolutions [idx];
-				var prevFSMode = Screen.fullScreenMode;
 
 				// Force window mode before moving it to another screen
 				int temp;
@@ -285,7 +284,7 @@ namespace meldefen.Regiments.Settings
 					yield return null;
 
 				// Set the resolution and the fullscreen mode again
-				Screen.SetResolution (di.width, di.height, prevFSMode);
+				Screen.SetResolution (di.width, di.height, GetScreenMode (ScreenMode));
 				CurrentDisplayIndex = DisplayIndex;
 
 				// Wait a frame, then try to recover the resolution
@@ -297,6 +296,7 @@ namespace meldefen.Regiments.Settings
 				var val = res.FindIndex (r => r.width == prevRes.width && r.height == prevRes.height && r.refreshRate == prevRes.refreshRate);
 				if (val == -1) resolution = res [0];
 				else resolution = res [val];
+				Screen.SetResolution (resolution.width, resolution.height, GetScreenMode (ScreenMode), resolution.refreshRate);
 			} else {
 				// Get a new resolution
 				resolution = resolutions [idx];
@@ -404,7 +404,7 @@ namespace meldefen.Regiments.Settings
 			case 2:
 				return 0.45f;
 			default:
-				// Level 3 and above throw, even though loading allows 3.
+				// Level 3 and above throw.
 				throw new System.ArgumentException ();
 			}
 		}
