@@ -114,7 +114,7 @@ namespace meldefen.Regiments
          {
              var spLimit = limits.Find(l => l.types.Exists(t => t == platoon.displayType));
 
-            if(spLimit.maxCount == -1)
+            if(spLimit == null || spLimit.maxCount == -1)
                 return;
 
             spLimit.maxCount = spLimit.maxCount + 1;
