@@ -33,12 +33,10 @@ namespace meldefen.Regiments {
             // a Spotted event.
             if (spottable.IsVisibleToPlr()) {
                 OnSpotted();
-                Clear();
                 return;
             }
 
-            // The subscription is not removed after a hit, so each later Spotted event applies the
-            // damage again.
+            // The subscription is removed after the first hit, so the damage is applied only once.
             spottable.Spotted += OnSpotted;
         }
 
@@ -52,6 +50,7 @@ namespace meldefen.Regiments {
         void OnSpotted() {
             // Uses this object's position, the point passed to Make.
             MapDamageManager.active.ApplyMapDamage(transform.position, mdd, false);
+            Clear();
         }
 
         MapDamageData mdd;
