@@ -35,9 +35,9 @@ namespace meldefen.Regiments
             // appears in non-company callsigns.
             stackID++;
             // The letter index cycles 0 to 5, so only the letters A to F and the numbers 1 to 6
-            // appear. For example, stackID 0 gives i=1, which is "B" or number 2, and stackID 5
-            // gives i=0, which is "A".
-            int i = stackID % 6;
+            // appear. For example, stackID 0 gives i=0, which is "A" or number 1, and stackID 5
+            // gives i=5, which is "F".
+            int i = (stackID - 1) % 6;
 
             if (isCompany)
             {
