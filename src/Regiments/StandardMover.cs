@@ -140,7 +140,7 @@ namespace meldefen.Regiments
         public virtual float brakingDistance
         {
             // One frame of travel, so arrival triggers within the next step and avoids overshoot.
-            get { return actualSpeed * Time.deltaTime; }
+            get { return allowedMaxSpeed * Time.deltaTime; }
         }
 
         protected override Quaternion GetRotationToMoveTarget()
