@@ -26,6 +26,7 @@ namespace meldefen.Regiments.TacAids
       public Vector3 customSpawnPos;
 
       protected int runCount;
+      protected int pendingSpawns;
 
       public void SetParameters(AirPatrolTacAidParameters parameters)
       {
@@ -96,6 +97,7 @@ namespace meldefen.Regiments.TacAids
             {
                StartCoroutine(SpawnAirUnits(target));
                runCount += 1;
+               pendingSpawns += 1;
                // The cooldown starts only after a run is launched, so the first target triggers a
                // run at once.
                delay = parameters.delayBetweenRuns.randomValue;
@@ -108,6 +110,9 @@ namespace meldefen.Regiments.TacAids
             yield return wfs;
          }
 
+         while (pendingSpawns > 0)
+            yield return wfs;
+
          isToFinalize = true;
       }
 
@@ -119,6 +124,8 @@ namespace meldefen.Regiments.TacAids
          var spawnDelay = parameters.reactionDelay.Lerp(distToMonCenter / parameters.airPackage.patrolBoxExtent);
 
          yield return new WaitForSeconds(doInstant ? 0 : spawnDelay);
+
+         pendingSpawns -= 1;
 
          // The target may have died during the delay.
          if (NullChecks.isNotNull(target))
