@@ -21,6 +21,7 @@ namespace meldefen.Regiments.TacAids
         protected AirStrikeTacAidParameters parameters;
         protected List<AirUnitCore> presentAirUnits;
         protected bool wasSpawned = false;
+        protected bool spawnFinished = false;
         protected DamageData totalDmgData;
         protected bool audioPlayed = false;
 
@@ -53,7 +54,7 @@ namespace meldefen.Regiments.TacAids
         {
             // wasSpawned keeps the list, empty during warm-up, from triggering self-destruction
             // before the first unit exists.
-            if(wasSpawned && presentAirUnits.Count == 0)
+            if(wasSpawned && spawnFinished && presentAirUnits.Count == 0)
             {
                 AirUnitEvents.AirUnitRemoved -= AirUnitRemovedhHandler;
                 Destroy(gameObject);
@@ -84,6 +85,7 @@ namespace meldefen.Regiments.TacAids
                 SpawnAirUnit();
                 yield return new WaitForSeconds(parameters.timeBetweenSpawn);
             }
+            spawnFinished = true;
         }
 
         Vector3 GetSpawnPosition()
