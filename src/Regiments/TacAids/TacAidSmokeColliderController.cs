@@ -48,6 +48,15 @@ namespace meldefen.Regiments.TacAids
             time = 0f;
         }
 
+        private void OnDisable()
+        {
+            if (state == eState.Activated)
+            {
+                VisibilityManager.active.UnregisterObscurant(obscurantsData);
+                state = eState.Deactivated;
+            }
+        }
+
         void Update()
         {
             // Follows the particle system's own clock when the duration comes from it.
