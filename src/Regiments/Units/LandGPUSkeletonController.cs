@@ -50,8 +50,7 @@ namespace meldefen.Regiments.Units
             if (skelID != -1)
             {
                 GPUSkeletonsManager skelManager = GPUSkeletonsManager.active;
-                // Seven matrices per skeleton, yet index 8 is also written below, so neighbouring
-                // skeleton slots overlap.
+                // Seven matrices per skeleton.
                 int arrayOffset = skelID * 7;
 
                 Matrix4x4 hullMat = GetMatrix(hullTr);
@@ -63,17 +62,17 @@ namespace meldefen.Regiments.Units
 
                 // Missing optional parts resolve to identity so the shader gets a neutral pose.
                 Matrix4x4 turrMat = turretTr == null ? Matrix4x4.identity : hullMat * GetMatrix(turretTr);
-                Matrix4x4 cupolaMat = cupolaTr == null ? Matrix4x4.identity : hullMat * GetMatrix(cupolaTr);
+                Matrix4x4 cupolaMat = cupolaTr == null ? Matrix4x4.identity : (turretTr == null ? hullMat : turrMat) * GetMatrix(cupolaTr);
 
                 skelManager.skelArray[arrayOffset + 2] = turrMat;
                 // The cupola is written relative to the turret so it rides along with turret
                 // traverse.
-                skelManager.skelArray[arrayOffset + 3] = turrMat * cupolaMat;
+                skelManager.skelArray[arrayOffset + 3] = cupolaMat;
 
                 skelManager.skelArray[arrayOffset + 5] = turrWpnTr == null ? Matrix4x4.identity : GetMatrix(turrWpnTr) * turrMat;
                 skelManager.skelArray[arrayOffset + 6] = cupolaWpnTr == null ? Matrix4x4.identity : GetMatrix(cupolaWpnTr) * cupolaMat;
 
-                skelManager.skelArray[arrayOffset + 8] = radarTr == null ? Matrix4x4.identity : turrMat * GetMatrix(radarTr);
+                skelManager.skelArray[arrayOffset + 4] = radarTr == null ? Matrix4x4.identity : turrMat * GetMatrix(radarTr);
             }
         }
 
