@@ -70,7 +70,7 @@ namespace meldefen.Regiments.Units.Rigging {
             // Copies only the world transform and name, never the mesh; rendering is attached
             // later by RenderingBaker onto these empties.
             var combined = new GameObject(rigInst.go.name);
-            combined.transform.localScale = rigInst.go.transform.localScale;
+            combined.transform.localScale = rigInst.go.transform.lossyScale;
             combined.transform.rotation = rigInst.go.transform.rotation;
             combined.transform.position = rigInst.go.transform.position;
             AddModelPartMarker(combined, rigInst.part.target);
