@@ -21,8 +21,8 @@ namespace meldefen.Regiments.Units.Rigging {
             
             if(visualRig.drawExtras && ModelPart.PartExists(ModelPart.extras, childObjects)) {
                 GameObject extras = RigUnderFolder(ModelPart.extras);
-                // Requires a turret; a model with extras but no turret fails here.
-                extras.transform.SetParent(turret.transform);
+                // Parented to the turret, or to the hull when the model has no turret part.
+                extras.transform.SetParent(turret != null ? turret.transform : hull.transform);
             }
 
             GameObject armament;

@@ -32,13 +32,13 @@ namespace meldefen.Regiments.Units.Rigging
                 cupola = RigUnderFolder(ModelPart.cupolaTemplate);
             }
 
-            // Extras are parented to the turret, so a model with extras and drawExtras set but no
-            // turret part would hit a null turret here.
+            // Extras are parented to the turret, or to the hull when the model has no turret
+            // part.
             if (visualRig.drawExtras)
             {
                 if (ModelPart.PartExists(ModelPart.extras, childObjects))
                 {
-                    RigUnderFolder(ModelPart.extras).transform.SetParent(turret.transform);
+                    RigUnderFolder(ModelPart.extras).transform.SetParent(turret != null ? turret.transform : hull.transform);
                 }
             }
 
