@@ -53,7 +53,7 @@ namespace meldefen.Regiments.Units {
             var turretMarker = holeRoots.Count > 0 ? holeRoots[0].transform : null;
 
             var unitWreckRecord = new UnitWreckRecord(
-                platoon.camoParams, lvRig, wreck, wreck.transform, turretMarker, trenchGO.transform, trenchMatrix, spawnWreckPrefab);
+                platoon.camoParams, lvRig, wreck, wreck.transform, turretMarker, trenchGO != null ? trenchGO.transform : null, trenchMatrix, spawnWreckPrefab);
             
             WreckManager.active.unitWrecks.Add(unitWreckRecord);
         }
