@@ -9,8 +9,14 @@ namespace meldefen.Regiments.Units {
         protected UnitDeathRig deathRig => platoon.parameters.unitParameters.deathRig;
         
         protected void Start() {
-            // Subscribed in Start and removed in OnDisable, so a disabled controller stops
+            // Subscribed in Start and OnEnable and removed in OnDisable, so a disabled controller stops
             // reacting to removals.
+            PlatoonEvents.UnitRemoved -= UnitRemovedHandler;
+            PlatoonEvents.UnitRemoved += UnitRemovedHandler;
+        }
+
+        protected void OnEnable() {
+            PlatoonEvents.UnitRemoved -= UnitRemovedHandler;
             PlatoonEvents.UnitRemoved += UnitRemovedHandler;
         }
 
