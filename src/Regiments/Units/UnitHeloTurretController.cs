@@ -76,7 +76,7 @@ namespace meldefen.Regiments.Units {
             
             // Bank scales with the heading gap between the model and its velocity. For example, a
             // 30° gap at speed 100 gives a 15° bank, capped at 30° from 60° on.
-            Quaternion tilt = Quaternion.Euler(0, 0, signTurn * Mathf.Lerp(0, tiltMax, dAngle/turnForMaxTilt) * interpParam);
+            Quaternion tilt = Quaternion.Euler(0, 0, signTurn * Mathf.Lerp(0, tiltMax, Mathf.Abs(dAngle)/turnForMaxTilt) * interpParam);
             // The dot product of the two yaw rotations scales the pitch: nearly full pitch when
             // flying forward, smaller as the two headings diverge.
             Quaternion pitch = Quaternion.Euler(Quaternion.Dot(moveRotProj, unitRotProj) * pitchMax * pitchMult * interpParam, 0f, 0f);
