@@ -3,7 +3,7 @@ using meldefen.Regiments.Platoons;
 namespace meldefen.Regiments.Units.WeaponSystems
 {
     /// <summary>
-    /// Adds turret aiming, so the attack only fires once the linked turret covers the target.
+    /// Adds turret aiming, so the attack only fires once the linked turret, if any, covers the target.
     /// </summary>
     public class UnitWeaponAttack : WeaponAttackBase
     {
@@ -24,17 +24,17 @@ namespace meldefen.Regiments.Units.WeaponSystems
         public override void OnAbort()
         {
             base.OnAbort();
-            turret.ClearTarget();
+            turret?.ClearTarget();
         }
         public override void OnReady()
         {
             base.OnReady();
             // The turret starts turning only when aiming begins, not when the attack is created.
-            turret.SetTarget(request.target, request.indivTarget);
+            turret?.SetTarget(request.target, request.indivTarget);
         }
         protected override bool IsAimed()
         {
-            return base.IsAimed() && turret.IsTargetInFireSector(request);
+            return base.IsAimed() && (turret == null || turret.IsTargetInFireSector(request));
         }
     }
 }

@@ -38,9 +38,9 @@ namespace meldefen.Regiments.Units.WeaponSystems
 
         protected override WeaponAttackBase MakeAttack(AttackRequest request, UnitWeapon viableWeapon)
         {
-            // Find returns null when no turret was linked to this weapon, and then reading .turret
-            // fails, so turret-less weapons cannot attack here.
-            var attack = new UnitWeaponAttack(this, request, viableWeapon.spawner, turRecords.Find(t => t.weapon == viableWeapon).turret);
+            // Find returns null when no turret was linked to this weapon, and then the attack
+            // gets a null turret.
+            var attack = new UnitWeaponAttack(this, request, viableWeapon.spawner, turRecords.Find(t => t.weapon == viableWeapon)?.turret);
             attack.request.Activate();
             attack.request.pLink.ResetTimer(request);
             return attack;
