@@ -95,7 +95,7 @@ namespace meldefen.Regiments.UserActions
         private void Attack()
         {
             // Only order for artillery units
-            var plts = selection.list.Where((p) => p.parameters.isArtillery).ToList();
+            var plts = selection.list.Where((p) => NullChecks.IsNotNull(p) && p.parameters.isArtillery).ToList();
 
             if (plts.Count == 0) { return; }
 

@@ -31,8 +31,8 @@ namespace meldefen.Regiments.UserActions
         return;
      // Heavy artillery is ordered against the target's position, not the platoon itself, so it
      // gets its own list and order type.
-     List<PlatoonCore> list1 = this.selection.list.Where<PlatoonCore>((System.Func<PlatoonCore, bool>) (p => p.parameters.isHeavyArtillery)).ToList<PlatoonCore>();
-      List<PlatoonCore> list2 = this.selection.list.Where<PlatoonCore>((System.Func<PlatoonCore, bool>) (p => !p.parameters.isHeavyArtillery)).ToList<PlatoonCore>();
+     List<PlatoonCore> list1 = this.selection.list.Where<PlatoonCore>((System.Func<PlatoonCore, bool>) (p => NullChecks.IsNotNull(p) && p.parameters.isHeavyArtillery)).ToList<PlatoonCore>();
+      List<PlatoonCore> list2 = this.selection.list.Where<PlatoonCore>((System.Func<PlatoonCore, bool>) (p => NullChecks.IsNotNull(p) && !p.parameters.isHeavyArtillery)).ToList<PlatoonCore>();
       PlatoonCore target = CursorData.active.enemyPlatoon;
       // Platoons whose weapon minimum range still covers the target are dropped from both lists
       // rather than given an order they cannot carry out.
