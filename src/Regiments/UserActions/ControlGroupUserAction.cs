@@ -67,8 +67,8 @@ namespace meldefen.Regiments.UserActions
 		}
 
 		/// <summary>
-		/// Modifier held forms a group from the selection; a second press inside the 0.3 s timer
-		/// focuses the camera; otherwise the group is selected and the timer restarts.
+		/// Modifier held forms a group from the selection; a second press of the same digit inside
+		/// the 0.3 s timer focuses the camera; otherwise the group is selected and the timer restarts.
 		/// </summary>
 		protected override void SceneUpdate()
 		{
@@ -86,12 +86,13 @@ namespace meldefen.Regiments.UserActions
 					this.FormGroup(num, player.selection.list);
 					return;
 				}
-				if (!this.doublePressTimer.isDone)
+				if (!this.doublePressTimer.isDone && num == this.lastPressedGroup)
 				{
 					this.FocusGroup(num);
 					return;
 				}
 				this.SelectGroup(num);
+				this.lastPressedGroup = num;
 				this.doublePressTimer.Start();
 			}
 		}
@@ -238,6 +239,8 @@ namespace meldefen.Regiments.UserActions
 		private ControlGroup[] controlGroups;
 
 		private MBTimer doublePressTimer;
+
+		private int lastPressedGroup = -1;
 
 		public event Action<PlatoonCore, int> PlatoonAddedEvent;
 
