@@ -20,9 +20,9 @@ namespace meldefen.Regiments.UserActions
 			{
 				return;
 			}
-			// Plain P ends the session even when Shift or Alt is held, so those combos also run
-			// EndSession in the same frame.
-			if (Input.GetKeyDown(KeyCode.P))
+			// Plain P ends the session; in a warfare game mode, Shift or Alt with P is left to the
+			// stage and operation handlers below.
+			if (Input.GetKeyDown(KeyCode.P) && !(GameController.active.gameMode as WarfareGameMode != null && (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt))))
 			{
 				this.EndSession();
 			}
@@ -32,7 +32,7 @@ namespace meldefen.Regiments.UserActions
 				{
 					this.EndOpStage();
 				}
-				if (Input.GetKeyDown(KeyCode.P) && (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt)))
+				else if (Input.GetKeyDown(KeyCode.P) && (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt)))
 				{
 					// Right Alt wins the operation, Left Alt loses it.
 					this.EndOperation(Input.GetKey(KeyCode.RightAlt));
