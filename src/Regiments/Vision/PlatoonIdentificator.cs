@@ -54,8 +54,12 @@ namespace meldefen.Regiments.Vision
 
         void VisEntRemovedHandler(VisibleEntity visEnt)
         {
-            // Also removes the first record whose target is gone, so stale entries do not pile up.
-            int index = records.FindIndex(r => r.spottable == visEnt.spottable || r.spottable.isNull());
+            // Falls back to the first record whose target is gone, so stale entries do not pile up.
+            int index = records.FindIndex(r => r.spottable == visEnt.spottable);
+            if (index == -1)
+            {
+                index = records.FindIndex(r => r.spottable.isNull());
+            }
 
             if (index == -1)
             {
