@@ -56,6 +56,12 @@ namespace meldefen.Regiments {
 
 		protected virtual void OnEnable() {
 			if(this.trailEffect != null) { trailEffect.Play(); }
+			this.rigidbody.isKinematic=false;
+			this.rigidbody.useGravity=true;
+			this.rigidbody.detectCollisions=true;
+			if(this.collider != null) {
+				this.collider.enabled=true;
+			}
 			// Lifetime is rerolled on every enable, so a pooled piece gets a new lifetime each
 			// time.
 			this.timeToLive=GetRandomTimeToLive;
