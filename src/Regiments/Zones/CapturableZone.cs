@@ -145,7 +145,7 @@ namespace meldefen.Regiments.Zones
             if (dominantSide != eSides.White && dominantSide != currentSide) {
                 eSides prevSide = currentSide;
                 state = eFlagStates.Decapturing;
-                ZoneBeingCapturedEvent?.Invoke(this, prevSide, currentSide, false);
+                ZoneBeingCapturedEvent?.Invoke(this, prevSide, dominantSide, false);
             }
         }
 
