@@ -58,16 +58,16 @@ namespace meldefen.Regiments.Zones
         }
         
         /// <summary>
-        /// Amount is the per-phase value divided by 20 and scaled by Time.deltaTime, here read in a
-        /// coroutine that runs once per second.
+        /// Amount is the per-phase value divided by 20 and scaled by the one-second interval of the
+        /// coroutine that calls it.
         /// </summary>
         void AddForCommander(Commander cmdr) {
-            cmdr.deploymentPoints.AddDPs(ezd.DPGainPerPhase / 20f * Time.deltaTime);
+            cmdr.deploymentPoints.AddDPs(ezd.DPGainPerPhase / 20f * 1f);
             PlayerCommander playerCmdr = cmdr as PlayerCommander;
             // Only player commanders with a supply point store get supply points.
             if (playerCmdr != null && playerCmdr.supplyPoints.isNotNull()) 
-                playerCmdr.supplyPoints.AddSPs(ezd.SPGainPerPhase / 20f * Time.deltaTime);
-            cmdr.TAPoints.AddTP(ezd.TPGainPerPhase/20f * Time.deltaTime);
+                playerCmdr.supplyPoints.AddSPs(ezd.SPGainPerPhase / 20f * 1f);
+            cmdr.TAPoints.AddTP(ezd.TPGainPerPhase/20f * 1f);
         }
 
     }
