@@ -40,5 +40,14 @@ namespace meldefen.Tests
             LocalizationManager.active.TrySetLanguage(eLanguages.Russian);
             Assert.Equal("Privet", LocalizationManager.GetString("LS_Test_Hello"));
         }
+
+        [Fact]
+        public void AStringWithATokenThatBeginsAnotherTranslatesBoth()
+        {
+            File.AppendAllText(Path.Combine(folder, "LocAsset_Core.csv"), "LS_Test_HelloAll,Hello all,,,,,,,,,,\n");
+            MainMenuScene.Build(s => s.steamManager.DISABLE_STEAMSTUFF = true);
+
+            Assert.Equal("Hello, Hello all", LocalizationManager.GetString("LS_Test_Hello, LS_Test_HelloAll"));
+        }
     }
 }
