@@ -133,6 +133,22 @@ namespace meldefen.Tests
         }
 
         /// <summary>
+        /// The height bake is read from any height above the ground, as from the ground itself.
+        /// </summary>
+        [Fact]
+        public void HeightIsReadAlikeFromAboveTheGround()
+        {
+            Markup(512);
+            var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
+            hill.height = 15; hill.slope = 40; hill.blend = 5;
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+
+            Assert.Equal(15f, MapHeightArray.active.GetHeight(new Vector3(0, 200, 0)), 1);
+        }
+
+        /// <summary>
         /// The LOS and mobility bakes over a map with a forest crossed by a road, a hill, a map
         /// block, a shrub, an orchard, an urban area, a hedge and a ford: each area's cells take
         /// the type, mobility and cover its generator assigns (the road winning over the forest),
