@@ -473,6 +473,7 @@ namespace meldefen.Tests
             Assert.Contains(buildings, b => b.z > 0);
             Assert.Contains(buildings, b => b.z < 0);
             Assert.NotEmpty(Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Trees"))));
+            Assert.Single(made, g => g != null && g.name.StartsWith("Urban_Trees"));
             Assert.Equal(2, blockProps.Count);
             Assert.True((blockProps[0] - new Vector3(-175, 0, 175)).magnitude < 0.01f, "turned block's prop at " + blockProps[0]);
             Assert.True((blockProps[1] - new Vector3(185, 0, 185)).magnitude < 0.01f, "block's prop at " + blockProps[1]);
