@@ -382,8 +382,8 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// Two crossing roads are meshed along their paths, as wide as their settings, the markings
-        /// kept clear of their crossing and ends by the exclusion distance; a highway
+        /// Crossing roads are meshed along their paths, as wide as their settings, the markings
+        /// kept clear of each crossing and ends by the exclusion distance; a highway
         /// lays its two lanes either side of its path, a lane width and the gap apart; a powerline
         /// stands a pylon on each of its points with a wire sagging between them.
         /// </summary>
@@ -393,6 +393,7 @@ namespace meldefen.Tests
             Markup(512);
             var across = Road<RoadArea>("Across", new Vector3(-200, 0, 0), new Vector3(200, 0, 0));
             var along = Road<RoadArea>("Along", new Vector3(0, 0, -200), new Vector3(0, 0, 200));
+            Road<RoadArea>("Side", new Vector3(-100, 0, -200), new Vector3(-100, 0, 200));
             across.parameters.roadParameters.markingsMat = new Material((Shader)null);
             var highway = Road<HighwayArea>("Highway", new Vector3(-200, 0, 150), new Vector3(200, 0, 150));
             var powerline = new GameObject("Powerline").AddComponent<PowerlineArea>();
@@ -422,6 +423,7 @@ namespace meldefen.Tests
                     Assert.Contains(markings, v => v.x > 100);
                     Assert.Contains(markings, v => v.x < -100);
                     Assert.DoesNotContain(markings, v => Mathf.Abs(v.x) < clear - 0.01f || Mathf.Abs(v.x) > 200 - clear + 0.01f);
+                    Assert.DoesNotContain(markings, v => Mathf.Abs(v.x + 100) < clear - 0.01f);
                 }
             }
             var lanes = highway.Generate().Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
