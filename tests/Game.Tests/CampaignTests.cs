@@ -48,7 +48,8 @@ namespace meldefen.Tests
         /// <summary>
         /// From the main menu: the campaign button, slot 1, the campaign, difficulty, accept; the
         /// phase screen of phase 1; a supply pack bought; an event card picked; launch loads the stage's map and the
-        /// mode, made from the phase's save, sets the stage up with its zones.
+        /// mode, made from the phase's save, sets the stage up with its zones, whose save loads
+        /// back into them with one record each.
         /// </summary>
         [Fact]
         public void ANewCampaignInSlotOneOpensItsPhaseScreenAndLaunchesTheMap()
@@ -88,6 +89,11 @@ namespace meldefen.Tests
             AwaitPostSetup();
             NoErrors();
             Assert.Equal(3, WarfareGMZoneManager.active.allNodeZones.Count);
+            // A zone save loaded back into the zones keeps one record per zone.
+            var zoneSave = new ZonesSaveState();
+            zoneSave.Save(WarfareGMZoneManager.active.allNodeZones);
+            zoneSave.Load(WarfareGMZoneManager.active.allNodeZones, setup.phaseID);
+            Assert.Equal(3, zoneSave.nodeRecords.Count);
         }
 
         /// <summary>
