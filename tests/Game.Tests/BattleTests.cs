@@ -273,5 +273,17 @@ namespace meldefen.Tests
             NoErrors();
             SendATankAtTheNearestEnemy(Damaged);
         }
+
+        /// <summary>
+        /// A task force's first company stack (index 0) is company A, the second B.
+        /// </summary>
+        [Fact]
+        public void TheFirstCompanyOfATaskForceIsA()
+        {
+            var gen = new StackCallsignGenerator("Rook", StackCallsignGenerator.eCoyPattern.FwdLitDot);
+            gen.GenerateCallsign(0, StackCallsignGenerator.eCoyPattern.FwdLitDot, true, out string first);
+            gen.GenerateCallsign(1, StackCallsignGenerator.eCoyPattern.FwdLitDot, true, out string second);
+            Assert.Equal(new[] { "A. Rook", "B. Rook" }, new[] { first, second });
+        }
     }
 }
