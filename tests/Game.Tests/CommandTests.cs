@@ -138,7 +138,8 @@ namespace meldefen.Tests
         /// selects both; the fire-mode button holds their fire; a right click on a spotted enemy
         /// orders them to attack it (the order sets their fire free again); and the mode key,
         /// rebound in ControlsSettings, presses the mode button for the supply platoon, which
-        /// switches to its special mode.
+        /// switches to its special mode. Shift with that key queues no mode change for a selected
+        /// platoon that has no special mode.
         /// </summary>
         [Fact]
         public void BoughtPlatoonsAreBoxSelectedAndOrderedToAttackAndSwitchModes()
@@ -206,6 +207,15 @@ namespace meldefen.Tests
             Assert.Equal(new[] { supply }, player.selection.list);
             Press(KeyCode.J);
             Assert.True(EngineLoop.RunUntil(() => supply.mode.currentMode == ePltMode.Special, 500));
+
+            var plain = bought.First(p => !p.parameters.isMechanized && !p.parameters.isSupply);
+            Click(0, plain.position);
+            Input.SetKey(KeyCode.LeftShift, true);
+            Click(0, supply.position);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.Equal(2, player.selection.list.Count);
+            Press(KeyCode.LeftShift, KeyCode.J);
+            Assert.DoesNotContain(Commands(plain), c => c.StartsWith("Change Mode"));
             NoErrors();
         }
     }
