@@ -73,6 +73,8 @@ namespace meldefen.Tests
             NoErrors();
             // More attackers than the opening probe's 200 buys (two recons): the wave's came.
             if (mode == 3) Assert.True(GameQueries.redPlatoons.Count > 2);
+            // Mobile Defense's monitor has enabled an evac zone.
+            if (mode == 2) Assert.True(MobDefZoneMonitor.active.zonesUsed > 0);
             GameController.active.gameMode.GetOutcome(out var side, out var outcome);
             Assert.Equal((winner, result), (side, outcome));
             Assert.Equal((side, outcome), (GameController.active.winningSide, GameController.active.gameResult));
