@@ -170,6 +170,22 @@ namespace meldefen.Tests
             Assert.Equal(KeyCode.P, SettingsManager.active.controlsSettings.Hotkey_Pause);
         }
 
+        /// <summary>The skirmish map picked in the menu (the last of the list) is the one a relaunch picks.</summary>
+        [Fact]
+        public void ThePickedSkirmishMapIsPickedAfterARelaunch()
+        {
+            Launch();
+            Click("SkirmishButton");
+            MapSelectionPanel.active.GetComponentInChildren<TMP_Dropdown>(true).value = 1;
+            Assert.Same(scene.map, MapSelectionPanel.active.currentSelection);
+
+            EngineLoop.Reset();
+            GameRestart.Run(saveFolder);
+            Launch();
+            Assert.Same(scene.map, MapSelectionPanel.active.currentSelection);
+            Assert.Empty(errors);
+        }
+
         [Fact]
         public void LeavingATabWithChangesAsksAndResetRestoresTheDefaults()
         {
@@ -285,7 +301,7 @@ namespace meldefen.Tests
         }
 
         [Fact]
-        public void InBattleF1AndShiftF1SwitchTheCameraModeOAndICycleTheCursorAndGUILevels()
+        public void InBattleF1ShiftF1AndF3SwitchTheCameraModeOAndICycleTheCursorAndGUILevels()
         {
             StartBattle();
             Press(KeyCode.F1);
@@ -324,6 +340,14 @@ namespace meldefen.Tests
             Press(KeyCode.I);
             Assert.Equal(ToggleGUIUserAction.eGUIToggleModes.All, gui.currentMode);
             Assert.True(HudShows(eCanvasMarkers.PlayerHUD));
+
+            // F3's cine camera looks on from where it looked: with the mouse still, it keeps its rotation.
+            var cine = CineCameraController.active.camTr;
+            var rotation = cine.rotation;
+            Press(KeyCode.F3);
+            Assert.Equal(eCamControlMode.Cine, CameraControlManager.active.currentMode);
+            EngineLoop.RunFrames(100);
+            Assert.InRange(Quaternion.Angle(rotation, cine.rotation), 0f, 1f);
             Assert.Empty(errors);
         }
 
