@@ -60,7 +60,9 @@ namespace meldefen.Tests
             var target = plt.position + away * 40f;
             Click(1, target);
             Assert.True(plt.ai.HasCommand<MoveCommand>());
-            Assert.Contains(plt.ai.GetTargetedCommandsDestinations(), d => Vector3.Distance(d, target) < 1f);
+            // The order goes where the cursor meets the ground: seen from the camera's distance,
+            // that point can lie a metre from the aimed one.
+            Assert.Contains(plt.ai.GetTargetedCommandsDestinations(), d => Vector3.Distance(d, CursorData.active.terrainPosition) < 1f);
 
             Press(KeyCode.LeftControl, KeyCode.Alpha1);
             Click(0, plt.position + away * 150f);
