@@ -60,7 +60,9 @@ namespace meldefen.Tests
             var target = plt.position + away * 40f;
             Click(1, target);
             Assert.True(plt.ai.HasCommand<MoveCommand>());
-            Assert.Contains(plt.ai.GetTargetedCommandsDestinations(), d => Vector3.Distance(d, target) < 1f);
+            // The order goes where the cursor meets the ground: seen from the camera's distance,
+            // that point can lie a metre from the aimed one.
+            Assert.Contains(plt.ai.GetTargetedCommandsDestinations(), d => Vector3.Distance(d, CursorData.active.terrainPosition) < 1f);
 
             Press(KeyCode.LeftControl, KeyCode.Alpha1);
             Click(0, plt.position + away * 150f);
@@ -138,12 +140,21 @@ namespace meldefen.Tests
         /// selects both; the fire-mode button holds their fire; a right click on a spotted enemy
         /// orders them to attack it (the order sets their fire free again); and the mode key,
         /// rebound in ControlsSettings, presses the mode button for the supply platoon, which
-        /// switches to its special mode.
+        /// switches to its special mode. Shift with that key queues no mode change for a selected
+        /// platoon that has no special mode.
         /// </summary>
         [Fact]
         public void BoughtPlatoonsAreBoxSelectedAndOrderedToAttackAndSwitchModes()
         {
             StartBattle(0, errors);
+            // The defenders' placement can put one beside the supply platoon: once debug is
+            // unlocked, its invulnerability override keeps the platoons alive for the orders.
+            foreach (var down in new[] { true, false })
+            {
+                foreach (var key in new[] { KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift }) Input.SetKey(key, down);
+                EngineLoop.RunFrames(3);
+            }
+            GLOBALOVERRIDES.active.UnitInvulnerability = true;
             Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
             EngineLoop.RunFrames(100);
             var player = GameQueries.activePlayer;
@@ -198,6 +209,15 @@ namespace meldefen.Tests
             Assert.Equal(new[] { supply }, player.selection.list);
             Press(KeyCode.J);
             Assert.True(EngineLoop.RunUntil(() => supply.mode.currentMode == ePltMode.Special, 500));
+
+            var plain = bought.First(p => !p.parameters.isMechanized && !p.parameters.isSupply);
+            Click(0, plain.position);
+            Input.SetKey(KeyCode.LeftShift, true);
+            Click(0, supply.position);
+            Input.SetKey(KeyCode.LeftShift, false);
+            Assert.Equal(2, player.selection.list.Count);
+            Press(KeyCode.LeftShift, KeyCode.J);
+            Assert.DoesNotContain(Commands(plain), c => c.StartsWith("Change Mode"));
             NoErrors();
         }
     }

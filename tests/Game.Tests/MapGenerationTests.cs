@@ -133,6 +133,22 @@ namespace meldefen.Tests
         }
 
         /// <summary>
+        /// The height bake is read from any height above the ground, as from the ground itself.
+        /// </summary>
+        [Fact]
+        public void HeightIsReadAlikeFromAboveTheGround()
+        {
+            Markup(512);
+            var hill = Area<HillArea>("Hill", Construct.MakeRectangle(Vector3.zero, 200, 200));
+            hill.height = 15; hill.slope = 40; hill.blend = 5;
+
+            AreaDataAggregator.active.UpdateData();
+            MapHeightArray.active.UpdateMHDs();
+
+            Assert.Equal(15f, MapHeightArray.active.GetHeight(new Vector3(0, 200, 0)), 1);
+        }
+
+        /// <summary>
         /// The LOS and mobility bakes over a map with a forest crossed by a road, a hill, a map
         /// block, a shrub, an orchard, an urban area, a hedge and a ford: each area's cells take
         /// the type, mobility and cover its generator assigns (the road winning over the forest),
@@ -366,8 +382,8 @@ namespace meldefen.Tests
         }
 
         /// <summary>
-        /// Two crossing roads are meshed along their paths, as wide as their settings, the markings
-        /// kept clear of their crossing and ends by the exclusion distance; a highway
+        /// Crossing roads are meshed along their paths, as wide as their settings, the markings
+        /// kept clear of each crossing and ends by the exclusion distance; a highway
         /// lays its two lanes either side of its path, a lane width and the gap apart; a powerline
         /// stands a pylon on each of its points with a wire sagging between them.
         /// </summary>
@@ -377,6 +393,7 @@ namespace meldefen.Tests
             Markup(512);
             var across = Road<RoadArea>("Across", new Vector3(-200, 0, 0), new Vector3(200, 0, 0));
             var along = Road<RoadArea>("Along", new Vector3(0, 0, -200), new Vector3(0, 0, 200));
+            Road<RoadArea>("Side", new Vector3(-100, 0, -200), new Vector3(-100, 0, 200));
             across.parameters.roadParameters.markingsMat = new Material((Shader)null);
             var highway = Road<HighwayArea>("Highway", new Vector3(-200, 0, 150), new Vector3(200, 0, 150));
             var powerline = new GameObject("Powerline").AddComponent<PowerlineArea>();
@@ -406,6 +423,7 @@ namespace meldefen.Tests
                     Assert.Contains(markings, v => v.x > 100);
                     Assert.Contains(markings, v => v.x < -100);
                     Assert.DoesNotContain(markings, v => Mathf.Abs(v.x) < clear - 0.01f || Mathf.Abs(v.x) > 200 - clear + 0.01f);
+                    Assert.DoesNotContain(markings, v => Mathf.Abs(v.x + 100) < clear - 0.01f);
                 }
             }
             var lanes = highway.Generate().Single(g => g.layer == 11).GetComponent<MeshFilter>().sharedMesh;
@@ -457,6 +475,7 @@ namespace meldefen.Tests
             Assert.Contains(buildings, b => b.z > 0);
             Assert.Contains(buildings, b => b.z < 0);
             Assert.NotEmpty(Placed(made.Where(g => g != null && g.name.StartsWith("Urban_Trees"))));
+            Assert.Single(made, g => g != null && g.name.StartsWith("Urban_Trees"));
             Assert.Equal(2, blockProps.Count);
             Assert.True((blockProps[0] - new Vector3(-175, 0, 175)).magnitude < 0.01f, "turned block's prop at " + blockProps[0]);
             Assert.True((blockProps[1] - new Vector3(185, 0, 185)).magnitude < 0.01f, "block's prop at " + blockProps[1]);
