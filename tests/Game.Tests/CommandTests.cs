@@ -149,11 +149,8 @@ namespace meldefen.Tests
             StartBattle(0, errors);
             // The defenders' placement can put one beside the supply platoon: once debug is
             // unlocked, its invulnerability override keeps the platoons alive for the orders.
-            foreach (var down in new[] { true, false })
-            {
-                foreach (var key in new[] { KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift }) Input.SetKey(key, down);
-                EngineLoop.RunFrames(3);
-            }
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
             GLOBALOVERRIDES.active.UnitInvulnerability = true;
             Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
             EngineLoop.RunFrames(100);

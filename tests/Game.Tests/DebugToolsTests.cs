@@ -35,12 +35,6 @@ namespace meldefen.Tests
             base.Log(condition, stackTrace, type);
         }
 
-        static void HoldKeys(bool down, params KeyCode[] keys)
-        {
-            foreach (var key in keys) Input.SetKey(key, down);
-            EngineLoop.RunFrames(3);
-        }
-
         static void Press(KeyCode key)
         {
             Input.SetKey(key, true);

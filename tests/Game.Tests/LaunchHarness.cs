@@ -126,6 +126,12 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(20);
         }
 
+        protected static void HoldKeys(bool down, params KeyCode[] keys)
+        {
+            foreach (var key in keys) Input.SetKey(key, down);
+            EngineLoop.RunFrames(3);
+        }
+
         protected static void Press(params KeyCode[] keys)
         {
             foreach (var key in keys) { Input.SetKey(key, true); EngineLoop.RunFrame(); }
