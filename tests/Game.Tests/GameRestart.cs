@@ -9,7 +9,8 @@ namespace meldefen.Tests
 {
     /// <summary>
     /// A test starts the game as a new launch would: the world is emptied, and the statics that a
-    /// new process would start without (cached singletons, the scene events) are cleared.
+    /// new process would start without (cached singletons, the scene events, schedule counters) are
+    /// cleared.
     /// </summary>
     public static class GameRestart
     {
@@ -26,6 +27,9 @@ namespace meldefen.Tests
                     // A static event of a type that sets no statics of its own starts a launch empty.
                     else if (typeof(Delegate).IsAssignableFrom(field.FieldType) && type.TypeInitializer == null && !field.IsInitOnly)
                         field.SetValue(null, null);
+                    // A schedule counter (the update slot that the next platoon, unit or zone takes) starts a launch at 0.
+                    else if (field.Name.StartsWith("scheduleCount"))
+                        field.SetValue(null, 0);
             foreach (var field in typeof(MapLoadingController).GetFields(BindingFlags.Static | BindingFlags.Public)
                          .Where(f => f.FieldType.Name.StartsWith("EventList")))
                 // A new launch starts with empty scene events: handlers left by the last launch are gone.
