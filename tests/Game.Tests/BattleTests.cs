@@ -54,6 +54,11 @@ namespace meldefen.Tests
         public void APlatoonTakesAZoneAndItsSideEarnsPoints()
         {
             StartBattle(0);
+            // A defender stands by the objective: once debug is unlocked, its invulnerability
+            // override keeps the platoons alive there, where they outnumber the defender.
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            GLOBALOVERRIDES.active.UnitInvulnerability = true;
             Resume();
             EngineLoop.RunFrames(100); // the camera settles at its start height
             var player = GameQueries.activePlayer;
