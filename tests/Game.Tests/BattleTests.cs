@@ -56,8 +56,7 @@ namespace meldefen.Tests
             StartBattle(0);
             // A defender stands by the objective: once debug is unlocked, its invulnerability
             // override keeps the platoons alive there, where they outnumber the defender.
-            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
-            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            UnlockDebug();
             GLOBALOVERRIDES.active.UnitInvulnerability = true;
             Resume();
             EngineLoop.RunFrames(100); // the camera settles at its start height

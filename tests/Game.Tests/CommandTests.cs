@@ -149,8 +149,7 @@ namespace meldefen.Tests
             StartBattle(0, errors);
             // The defenders' placement can put one beside the supply platoon: once debug is
             // unlocked, its invulnerability override keeps the platoons alive for the orders.
-            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
-            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            UnlockDebug();
             GLOBALOVERRIDES.active.UnitInvulnerability = true;
             Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
             EngineLoop.RunFrames(100);

@@ -101,8 +101,7 @@ namespace meldefen.Tests
         public void InABattleTheDebugKeysSpawnDamageHealAndChangeTheGameSpeed()
         {
             var scene = ToMainMenu();
-            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
-            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            UnlockDebug();
             scene.startButton.onClick.Invoke();
             AwaitPostSetup();
             Assert.Empty(errors);
@@ -288,8 +287,7 @@ namespace meldefen.Tests
             Press(KeyCode.K);
             Assert.False(moved);
 
-            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
-            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            UnlockDebug();
             Press(KeyCode.K);
             Assert.True(moved);
             Assert.Empty(errors);
@@ -390,8 +388,7 @@ namespace meldefen.Tests
         {
             LoadWith(nameof(WarfareDebugLoader), s => s.placeTimeOfDay = true);
             Press(SettingsManager.active.controlsSettings.Hotkey_Pause);
-            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
-            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            UnlockDebug();
             var sun = StructMarkerManager.GetGO(eStructureMarkers.MainSun).transform;
             Assert.True(sun.eulerAngles.x < 30f);
             var tracks = new List<AudioClip>();
@@ -456,8 +453,7 @@ namespace meldefen.Tests
         public void OnTheCampaignScreenTheDebugKeysChangePointsAndStage()
         {
             var scene = ToMainMenu();
-            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
-            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            UnlockDebug();
             Through(scene, eCanvasMarkers.MainMenu, scene.campaignButton);
             Through(scene, eCanvasMarkers.CampaignSlots, scene.menuGroups[eCanvasMarkers.CampaignSlots].GetComponentInChildren<CampaignSaveSlot>(true).button);
             var selection = scene.menuGroups[eCanvasMarkers.CampaignSelection];

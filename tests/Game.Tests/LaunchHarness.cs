@@ -132,6 +132,13 @@ namespace meldefen.Tests
             EngineLoop.RunFrames(3);
         }
 
+        /// <summary>R+E+G+Left Shift held, then let go: the game's debug unlock.</summary>
+        protected static void UnlockDebug()
+        {
+            HoldKeys(true, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+            HoldKeys(false, KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift);
+        }
+
         protected static void Press(params KeyCode[] keys)
         {
             foreach (var key in keys) { Input.SetKey(key, true); EngineLoop.RunFrame(); }

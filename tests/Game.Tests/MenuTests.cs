@@ -313,11 +313,7 @@ namespace meldefen.Tests
             Assert.True(RegimentsCameraController.active.enabled);
 
             // Shift+F1's static camera, once debug is unlocked: no camera moves until it is pressed again.
-            foreach (var down in new[] { true, false })
-            {
-                foreach (var key in new[] { KeyCode.R, KeyCode.E, KeyCode.G, KeyCode.LeftShift }) Input.SetKey(key, down);
-                EngineLoop.RunFrames(3);
-            }
+            UnlockDebug();
             Input.SetKey(KeyCode.LeftShift, true);
             Press(KeyCode.F1);
             Assert.Equal(eCamControlMode.Standard, CameraControlManager.active.currentMode);
