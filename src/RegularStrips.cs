@@ -59,15 +59,16 @@ namespace meldefen {
             float baseBoundsDiagonal = Mathf.Sqrt(baseBounds.size.x * baseBounds.size.x +
                                                   baseBounds.size.z * baseBounds.size.z);
             var results = new List<Vector3>();
+            float distAlongSegment = 0f;
             for (int i = 0; ; i++)
             {
-                // A new random step is drawn for each sample, but it is multiplied by i, so points
-                // are not cumulative; each is i times the latest draw.
+                // A new random step is drawn for each sample and added to the running distance,
+                // so points advance monotonically along the direction.
                 float segmentLength = sampleRange.randomValue;
                 // Clamping the step below the diagonal means sample 1 always fits, so every list
-                // holds at least points 0 and 1. The loop ends once i*step passes the diagonal,
-                // which needs a positive step.
-                float distAlongSegment = i * Mathf.Min(0.99f * baseBoundsDiagonal, segmentLength);
+                // holds at least points 0 and 1. The loop ends once the summed distance passes the
+                // diagonal, which needs a positive step.
+                if (i > 0) { distAlongSegment += Mathf.Min(0.99f * baseBoundsDiagonal, segmentLength); }
                 if (distAlongSegment > baseBoundsDiagonal)
                 { break; }
                 var samplePoint = stepPos + sampleDir * distAlongSegment;
