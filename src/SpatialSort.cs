@@ -29,6 +29,13 @@ public static class SpatialSort {
     public static int circularLess(Vector3 center, Vector3 a, Vector3 b) {
         // This is the 2D cross product on the x/z plane around center. For center at origin,
         // a=(1,0,0) and b=(0,0,1), it gives 1*1-0*0=1, so the result is 1.
+        // Split the plane into halves first so the order stays consistent around the whole circle.
+        if (a.x - center.x >= 0 && b.x - center.x < 0) return -1;
+        if (a.x - center.x < 0 && b.x - center.x >= 0) return 1;
+        if (a.x - center.x == 0 && b.x - center.x == 0) {
+            if (a.z - center.z >= 0 || b.z - center.z >= 0) return b.z.CompareTo(a.z);
+            return a.z.CompareTo(b.z);
+        }
         float a1 = (a.x - center.x) * (b.z - center.z) - (b.x - center.x) * (a.z - center.z);
         if (a1 < 0) return -1;
         if (a1 > 0) return 1;
