@@ -371,6 +371,23 @@ namespace meldefen.Tests
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
+        /// <summary>
+        /// A field's dividers are laid one drawn row step after another: the gap between each pair
+        /// of neighbouring dividers is within the field's subdivision range.
+        /// </summary>
+        [Fact]
+        public void AFieldsDividersAreOneDrawnStepApart()
+        {
+            var subdivX = ScriptableObject.CreateInstance<FieldAreaParameters>().subdivX;
+            FieldAreaUtils.SubdivideStep(new MShape(Construct.MakeRectangle(Vector3.zero, 6000, 6000)), Quaternion.identity,
+                subdivX, FloatRange.from(10), 1000, out _, out _, out var dividerStrips);
+
+            var rows = dividerStrips.Select(s => (float)Math.Round(s.First.z, 2)).Distinct().OrderBy(z => z).ToList();
+            Assert.True(rows.Count >= 6000 / subdivX.ceil, "dividers " + rows.Count);
+            Assert.All(rows.Skip(1).Zip(rows, (z, below) => z - below),
+                gap => Assert.InRange(gap, subdivX.floor - 0.02f, subdivX.ceil + 0.02f));
+        }
+
         static T Road<T>(string name, params Vector3[] path) where T : RoadArea
         {
             var road = new GameObject(name).AddComponent<T>();
