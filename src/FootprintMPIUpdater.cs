@@ -21,32 +21,32 @@ namespace meldefen.Regiments.InstancedDrawers
                 );
             }
             int mpiCount = platoonMaterialPropertyItemArray.mpiCount;
-            int num = 0;
-            int num2 = 0;
+            int trenchType = 0;
+            int terrType = 0;
             if (platoon.mobility.isInCover)
             {
                 if (platoon.modifiers.IsAffectActive(eAffectType.Affect_InForestTerrain))
                 {
-                    num2 = 1;
+                    terrType = 1;
                 }
                 else if (platoon.modifiers.IsAffectActive(eAffectType.Affect_InUrbanTerrain))
                 {
-                    num2 = 2;
+                    terrType = 2;
                 }
             }
             if (platoon.trench.state == eTrenchState.Prepared)
             {
-                num = 2;
+                trenchType = 2;
             }
             else if (platoon.trench.state == eTrenchState.Hasty)
             {
-                num = 1;
+                trenchType = 1;
             }
             PlatoonMaterialPropertyItemArray.PlatoonProperties platoonProperties =
                 new PlatoonMaterialPropertyItemArray.PlatoonProperties
                 {
-                    terrType = num2,
-                    trenchType = num,
+                    terrType = terrType,
+                    trenchType = trenchType,
                     footColor = platoon.commander.color,
                 };
             if (platoon.isSlave && platoon.coyLeader.isSelected)

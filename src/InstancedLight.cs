@@ -19,9 +19,9 @@ namespace meldefen.Regiments.InstancedDrawers
             get
             {
                 Vector3 lossyScale = base.transform.lossyScale;
-                float num = (lossyScale.x + lossyScale.y + lossyScale.z) / 3f;
-                float num2 = (scaleLightRadius ? (light.range * num) : light.range);
-                return num2 * 2f;
+                float meanScale = (lossyScale.x + lossyScale.y + lossyScale.z) / 3f;
+                float radius = (scaleLightRadius ? (light.range * meanScale) : light.range);
+                return radius * 2f;
             }
         }
         protected float intensity
@@ -135,9 +135,9 @@ namespace meldefen.Regiments.InstancedDrawers
 
         public Vector4 GetColorData()
         {
-            float num = 1f / (light.range * light.range);
+            float invRangeSqr = 1f / (light.range * light.range);
             Color color = this.color * intensity;
-            return new Vector4(color.r, color.g, color.b, num);
+            return new Vector4(color.r, color.g, color.b, invRangeSqr);
         }
     }
 }
