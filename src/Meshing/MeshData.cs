@@ -128,7 +128,7 @@ namespace meldefen.Meshing
             List<TriangleData> trianglesCopy = new List<TriangleData>();
             foreach (var t in triangleSet)
             {
-                trianglesCopy.Add((TriangleData)t.Copy(this.vertexSet));
+                trianglesCopy.Add(t.Copy(this.vertexSet));
             }
 
             if (splitIntoSmallMeshes)
@@ -263,7 +263,7 @@ namespace meldefen.Meshing
         {
             // The right operand is copied, so md2 is left as it was. The left operand md1 is
             // changed in place and returned.
-            MeshData summand = (MeshData)md2.Copy();
+            MeshData summand = md2.Copy();
             int vertexOffset = md1.vertexCount;
 
             // modify copied data indices
@@ -287,10 +287,10 @@ namespace meldefen.Meshing
             List<TriangleData> newTriangles = new List<TriangleData>();
             List<VertexData> newVertices = new List<VertexData>();
 
-            vertexSet.ForEach((v) => { newVertices.Add((VertexData)v.Copy()); });
+            vertexSet.ForEach((v) => { newVertices.Add(v.Copy()); });
             // Triangles are copied against the new vertex list, so the copy does not share vertex
             // objects with the original.
-            triangleSet.ForEach((t) => { newTriangles.Add((TriangleData)t.Copy(newVertices)); });
+            triangleSet.ForEach((t) => { newTriangles.Add(t.Copy(newVertices)); });
 
             cMeshData.vertexSet = newVertices;
             cMeshData.triangleSet = newTriangles;
