@@ -53,7 +53,7 @@ namespace meldefen.Regiments.GameModes
             String locName = LocalizationManager.GetString(nodeLocIDs);
             switch (eventType) {
                 case eEventType.Decay:
-                    strs = new[] {locName, ": ", LocalizationManager.GetFormatString("LS_NodeDecay", (int) value)};
+                    strs = new[] {locName, ": ", LocalizationManager.GetFormatString("LS_NodeDecay", value)};
                     break;
                 case eEventType.Gain:
                     strs = new[] {locName, $": +{value} "};

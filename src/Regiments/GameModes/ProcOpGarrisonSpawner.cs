@@ -171,7 +171,7 @@ namespace meldefen.Regiments.GameModes
                 // Each preset spawn is fired and its newest instance collected, so a spawn must
                 // produce an instance with RoachAI.
                 ps.StartScriptEvent();
-                var ai1 = ((Component)ps.lastSpawnedInstance).GetComponent<RoachAI>();
+                var ai1 = ps.lastSpawnedInstance.GetComponent<RoachAI>();
                 preplacedPlts.Add(ai1);
             }
 

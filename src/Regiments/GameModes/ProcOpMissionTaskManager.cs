@@ -149,7 +149,7 @@ namespace meldefen.Regiments.GameModes
                 return;
             }
 
-            if (vpZone.core.allegiance.BelongsTo((Commanders.Commander) GameQueries.activePlayer))
+            if (vpZone.core.allegiance.BelongsTo(GameQueries.activePlayer))
             {
                 record.missionTask.SetState(eMissionTaskStatuses.Completed, true);
             }
