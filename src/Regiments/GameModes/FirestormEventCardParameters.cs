@@ -77,9 +77,9 @@ namespace meldefen.Regiments.GameModes
 		}
 
 		private void AddFirecluster(Vector3 pos){
-			var obj = WPUtils.Instantiate(fireCluster, pos, Random.rotation._Y(), WeatherController.active.transform);
+			var cluster = WPUtils.Instantiate(fireCluster, pos, Random.rotation._Y(), WeatherController.active.transform);
 			var scaleAppend = Random.Range(0.7f, 1.1f);
-			obj.transform.localScale *= scaleAppend;
+			cluster.transform.localScale *= scaleAppend;
 
 			VisibilityManager.active.RegisterObscurant(new ObscurantsData(pos, 90, 8));
 

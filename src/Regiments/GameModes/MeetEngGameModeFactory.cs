@@ -86,8 +86,8 @@ namespace meldefen.Regiments.GameModes
                 blueDef.commander.hideInResults = true;
                 redDef.commander.hideInResults = true;
 
-                var sdm2 = modeGO.AddComponent<MeetEngStaticDefManager>();
-                sdm2.Setup(nexus, mpa, blueDef, redDef, blueSL, redSL);
+                var staticDefMan = modeGO.AddComponent<MeetEngStaticDefManager>();
+                staticDefMan.Setup(nexus, mpa, blueDef, redDef, blueSL, redSL);
             }
 
             InstantiateAuxElements(parameters);

@@ -156,14 +156,14 @@ namespace meldefen.Regiments.GameModes
                     bool success = UNavMeshManager.active.TryGetPosition(p.rndWorldPos, out spawnPos, 100, eNavQueryType.Land);
                     if (success)
                     {
-                        Vector3 pos2 = MapHeightQueries.GetAlignedPosition(spawnPos, out var info);
+                        Vector3 alignedPos = MapHeightQueries.GetAlignedPosition(spawnPos, out var info);
                         // Aligns the wreck to the ground normal, with a random heading.
                         var rot = Quaternion.FromToRotation(Vector3.up, info.normal) * WPUtils.RandomHorizontalRotation();
-                        WreckSite.GenerateWreck(wp.visualRig, wp.camoParams, pos2, rot);
-                        MapDamageManager.active.ApplyMapDamage(pos2, new MapDamageData(mdv, UnityEngine.Random.Range(6, 15)));
+                        WreckSite.GenerateWreck(wp.visualRig, wp.camoParams, alignedPos, rot);
+                        MapDamageManager.active.ApplyMapDamage(alignedPos, new MapDamageData(mdv, UnityEngine.Random.Range(6, 15)));
 
                         var fx = nexus.parameters.wreckEffects.GetRandom();
-                        fx.Instantiate(pos2, fx.gameObject.transform.rotation, mapDamagesGO.transform);
+                        fx.Instantiate(alignedPos, fx.gameObject.transform.rotation, mapDamagesGO.transform);
                     }
                 }
 

@@ -96,10 +96,10 @@ namespace meldefen.Regiments.GameModes
         {
             for (int i = 0; i < zones.Count; i++)
             {
-                T obj = zones[i];
+                T zone = zones[i];
                 GPMapPoint point = points[i];
 
-                DeploymentZone depZone = obj.gameObject.AddComponent<DeploymentZone>();
+                DeploymentZone depZone = zone.gameObject.AddComponent<DeploymentZone>();
                 var depZoneComp = point.gameObject.GetComponent<DeploymentZoneComponent>();
                 depZone.deploymentRadius = depZoneComp == null ? 400 : depZoneComp.radius;
                 depZone.checkDepth = false;

@@ -188,8 +188,8 @@ namespace meldefen.Regiments.GameModes
                 EconomicsZone ecZone = go.AddComponent<EconomicsZone>();
                 ecZone.ezd = zData.ezData;
 
-                EconomicsZoneLabel label2 = MapZoneFactory.active.AddExtrasLabel<EconomicsZoneLabel>(MapZoneFactory.active.economicsZoneLabelPrefab, zone);
-                label2.Setup(ecZone);
+                EconomicsZoneLabel ecLabel = MapZoneFactory.active.AddExtrasLabel<EconomicsZoneLabel>(MapZoneFactory.active.economicsZoneLabelPrefab, zone);
+                ecLabel.Setup(ecZone);
             }
 
             // Add any garrison or patrols

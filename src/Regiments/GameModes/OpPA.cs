@@ -118,18 +118,18 @@ namespace meldefen.Regiments.GameModes
         {
             // The colours are 65% of the way from white toward red or blue. Spawn membership
             // decides the colour before the initial allegiance does.
-            Color color = Color.Lerp(Color.white, Color.red, 0.65f);
-            Color color2 = Color.Lerp(Color.white, Color.blue, 0.65f);
+            Color redColor = Color.Lerp(Color.white, Color.red, 0.65f);
+            Color blueColor = Color.Lerp(Color.white, Color.blue, 0.65f);
 
-            if (blueSpawns.Contains(node)) { return color2; }
-            else if (redSpawns.Contains(node)) { return color; }
+            if (blueSpawns.Contains(node)) { return blueColor; }
+            else if (redSpawns.Contains(node)) { return redColor; }
 
             InitialAllegianceComponent opc = node.GetComponent<InitialAllegianceComponent>();
             if (opc != null && opc.side == eSides.Blue)
-            { return color2; }
+            { return blueColor; }
 
             if (opc != null && opc.side == eSides.Red)
-            { return color; }
+            { return redColor; }
 
             return Color.white;
         }

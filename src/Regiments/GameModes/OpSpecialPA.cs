@@ -35,15 +35,15 @@ namespace meldefen.Regiments.GameModes
 
         private Color SelectColor(NodeMapPoint node)
         {
-            Color color = Color.Lerp(Color.white, Color.red, 0.65f);
-            Color color2 = Color.Lerp(Color.white, Color.blue, 0.65f);
+            Color redColor = Color.Lerp(Color.white, Color.red, 0.65f);
+            Color blueColor = Color.Lerp(Color.white, Color.blue, 0.65f);
 
             InitialAllegianceComponent opc = node.GetComponent<InitialAllegianceComponent>();
             if (opc != null && opc.side == eSides.Blue)
-            { return color2; }
+            { return blueColor; }
 
             if (opc != null && opc.side == eSides.Red)
-            { return color; }
+            { return redColor; }
 
             return Color.white;
         }

@@ -156,9 +156,9 @@ namespace meldefen.Regiments.GameModes
 			explored.Clear();
 
 			bool connected = false;
-			int s = 0;
+			int depth = 0;
 
-			ExploreNode(recordA, recordB, explored, 0, ref connected, ref s, IsConnectedTo, NodeViableCheck);
+			ExploreNode(recordA, recordB, explored, 0, ref connected, ref depth, IsConnectedTo, NodeViableCheck);
 
 			return connected;
 		}

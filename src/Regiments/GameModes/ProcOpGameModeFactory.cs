@@ -65,10 +65,10 @@ namespace meldefen.Regiments.GameModes
 
             //init commanders
             CommanderFactory.active.MakeWorldCmdr();
-            var cmdrFactory1 = new ProcOpCmdrFactory();
+            var cmdrFactory = new ProcOpCmdrFactory();
             // Later managers read redMobForce, player, redServ and blueServ from nexus.wfCmdrs, so
             // this assignment must come first.
-            nexus.wfCmdrs = cmdrFactory1.MakeCommanders(nexus);
+            nexus.wfCmdrs = cmdrFactory.MakeCommanders(nexus);
 
             var vpBank = modeGO.AddComponent<VPBank>();
             vpBank.Init(10000);

@@ -47,8 +47,8 @@ namespace meldefen.Regiments.GameModes
                 return false;
             }
 
-            var stageBG1 = skitter.side == eSides.Blue ? stageDesc.BlueGarrisonBG : stageDesc.redGarrisonBG;
-            if (!garrZR.garrZone.overrideStageGarrisonBG && stageBG1 != bgParams)
+            var stageGarrisonBG = skitter.side == eSides.Blue ? stageDesc.BlueGarrisonBG : stageDesc.redGarrisonBG;
+            if (!garrZR.garrZone.overrideStageGarrisonBG && stageGarrisonBG != bgParams)
             {
                 return false;
             }
@@ -156,8 +156,8 @@ namespace meldefen.Regiments.GameModes
                 // Mechanized token platoons spawn static, so they stay in their prepared trenches.
                 pcd.pltMode = pParams.isMechanized ? ePltMode.Special : ePltMode.Standard;
 
-                var plt2 = skitter.commander.platoonFactory.SpawnPlatoon(pcd).GetComponent<RoachAI>();
-                var swm = skitter.swarmLister.FormSwarm(eSwarmType.Combat, plt2.AsList());
+                var tokenAI = skitter.commander.platoonFactory.SpawnPlatoon(pcd).GetComponent<RoachAI>();
+                var swm = skitter.swarmLister.FormSwarm(eSwarmType.Combat, tokenAI.AsList());
                 var mission = new StaticDefMission(true);
                 swm.SetMission(mission);
             }
@@ -171,8 +171,8 @@ namespace meldefen.Regiments.GameModes
                 // Each preset spawn is fired and its newest instance collected, so a spawn must
                 // produce an instance with RoachAI.
                 ps.StartScriptEvent();
-                var ai1 = ps.lastSpawnedInstance.GetComponent<RoachAI>();
-                preplacedPlts.Add(ai1);
+                var presetAI = ps.lastSpawnedInstance.GetComponent<RoachAI>();
+                preplacedPlts.Add(presetAI);
             }
 
             return preplacedPlts;

@@ -18,11 +18,11 @@ namespace meldefen.Regiments.GameModes
 
             taArticles = new List<TacAidArticle>();
 
-            TAList list = nexus.gmSetup.atkForce.taLists.GetRandom();
-            list.TAs.ForEach(ta => {
+            TAList taList = nexus.gmSetup.atkForce.taLists.GetRandom();
+            taList.TAs.ForEach(ta => {
                 taArticles.Add(ta);
             });
-            list.Prewarm();
+            taList.Prewarm();
 
             StartCoroutine(AddTACoroutine());
         }

@@ -47,10 +47,10 @@ namespace meldefen.Regiments.GameModes
         
         public float[] GetAdjustedVetPercentages(eModeDifficulty difficulty)
         {
-            var a = new float[3];
+            var adjusted = new float[3];
             // At a multiplier of 1.33 the first tier becomes 0.33 × 1.33 ≈ 0.44.
-            for (var i = 0; i < 3; i++) a[i] = veterancyPercentages[i] * GetDifficultyMult(difficulty);
-            return a;
+            for (var i = 0; i < 3; i++) adjusted[i] = veterancyPercentages[i] * GetDifficultyMult(difficulty);
+            return adjusted;
         }
         public float GetDifficultyMult(eModeDifficulty difficulty) => difficultyMults[(int) difficulty];
 

@@ -119,9 +119,9 @@ namespace meldefen.Regiments.GameModes
 			zoneTaskRecords.Add(record);
 
 			// The state is read when the event fires, not when the lambda is made.
-			Action<eSides> a = (side) => ZoneStateChangedHandler(vpZone, vpZone.state, side);
-			zoneChangeDelegates.Add(a);
-			vpZone.core.ZoneAllegianceChanged += a;
+			Action<eSides> zoneAllegianceChangeDel = (side) => ZoneStateChangedHandler(vpZone, vpZone.state, side);
+			zoneChangeDelegates.Add(zoneAllegianceChangeDel);
+			vpZone.core.ZoneAllegianceChanged += zoneAllegianceChangeDel;
 
 			// Applies the current owner at once, so the task is right before any allegiance
 			// change.
