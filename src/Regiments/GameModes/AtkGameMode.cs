@@ -14,10 +14,10 @@ namespace meldefen.Regiments.GameModes {
         public void Init(AtkParameters parameters, AtkGameModeSetup gmSetup, AtkVPModule vpm) {
             this.parameters = parameters;
             this.gmSetup = gmSetup;
-            CountdownTimeModule checker = this.gameObject.AddComponent<CountdownTimeModule>();
+            CountdownTimeModule timeMod = this.gameObject.AddComponent<CountdownTimeModule>();
             // The match is bounded by a countdown of the setup's time limit.
-            checker.Init(gmSetup.timeLimitInSeconds);
-            this.timeModule = checker;
+            timeMod.Init(gmSetup.timeLimitInSeconds);
+            this.timeModule = timeMod;
         }
 
         public override bool CheckEndCondition() {

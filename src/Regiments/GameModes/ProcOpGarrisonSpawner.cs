@@ -70,8 +70,8 @@ namespace meldefen.Regiments.GameModes
             float garBudgetPerZone, bool allowBorder)
         {
             var output = new List<ProcOpGarrisonManager.GarrisonRecord>();
-            var allySpawns = skitter.side == eSides.Blue ? zm.redSpawnNodes : zm.blueSpawnNodes;
-            var allySpawnsCenter = allySpawns.Select(z => z.node.core.position).GetCenterOfMass();
+            var enemySpawns = skitter.side == eSides.Blue ? zm.redSpawnNodes : zm.blueSpawnNodes;
+            var enemySpawnsCenter = enemySpawns.Select(z => z.node.core.position).GetCenterOfMass();
             var bgParams = skitter.side == eSides.Blue ? stageDesc.BlueGarrisonBG : stageDesc.redGarrisonBG;
             if (bgParams == null) return output;
 
@@ -81,7 +81,7 @@ namespace meldefen.Regiments.GameModes
             var garrisonZoneNodes = garrisonZones.Select(nr => nr.node).ToList();
             var radii = garrisonZones
                 .Select(nr => nr.garrZone.overrideDefaultRadius ? nr.garrZone.placementRadius : 200f).ToList();
-            var placer = new DistributedSpawnPlacer<NodeZone>(garrisonZoneNodes, skitter.side, radii, allySpawnsCenter);
+            var placer = new DistributedSpawnPlacer<NodeZone>(garrisonZoneNodes, skitter.side, radii, enemySpawnsCenter);
             int spawnBudget = Mathf.RoundToInt(garBudgetPerZone * garrisonZoneNodes.Distinct().Count());
             var spawnPCDForest = placer.SplitAndGetPCDs(spawner.AllocateForceUnderBudget(spawnBudget));
 
@@ -119,9 +119,9 @@ namespace meldefen.Regiments.GameModes
         {
             eSides side = skitter.side;
             // The enemy's spawn nodes: blue faces red spawns and red faces blue spawns.
-            var list = side == eSides.Blue ? nexus.zoneManager.redSpawnNodes
+            var enemySpawns = side == eSides.Blue ? nexus.zoneManager.redSpawnNodes
                 : nexus.zoneManager.blueSpawnNodes;
-            var enemySpawnZonesCM = Queries.GetCenterOfMass(list.Select(z => z.node.core.position));
+            var enemySpawnZonesCM = Queries.GetCenterOfMass(enemySpawns.Select(z => z.node.core.position));
             bool isBorderAllowed = side == eSides.Blue ? stageDesc.allowBlueBorderGarrison
                 : stageDesc.allowRedBorderGarrison;
             var nRecs = nexus.zoneManager.records
@@ -139,7 +139,7 @@ namespace meldefen.Regiments.GameModes
                 var inLinks = NR.links.IsNullOrEmpty() ? null : NR.links.MinBy(l => l.Other(NR).node.depth).Other(NR);
                 if (inLinks == null || NR.node.depth <= inLinks.node.depth)
                 {
-                    rot = WPUtils.LookRotation(list.MinBy(s => s.core.position.DistTo(NR.node.core.position)).core.position - pos);
+                    rot = WPUtils.LookRotation(enemySpawns.MinBy(s => s.core.position.DistTo(NR.node.core.position)).core.position - pos);
                 }
                 else
                 {

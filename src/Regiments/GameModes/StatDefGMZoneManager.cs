@@ -103,12 +103,12 @@ namespace meldefen.Regiments.GameModes
                 //Deplo
                 var depZone = z.gameObject.AddComponent<DeploymentZone>();
                 p.GetComponent<DeploymentZoneComponent>();
-                var nearestEnemySpawn = defSpawns.MinBy(s => s.core.queries.GetDistanceTo(depZone.core.position)).core
+                var defSpawnDist = defSpawns.MinBy(s => s.core.queries.GetDistanceTo(depZone.core.position)).core
                     .queries.GetDistanceTo(depZone.core.position);
                 // The radius shrinks as the nearest defender spawn gets farther. At 900 or less it
                 // is 600, at 1400 it is 500, and at 1900 or more it is 400, since Lerp clamps t to
                 // 0..1.
-                var radius = Mathf.Lerp(600, 400, (nearestEnemySpawn - 900) / 1000);
+                var radius = Mathf.Lerp(600, 400, (defSpawnDist - 900) / 1000);
                 depZone.deploymentRadius = radius;
                 depZone.checkDepth = false;
             }

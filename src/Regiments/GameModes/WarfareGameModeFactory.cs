@@ -75,12 +75,12 @@ namespace meldefen.Regiments.GameModes
             // Starts the VP bank at 10000.
             modeGO.AddComponent<VPBank>().Init(10000);
 
-            var vpDay = modeGO.AddComponent<WarfarePostPhaseHandler>();
-            vpDay.Init(parameters, nexus);
+            var postPhaseHandler = modeGO.AddComponent<WarfarePostPhaseHandler>();
+            postPhaseHandler.Init(parameters, nexus);
 
             // WarfareGameMode calls this handler when the session ends and unloads, so it must be
             // assigned before the mode is used.
-            mode.postBattleHandler = vpDay;
+            mode.postBattleHandler = postPhaseHandler;
 
 
             var redEnemyMan = modeGO.AddComponent<WarfareEnemySpawnManager>();

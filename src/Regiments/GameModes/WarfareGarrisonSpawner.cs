@@ -41,9 +41,9 @@ namespace meldefen.Regiments.GameModes
 
 			// Picks the opposite colour's spawn list: a Blue side takes redSpawnNodes and a Red
 			// side takes blueSpawnNodes.
-			List<OpGMZoneManagerBase.NodeRecord> allySpawns = skitter.side == eSides.Blue ?
+			List<OpGMZoneManagerBase.NodeRecord> enemySpawns = skitter.side == eSides.Blue ?
 				nexus.zoneManager.redSpawnNodes : nexus.zoneManager.blueSpawnNodes;
-			Vector3 allySpawnsCenter = allySpawns
+			Vector3 enemySpawnsCenter = enemySpawns
 				.Select(z => z.node.core.position).GetCenterOfMass();
 
             //pull out distinct BA parameters
@@ -87,7 +87,7 @@ namespace meldefen.Regiments.GameModes
 
 				DistributedSpawnPlacer<NodeZone> placer = 
 					new DistributedSpawnPlacer<NodeZone>(garrisonZoneNodes,
-					skitter.side, spawnPlacementRadii, allySpawnsCenter);
+					skitter.side, spawnPlacementRadii, enemySpawnsCenter);
 
 				// Example: a budget of 1.5 per zone over 3 nodes gives RoundToInt(4.5) = 4. Mathf
 				// rounds halves to even, so 2.5 gives 2.
@@ -224,9 +224,9 @@ namespace meldefen.Regiments.GameModes
 		{
 
 			eSides side = skitter.side;
-			List<OpGMZoneManagerBase.NodeRecord> allySpawns = side == eSides.Blue ? 
+			List<OpGMZoneManagerBase.NodeRecord> enemySpawns = side == eSides.Blue ? 
 				nexus.zoneManager.redSpawnNodes : nexus.zoneManager.blueSpawnNodes;
-			Vector3 allySpawnsCenter = allySpawns
+			Vector3 enemySpawnsCenter = enemySpawns
 				.Select(z => z.node.core.position).ToList().GetCenterOfMass();
 
 			bool isBorderAllowed = (side == eSides.Blue) ?
@@ -252,9 +252,9 @@ namespace meldefen.Regiments.GameModes
                 // faces the shallowest neighbour.
                 if (shallowNeighbor == null || NR.node.depth <= shallowNeighbor.node.depth)
                 {
-                    var nearestAlly = allySpawns.
+                    var nearestEnemySpawn = enemySpawns.
                         MinBy(s => s.core.position.DistTo(NR.node.core.position));
-                    plt_rot = WPUtils.LookRotation(nearestAlly.core.position - plt_pos);
+                    plt_rot = WPUtils.LookRotation(nearestEnemySpawn.core.position - plt_pos);
                 }
                 else
                 {

@@ -151,8 +151,8 @@ namespace meldefen.Regiments.GameModes
         {
             // VP sum covers the chosen point array plus every script chain in every phase of the
             // stage.
-            var needs = scripts.phaseScripts.Select(ps => ps.scriptChainRecords).ToFlatList().Select(r => r.scriptChain).ToList();
-            return WarfareUtils.GetCleanStageVPSum(pointArrayPrefab, wfPointArrayIndexToUse, needs);
+            var scriptChains = scripts.phaseScripts.Select(ps => ps.scriptChainRecords).ToFlatList().Select(r => r.scriptChain).ToList();
+            return WarfareUtils.GetCleanStageVPSum(pointArrayPrefab, wfPointArrayIndexToUse, scriptChains);
         }
 
         public float[] GetAdjMobileVetPercentages(float diffMod)

@@ -146,9 +146,9 @@ public static class WarfareUtils {
                 sum += scoutParams.scoutLimit * scoutParams.vpPerPlt;
             }
             if (scriptChain is WScriptChain_Stampede_Parameters) {
-                var scoutParams = scriptChain as WScriptChain_Stampede_Parameters;
+                var stampedeParams = scriptChain as WScriptChain_Stampede_Parameters;
                 var stampedePhaseCount = scriptChains.Where(sc => sc == scriptChain).Count();
-                sum += stampedePhaseCount * scoutParams.vpPerUnit * scoutParams.unitsRequired;
+                sum += stampedePhaseCount * stampedeParams.vpPerUnit * stampedeParams.unitsRequired;
             }
         }
         return sum;
