@@ -107,9 +107,8 @@ namespace meldefen.Regiments.GameModes
                 locEnd = "";
             else
                 locEnd = pltAlive ? "LS_AnnouncerMessage_MobDef_ReturnTransport" : "LS_AnnouncerMessage_MobDef_TransportKilled";
-            // The announcement type is chosen by cast from the pltAlive flag, 2 when the transport
-            // lives and 1 otherwise, so it depends on the enum's numeric order.
-            AnnouncerPanel.active.AddMessage((eAnnouncementType)(pltAlive ? 2 : 1), locBeg, " ", locEnd);
+            // The announcement is Regular when the transport lives and Important otherwise.
+            AnnouncerPanel.active.AddMessage(pltAlive ? eAnnouncementType.Regular : eAnnouncementType.Important, locBeg, " ", locEnd);
         }
 
         void TransportDrainedHandler()
