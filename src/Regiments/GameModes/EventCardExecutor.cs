@@ -24,8 +24,7 @@ namespace meldefen.Regiments.GameModes
 		
 		public void Setup(List<EventCardParametersBase> eventCards){
 			// The caller's list is copied so later changes to it do not alter the played cards.
-			var copy = eventCards.ToList();
-			this.eventCards = copy;
+			this.eventCards = eventCards.ToList();
 			appliedEventCards = new List<EventCardParametersBase>();
 
 			delayRecords = new List<DelayEventRecord>();

@@ -79,8 +79,7 @@ namespace meldefen.Regiments.GameModes
         /// </summary>
         private void SpawnDefenders(SkitterAI skitter, SpawnList spawnList, Vector3 enySpawnCOM, List<GPMapPoint> objPoints, int count)
         {
-            var points = objPoints;
-            foreach (var point in points)
+            foreach (var point in objPoints)
             {
                 var hints = point.GetComponentsInChildren<SkirmishZoneHintComponent>().ToList();
                 if (!hints.Exists(h => h.hint == SkirmishZoneHintComponent.eSkirmishZoneHint.NoMeetEngPreplacement))

@@ -176,8 +176,7 @@ namespace meldefen.Regiments.GameModes
 
             if (total >= 1)
             {
-                var op = GameQueries.activePlayer.operationPoints;
-                op.Add(total);
+                GameQueries.activePlayer.operationPoints.Add(total);
                 pointReport.DestructionBonus += total;
             }
         }

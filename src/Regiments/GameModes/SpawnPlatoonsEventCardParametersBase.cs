@@ -74,9 +74,7 @@ namespace meldefen.Regiments.GameModes
             data.decalParams = decalParams;
 
             var spawnedRoach = skitter.commander.platoonFactory.SpawnPlatoon(data);
-            var ai = spawnedRoach.GetComponent<RoachAI>();
-
-            return ai;
+            return spawnedRoach.GetComponent<RoachAI>();
         }
     }
 }
