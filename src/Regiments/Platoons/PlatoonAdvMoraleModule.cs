@@ -51,7 +51,7 @@ namespace meldefen.Regiments.Platoons
                 return;
             // Rolls only once the platoon is at or below half strength, rounded up: with 7 max
             // units, Ceil(3.5) = 4, so the fourth loss onward can roll.
-            if (moraleRollDelay <= 0f && platoon.unitCount <= Mathf.Ceil(((float)platoon.maxUnitCount) * 0.5f))
+            if (moraleRollDelay <= 0f && platoon.unitCount <= Mathf.Ceil(platoon.maxUnitCount * 0.5f))
                 ApplyMoraleEvent(RollForMoraleEvent());
         }
 

@@ -178,7 +178,7 @@ namespace meldefen.Regiments.Units {
 
                 // A mechanised squad unless the platoon is dismounts only, in which case it is a
                 // pure infantry squad.
-                nexus.squad = !platoon.parameters.isOnlyDismounts ? (Dismounts.BoidSquad)new Dismounts.BoidSquadMech(unitCore, squadWeaponSys) : new Dismounts.BoidSquadInf(unitCore, squadWeaponSys);
+                nexus.squad = !platoon.parameters.isOnlyDismounts ? new Dismounts.BoidSquadMech(unitCore, squadWeaponSys) : new Dismounts.BoidSquadInf(unitCore, squadWeaponSys);
                 platoon.dismounts.dismSquads.squads.Add(nexus.squad);
             }
 

@@ -52,8 +52,8 @@ namespace meldefen.Regiments.Units
             Vector2 noiseMove = sampleOffsetX._XZ2D() + position._XZ2D() * posScale;
             Vector2 noiseShake = sampleOffsetY._XZ2D() + position._XZ2D() * posScale;
 
-            float noiseX = 2 * (float)Mathf.PerlinNoise(noiseMove.x, noiseMove.y) - 1;
-            float noiseZ = 2 * (float)Mathf.PerlinNoise(noiseShake.x, noiseShake.y) - 1;
+            float noiseX = 2 * Mathf.PerlinNoise(noiseMove.x, noiseMove.y) - 1;
+            float noiseZ = 2 * Mathf.PerlinNoise(noiseShake.x, noiseShake.y) - 1;
 
             // Movement shake scales from 0 when the unit stands still to full strength at max
             // speed.

@@ -49,7 +49,7 @@ namespace meldefen.Regiments.Units.Rigging
             ModelPartQuery q = obj as ModelPartQuery;
             // This tests obj instead of q. A different type is still rejected by the GetType
             // comparison.
-            if ((object)obj == null || GetType() != obj.GetType())
+            if (obj == null || GetType() != obj.GetType())
             {
                 return false;
             }
