@@ -251,38 +251,38 @@ namespace meldefen.Regiments.Dismounts
 
         private quaternion GetFaceTargetRot(float3 movePos, float3 targetPos)
         {
-            var key1 = new float3(movePos.x, 0f, movePos.z);
-            var key2 = new float3(targetPos.x, 0f, targetPos.z);
-            float3 dirToEnemy = math.normalize(key2 - key1);
+            var flatMovePos = new float3(movePos.x, 0f, movePos.z);
+            var flatTargetPos = new float3(targetPos.x, 0f, targetPos.z);
+            float3 dirToEnemy = math.normalize(flatTargetPos - flatMovePos);
             return quaternion.LookRotation(dirToEnemy, new float3(0f, 1f, 0f));
         }
 
         public static float3 MoveTowards(float3 current, float3 target, float maxDistanceDelta)
         {
-            var num1 = target.x - current.x;
-            var num2 = target.y - current.y;
-            var num3 = target.z - current.z;
-            var num4 = num1 * num1 + num2 * num2 + num3 * num3;
+            var dx = target.x - current.x;
+            var dy = target.y - current.y;
+            var dz = target.z - current.z;
+            var sqrDistance = dx * dx + dy * dy + dz * dz;
             // Snaps to target when the step would reach or overshoot it, which also avoids
             // dividing by zero.
-            if (num4 == 0f || num4 <= maxDistanceDelta * maxDistanceDelta)
+            if (sqrDistance == 0f || sqrDistance <= maxDistanceDelta * maxDistanceDelta)
                 return target;
-            float num5 = (float)math.sqrt(num4);
-            return new float3(current.x + num1 / num5 * maxDistanceDelta, current.y + num2 / num5 * maxDistanceDelta, current.z + num3 / num5 * maxDistanceDelta);
+            float distance = math.sqrt(sqrDistance);
+            return new float3(current.x + dx / distance * maxDistanceDelta, current.y + dy / distance * maxDistanceDelta, current.z + dz / distance * maxDistanceDelta);
         }
 
         public static quaternion FromToRotation(float3 from, float3 to)
         {
-            float a = math.acos(math.clamp(math.dot(math.normalize(from), math.normalize(to)), -1.0f, 1.0f));
-            return quaternion.AxisAngle(math.normalize(math.cross(from, to)), a);
+            float angle = math.acos(math.clamp(math.dot(math.normalize(from), math.normalize(to)), -1.0f, 1.0f));
+            return quaternion.AxisAngle(math.normalize(math.cross(from, to)), angle);
         }
 
         public static quaternion RotateTowards(quaternion from, quaternion to, float maxDegreesDelta)
         {
-            float num = Angle(from, to);
-            if (num == 0.0)
+            float angle = Angle(from, to);
+            if (angle == 0.0)
                 return to;
-            float t = math.min(1f, maxDegreesDelta / num);
+            float t = math.min(1f, maxDegreesDelta / angle);
             return math.slerp(from, to, t);
         }
 
