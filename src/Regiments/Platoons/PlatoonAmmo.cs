@@ -114,11 +114,11 @@ namespace meldefen.Regiments.Platoons
         public void ReduceAmmoDueToUnitLoss()
         {
             // Removes one unit's share of what is left: with 8 max units, 80 points drops to 70.
-            float x = ((float)1) / ((float)platoon.maxUnitCount);
+            float unitShare = 1f / platoon.maxUnitCount;
             // At 1 point or less nothing is taken away.
             if (currentAmmoPoints <= 1f)
                 return;
-            SetAmmo(currentAmmoPoints - (currentAmmoPoints * x));
+            SetAmmo(currentAmmoPoints - (currentAmmoPoints * unitShare));
         }
 
         private void SetAmmo(float newValue)

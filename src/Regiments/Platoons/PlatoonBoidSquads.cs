@@ -18,12 +18,12 @@ namespace meldefen.Regiments.Platoons
         {
             get
             {
-                int num = 0;
+                int aliveCount = 0;
                 for (int i = 0; i < squads.Count; i++)
                 {
-                    num += squads[i].aliveBoidCount;
+                    aliveCount += squads[i].aliveBoidCount;
                 }
-                return num;
+                return aliveCount;
             }
         }
 
@@ -31,12 +31,12 @@ namespace meldefen.Regiments.Platoons
         {
             get 
             {
-                int num = 0;
+                int totalCount = 0;
                 for (int i = 0; i < squads.Count; i++)
                 {
-                    num += squads[i].boidCount;
+                    totalCount += squads[i].boidCount;
                 }
-                return num; 
+                return totalCount; 
             }
         }
 

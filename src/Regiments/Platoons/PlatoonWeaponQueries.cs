@@ -152,11 +152,11 @@ namespace meldefen.Regiments.Platoons
             for (int i = 0; i < allProjLinks.Count; i++)
             {
                 var projLink = allProjLinks[i];
-                var w1 = projLink.projectile.warheads.softWarhead as T;
-                var w2 = projLink.projectile.warheads.hardWarhead as T;
+                var softWarhead = projLink.projectile.warheads.softWarhead as T;
+                var hardWarhead = projLink.projectile.warheads.hardWarhead as T;
 
-                if (w1 != null) list.Add(w1);
-                if (w2 != null) list.Add(w2);
+                if (softWarhead != null) list.Add(softWarhead);
+                if (hardWarhead != null) list.Add(hardWarhead);
             }
 
             return list;

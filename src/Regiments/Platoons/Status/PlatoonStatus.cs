@@ -219,10 +219,10 @@ namespace meldefen.Regiments.Platoons.Status
             {
                 // Sums all stacked values, including expired ones that isActive has not yet
                 // pruned.
-                float b = 0f;
+                float sum = 0f;
                 for (int i = 0; i < effects.Count; i++)
-                    b += effects[i].value;
-                return b;
+                    sum += effects[i].value;
+                return sum;
             }
         }
 
