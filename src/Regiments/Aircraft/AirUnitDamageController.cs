@@ -16,8 +16,7 @@ namespace meldefen.Regiments.Aircraft
         void Start()
         {
             // High-lethality rules give aircraft 1.8 times their hit points.
-            float a = airUnitParams.hitPoints * (GameQueries.advRules.HighLethality ? 1.8f : 1);
-            maxHP = HP = a;
+            maxHP = HP = airUnitParams.hitPoints * (GameQueries.advRules.HighLethality ? 1.8f : 1);
         }
 
         public DamageData ReceiveAreaDamage(AreaDamage areaDamage, Vector3 impactPoint)

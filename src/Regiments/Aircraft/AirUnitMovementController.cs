@@ -65,8 +65,7 @@ namespace meldefen.Regiments.Aircraft
 
       // Engagement begins at the longest range of any spawner. Max throws if there are no
       // spawners, so at least one active weapon must be added before Start.
-      var spawner = weapons.spawners.Max(s => s.valuesOnPrefab.modMaxRange);
-      dropDistance = spawner;
+      dropDistance = weapons.spawners.Max(s => s.valuesOnPrefab.modMaxRange);
     }
 
     void StartEvac()
