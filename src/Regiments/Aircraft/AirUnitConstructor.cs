@@ -41,10 +41,10 @@ namespace meldefen.Regiments.Aircraft
             planeVisuals.transform.position = position;
             planeVisuals.transform.SetParent(aircraft.transform);
 
-            GameObject visualsGameObject2 = WPUtils.Instantiate(core.airUnitParameters.visualRig.iconPrefab);
-            visualsGameObject2.SetActive(true);
-            visualsGameObject2.transform.position = position;
-            visualsGameObject2.transform.SetParent(aircraft.transform);
+            GameObject iconVisuals = WPUtils.Instantiate(core.airUnitParameters.visualRig.iconPrefab);
+            iconVisuals.SetActive(true);
+            iconVisuals.transform.position = position;
+            iconVisuals.transform.SetParent(aircraft.transform);
 
             return core;
         }
