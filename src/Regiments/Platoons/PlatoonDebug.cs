@@ -22,10 +22,10 @@ namespace meldefen.Regiments.Platoons
         {
             // The debug object is created inactive and follows the mover; this class keeps no
             // reference to it.
-            GameObject gui = Instantiate(debugPrefab, transform.position + (Vector3.up * 10f), transform.rotation);
-            var mover = gui.AddComponent<MoverFollowingTransform>();
+            GameObject debugObject = Instantiate(debugPrefab, transform.position + (Vector3.up * 10f), transform.rotation);
+            var mover = debugObject.AddComponent<MoverFollowingTransform>();
             mover.mover = platoon.movement.mover;
-            gui.SetActive(false);
+            debugObject.SetActive(false);
         }
 
         private void Start()

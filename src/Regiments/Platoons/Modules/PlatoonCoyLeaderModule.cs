@@ -186,15 +186,15 @@ namespace meldefen.Regiments.Platoons.Modules
 
             leaderPosMemory = new Vector3[posMemoryCount];
 
-            var leaderPosStack = new Queue<Vector3>(posMemoryCount);
+            var leaderPosQueue = new Queue<Vector3>(posMemoryCount);
             // Seeds the memory with points behind the leader spread across formationWidth, so
             // followers have a path before the leader has moved.
             for (int i = 0; i < posMemoryCount; i++)
             {
                 float offset = Mathf.Lerp(0, formationWidth, i / (float)posMemoryCount);
-                leaderPosStack.Enqueue(GetColumnOffsetPos(offset));
+                leaderPosQueue.Enqueue(GetColumnOffsetPos(offset));
             }
-            leaderPosStack.CopyTo(leaderPosMemory, 0);
+            leaderPosQueue.CopyTo(leaderPosMemory, 0);
             isReady = true;
 
             // Wait for other platoons to get ready to properly spawn formation.
@@ -207,10 +207,10 @@ namespace meldefen.Regiments.Platoons.Modules
                 
                 // Dequeue before enqueue keeps the queue, and so the array, at exactly
                 // posMemoryCount entries.
-                leaderPosStack.Dequeue();
-                leaderPosStack.Enqueue(platoon.position);
+                leaderPosQueue.Dequeue();
+                leaderPosQueue.Enqueue(platoon.position);
 
-                leaderPosStack.CopyTo(leaderPosMemory, 0);
+                leaderPosQueue.CopyTo(leaderPosMemory, 0);
             }
         }
 

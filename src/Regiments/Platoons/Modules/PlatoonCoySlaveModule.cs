@@ -251,12 +251,12 @@ namespace meldefen.Regiments.Platoons.Modules
 
             float tPos = 64f;
 
-            const int tPosStep = 10;
+            const int fontSize = 10;
 
             if (state == eState.Standard)
                 Visualizer.primitives(eVisType.Gizmo).Point(tgtPos, color, 7f);
 
-            GizmoText.DrawText($"State: {state}", position, color, tPosStep, tPos += 12f);
+            GizmoText.DrawText($"State: {state}", position, color, fontSize, tPos += 12f);
         }
     }
 }

@@ -159,13 +159,13 @@ namespace meldefen.Regiments.Platoons.Modules
                 return false;
             if (remainingSupPoints >= maxSupPoints)
                 return false;
-            SupplyHubZone refitZone = ZoneManager.active.supplyZones.FindContainingZone(platoon);
-            if (refitZone == null)
+            SupplyHubZone supplyHub = ZoneManager.active.supplyZones.FindContainingZone(platoon);
+            if (supplyHub == null)
                 return false;
             // Refill rate is frame-rate independent, e.g. 15 points per second at 0.02 s per frame
             // asks for 0.3 points.
             float requested = SupplyHubRestorePerSecond * Time.deltaTime;
-            GetGlobalSupplyPoints(requested, refitZone);
+            GetGlobalSupplyPoints(requested, supplyHub);
             return true;
         }
 
