@@ -212,7 +212,7 @@ namespace meldefen.Regiments.Platoons
                     continue;
                 }
 
-                AttackRequest newAttackRequest = GetAndInitRequest(tgtRec.target, pLinkRec.pLink);
+                GetAndInitRequest(tgtRec.target, pLinkRec.pLink);
             }
         }
 
