@@ -123,9 +123,9 @@ namespace meldefen.Regiments.Units
             t += Time.deltaTime * turretRotationSpeed / 5;
             // PingPong runs from 0 to 120 and the pause constant is subtracted, so the yaw ranges
             // from -60 to 60.
-            float val = Mathf.PingPong(t, freeScanAngle) - scanPause;
+            float yaw = Mathf.PingPong(t, freeScanAngle) - scanPause;
 
-            return Quaternion.Euler(0, val, 0);
+            return Quaternion.Euler(0, yaw, 0);
         }
     }
 }

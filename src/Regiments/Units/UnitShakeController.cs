@@ -79,8 +79,8 @@ namespace meldefen.Regiments.Units
             // hull's forward axis and rolls along its side axis.
             Vector3 springOffsetHull = hullTransform.InverseTransformPoint(hullTransform.position + spring.offset);
 
-            float xAng = shotShakeLimit * noiseX * shakePower;
-            float zAng = shotShakeLimit * noiseZ * shakePower;
+            float xAng = moveShakeLimit * noiseX * shakePower;
+            float zAng = moveShakeLimit * noiseZ * shakePower;
 
             if (useShotPower)
             {
