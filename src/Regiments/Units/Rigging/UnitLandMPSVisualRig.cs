@@ -208,9 +208,7 @@ namespace meldefen.Regiments.Units.Rigging {
     }
 
     private MoveEffectsController AddMoveEffects(GameObject targetObj) {
-      // Despite its name, hullSize holds the bounds centre and is used as the middle X or Z
-      // coordinate.
-      var hullSize = hullBounds.center;
+      var hullCenter = hullBounds.center;
       var hullMin = hullBounds.min;
       var hullMax = hullBounds.max;
 
@@ -219,9 +217,9 @@ namespace meldefen.Regiments.Units.Rigging {
 
       // Points are inset 0.2 from the hull bounds edges; for example, if hull min z is -3, the
       // front effects sit at local z -2.8, at ground height 0.
-      var frontCenter = targetObj.transform.TransformPoint(new Vector3(hullSize.x, 0, hullMin.z + 0.2f));
-      var backLeft = targetObj.transform.TransformPoint(new Vector3(hullMin.x + 0.2f, 0, hullSize.z));
-      var backRight = targetObj.transform.TransformPoint(new Vector3(hullMax.x - 0.2f, 0, hullSize.z));
+      var frontCenter = targetObj.transform.TransformPoint(new Vector3(hullCenter.x, 0, hullMin.z + 0.2f));
+      var backLeft = targetObj.transform.TransformPoint(new Vector3(hullMin.x + 0.2f, 0, hullCenter.z));
+      var backRight = targetObj.transform.TransformPoint(new Vector3(hullMax.x - 0.2f, 0, hullCenter.z));
 
       var minXminZ = targetObj.transform.TransformPoint(new Vector3(hullMin.x + 0.2f, 0, hullMin.z + 0.2f));
       var maxXminZ = targetObj.transform.TransformPoint(new Vector3(hullMax.x - 0.2f, 0, hullMin.z + 0.2f));
