@@ -13,8 +13,8 @@ namespace meldefen.Regiments.Units
             // This cast throws if the visual rig is not a static rig.
             var staticRig = (UnitStaticMPSVisualRig)visualRig;
 
-            List<ModelPartMarker> list;
-            var instance = WreckManager.active.MakeUnitWreck(unit, staticRig, platoon.camoParams, out list);
+            List<ModelPartMarker> deadTurrets;
+            var instance = WreckManager.active.MakeUnitWreck(unit, staticRig, platoon.camoParams, out deadTurrets);
 
             GameObject trenchGo = null;
             Matrix4x4 trenchmatrix = Matrix4x4.identity;
@@ -34,7 +34,7 @@ namespace meldefen.Regiments.Units
 
             // The first marker returned by the wreck maker is taken as the turret. When there are
             // no markers, none is used.
-            Transform turretT = list.Count > 0 ? list[0].transform : null;
+            Transform turretT = deadTurrets.Count > 0 ? deadTurrets[0].transform : null;
             Transform trenchT = trenchGo != null ? trenchGo.transform : null;
 
             var record = new StaticWreckRecord(platoon.camoParams, staticRig, instance, instance.transform, turretT, trenchT, trenchmatrix);

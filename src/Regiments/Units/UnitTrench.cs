@@ -74,8 +74,8 @@ namespace meldefen.Regiments.Units
         void MakeTrench(GameObject trenchPrefab)
         {
             prefabID = trenchPrefab.GetInstanceID();
-            var g = PoolsManager.Instantiate(trenchPrefab);
-            trenchC = g.GetComponent<UnitTrenchController>();
+            var trenchGO = PoolsManager.Instantiate(trenchPrefab);
+            trenchC = trenchGO.GetComponent<UnitTrenchController>();
             trenchC.SetPermController(platoon.draw);
             // Starts inactive until the platoon reaches the prepared state.
             trenchC.gameObject.SetActive(false);

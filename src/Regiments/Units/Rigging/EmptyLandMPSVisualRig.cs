@@ -60,23 +60,23 @@ namespace meldefen.Regiments.Units.Rigging
         }
         private GameObject MakeSharedTemplate(string unitName, Transform folder)
         {
-            var obj = new GameObject(unitName + "_Rig");
+            var sharedTemplate = new GameObject(unitName + "_Rig");
 
-            obj.transform.SetParent(folder);
+            sharedTemplate.transform.SetParent(folder);
             // Layer 8 is applied to children too.
-            obj.SetLayer(8, true);
+            sharedTemplate.SetLayer(8, true);
 
-            return obj;
+            return sharedTemplate;
         }
         private GameObject MakeDeadTemplate(GameObject template, Transform folder)
         {
-            var obj = Object.Instantiate(template);
-            obj.name = template.name + "_Dead";
+            var deadTemplate = Object.Instantiate(template);
+            deadTemplate.name = template.name + "_Dead";
 
-            obj.transform.SetParent(folder);
-            obj.SetLayer(8, true);
+            deadTemplate.transform.SetParent(folder);
+            deadTemplate.SetLayer(8, true);
 
-            return obj;
+            return deadTemplate;
         }
 
         public override void DegradeReadiness(bool forceHard)

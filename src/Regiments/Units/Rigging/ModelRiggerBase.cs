@@ -97,11 +97,11 @@ namespace meldefen.Regiments.Units.Rigging {
         /// </summary>
         private ModelPart.eModelPartSide CheckForSide(string goName) {
             if(goName.Length <= 3) return ModelPart.eModelPartSide.NA;
-            var str = goName.Substring(goName.Length - 3);
-            if(string.IsNullOrWhiteSpace(str)) return ModelPart.eModelPartSide.NA;
+            var suffix = goName.Substring(goName.Length - 3);
+            if(string.IsNullOrWhiteSpace(suffix)) return ModelPart.eModelPartSide.NA;
             // Left is tested before right, so a tail holding both markers resolves to left.
-            if(str.Contains("_l")) return ModelPart.eModelPartSide.left;
-            if(str.Contains("_r")) return ModelPart.eModelPartSide.right;
+            if(suffix.Contains("_l")) return ModelPart.eModelPartSide.left;
+            if(suffix.Contains("_r")) return ModelPart.eModelPartSide.right;
             return ModelPart.eModelPartSide.NA;
         }
         /// <summary>
@@ -110,8 +110,8 @@ namespace meldefen.Regiments.Units.Rigging {
         /// </summary>
         private int CheckID(string goName) {
             if(goName.Length <= 3) return -1;
-            var str = goName.Substring(goName.Length - 3);
-            var digits = new string(str.Where(char.IsDigit).ToArray());
+            var suffix = goName.Substring(goName.Length - 3);
+            var digits = new string(suffix.Where(char.IsDigit).ToArray());
             int i;
             if(int.TryParse(digits, out i)) {
                 return i;

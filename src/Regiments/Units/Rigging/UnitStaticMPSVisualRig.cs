@@ -129,11 +129,11 @@ namespace meldefen.Regiments.Units.Rigging
 				ModelPartMarker.AddComponent<UnitGunElevation>(unitCore.gameObject, ModelPart.eModelPart.MG, true);
 				
 			}
-			GameObject gameObject = WPUtils.Instantiate(propFadePrefab, unitCore.transform, false);
-			gameObject.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+			GameObject prop = WPUtils.Instantiate(propFadePrefab, unitCore.transform, false);
+			prop.transform.localPosition = new Vector3(0f, 1.5f, 0f);
 			// The prop-fade object sits 1.5 up with a fixed 16x9x22 scale, whatever the unit's
 			// size.
-			gameObject.transform.localScale = new Vector3(16, 9, 22);
+			prop.transform.localScale = new Vector3(16, 9, 22);
 		}
 
 		private GameObject MakeSharedTemplate(string unitName, GameObject meshObj, Transform folder, StaticModelRigger rigger)
