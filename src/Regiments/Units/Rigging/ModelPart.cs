@@ -176,20 +176,20 @@ namespace meldefen.Regiments.Units.Rigging
         /// These getters build a new instance on every access, so editing a returned part never
         /// changes the shared definitions.
         /// </summary>
-        public static ModelPart hull { get { return new ModelPart(eModelPart.hull, new List<string>() { "hull", "Hull", "hull_details", "fuselage" }, 1f, 1f, 1f, 0); } }
-        public static ModelPart turret { get { return new ModelPart(eModelPart.turret, new List<string>() { "turret", "Turret", "turret_details", "turret_mesh" }, 1f, 1f, 1f, 2); } }
-        public static ModelPart cupola { get { return new ModelPart(eModelPart.cupola, new List<string>() { "cupola", "cupola_details" }, 1f, 1f, 0f, 3); } }
-        public static ModelPart cupola_2 { get { return new ModelPart(eModelPart.cupola_2, new List<string> { "cupola_2", "cupola_2_details" }, 1f, 1f, 0f, 4); } }
-        public static ModelPart radar { get { return new ModelPart(eModelPart.radar, new List<string>(), new List<string>() { "radar" }, 0.3f, 1f, 0f, 8); } }
+        public static ModelPart hull { get { return new ModelPart(eModelPart.hull, new List<string>() { "hull", "Hull", "hull_details", "fuselage" }, 1f, 1f, 1f, PARTID_HULL); } }
+        public static ModelPart turret { get { return new ModelPart(eModelPart.turret, new List<string>() { "turret", "Turret", "turret_details", "turret_mesh" }, 1f, 1f, 1f, PARTID_TUR); } }
+        public static ModelPart cupola { get { return new ModelPart(eModelPart.cupola, new List<string>() { "cupola", "cupola_details" }, 1f, 1f, 0f, PARTID_CUPOLA); } }
+        public static ModelPart cupola_2 { get { return new ModelPart(eModelPart.cupola_2, new List<string> { "cupola_2", "cupola_2_details" }, 1f, 1f, 0f, PARTID_CUPOLA_2); } }
+        public static ModelPart radar { get { return new ModelPart(eModelPart.radar, new List<string>(), new List<string>() { "radar" }, 0.3f, 1f, 0f, PARTID_RADAR); } }
         public static ModelPart crew_main { get { return new ModelPart(eModelPart.crew_main, new List<string>() { "crew_gunner", "pilot" }, 0f, 1f, 0f); } }
 
         //weapons
-        public static ModelPart mantlet { get { return new ModelPart(eModelPart.mantlet, new List<string>() { "mantlet", "mantle", "mount" }, 1f, 1f, 0f,  5); } }
+        public static ModelPart mantlet { get { return new ModelPart(eModelPart.mantlet, new List<string>() { "mantlet", "mantle", "mount" }, 1f, 1f, 0f,  PARTID_TURWPN); } }
         /// <summary>
         /// Exact names are compared ignoring case, so the "gun" entry listed twice and the "Gun"
         /// entry add no extra matches.
         /// </summary>
-        public static ModelPart gun { get { return new ModelPart(eModelPart.gun, new List<string> { "gun", "gun0", "gun1", "gun2", "gun3", "gun4", "gun5", "gun6", "gun7", "gun", "gun_0", "gun_1", "gun_2", "gun_3", "Gun", "launcher" }, 1f, 1f, 0f, 5); } }
+        public static ModelPart gun { get { return new ModelPart(eModelPart.gun, new List<string> { "gun", "gun0", "gun1", "gun2", "gun3", "gun4", "gun5", "gun6", "gun7", "gun", "gun_0", "gun_1", "gun_2", "gun_3", "Gun", "launcher" }, 1f, 1f, 0f, PARTID_TURWPN); } }
         public static ModelPart gun_end { get { return new ModelPart(eModelPart.gun_end, new List<string>(), new List<string>() { "gun_end", "launcher_end", "muzzle_" }, 1f, 1f, 0f); } }
         public static ModelPart casing_eject { get { return new ModelPart(eModelPart.casing_eject, new List<string>(), new List<string> { "casing_eject" }, 1f, 1f, 0f); } }
 
@@ -197,7 +197,7 @@ namespace meldefen.Regiments.Units.Rigging
         /// Gets no GPU skeleton slot.
         /// </summary>
         public static ModelPart extras { get { return new ModelPart(eModelPart.extras, new List<string>(), new List<string> { "extra_", "smoke_launcher_set_" }, 1f, 1f, 0f); } } //including but not limited to smoke launchers set. beware, can introduce possible double hits in land rigging if used together with hull/turret
-        public static ModelPart ATGM { get { return new ModelPart(eModelPart.ATGM, new List<string> { "atgm", "atgm_1", "atgm_2", "atgm 1", "atgm 2", "atgm 3" }, new List<string> { "atgm_l", "atgm_r" }, 1f, 1f, 0f, 5); } }
+        public static ModelPart ATGM { get { return new ModelPart(eModelPart.ATGM, new List<string> { "atgm", "atgm_1", "atgm_2", "atgm 1", "atgm 2", "atgm 3" }, new List<string> { "atgm_l", "atgm_r" }, 1f, 1f, 0f, PARTID_TURWPN); } }
         public static ModelPart ATGM_end { get { return new ModelPart(eModelPart.ATGM_end, new List<string> { "atgm_end" }, new List<string> { "atgm_end_" }, 1f, 1f, 0f); } }
 
 
@@ -205,17 +205,17 @@ namespace meldefen.Regiments.Units.Rigging
         /// MG and MG_2 share one enum target but take different skeleton slots, 6 and 7. They can
         /// only be told apart by their names.
         /// </summary>
-        public static ModelPart MG { get { return new ModelPart(eModelPart.MG, new List<string> { "MG" }, 0f, 1f, 0f, 6); } }
+        public static ModelPart MG { get { return new ModelPart(eModelPart.MG, new List<string> { "MG" }, 0f, 1f, 0f, PARTID_CUPWPN); } }
         public static ModelPart MG_end { get { return new ModelPart(eModelPart.MG_end, new List<string> { "MG_end" }, 1f, 1f, 0f); } }
-        public static ModelPart MG_2 { get { return new ModelPart(eModelPart.MG, new List<string> { "MG_2" }, 0f, 1f, 0f, 7); } }
+        public static ModelPart MG_2 { get { return new ModelPart(eModelPart.MG, new List<string> { "MG_2" }, 0f, 1f, 0f, PARTID_CUPWPN2); } }
         public static ModelPart MG_end_2 { get { return new ModelPart(eModelPart.MG_end, new List<string> { "MG_end_2" }, 1f, 1f, 0f); } }
 
 
         /// <summary>
         /// Tracks and wheels share slot 1, the chassis slot.
         /// </summary>
-        public static ModelPart tracks { get { return new ModelPart(eModelPart.tracks, new List<string> { "track", "tracks", "track_l0", "track_r0" }, 0f, 0f, 0f, 1); } }
-        public static ModelPart wheel { get { return new ModelPart(eModelPart.wheels, new List<string>(), new List<string>() { "wheel", "wheels" }, 0f, 0f, 0f, 1); } }
+        public static ModelPart tracks { get { return new ModelPart(eModelPart.tracks, new List<string> { "track", "tracks", "track_l0", "track_r0" }, 0f, 0f, 0f, PARTID_CHASSIS); } }
+        public static ModelPart wheel { get { return new ModelPart(eModelPart.wheels, new List<string>(), new List<string>() { "wheel", "wheels" }, 0f, 0f, 0f, PARTID_CHASSIS); } }
 
         public static ModelPart rotor_main { get { return new ModelPart(eModelPart.rotor_main, new List<string> { "MainRotor", "rotor_main" }, 0f, 1f, 0f); } }
         public static ModelPart rotor_tail { get { return new ModelPart(eModelPart.rotor_tail, new List<string> { "TailRotor", "rotor_tail" }, 0f, 1f, 0f); } }
@@ -228,7 +228,7 @@ namespace meldefen.Regiments.Units.Rigging
 
 
 
-        public static ModelPart coax { get { return new ModelPart(eModelPart.coax, 1f, 1f, 1f, 5); } }
+        public static ModelPart coax { get { return new ModelPart(eModelPart.coax, 1f, 1f, 1f, PARTID_TURWPN); } }
         public static ModelPart coax_end { get { return new ModelPart(eModelPart.coax_end, 1f, 1f, 1f); } }
 
         public static ModelPart clutter_turret { get { return new ModelPart(eModelPart.clutter_turret, new List<string>(), new List<string> { "turret_clutter_" }, 0f, 1f, 0f); } }
