@@ -52,8 +52,8 @@ namespace meldefen.Regiments.Units
             Vector2 noiseMove = sampleOffsetX._XZ2D() + position._XZ2D() * posScale;
             Vector2 noiseShake = sampleOffsetY._XZ2D() + position._XZ2D() * posScale;
 
-            float noiseX = 2 * (float)Mathf.PerlinNoise(noiseMove.x, noiseMove.y) - 1;
-            float noiseZ = 2 * (float)Mathf.PerlinNoise(noiseShake.x, noiseShake.y) - 1;
+            float noiseX = 2 * Mathf.PerlinNoise(noiseMove.x, noiseMove.y) - 1;
+            float noiseZ = 2 * Mathf.PerlinNoise(noiseShake.x, noiseShake.y) - 1;
 
             // Movement shake scales from 0 when the unit stands still to full strength at max
             // speed.
@@ -79,8 +79,8 @@ namespace meldefen.Regiments.Units
             // hull's forward axis and rolls along its side axis.
             Vector3 springOffsetHull = hullTransform.InverseTransformPoint(hullTransform.position + spring.offset);
 
-            float xAng = shotShakeLimit * noiseX * shakePower;
-            float zAng = shotShakeLimit * noiseZ * shakePower;
+            float xAng = moveShakeLimit * noiseX * shakePower;
+            float zAng = moveShakeLimit * noiseZ * shakePower;
 
             if (useShotPower)
             {
