@@ -43,15 +43,15 @@ namespace meldefen.Regiments.GUI.PlayerGUI
         {
             // Clicks during an animation are ignored, so two coroutines never run at the same
             // time.
-            if ((int) state == (int) eState.Animation)
+            if (state == eState.Animation)
             {
                 return;
             }
-            if ((int) state == (int) eState.Folded)
+            if (state == eState.Folded)
             {
                 StartCoroutine(UnfoldCoroutine());
             } 
-            else if ((int) state == (int) eState.Unfolded)
+            else if (state == eState.Unfolded)
             {
                 StartCoroutine(FoldCoroutine());
             }

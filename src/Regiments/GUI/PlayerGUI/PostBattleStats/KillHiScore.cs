@@ -48,9 +48,8 @@ namespace meldefen.Regiments.GUI.PlayerGUI.PostBattleStats
                     continue;
                 }
 
-                // Killers are matched by reference; the object casts bypass any overloaded
-                // equality on the stack type.
-                var record = recordList.Find(r => (object) r.killerStack == (object) killer);
+                // Killers are matched by reference.
+                var record = recordList.Find(r => r.killerStack == killer);
                 if (record == null)
                 {
                     record = new HiScoreRecord(killer);
