@@ -64,7 +64,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Command
         {
             // The hotkey goes through IsValid, so it does nothing while input is disabled or the
             // button is hidden; clicks only depend on interactable.
-            if( hotkeyCode != (KeyCode)0 && Input.GetKeyDown( hotkeyCode ) )
+            if( hotkeyCode != KeyCode.None && Input.GetKeyDown( hotkeyCode ) )
             {
                 if( IsValid() ) button.onClick.Invoke();
             }
@@ -113,7 +113,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Command
                 default: return;
 
                 case eCmdButton.None:
-                    hotkeyCode = 0;
+                    hotkeyCode = KeyCode.None;
                     break;
 
                 case eCmdButton.ArtyAttack:
