@@ -26,7 +26,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
 
 			var folderGO = LazyInit.FindOrInitObjectInGameplayFolder("BuildSitesVisuals");
 			folderGO.transform.SetParent(this.transform);
-			folderGO.layer = 21;
+			folderGO.layer = GLOBALS.LAYER_OBSTACLES_BIT_OFFSET;
 
 			SetupVisuals(folderGO);
 			UpdateTRSes();

@@ -109,7 +109,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
             // off; only other coalitions with the setting on get red.
             Material useMat = GameQueries.activePlayer.coalition == eCoalitions.NATO || !SettingsManager.active.gameSettings.UseCoalitionColors ? blueAreaMat : redAreaMat;
 
-            MeshObjectGenerator mog = new MeshObjectGenerator("DeploymentAreaMesh", 19, result, useMat);
+            MeshObjectGenerator mog = new MeshObjectGenerator("DeploymentAreaMesh", GLOBALS.LAYER_WORLDSPACE_GUI_BIT_OFFSET, result, useMat);
 
             results = mog.Generate();
 
