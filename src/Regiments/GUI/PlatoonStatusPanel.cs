@@ -208,17 +208,17 @@ namespace meldefen.Regiments.GUI
             var squads = platoon.dismounts.dismSquads.squads;
             for (int i = 0; i < squads.Count; i++)
             {
-                var squad01 = squads[i];
+                var squad = squads[i];
                 // Dead boids are excluded, so the listed counts match survivors.
-                boids.AddRange(squad01.boids.Where(b => b.state != BoidCore.eBoidState.Dead));
+                boids.AddRange(squad.boids.Where(b => b.state != BoidCore.eBoidState.Dead));
             }
 
             // Groups living boids by their parameters, giving one line per boid type with its
             // count.
-            var boids01 = boids.CountBy(b => b.parameters);
+            var boidTypeCounts = boids.CountBy(b => b.parameters);
             Color highlightColor = Color.white * 0.9f;
 
-            foreach (var item in boids01)
+            foreach (var item in boidTypeCounts)
             {
                 var p = item.Key;
 
