@@ -39,8 +39,8 @@ namespace meldefen.Regiments.GUI.Tooltips
 
             // The supply cost covers only the share of ammo that is missing, e.g. 0.75 ammo prices
             // a 0.25 refill.
-            var neededLoyNormal = 1f - ammo01;
-            var suppliesNeeded = RefitZone.GetAmmoCost(pltParameters, neededLoyNormal);
+            var missingAmmo01 = 1f - ammo01;
+            var suppliesNeeded = RefitZone.GetAmmoCost(pltParameters, missingAmmo01);
 
             supplies.text = LocalizationManager.GetString("LS_MainAmmo") + ": " + ammo01.ToString("0 %").TagColor(highlightColor);
             // The required supplies are shown only when ammo is below full.
@@ -71,8 +71,8 @@ namespace meldefen.Regiments.GUI.Tooltips
         {
             // The panel does not follow the cursor; it sits at the right edge and moves 405 units
             // inward while the platoon tooltip is open so the two don't overlap.
-            float yPos = PlatoonTooltip.active.isShown ? 405 : 0;
-            rectTr.SetInsetAndSizeFromParentEdge(UnityEngine.RectTransform.Edge.Right, yPos, rectTr.sizeDelta.x);
+            float rightInset = PlatoonTooltip.active.isShown ? 405 : 0;
+            rectTr.SetInsetAndSizeFromParentEdge(UnityEngine.RectTransform.Edge.Right, rightInset, rectTr.sizeDelta.x);
         }
     }
 }
