@@ -19,11 +19,11 @@ namespace meldefen.Regiments.GUI.WorldGUI
         void Update()
         {
             var mapHeight = MapHeightQueries.GetCoarseHeightAt(transform.position);
-            var pos = Mathf.Clamp(cameraTransform.position.y, mapHeight + minHeight, mapHeight + maxHeight);
+            var height = Mathf.Clamp(cameraTransform.position.y, mapHeight + minHeight, mapHeight + maxHeight);
 
             // The clamped height is an absolute world height, so the parent's own height is
             // taken out of it before it is added onto the parent's position.
-            rectTransform.position = rectTransform.parent.position + (Vector3.up * (pos - rectTransform.parent.position.y));
+            rectTransform.position = rectTransform.parent.position + (Vector3.up * (height - rectTransform.parent.position.y));
         }
     }
 }

@@ -21,13 +21,13 @@ namespace meldefen.Regiments.GUI.WorldGUI
         void Update()
         {
             // Ground height is sampled under this label, not under the camera.
-            var mapPos = MapHeightQueries.GetCoarseHeightAt(transform.position._XZ());
+            var mapHeight = MapHeightQueries.GetCoarseHeightAt(transform.position._XZ());
 
             var h = Mathf.Max(0, cameraTransform.position.y - MapHeightQueries.GetCoarseHeightAt(cameraTransform.position));
             var camT = camHeightRange.InverseLerp(h);
             var elevation = elevationRange.Lerp(camT);
 
-            var height = mapPos + elevation;
+            var height = mapHeight + elevation;
 
             transform.position = platoon.positionXZ + Vector3.up * height;
 
