@@ -10,8 +10,8 @@ namespace meldefen.Regiments.GUI.WorldGUI
     /// </summary>
     public class PltLabelManager : GlobalBehaviour
     {
-        private static SingletonAccessor<PltLabelManager> _ = new SingletonAccessor<PltLabelManager>();
-        public static PltLabelManager active => _.instance;
+        private static SingletonAccessor<PltLabelManager> ia = new SingletonAccessor<PltLabelManager>();
+        public static PltLabelManager active => ia.instance;
 
         [Space(15)]
         public Color iconColorSelected;
