@@ -28,10 +28,9 @@ namespace meldefen.Regiments.GUI.PlayerGUI
 
         public void SetValue(float value01)
         {
-            var progress = value01;
             // The width never drops below 0.01, so an empty score still keeps a non-zero rect;
             // e.g. width 200 and value 0.25 give 50.
-            var barWidth = Mathf.Max(0.01f, width * progress);
+            var barWidth = Mathf.Max(0.01f, width * value01);
             barTr.SetInsetAndSizeFromParentEdge(startEdge, 0, barWidth);
         }
     }

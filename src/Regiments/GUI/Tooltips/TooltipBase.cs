@@ -66,9 +66,6 @@ namespace meldefen.Regiments.GUI.Tooltips
         
         protected virtual void MovePanelToCursor()
         {
-            var tooltipWidth = rectTr.sizeDelta.x;
-            var tooltipHeight = rectTr.sizeDelta.y;
-
             // Input.mousePosition is in screen pixels, so this assumes a screen-space canvas where
             // world position equals pixel position.
             var pos = Input.mousePosition + offset;

@@ -82,11 +82,9 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Minimap
 			Vector3 viewportRightTopPos = GetViewportPoint(mapFloor, cam, viewportRightTop);
 			Vector3 viewportRightBottomPos = GetViewportPoint(mapFloor, cam, viewportRightBottom);
 
-			Vector2 screenLeftBottomPos = MinimapUtils.WorldPosToMinimapPos(viewportLeftBottomPos, rectTr);
-			Vector2 screenLeftBottom = screenLeftBottomPos;
+			Vector2 screenLeftBottom = MinimapUtils.WorldPosToMinimapPos(viewportLeftBottomPos, rectTr);
 
-			Vector2 screenRightBottomPos = MinimapUtils.WorldPosToMinimapPos(viewportRightBottomPos, rectTr);
-			Vector2 screenRightBottom = screenRightBottomPos;
+			Vector2 screenRightBottom = MinimapUtils.WorldPosToMinimapPos(viewportRightBottomPos, rectTr);
 
 			Vector2 screenLeftTopPos = MinimapUtils.WorldPosToMinimapPos(viewportLeftTopPos, rectTr);
 			Vector2 screenRightTopPos = MinimapUtils.WorldPosToMinimapPos(viewportRightTopPos, rectTr);

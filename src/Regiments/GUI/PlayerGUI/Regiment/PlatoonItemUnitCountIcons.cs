@@ -41,8 +41,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Regiment
 
             for (var i = 0; i < iconGOs.Length; ++i)
             {
-                var a      = i < unitCount;
-                iconGOs[i].SetActive(a);
+                iconGOs[i].SetActive(i < unitCount);
 
                 if (isNotFull)
                 {

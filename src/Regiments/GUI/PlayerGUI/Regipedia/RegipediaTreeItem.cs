@@ -36,7 +36,6 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Regipedia
 
 		protected virtual void Awake()
 		{
-			var rt = this.transform;
 			// The designed min height is captured once as this item's own row height, before
 			// children change it.
 			rectHeight = element.minHeight;
