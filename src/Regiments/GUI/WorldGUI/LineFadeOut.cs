@@ -45,9 +45,9 @@ namespace meldefen.Regiments.GUI.WorldGUI
 
         protected override float GetAlpha()
         {
-            var alpha = Mathf.Min(new float[] { GetDistanceT(), GetHeightT(), forceAlpha });
+            var t = Mathf.Min(new float[] { GetDistanceT(), GetHeightT(), forceAlpha });
 
-            return alphaRange.Lerp(alpha) * extraMult;
+            return alphaRange.Lerp(t) * extraMult;
         }
 
         protected virtual float GetHeightT()
