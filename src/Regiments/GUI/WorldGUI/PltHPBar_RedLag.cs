@@ -25,7 +25,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
         /// </summary>
         private const float lag = 0.35f;
 
-        private float widthDelta;
+        private float parentWidth;
         private float rightVal, leftVal;
         private RTTimer lagTimer;
 
@@ -37,7 +37,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
             platoon.events.Damaged += DamageEventHandler;
 
             // Bar width in parent units, used to turn health fractions into inset and size.
-            widthDelta = Mathf.Abs(parentRT.rect.width);
+            parentWidth = Mathf.Abs(parentRT.rect.width);
 
             lagTimer = TimerManager.active.GetRTPersistentTimer(lag);
             lagTimer.Stop();
@@ -74,7 +74,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
         {
             // The segment starts at current health and spans up to the lagged value. For example,
             // going from 0.8 to 0.5 on a width of 100 gives an inset of 50 and a size of 30.
-            lagBarRT.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, leftVal * widthDelta, widthDelta * (rightVal - leftVal));
+            lagBarRT.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, leftVal * parentWidth, parentWidth * (rightVal - leftVal));
         }
 
         private void DamageEventHandler(DamageData dmgData)

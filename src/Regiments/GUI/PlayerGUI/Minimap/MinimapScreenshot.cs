@@ -68,14 +68,14 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Minimap
 
 			// The copy must share the source descriptor, since CopyTexture needs matching size and
 			// format.
-			RenderTexture dum = new RenderTexture(cam.rendTex);
-			dum.Create();
-			Graphics.CopyTexture(cam.rendTex, dum);
+			RenderTexture copy = new RenderTexture(cam.rendTex);
+			copy.Create();
+			Graphics.CopyTexture(cam.rendTex, copy);
 
 			cam.Release();
 			Object.Destroy(cam.gameObject);
 
-			return dum;
+			return copy;
 		}
 	}
 }
