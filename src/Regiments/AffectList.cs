@@ -42,11 +42,11 @@ namespace meldefen.Regiments
         /// </summary>
         public Affect GetAffect(eAffectType type)
         {
-            for (int num = 0; num < preMadeAffects.Count; num++)
+            for (int i = 0; i < preMadeAffects.Count; i++)
             {
-                if (preMadeAffects[num].affType == type)
+                if (preMadeAffects[i].affType == type)
                 {
-                    return preMadeAffects[num];
+                    return preMadeAffects[i];
                 }
             }
 

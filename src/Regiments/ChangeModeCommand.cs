@@ -66,12 +66,12 @@ namespace meldefen.Regiments
 
         public override string Info()
         {
-            string str = "Change Mode";
+            string info = "Change Mode";
             // The target mode shows only for fixed commands. An opportunistic command that has not
             // started has no resolved mode.
             if (!isOpportunistic)
-                str += " to " + actualTargetMode.ToString();
-            return str;
+                info += " to " + actualTargetMode.ToString();
+            return info;
         }
     }
 }

@@ -198,18 +198,18 @@ namespace meldefen.Regiments
             // Wear scales with unit count and frame time. Ten units wear 5 durability per second
             // before multipliers. Engineer in special mode gives x3, EngArmor x4 in any mode, and
             // mechanized in special mode x1.5, with the first match winning.
-            float val = 0.5f * plt.unitCount * Time.deltaTime;
+            float wear = 0.5f * plt.unitCount * Time.deltaTime;
 
-            if (plt.mode.currentMode == ePltMode.Special && plt.parameters.displayType == eDisplayType.Engineer) val *= 3;
-            else if (plt.parameters.displayType == eDisplayType.EngArmor) val *= 4;
-            else if (plt.mode.currentMode == ePltMode.Special && plt.parameters.isMechanized) val *= 1.5f;
+            if (plt.mode.currentMode == ePltMode.Special && plt.parameters.displayType == eDisplayType.Engineer) wear *= 3;
+            else if (plt.parameters.displayType == eDisplayType.EngArmor) wear *= 4;
+            else if (plt.mode.currentMode == ePltMode.Special && plt.parameters.isMechanized) wear *= 1.5f;
 
             if (GLOBALOVERRIDES.RAMBO_MODE && plt.isPlayerPlatoon)
             {
-                val *= 20;
+                wear *= 20;
             }
 
-            if (Reduce(val))
+            if (Reduce(wear))
             {
                 PlayBreachEffects(plt);
             }
@@ -220,11 +220,11 @@ namespace meldefen.Regiments
             var pos = plt.GetPosition();
             var rot = WPUtils.LookRotation(pos - transform.position);
 
-            var obj = PoolsManager.Instantiate(breachPSPrefab, transform, instantiateInWorldSpace: true);
+            var breachPS = PoolsManager.Instantiate(breachPSPrefab, transform, instantiateInWorldSpace: true);
             // The effect is placed 90% of the way from the platoon to the obstacle centre and
             // faces away from the platoon.
-            obj.transform.position = Vector3.Lerp(pos, transform.position, 0.9f);
-            obj.transform.rotation = rot;
+            breachPS.transform.position = Vector3.Lerp(pos, transform.position, 0.9f);
+            breachPS.transform.rotation = rot;
 
             MapDamageManager.active.ApplyMapDamage(transform.position, new MapDamageData(new MapDamageValues(1, 1, 0, 1), 20, true, true, true, false));
 
