@@ -92,8 +92,8 @@ namespace meldefen.Regiments
             // When the target sits at or inside the viable minimum range, the result is that range
             // plus 5%. For example, a minimum range of 100 gives 105. Otherwise the result is 0,
             // meaning no preferred distance.
-            float minDist = platoon.DistanceTo(target.GetPosition());
-            if (minDist <= platoon.weaponQueries.GetViableMinimumRange(target.targetType))
+            float targetDist = platoon.DistanceTo(target.GetPosition());
+            if (targetDist <= platoon.weaponQueries.GetViableMinimumRange(target.targetType))
                 return platoon.weaponQueries.GetViableMinimumRange(target.targetType) * 1.05f;
             return 0;
         }

@@ -39,10 +39,10 @@ namespace meldefen.Regiments
             // Flight time is horizontal distance over speed: 100 units at maxSpeed 20 takes 5 s;
             // zero distance gives zero time and no vertical launch speed.
             totalFlightTime = distanceToTarget / maxSpeed;
-            float ySpeedEnd = moveTarget.point.y;
+            float endHeight = moveTarget.point.y;
             // Vertical launch speed that lands on the target height: v0 = (yEnd - y0 + g*t*t/2) /
             // t. With y0 0, yEnd 0, g 10, t 5, v0 = 25.
-            initialSpeedY = totalFlightTime > 0 ? (ySpeedEnd - startingHeight + (freefallAcceleration * totalFlightTime * totalFlightTime / 2)) / totalFlightTime : 0f;
+            initialSpeedY = totalFlightTime > 0 ? (endHeight - startingHeight + (freefallAcceleration * totalFlightTime * totalFlightTime / 2)) / totalFlightTime : 0f;
         }
 
         #endregion

@@ -31,11 +31,11 @@ namespace meldefen.Regiments
         {
             base.SceneUpdate();
 
-            float relativeHeight = mainCamTr.position.y;
+            float camHeight = mainCamTr.position.y;
 
             // Height above the coarse terrain height, floored at 0 so a camera below it counts as
             // ground level.
-            float heightAboveTerrain = Mathf.Max(0, relativeHeight - MapHeightQueries.GetCoarseHeightAt(mainCamTr.position));
+            float heightAboveTerrain = Mathf.Max(0, camHeight - MapHeightQueries.GetCoarseHeightAt(mainCamTr.position));
             // Between 25 and 250 units maps to 0 to 1; for example 137.5 gives 0.5, radius 3.25
             // and intensity 2.75.
             float heightT = heightRange.InverseLerp(heightAboveTerrain);

@@ -37,11 +37,11 @@ namespace meldefen.Regiments {
 			}
 			// Once under a third of the average period is left, the target is zero, pulling the
 			// offset back to centre.
-			var targetDir=periodTimeRemaining<avgPeriod*0.33f ? Vector3.zero : perturbVector;
+			var targetOffset=periodTimeRemaining<avgPeriod*0.33f ? Vector3.zero : perturbVector;
 			
 			// Velocity changes by at most accelRate times deltaTime per step, which smooths
 			// direction changes.
-			velocity=Vector3.MoveTowards(velocity, (targetDir-offset).normalized*followSpeed, deltaTime * accelRate);
+			velocity=Vector3.MoveTowards(velocity, (targetOffset-offset).normalized*followSpeed, deltaTime * accelRate);
 			offset+=velocity * deltaTime;
 		}
 

@@ -36,7 +36,7 @@ namespace meldefen.Regiments
             // Number of rows, rounded up. Example: 20 props at 15 per row gives 2 rows.
             int rows = Mathf.CeilToInt((float)props.Count / propPerRow);
             int prefabInd = 0;
-            Vector3 normal = Vector3.zero;
+            Vector3 offset = Vector3.zero;
             for (int r = 0; r < rows; r++)
             {
                 for (int c = 0; c < propPerRow; c++)
@@ -46,14 +46,14 @@ namespace meldefen.Regiments
                     // The X offset is advanced before spawning, so even the first prop sits at
                     // width plus spacing from the origin. Example: a width of 10 with spacing 5
                     // puts it at x=15.
-                    normal += Vector3.right * (props[prefabInd].distribSize.x + xSpace);
-                    SpawnProp(props[prefabInd], ref normal);
+                    offset += Vector3.right * (props[prefabInd].distribSize.x + xSpace);
+                    SpawnProp(props[prefabInd], ref offset);
 
                     prefabInd++;
                 }
                 // X goes back to 0 at each new row, while Z keeps adding up.
-                normal.x = 0;
-                normal += Vector3.forward * zSpace;
+                offset.x = 0;
+                offset += Vector3.forward * zSpace;
             }
         }
 
@@ -105,20 +105,20 @@ namespace meldefen.Regiments
             // will spawn.
             int rows = Mathf.CeilToInt((float)props.Count / propPerRow);
             int prefabInd = 0;
-            Vector3 normal = Vector3.zero;
+            Vector3 offset = Vector3.zero;
             for (int r = 0; r < rows; r++)
             {
                 for (int c = 0; c < propPerRow; c++)
                 {
                     if (prefabInd >= props.Count)
                         break;
-                    normal += Vector3.right * (props[prefabInd].distribSize.x + xSpace);
-                    Visualizer.primitives(eVisType.Gizmo).Point(transform.position + normal, Color.grey, 5f);
+                    offset += Vector3.right * (props[prefabInd].distribSize.x + xSpace);
+                    Visualizer.primitives(eVisType.Gizmo).Point(transform.position + offset, Color.grey, 5f);
                     prefabInd++;
 
                 }
-                normal.x = 0;
-                normal += Vector3.forward * zSpace;
+                offset.x = 0;
+                offset += Vector3.forward * zSpace;
             }
         }
     }

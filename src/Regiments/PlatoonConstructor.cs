@@ -329,10 +329,10 @@ namespace meldefen.Regiments
         /// </summary>
         protected void CustomInitialization(PlatoonCore pltCore)
         {
-            var unitCount = pltCore.unitManager.maxUnitCount;
+            var maxUnitCount = pltCore.unitManager.maxUnitCount;
             // Units to start with are capped by the max. Example: with a max of 4 and a requested
             // 6 it starts with 4, and with no request it starts with 4.
-            var startUnits = pcd.unitCount.isSet ? Mathf.Min(pcd.unitCount.value, unitCount) : unitCount;
+            var startUnits = pcd.unitCount.isSet ? Mathf.Min(pcd.unitCount.value, maxUnitCount) : maxUnitCount;
             var bufferHP = pltCore.health.maxBufferHP;
             // Example: 3 start units at 100 HP per unit gives a pool of 300, unless poolHP is
             // given explicitly.
@@ -413,7 +413,7 @@ namespace meldefen.Regiments
 
             pltCore.modifiers.OnCustomSpawnInit();
             pltCore.mobility.OnCustomSpawnInit();
-            pltCore.anchor.OnCustomSpawnInit(pcd.position, pcd.rotation, unitCount);
+            pltCore.anchor.OnCustomSpawnInit(pcd.position, pcd.rotation, maxUnitCount);
 
             pltCore.vision.OnCustomSpawnInit();
             pltCore.movement.OnCustomSpawnInit(pcd.position, pcd.rotation, pcd.isRotationSet);
