@@ -367,7 +367,7 @@ namespace meldefen.Regiments
             {
                 // Centred on the origin along X. With count 3 and spacing 2 the positions are -2,
                 // 0 and 2. A count of 0 gives an empty list.
-                var pos = Vector3.right * ((float)ii - (count - 1f) / 2) * radius;
+                var pos = Vector3.right * (ii - (count - 1f) / 2) * radius;
                 result.Add(pos);
             }
 

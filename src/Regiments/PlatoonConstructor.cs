@@ -70,7 +70,7 @@ namespace meldefen.Regiments
 
             // Created empty and filled in by AddCoreComponents. A part added later is null in the
             // nexus until it is assigned, so links must only be copied after all parts exist.
-            PlatoonNexus nexus = new PlatoonNexus() as PlatoonNexus;
+            PlatoonNexus nexus = new PlatoonNexus();
 
             PlatoonCore pltCore = AddCoreComponents(coreGO, nexus, pltParams);
 
@@ -445,7 +445,7 @@ namespace meldefen.Regiments
             { pltCore.ammo.SetAmmoLeft(pcd.ammo01.value); }
 
             // An unset level defaults to Green.
-            eVeterancy XP = (eVeterancy)(pcd.XPLvl.isSet ? (int)pcd.XPLvl.value : (int)eVeterancy.Green);
+            eVeterancy XP = pcd.XPLvl.isSet ? pcd.XPLvl.value : eVeterancy.Green;
             pltCore.experience.OnCustomSpawnInit(XP);
 
             pltCore.draw.OnCustomSpawnInit();

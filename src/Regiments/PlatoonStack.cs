@@ -96,7 +96,7 @@ namespace meldefen.Regiments
                 case ePltEOLState.Destroyed:
                     // Price 50 gives Lerp(60,120,0.25) = 75 seconds before the repair multiplier;
                     // prices of 200 and above cap at 120.
-                    blockTimer.Start(Mathf.Lerp(60f, 120f, (float)price / 200f) * taskForce.commander.repairTimeMult);
+                    blockTimer.Start(Mathf.Lerp(60f, 120f, price / 200f) * taskForce.commander.repairTimeMult);
 
                     if (remainingStackUnits == 0)
                     {
