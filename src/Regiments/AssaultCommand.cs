@@ -16,8 +16,7 @@ namespace meldefen.Regiments
             var dist = platoon.DistanceTo(target.GetPosition());
             // The target must be both usable by the platoon's weapons and within the divided
             // assault range.
-            var ret = (this.platoon.weaponQueries.IsUsableVsTarget(target, false, false) && dist <= GetDesiredDistance());
-            return ret;
+            return this.platoon.weaponQueries.IsUsableVsTarget(target, false, false) && dist <= GetDesiredDistance();
         }
 
         /// <summary>

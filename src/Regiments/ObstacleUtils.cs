@@ -14,9 +14,7 @@ namespace meldefen.Regiments
             // A dot of -0.5 or below gives 0, a dot of 0 or above gives 1, and values in between
             // ramp linearly, e.g. -0.25 gives 0.5.
             var vecsDot = Vector3.Dot(otherDirN, obstacleDirN);
-            var val = Mathf.Lerp(0, 1, Mathf.InverseLerp(-.5f, 0, vecsDot));
-
-            return val;
+            return Mathf.Lerp(0, 1, Mathf.InverseLerp(-.5f, 0, vecsDot));
         }
     }
 }
