@@ -89,14 +89,14 @@ namespace meldefen.Regiments
 
         private Vector3 GetBackupPos()
         {
-            // The navigation query type is 1 when navType is 0, and 0 otherwise.
-            int navQType = (int)platoon.parameters.navType == 0 ? 1 : 0;
+            // The navigation query type is Land when navType is Land, and Any otherwise.
+            eNavQueryType navQType = platoon.parameters.navType == eMoveNavType.Land ? eNavQueryType.Land : eNavQueryType.Any;
 
             // There are two candidates: a point 200 units behind the platoon, and the nearest
             // point on the play bounds. Each is snapped to the navmesh within 200. The closer
             // valid one wins, and if neither is found the method throws.
-            bool flagAlongFwd = UNavMeshManager.active.TryGetPosition(platoon.position - platoon.forward * 200, out var alongFwd, 200, (eNavQueryType)navQType);
-            bool flagClosestPt = UNavMeshManager.active.TryGetPosition(MapInfo.GetPlayBounds().ClosestPoint(platoon.positionXZ), out var closestPt, 200, (eNavQueryType)navQType);
+            bool flagAlongFwd = UNavMeshManager.active.TryGetPosition(platoon.position - platoon.forward * 200, out var alongFwd, 200, navQType);
+            bool flagClosestPt = UNavMeshManager.active.TryGetPosition(MapInfo.GetPlayBounds().ClosestPoint(platoon.positionXZ), out var closestPt, 200, navQType);
             
             if (flagAlongFwd && flagClosestPt)
             {
