@@ -129,14 +129,14 @@ namespace meldefen.Regiments
 			string s = "";
 
 			// Average weight per record in each category; the categories can overlap.
-			s += "Armor: " + ((float)armWeight / count).ToString("0.00") + "\n";
-			s += "Mech: " + ((float)mechWeight / count).ToString("0.00") + "\n";
-			s += "Arty: " + ((float)artWeight / count).ToString("0.00") + "\n";
-			s += "AA: " + ((float)aaWeight / count).ToString("0.00") + "\n";
-			s += "Helo: " + ((float)heloWeight / count).ToString("0.00") + "\n";
-			s += "Recon: " + ((float)recWeight / count).ToString("0.00") + " \n";
-			s += "HQ: " + ((float)hqWeight / count).ToString("0.00") + "\n";
-			s += "AT: " + ((float)atWeight / count).ToString("0.00") + "\n";
+			s += "Armor: " + (armWeight / count).ToString("0.00") + "\n";
+			s += "Mech: " + (mechWeight / count).ToString("0.00") + "\n";
+			s += "Arty: " + (artWeight / count).ToString("0.00") + "\n";
+			s += "AA: " + (aaWeight / count).ToString("0.00") + "\n";
+			s += "Helo: " + (heloWeight / count).ToString("0.00") + "\n";
+			s += "Recon: " + (recWeight / count).ToString("0.00") + " \n";
+			s += "HQ: " + (hqWeight / count).ToString("0.00") + "\n";
+			s += "AT: " + (atWeight / count).ToString("0.00") + "\n";
 			return s;
 		}
 		#endregion
