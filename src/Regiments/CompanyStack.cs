@@ -138,7 +138,7 @@ namespace meldefen.Regiments
 						break;
 
 					case ePltEOLState.Retreated:
-						blockTimer.Start(30f * taskForce.commander.repairTimeMult);
+						blockTimer.Start(retreatBlock * taskForce.commander.repairTimeMult);
 						this.stackXPLevel = plt.experience.XPLevel;
 
 						// if limited stack, give units back
@@ -152,7 +152,7 @@ namespace meldefen.Regiments
 						// Loss cooldown scales with price: price 100 gives Lerp(60,120,0.5) = 90
 						// seconds before the commander multiplier. Lerp clamps, so prices of 200
 						// and above all give 120.
-						blockTimer.Start(Mathf.Lerp(60f, 120f, price / 200f) * taskForce.commander.repairTimeMult);
+						blockTimer.Start(Mathf.Lerp(deathBlockMin, deathBlockMax, price / 200f) * taskForce.commander.repairTimeMult);
 						
 						// An empty reserve resets veterancy to Regular; otherwise the rebuilt
 						// stack keeps one level below the lost one, clamped to 0..3.

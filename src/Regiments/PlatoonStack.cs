@@ -84,7 +84,7 @@ namespace meldefen.Regiments
                     break;
 
                 case ePltEOLState.Retreated:
-                    blockTimer.Start(30f * taskForce.commander.repairTimeMult);
+                    blockTimer.Start(retreatBlock * taskForce.commander.repairTimeMult);
                     this.stackXPLevel = plt.experience.XPLevel;
 
                     // return unit if limited
@@ -96,7 +96,7 @@ namespace meldefen.Regiments
                 case ePltEOLState.Destroyed:
                     // Price 50 gives Lerp(60,120,0.25) = 75 seconds before the repair multiplier;
                     // prices of 200 and above cap at 120.
-                    blockTimer.Start(Mathf.Lerp(60f, 120f, price / 200f) * taskForce.commander.repairTimeMult);
+                    blockTimer.Start(Mathf.Lerp(deathBlockMin, deathBlockMax, price / 200f) * taskForce.commander.repairTimeMult);
 
                     if (remainingStackUnits == 0)
                     {

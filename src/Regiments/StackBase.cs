@@ -20,7 +20,7 @@ namespace meldefen.Regiments
 
         #region fields
         // spawning and availability
-        public int maxCapacity = -1;
+        public int maxCapacity = UNLIM;
         public bool forceDisable; // script only flag to disallow platoon from being bought
 
         // callsign
@@ -39,8 +39,7 @@ namespace meldefen.Regiments
         /// </summary>
         protected MBTimer blockTimer;      // external timers that prevent the stack from resupplying
         /// <summary>
-        /// These constants match the literals used in the removal handlers but are not read by
-        /// them.
+        /// Cooldowns in seconds that the removal handlers start on loss and on retreat.
         /// </summary>
         protected const float deathBlockMin = 60f, deathBlockMax = 120f, retreatBlock = 30f;
         public float ammo01 = 1f;

@@ -89,7 +89,7 @@ namespace meldefen.Regiments
             float angle = Quaternion.Angle(rotation._Y(), rot._Y());            //Angle to target
             // Angle at which the full turn rate is reached. With maxTurnRate 40 it is 1600/160 =
             // 10 degrees; smaller angles ease the target rate toward 0.5.
-            float angleMax = maxTurnRate * maxTurnRate / (2 * 80);    //squared to higher weight high angles
+            float angleMax = maxTurnRate * maxTurnRate / (2 * turnDecelRate);    //squared to higher weight high angles
             float maxTurn = Mathf.Lerp(0.5f, maxTurnRate, angle / angleMax);
             
             // Slowing the turn uses the faster rate so the vehicle does not overshoot the target

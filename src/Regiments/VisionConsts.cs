@@ -7,7 +7,7 @@ namespace meldefen.Regiments
         /// </summary>
         public const float LOS_RAISED_HEIGHT = 6f;
         private const float _GuaranteedVision = 125;
-        public static readonly float GuaranteedVision = 125; //units can always see targets within this range even if the targets are behind hard obscurance and other types of cover
+        public static readonly float GuaranteedVision = _GuaranteedVision; //units can always see targets within this range even if the targets are behind hard obscurance and other types of cover
 
         private const float _MaxVisionLimit = 1000;
         /// <summary>
