@@ -125,14 +125,14 @@ namespace meldefen.Regiments
 						{
 							// The modulo keeps the index valid even after the list has shrunk.
 							// Example: counter 57 with 12 wrecks gives slot 9.
-							var counter = unitCounter % unitWrecks.Count;
-							var wreck = unitWrecks[counter];
+							var wreckIndex = unitCounter % unitWrecks.Count;
+							var wreck = unitWrecks[wreckIndex];
 
 							// The margin of 10 passed to the frustum test keeps wrecks just
 							// outside the view from vanishing where the player can see.
 							if (wreck.timeAlive >= unitTimeLimit && !regCamera.IsInFrustrum(wreck.hullTr.position, 10))
 							{
-								unitWrecks.RemoveAt(counter);
+								unitWrecks.RemoveAt(wreckIndex);
 
 								// Removed wrecks are only deactivated, not destroyed, and the list
 								// no longer references them.
@@ -155,12 +155,12 @@ namespace meldefen.Regiments
 						{
 							// Reuses unitCounter for the static list, so both lists share one
 							// probe sequence.
-							var counter = unitCounter % staticWrecks.Count;
-							var wreck = staticWrecks[counter];
+							var wreckIndex = unitCounter % staticWrecks.Count;
+							var wreck = staticWrecks[wreckIndex];
 
 							if (wreck.timeAlive >= unitTimeLimit && !regCamera.IsInFrustrum(wreck.hullTr.position, 10))
 							{
-								staticWrecks.RemoveAt(counter);
+								staticWrecks.RemoveAt(wreckIndex);
 
 								wreck.coreGO.SetActive(false);
 								if (wreck.hasTrench && NullChecks.isNotNull(wreck.trenchGO))
@@ -183,12 +183,12 @@ namespace meldefen.Regiments
 				{
 					for (int i = 0; i < 10; i++)
 					{
-						var counter = heloCounter++ % heloWrecks.Count;
-						var wreck = heloWrecks[counter];
+						var wreckIndex = heloCounter++ % heloWrecks.Count;
+						var wreck = heloWrecks[wreckIndex];
 
 						if (wreck.timeAlive >= heloTimeLimit && !regCamera.IsInFrustrum(wreck.position, 10))
 						{
-							heloWrecks.RemoveAt(counter);
+							heloWrecks.RemoveAt(wreckIndex);
 
 							wreck.coreGO.SetActive(false);
 							heloCounter = Random.Range(0, heloWrecks.Count);
@@ -388,9 +388,9 @@ namespace meldefen.Regiments
 		{
 			// Sinks the hull 0.05 to 0.15 units and tilts it up to 4 degrees on X and 10 on Z.
 			// Integer ranges exclude the upper bound, so the tilt reaches at most 3 and 9 degrees.
-			var range = Random.Range(0.05f, 0.15f);
+			var sinkDepth = Random.Range(0.05f, 0.15f);
 			var rot = Quaternion.Euler(Random.Range(-4, 4), 0, Random.Range(-10, 10));
-			deadGO.transform.position -= range * Vector3.up;
+			deadGO.transform.position -= sinkDepth * Vector3.up;
 			deadGO.transform.rotation *= rot;
 		}
 	}
