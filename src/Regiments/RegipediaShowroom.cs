@@ -498,8 +498,7 @@ public class RegipediaAirShowroom : MonoBehaviour
         if (!adjFlags.HasFlag(RegipediaUnitShowRecord.eAdjFlags.NoTurRot))
         {
           // Only the yaw is replaced; the pitch and roll the turret already has are kept.
-          Quaternion result = Quaternion.Euler(turrets[p].transform.localRotation.eulerAngles.x, turRotation, turrets[p].transform.localRotation.eulerAngles.z);
-          turrets[p].transform.localRotation = result;
+          turrets[p].transform.localRotation = Quaternion.Euler(turrets[p].transform.localRotation.eulerAngles.x, turRotation, turrets[p].transform.localRotation.eulerAngles.z);
         }
       }
     }

@@ -46,11 +46,10 @@ namespace meldefen.Regiments
         }
         IEnumerable<PlatoonParameters> FilterByTypes(IEnumerable<PlatoonParameters> proposal, List<eDisplayType> types)
         {
-            var result = proposal.Where((p) =>
+            return proposal.Where((p) =>
             {
                 return types.Exists((t) => t == p.displayType);
             });
-            return result;
         }
 
         IEnumerable<PlatoonParameters> CutDown(IEnumerable<PlatoonParameters> list, int limit)

@@ -72,8 +72,7 @@ namespace meldefen.Regiments
         {
             if (!supplyNameHack)
             {
-                string[] outString = new string[3] { shortNameLocID, "\n", extraNameLocID };
-                return outString;
+                return new string[3] { shortNameLocID, "\n", extraNameLocID };
             }
             else return new string[1] { extraNameLocID };
         }

@@ -18,13 +18,11 @@ namespace meldefen.Regiments.PostBattleReports
         /// </summary>
         public static TimeReport GetCurrentTimeReport()
         {
-            var timeReport = new TimeReport
+            return new TimeReport
             {
                 dateTime = DateTime.Now,
                 gameSpan = GameTime.active.gameSpan
             };
-
-            return timeReport;
         }
 
         public string ToPrintableTime(TimeSpan span)
