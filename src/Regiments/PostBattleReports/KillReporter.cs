@@ -69,38 +69,26 @@ namespace meldefen.Regiments.PostBattleReports
         {
             base.Start();
 
-            AirUnitEvents.AirUnitRemoved +=
-                new Action<AirUnitCore, AirUnitDeathEventData>(
-                    AirUnitRemovedHandler);
+            AirUnitEvents.AirUnitRemoved += AirUnitRemovedHandler;
 
-            PlatoonEvents.PlatoonRemoved +=
-                new Action<PlatoonCore, PlatoonDeathEventData>(
-                    PlatoonDeathHandler);
+            PlatoonEvents.PlatoonRemoved += PlatoonDeathHandler;
 
-            PlatoonEvents.UnitRemoved +=
-                new Action<UnitCore, UnitDeathEventData>(UnitDeathHandler);
+            PlatoonEvents.UnitRemoved += UnitDeathHandler;
 
-            PlatoonEvents.BoidRemoved +=
-                new Action<PlatoonCore, BoidCore, bool>(BoidDeathHandler);
+            PlatoonEvents.BoidRemoved += BoidDeathHandler;
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
 
-            AirUnitEvents.AirUnitRemoved -=
-                new Action<AirUnitCore, AirUnitDeathEventData>(
-                    AirUnitRemovedHandler);
+            AirUnitEvents.AirUnitRemoved -= AirUnitRemovedHandler;
 
-            PlatoonEvents.PlatoonRemoved -=
-                new Action<PlatoonCore, PlatoonDeathEventData>(
-                    PlatoonDeathHandler);
+            PlatoonEvents.PlatoonRemoved -= PlatoonDeathHandler;
 
-            PlatoonEvents.UnitRemoved -=
-                new Action<UnitCore, UnitDeathEventData>(UnitDeathHandler);
+            PlatoonEvents.UnitRemoved -= UnitDeathHandler;
 
-            PlatoonEvents.BoidRemoved -=
-                new Action<PlatoonCore, BoidCore, bool>(BoidDeathHandler);
+            PlatoonEvents.BoidRemoved -= BoidDeathHandler;
         }
 
         #endregion

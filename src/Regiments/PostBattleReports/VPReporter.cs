@@ -46,8 +46,7 @@ namespace meldefen.Regiments.PostBattleReports
             base.OnSceneSetUp();
 
             reports = new List<VPReport>();
-            GameController.active.SessionFinished +=
-                new Action<eSessionEndType>(EndOfSessionHandler);
+            GameController.active.SessionFinished += EndOfSessionHandler;
             StartCoroutine(VPReporting());
         }
 
