@@ -108,8 +108,8 @@ namespace meldefen.Regiments.PositionTrackers
         {
             base.OnUpdate();
 
-            // Cast to MonoBehaviour so the null check also catches a destroyed Unity object.
-            isValid = NullChecks.IsNotNull((MonoBehaviour)swarm);
+            // The null check also counts a destroyed swarm object as null.
+            isValid = NullChecks.IsNotNull(swarm);
 
             if (isValid)
             {
