@@ -30,7 +30,7 @@ namespace meldefen.Regiments
         public float GetDispMod()
         {
             // Line of sight gives a modifier of 1, none gives 1.5.
-            return VisibilityManager.active.DoArtyCasts(side, position) ? 1f : NoLOSDispersionMod;
+            return VisibilityManager.active.DoArtyCasts(side, position) ? LOSDispersionMod : NoLOSDispersionMod;
         }
     }
 }
