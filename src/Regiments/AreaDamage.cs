@@ -79,7 +79,7 @@ namespace meldefen.Regiments
             // directly, not this property.
             suppression = parameters.suppressionValue;
             // Only layer 8 is queried.
-            LayerMask areaDamageLayers = 1 << 8;
+            LayerMask areaDamageLayers = GLOBALS.LAYER_UNIT_ACTIVE_BIT_MASK;
             float maximumRadius = Mathf.Max(parameters.damageRadius, parameters.suppressionRadius);
             Collider[] affectedColliders = Physics.OverlapSphere(impactPosition, maximumRadius, areaDamageLayers);
             // Damage has to run before PostProcessDamageData, which reads the XP gathered in

@@ -121,9 +121,9 @@ namespace meldefen.Regiments
                 // Units are picked with a spherecast of radius 7 on layer 8, so a near miss still
                 // counts; terrain uses a plain ray on layer 9. Hits past the 1000-slot buffers are
                 // dropped.
-                data.unitHitCount = CustomRaycast.SpherecastAllCamToCursorNonAlloc(1 << 8, unitHits, 7);
+                data.unitHitCount = CustomRaycast.SpherecastAllCamToCursorNonAlloc(GLOBALS.LAYER_UNIT_ACTIVE_BIT_MASK, unitHits, 7);
                 data.terrainHitCount = CustomRaycast.RaycastAllCamToCursorNonAlloc(
-                    1 << 9, terrainHits);
+                    GLOBALS.LAYER_TERRAIN_BIT_MASK, terrainHits);
 
                 graphicRaycastHit = AccessibleInputModule.active.GetPointerEventData().pointerCurrentRaycast;
             }
@@ -224,7 +224,7 @@ namespace meldefen.Regiments
             {
                 // Null checks _needed_
                 data.isOverUI = graphicRaycastHit.gameObject != null && 
-                    graphicRaycastHit.gameObject.layer == 5 && // UI layer
+                    graphicRaycastHit.gameObject.layer == GLOBALS.LAYER_UI_BIT_OFFSET && // UI layer
                     !graphicRaycastHit.gameObject.CompareTag("UI_DontBlock"); 
 
                 // All results are reset every frame, so a platoon that is no longer under the

@@ -36,7 +36,7 @@ namespace meldefen.Regiments
             // The cast starts 500 above the object and reaches 800 down, so it only finds ground
             // from 500 above to 300 below. It only hits layer 29. On a miss the position stays as
             // it is.
-            if (Physics.SphereCast(transform.position + Vector3.up * 500, 1, Vector3.down, out hit, 800, 1 << 29))
+            if (Physics.SphereCast(transform.position + Vector3.up * 500, 1, Vector3.down, out hit, 800, GLOBALS.LAYER_FARSCAPE_BIT_MASK))
             {
                 float height = hit.point.y;
 

@@ -85,7 +85,7 @@ namespace meldefen.Regiments
                 // The sphere starts 5 m above the point and sweeps 5 m down with 1.25 times the
                 // radius, so props at and around ground level are caught. Layer mask 8192 selects
                 // layer 13 only. Hits past the 3000-slot buffer are dropped.
-                int hitCount = Physics.SphereCastNonAlloc(position + Vector3.up * 5, data.radius * 1.25f, Vector3.down, raycastHits, 5, 8192);
+                int hitCount = Physics.SphereCastNonAlloc(position + Vector3.up * 5, data.radius * 1.25f, Vector3.down, raycastHits, 5, GLOBALS.LAYER_PROPREACTION_BIT_MASK);
                 for (int ii = 0; ii < hitCount; ii++)
                 {
                     var prc = raycastHits[ii].collider.GetComponent<PropReactionCore>();

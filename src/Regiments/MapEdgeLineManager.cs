@@ -24,7 +24,7 @@ namespace meldefen.Regiments
             var path = MapInfo.GetPlayPath();
 
             if (!RENDERINGOVERRIDES.HIDE_ZONES)
-                CreateLine(path.ToArray(), 19, lineWidth, true);
+                CreateLine(path.ToArray(), GLOBALS.LAYER_WORLDSPACE_GUI_BIT_OFFSET, lineWidth, true);
         }
 
         protected virtual LineRenderer CreateLine(Vector3[] pathWorld, int layer, float width, bool addFadeOut)

@@ -310,7 +310,7 @@ namespace meldefen.Regiments
             Vector3 pos = trs._T(); Quaternion rot = trs._R();
 
             var holder = new GameObject("MobilityObstacle_" + WPUtils.GetRandomID());
-            holder.layer = 21;
+            holder.layer = GLOBALS.LAYER_OBSTACLES_BIT_OFFSET;
             holder.transform.SetPositionAndRotation(pos, rot);
             holder.transform.SetParent(parentFolder);
 

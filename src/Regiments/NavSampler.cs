@@ -10,7 +10,7 @@ namespace meldefen.Regiments
     /// </summary>
     public class NavSampler
     {
-        private const int floormask = 1 << 9;
+        private const int floormask = GLOBALS.LAYER_TERRAIN_BIT_MASK;
         private const int tooClose = 1 << 4;
 
         public bool isFlying;

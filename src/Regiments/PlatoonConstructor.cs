@@ -66,7 +66,7 @@ namespace meldefen.Regiments
             GameObject coreGO = new GameObject(pltName);
             coreGO.transform.position = pcd.position;
             coreGO.transform.rotation = pcd.rotation;
-            coreGO.layer = 15;
+            coreGO.layer = GLOBALS.LAYER_PLATOON_ACTIVE_BIT_OFFSET;
 
             // Created empty and filled in by AddCoreComponents. A part added later is null in the
             // nexus until it is assigned, so links must only be copied after all parts exist.

@@ -311,20 +311,20 @@ public class RegipediaAirShowroom : MonoBehaviour
 
     private void UpdateUPRs(GameObject inst)
     {
-        inst.SetLayer(26, true);
+        inst.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET, true);
 
         var uprs = inst.GetComponentsInChildren<UnitPartRenderer>(true);
         for (int p = 0; p < uprs.Length; p++)
         {
             uprs[p].drawData.SetCamMarker(eCameraMarkers.RegipediaShowroom);
-            uprs[p].drawData.SetLayer(26);
+            uprs[p].drawData.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET);
         }
 
         var irs = inst.GetComponentsInChildren<InstancedRenderer>(true);
         for (int p = 0; p < irs.Length; p++)
         {
             irs[p].drawData.SetCamMarker(eCameraMarkers.RegipediaShowroom);
-            irs[p].drawData.SetLayer(26);
+            irs[p].drawData.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET);
         }
     }
 }
@@ -447,20 +447,20 @@ public class RegipediaAirShowroom : MonoBehaviour
 
     private void UpdateUPRs(GameObject inst)
     {
-      inst.SetLayer(26, true);
+      inst.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET, true);
 
       var uprs = inst.GetComponentsInChildren<UnitPartRenderer>(true);
       for (int p = 0; p < uprs.Length; p++)
       {
         uprs[p].drawData.SetCamMarker(eCameraMarkers.RegipediaShowroom);
-        uprs[p].drawData.SetLayer(26);
+        uprs[p].drawData.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET);
       }
 
       var irs = inst.GetComponentsInChildren<InstancedRenderer>(true);
       for (int p = 0; p < irs.Length; p++)
       {
         irs[p].drawData.SetCamMarker(eCameraMarkers.RegipediaShowroom);
-        irs[p].drawData.SetLayer(26);
+        irs[p].drawData.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET);
       }
     }
 
@@ -580,7 +580,7 @@ public class RegipediaAirShowroom : MonoBehaviour
       inst = WPUtils.Instantiate(rig.showTemplate, transform, false);
       inst.transform.position = transform.position;
       inst.transform.rotation = Quaternion.Euler(0, baseRot, 0);
-      inst.SetLayer(26, true);
+      inst.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET, true);
 
       var mpi = inst.GetComponentInChildren<BoidMPIUpdater>();
       mpi.Init();
@@ -595,7 +595,7 @@ public class RegipediaAirShowroom : MonoBehaviour
       for (int p = 0; p < uprs.Length; p++)
       {
         uprs[p].drawData.SetCamMarker(eCameraMarkers.RegipediaShowroom);
-        uprs[p].drawData.SetLayer(26);
+        uprs[p].drawData.SetLayer(GLOBALS.LAYER_REGIPEDIA_SHOW_BIT_OFFSET);
       }
 
       inst.SetActive(true);

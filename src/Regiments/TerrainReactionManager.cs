@@ -34,7 +34,7 @@ namespace meldefen.Regiments
         {
             // Impacts with no terrain hit, or whose hit collider is not registered, are silently
             // dropped.
-            if (CustomRaycast.RaycastFromSky(impEvent.position, out RaycastHit hit, 512, 250f))
+            if (CustomRaycast.RaycastFromSky(impEvent.position, out RaycastHit hit, GLOBALS.LAYER_TERRAIN_BIT_MASK, GLOBALS.TERRAIN_TOTAL_HEIGHT))
             {
                 Collider collider = hit.collider;
                 // The event is snapped to the ground hit point before it is routed.
