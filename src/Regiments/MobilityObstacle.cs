@@ -198,7 +198,7 @@ namespace meldefen.Regiments
             // Wear scales with unit count and frame time. Ten units wear 5 durability per second
             // before multipliers. Engineer in special mode gives x3, EngArmor x4 in any mode, and
             // mechanized in special mode x1.5, with the first match winning.
-            float wear = 0.5f * plt.unitCount * Time.deltaTime;
+            float wear = GLOBALS.BREACH_BASE_VAL * plt.unitCount * Time.deltaTime;
 
             if (plt.mode.currentMode == ePltMode.Special && plt.parameters.displayType == eDisplayType.Engineer) wear *= 3;
             else if (plt.parameters.displayType == eDisplayType.EngArmor) wear *= 4;

@@ -19,7 +19,7 @@ namespace meldefen.Regiments
 		public bool useCampaignPrices;
 		// unit count
 		public bool overrideUnitCount;
-		[Range(1, 6)] // max number of units in a platoon if overridden
+		[Range(1, GLOBALS.MAX_PLT_SIZE)] // max number of units in a platoon if overridden
 		public int unitCount;
 		// initial xp
 		public eVeterancy initXPlevel;

@@ -21,7 +21,7 @@ namespace meldefen.Regiments
         {
             get
             {
-                return base.allowedMaxSpeed * (moveMode == eMoveMode.Reverse ? .75f : 1f);
+                return base.allowedMaxSpeed * (moveMode == eMoveMode.Reverse ? GLOBALS.REVERSE_SPEED_MULT : 1f);
             }
         }
 

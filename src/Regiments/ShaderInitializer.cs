@@ -76,19 +76,19 @@ namespace meldefen.Regiments
                 var totalBoundsEx = MapInfo.GetBounds().extents;
                 // The Y component is a fixed height of 250, matching _TerrainMaxHeight below. W is
                 // unused and set to zero.
-                Shader.SetGlobalVector("_PLAYEXTENTS", new Vector4(playBoundsEx.x, 250, playBoundsEx.z, 0));
-                Shader.SetGlobalVector("_WORLDEXTENTS", new Vector4(totalBoundsEx.x, 250, totalBoundsEx.z, 0));
+                Shader.SetGlobalVector("_PLAYEXTENTS", new Vector4(playBoundsEx.x, GLOBALS.TERRAIN_TOTAL_HEIGHT, playBoundsEx.z, 0));
+                Shader.SetGlobalVector("_WORLDEXTENTS", new Vector4(totalBoundsEx.x, GLOBALS.TERRAIN_TOTAL_HEIGHT, totalBoundsEx.z, 0));
             }
             else
             {
                 // Without map info, extents of 10000 on X and Z stand in for the play and world
                 // bounds.
-                Shader.SetGlobalVector("_PLAYEXTENTS", new Vector4(10000, 250, 10000, 0));
-                Shader.SetGlobalVector("_WORLDEXTENTS", new Vector4(10000, 250, 10000, 0));
+                Shader.SetGlobalVector("_PLAYEXTENTS", new Vector4(10000, GLOBALS.TERRAIN_TOTAL_HEIGHT, 10000, 0));
+                Shader.SetGlobalVector("_WORLDEXTENTS", new Vector4(10000, GLOBALS.TERRAIN_TOTAL_HEIGHT, 10000, 0));
             }
 
 
-            Shader.SetGlobalFloat("_TerrainMaxHeight", 250);
+            Shader.SetGlobalFloat("_TerrainMaxHeight", GLOBALS.TERRAIN_TOTAL_HEIGHT);
             SetupTerrainTextureSet(parameters.terrainTexSet);
             Shader.SetGlobalTexture("_SatMap", parameters.SatMapAlbedo);
             Shader.SetGlobalTexture("_GPNoise", parameters.generalPurposeNoise);

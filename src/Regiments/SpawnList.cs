@@ -20,7 +20,7 @@ namespace meldefen.Regiments
 		[Range(0, 10)]
 		public float weigth = 1;
 		public bool overrideMaxUnitCount = false; 
-		[Range(1,6)]
+		[Range(1,GLOBALS.MAX_PLT_SIZE)]
 		public int maxUnitCount = 2;    
 
 		public int price

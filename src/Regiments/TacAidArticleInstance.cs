@@ -19,7 +19,7 @@ namespace meldefen.Regiments
         /// Each added delay makes the full cooldown grow by 1.1 times the base delay. Example:
         /// delay 100, two instances, mod 1 gives 100 + 220 = 320.
         /// </summary>
-        public float fullCalcDelay { get => GetReloadMod() * (delay + (delayInstancesCount * 1.1f) * delay); }
+        public float fullCalcDelay { get => GetReloadMod() * (delay + (delayInstancesCount * GLOBALS.AIRUNIT_LOSS_EXTRA_DELAY_FRAC) * delay); }
         /// <summary>
         /// A call is ready only once both the main cooldown and any added delay have run out.
         /// </summary>
