@@ -14,7 +14,7 @@ namespace meldefen.Regiments
             {
                 // The 4-platoon buffer is scaled by 1.25. With the defaults this gives 15*3+20=65
                 // and 15*4+25=85.
-                return $"For 3-plt: {HPPerUnit*3 + BufferHP} \nFor 4-plt: {HPPerUnit*4 + Mathf.RoundToInt(BufferHP * 1.25f)}";
+                return $"For 3-plt: {HPPerUnit*3 + BufferHP} \nFor 4-plt: {HPPerUnit*4 + Mathf.RoundToInt(BufferHP * GLOBALS.LARGE_PLT_BUFFER_HP_MULT)}";
             }
         }
     }
