@@ -136,8 +136,8 @@ namespace meldefen.Regiments
                     // Depends on the angle to the obstacle: 1 when it is ahead or to the side (dot
                     // at least 0), falling to 0 at a dot of -0.5 and below, so an obstacle behind
                     // gives no effect.
-                    var val = Mathf.Lerp(0f, 1f, Mathf.InverseLerp(-0.5f, 0f, dot));
-                    affectVal = Mathf.Max(affectVal, val);
+                    var angleFactor = Mathf.Lerp(0f, 1f, Mathf.InverseLerp(-0.5f, 0f, dot));
+                    affectVal = Mathf.Max(affectVal, angleFactor);
                 }
 
                 // A platoon standing inside but facing away is reported as not inside.

@@ -57,11 +57,11 @@ namespace meldefen.Regiments
 
 #pragma warning disable IDE0029
             //heli machine guns and heavy artillery skip the hassle of repairing ammo
-            float ppO_HA_heliMod = (plt.parameters.isHeavyArtillery || plt.parameters.isHelicopter) ? plt.ammo.ammo01 : Mathf.Max(0.33f, plt.ammo.ammo01);
+            float carriedAmmo01 = (plt.parameters.isHeavyArtillery || plt.parameters.isHelicopter) ? plt.ammo.ammo01 : Mathf.Max(0.33f, plt.ammo.ammo01);
             // Unlimited stacks and undeployed platoons come back fully supplied. Otherwise ammo
             // carries over, floored at a third except for heavy artillery and helicopters, which
             // keep the exact fraction.
-            ammo01 = !isAmmoLimited || eolState == ePltEOLState.Undeployed ? 1 : ppO_HA_heliMod;
+            ammo01 = !isAmmoLimited || eolState == ePltEOLState.Undeployed ? 1 : carriedAmmo01;
 #pragma warning restore IDE0029
 
             switch (eolState)

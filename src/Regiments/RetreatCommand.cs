@@ -95,19 +95,19 @@ namespace meldefen.Regiments
             // There are two candidates: a point 200 units behind the platoon, and the nearest
             // point on the play bounds. Each is snapped to the navmesh within 200. The closer
             // valid one wins, and if neither is found the method throws.
-            bool flagAlongFwd = UNavMeshManager.active.TryGetPosition(platoon.position - platoon.forward * 200, out var alongFwd, 200, navQType);
-            bool flagClosestPt = UNavMeshManager.active.TryGetPosition(MapInfo.GetPlayBounds().ClosestPoint(platoon.positionXZ), out var closestPt, 200, navQType);
+            bool foundAlongFwd = UNavMeshManager.active.TryGetPosition(platoon.position - platoon.forward * 200, out var alongFwd, 200, navQType);
+            bool foundClosestPt = UNavMeshManager.active.TryGetPosition(MapInfo.GetPlayBounds().ClosestPoint(platoon.positionXZ), out var closestPt, 200, navQType);
             
-            if (flagAlongFwd && flagClosestPt)
+            if (foundAlongFwd && foundClosestPt)
             {
                 if (platoon.DistanceTo(alongFwd) <= platoon.DistanceTo(closestPt))
                     return alongFwd;               
                 else 
                     return closestPt;
             }
-            else if(flagAlongFwd)
+            else if(foundAlongFwd)
                 return alongFwd;
-            else if(flagClosestPt)
+            else if(foundClosestPt)
                 return closestPt;
             else
                 throw new UnityException("Command Exception: Failed to find retreat position");
