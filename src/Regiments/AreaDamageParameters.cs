@@ -71,16 +71,14 @@ namespace meldefen.Regiments
             if (!distanceFallOff) return 1f;
             // Full damage within 40 units, then a falloff down to 0.33. With radius 100, distance
             // 90 gives Lerp(1, 0.33, 0.5) = 0.665. Lerp clamps, so distances under 40 stay at 1.
-            var falloffScale = Mathf.Lerp(1f, 0.33f, (distance - 40) / damageRadius);
-            return falloffScale;
+            return Mathf.Lerp(1f, 0.33f, (distance - 40) / damageRadius);
         }
 
         public float GetSuppressFalloffMod(float distance)
         {
             if (!distanceFallOff) return 1f;
             // Same curve as damage, scaled by suppressionRadius; a zero radius divides by zero.
-            var falloffScale = Mathf.Lerp(1f, 0.33f, (distance - 40) / suppressionRadius);
-            return falloffScale;
+            return Mathf.Lerp(1f, 0.33f, (distance - 40) / suppressionRadius);
         }
 
         #endregion

@@ -32,9 +32,7 @@ namespace meldefen.Regiments
                 worldPos.x / mapBounds.extents.x,
                 worldPos.z / mapBounds.extents.z);
 
-            Vector2 finalPos = Vector2.Scale(rectTr.rect.size / 2f, normalizedPos);
-
-            return finalPos;
+            return Vector2.Scale(rectTr.rect.size / 2f, normalizedPos);
         }
     }
 }
