@@ -165,10 +165,10 @@ namespace meldefen.Regiments
             unitsLost = stackSave.totalLosses;
             foreach (StackKillRecord r in stackSave.killRecords)
             {
-                KillRecord r_ = new KillRecord();
-                r_.count = r.count;
-                r_.plt = GUIDManager.GuidToSO<PlatoonParameters>(r.pltParamGUID);
-                killRecords.Add(r_);
+                KillRecord killRecord = new KillRecord();
+                killRecord.count = r.count;
+                killRecord.plt = GUIDManager.GuidToSO<PlatoonParameters>(r.pltParamGUID);
+                killRecords.Add(killRecord);
             }
         }
 
