@@ -62,10 +62,10 @@ namespace meldefen.Regiments
 
             // Both dictionaries must have an entry for every message type used, or the indexer
             // throws KeyNotFoundException.
-            Color chosenCOlor = msgTypesToColor[msgType];
+            Color chosenColor = msgTypesToColor[msgType];
             Sprite chosenSprite = msgTypesToSprite[msgType];
 
-            chosenList.AddMessage(message, chosenSprite, chosenCOlor);
+            chosenList.AddMessage(message, chosenSprite, chosenColor);
         }
 
     }
