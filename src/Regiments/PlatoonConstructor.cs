@@ -66,11 +66,11 @@ namespace meldefen.Regiments
             GameObject coreGO = new GameObject(pltName);
             coreGO.transform.position = pcd.position;
             coreGO.transform.rotation = pcd.rotation;
-            coreGO.layer = 15;
+            coreGO.layer = GLOBALS.LAYER_PLATOON_ACTIVE_BIT_OFFSET;
 
             // Created empty and filled in by AddCoreComponents. A part added later is null in the
             // nexus until it is assigned, so links must only be copied after all parts exist.
-            PlatoonNexus nexus = new PlatoonNexus() as PlatoonNexus;
+            PlatoonNexus nexus = new PlatoonNexus();
 
             PlatoonCore pltCore = AddCoreComponents(coreGO, nexus, pltParams);
 
@@ -329,10 +329,10 @@ namespace meldefen.Regiments
         /// </summary>
         protected void CustomInitialization(PlatoonCore pltCore)
         {
-            var unitCount = pltCore.unitManager.maxUnitCount;
+            var maxUnitCount = pltCore.unitManager.maxUnitCount;
             // Units to start with are capped by the max. Example: with a max of 4 and a requested
             // 6 it starts with 4, and with no request it starts with 4.
-            var startUnits = pcd.unitCount.isSet ? Mathf.Min(pcd.unitCount.value, unitCount) : unitCount;
+            var startUnits = pcd.unitCount.isSet ? Mathf.Min(pcd.unitCount.value, maxUnitCount) : maxUnitCount;
             var bufferHP = pltCore.health.maxBufferHP;
             // Example: 3 start units at 100 HP per unit gives a pool of 300, unless poolHP is
             // given explicitly.
@@ -413,7 +413,7 @@ namespace meldefen.Regiments
 
             pltCore.modifiers.OnCustomSpawnInit();
             pltCore.mobility.OnCustomSpawnInit();
-            pltCore.anchor.OnCustomSpawnInit(pcd.position, pcd.rotation, unitCount);
+            pltCore.anchor.OnCustomSpawnInit(pcd.position, pcd.rotation, maxUnitCount);
 
             pltCore.vision.OnCustomSpawnInit();
             pltCore.movement.OnCustomSpawnInit(pcd.position, pcd.rotation, pcd.isRotationSet);
@@ -445,7 +445,7 @@ namespace meldefen.Regiments
             { pltCore.ammo.SetAmmoLeft(pcd.ammo01.value); }
 
             // An unset level defaults to Green.
-            eVeterancy XP = (eVeterancy)(pcd.XPLvl.isSet ? (int)pcd.XPLvl.value : (int)eVeterancy.Green);
+            eVeterancy XP = pcd.XPLvl.isSet ? pcd.XPLvl.value : eVeterancy.Green;
             pltCore.experience.OnCustomSpawnInit(XP);
 
             pltCore.draw.OnCustomSpawnInit();

@@ -57,11 +57,11 @@ namespace meldefen.Regiments
 
 #pragma warning disable IDE0029
             //heli machine guns and heavy artillery skip the hassle of repairing ammo
-            float ppO_HA_heliMod = (plt.parameters.isHeavyArtillery || plt.parameters.isHelicopter) ? plt.ammo.ammo01 : Mathf.Max(0.33f, plt.ammo.ammo01);
+            float carriedAmmo01 = (plt.parameters.isHeavyArtillery || plt.parameters.isHelicopter) ? plt.ammo.ammo01 : Mathf.Max(0.33f, plt.ammo.ammo01);
             // Unlimited stacks and undeployed platoons come back fully supplied. Otherwise ammo
             // carries over, floored at a third except for heavy artillery and helicopters, which
             // keep the exact fraction.
-            ammo01 = !isAmmoLimited || eolState == ePltEOLState.Undeployed ? 1 : ppO_HA_heliMod;
+            ammo01 = !isAmmoLimited || eolState == ePltEOLState.Undeployed ? 1 : carriedAmmo01;
 #pragma warning restore IDE0029
 
             switch (eolState)
@@ -84,7 +84,7 @@ namespace meldefen.Regiments
                     break;
 
                 case ePltEOLState.Retreated:
-                    blockTimer.Start(30f * taskForce.commander.repairTimeMult);
+                    blockTimer.Start(retreatBlock * taskForce.commander.repairTimeMult);
                     this.stackXPLevel = plt.experience.XPLevel;
 
                     // return unit if limited
@@ -96,7 +96,7 @@ namespace meldefen.Regiments
                 case ePltEOLState.Destroyed:
                     // Price 50 gives Lerp(60,120,0.25) = 75 seconds before the repair multiplier;
                     // prices of 200 and above cap at 120.
-                    blockTimer.Start(Mathf.Lerp(60f, 120f, (float)price / 200f) * taskForce.commander.repairTimeMult);
+                    blockTimer.Start(Mathf.Lerp(deathBlockMin, deathBlockMax, price / 200f) * taskForce.commander.repairTimeMult);
 
                     if (remainingStackUnits == 0)
                     {
