@@ -23,8 +23,8 @@ namespace meldefen.Mapping.OSM
             double x = MercatorProjection.lonToX(OSMConverter.active.LongitudeEnd);
             double y = MercatorProjection.latToY(OSMConverter.active.LatitudeEnd);
 
-            double num = MercatorProjection.lonToX(((XmlNode) osmNode.Attributes["lon"]).Value.ToFloat()) - xPosInMapScale;
-            double num2 = MercatorProjection.latToY(((XmlNode) osmNode.Attributes["lat"]).Value.ToFloat()) - zPosInMapScale;
+            double num = MercatorProjection.lonToX(osmNode.Attributes["lon"].Value.ToFloat()) - xPosInMapScale;
+            double num2 = MercatorProjection.latToY(osmNode.Attributes["lat"].Value.ToFloat()) - zPosInMapScale;
             // Example: a projected x span of 200 with width 1000 gives a scale of 5, so a node 40
             // units from the start lands at 200 minus xOffset.
             double num3 = MapInfo.width / (xPosInMapScale - x);
@@ -48,7 +48,7 @@ namespace meldefen.Mapping.OSM
             {
                 if (node.Name == "nd" && !node.HasChildNodes)
                 {
-                    if (allNodes.TryGetValue(((XmlNode) node.Attributes["ref"]).Value, out XmlNode osmNode))
+                    if (allNodes.TryGetValue(node.Attributes["ref"].Value, out XmlNode osmNode))
                     {
                         points.Add(OSMUtilities.GetNodePositionInMapSpace(osmNode));
                     }
@@ -68,7 +68,7 @@ namespace meldefen.Mapping.OSM
             {
                 if (child.Name == "nd" && !child.HasChildNodes)
                 {
-                    if (allOsmNodes.TryGetValue(((XmlNode) child.Attributes["ref"]).Value, out XmlNode node))
+                    if (allOsmNodes.TryGetValue(child.Attributes["ref"].Value, out XmlNode node))
                     {
                         nodes.Add(node);
                     }
@@ -185,9 +185,9 @@ namespace meldefen.Mapping.OSM
         {
             if (childNode.Name == "tag")
             {
-                if (kTag.IsNullOrEmpty() || ((XmlNode) childNode.Attributes["k"]).Value == kTag)
+                if (kTag.IsNullOrEmpty() || childNode.Attributes["k"].Value == kTag)
                 {
-                    if (vTag.IsNullOrEmpty() || ((XmlNode) childNode.Attributes["v"]).Value == vTag)
+                    if (vTag.IsNullOrEmpty() || childNode.Attributes["v"].Value == vTag)
                     {
                         return true;
                     }
@@ -212,12 +212,12 @@ namespace meldefen.Mapping.OSM
 
         public static bool IsMultyPoly(XmlNode childNode)
         {
-            if (childNode.Name == "tag" && ((XmlNode) childNode.Attributes["k"]).Value == "type")
+            if (childNode.Name == "tag" && childNode.Attributes["k"].Value == "type")
             {
-                if (((XmlNode) childNode.Attributes["v"]).Value == "multipolygon" ||
-                    ((XmlNode) childNode.Attributes["v"]).Value == "boundary" ||
-                    ((XmlNode) childNode.Attributes["v"]).Value == "site" ||
-                    ((XmlNode) childNode.Attributes["v"]).Value == "land_area")
+                if (childNode.Attributes["v"].Value == "multipolygon" ||
+                    childNode.Attributes["v"].Value == "boundary" ||
+                    childNode.Attributes["v"].Value == "site" ||
+                    childNode.Attributes["v"].Value == "land_area")
                 {
                     return true;
                 }
@@ -241,7 +241,7 @@ namespace meldefen.Mapping.OSM
                 throw new UnityException(nodeB + " has no ID attribute");
             }
 
-            return ((XmlNode) nodeA.Attributes["id"]).Value == ((XmlNode) nodeB.Attributes["id"]).Value;
+            return nodeA.Attributes["id"].Value == nodeB.Attributes["id"].Value;
         }
     }
 
