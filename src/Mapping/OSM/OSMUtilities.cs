@@ -23,15 +23,15 @@ namespace meldefen.Mapping.OSM
             double x = MercatorProjection.lonToX(OSMConverter.active.LongitudeEnd);
             double y = MercatorProjection.latToY(OSMConverter.active.LatitudeEnd);
 
-            double num = MercatorProjection.lonToX(osmNode.Attributes["lon"].Value.ToFloat()) - xPosInMapScale;
-            double num2 = MercatorProjection.latToY(osmNode.Attributes["lat"].Value.ToFloat()) - zPosInMapScale;
+            double xFromStart = MercatorProjection.lonToX(osmNode.Attributes["lon"].Value.ToFloat()) - xPosInMapScale;
+            double zFromStart = MercatorProjection.latToY(osmNode.Attributes["lat"].Value.ToFloat()) - zPosInMapScale;
             // Example: a projected x span of 200 with width 1000 gives a scale of 5, so a node 40
             // units from the start lands at 200 minus xOffset.
-            double num3 = MapInfo.width / (xPosInMapScale - x);
-            double num4 = MapInfo.length / (zPosInMapScale - y);
+            double xScale = MapInfo.width / (xPosInMapScale - x);
+            double zScale = MapInfo.length / (zPosInMapScale - y);
             // Abs keeps the axis direction fixed whichever of start or end projects larger.
-            nodePositionInMapSpace.x = (float) num * Mathf.Abs((float) num3) - MapInfo.xOffset;
-            nodePositionInMapSpace.z = (float) num2 * Mathf.Abs((float) num4) - MapInfo.zOffset;
+            nodePositionInMapSpace.x = (float) xFromStart * Mathf.Abs((float) xScale) - MapInfo.xOffset;
+            nodePositionInMapSpace.z = (float) zFromStart * Mathf.Abs((float) zScale) - MapInfo.zOffset;
 
             return nodePositionInMapSpace;
         }
