@@ -132,7 +132,7 @@ namespace meldefen.Math3d
 		/// </summary>
 		public static bool IsPointInShape_EvenOdd(List<List<Vector3>> shape, Vector3 point)
 		{
-			int num = 0;
+			int crossings = 0;
 			var bounds = Queries.GetBounds(shape);
 
 			if (point.x < bounds.min.x) return false;
@@ -152,11 +152,11 @@ namespace meldefen.Math3d
 						var v0 = shape[p][v];
 						var v1 = shape[p][(v + 1) % shape[p].Count];
 						Vector3 intersection;
-						if (Intersections.SegmentSegmentIntersection(v0, v1, i0, i1, out intersection)) num++;
+						if (Intersections.SegmentSegmentIntersection(v0, v1, i0, i1, out intersection)) crossings++;
 					}
 				}
 			}
-			return num % 2 != 0;
+			return crossings % 2 != 0;
 
 		}
 
