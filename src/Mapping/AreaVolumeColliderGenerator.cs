@@ -20,7 +20,7 @@ namespace meldefen.Mapping
         /// fetched inside the chained call.
         /// </summary>
         public AreaVolumeColliderGenerator(string name, int layer, float height, Markup.IMapPathHolder area,
-            MapPathProcessFunc processFunction, MapPathRequestSettings msReqSets, bool generateInverseColliders = true) : this(name, layer, height, (List<MShape>)null, generateInverseColliders)
+            MapPathProcessFunc processFunction, MapPathRequestSettings msReqSets, bool generateInverseColliders = true) : this(name, layer, height, null, generateInverseColliders)
         {
             mShapes = area.GetMShapes(processFunction, msReqSets);
         }

@@ -62,7 +62,7 @@ namespace meldefen.Mapping
 
 				// Blend distance comes from the rounded-up divider width; for example, a fraction
 				// of 0.5 and a ceil of 3 give 1.5.
-				var dividerMeshes = MakeDividerMeshes(dividerStrips, parameters.dividerBlendFrac * (float)parameters.dividerWidth.ceil);
+				var dividerMeshes = MakeDividerMeshes(dividerStrips, parameters.dividerBlendFrac * parameters.dividerWidth.ceil);
 				gos.AddRange(MakeDividers(dividerMeshes, parameters.dividerMat, parameters.dividerDrapeMat));
 
 				// Bushes grow only along divider paths, so they exist only for subdivided fields.

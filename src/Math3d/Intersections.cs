@@ -261,7 +261,7 @@ namespace meldefen.Math3d
             if (Mathf.Abs(rxs) >= Mathf.Epsilon && (0 <= t && t <= 1) && (0 <= u && u <= 1))
             {
                 // We can calculate the intersection point using either t or u.
-                intersection = p1 + (r * (float)t);
+                intersection = p1 + (r * t);
 
                 // An intersection was found.
                 return true;

@@ -70,7 +70,7 @@ namespace meldefen.Math3d
         public static float AngleVectorPlane (Vector3 vector, Vector3 normal) {
             // Returns radians: 0 when the vector lies in the plane, and pi/2 along the normal.
             // Both inputs need unit length, or Acos can return NaN.
-            float angleToNormal = (float)Math.Acos((double)Vector3.Dot(vector, normal));
+            float angleToNormal = (float)Math.Acos(Vector3.Dot(vector, normal));
             return 1.57079637f - angleToNormal;
         }
         public static float DotProductAngle (Vector3 vec1, Vector3 vec2) {

@@ -69,7 +69,7 @@ namespace meldefen.Mapping.GPPoints
             // Null entries are removed first so the loop below never dereferences a null event.
             if (presetSpawns != null)
                 presetSpawns.RemoveAll(ps => ps == null);
-            if (usePresetSpawns && ((object)presetSpawns).isNotNull())
+            if (usePresetSpawns && presetSpawns.isNotNull())
                 foreach (var eventScript in presetSpawns)
                 {
                     AdjustScriptParameters(eventScript);

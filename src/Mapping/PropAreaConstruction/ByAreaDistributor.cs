@@ -51,7 +51,7 @@ namespace meldefen.Mapping.PropAreaConstruction
         /// </summary>
         protected virtual List<Vector3> GetPositions()
         {
-            var keepTotalCount = Mathf.RoundToInt((float)MShapeUtil.GetSurfaceArea(aremShape) * GetDensity());
+            var keepTotalCount = Mathf.RoundToInt(MShapeUtil.GetSurfaceArea(aremShape) * GetDensity());
             var points = MShapeUtil.GetInsidePoints(aremShape, keepTotalCount);
             return points;
         }
