@@ -108,11 +108,11 @@ namespace meldefen.Mapping
             List<MPath> dividerStrips;
             List<FieldData> fdatas;
 
-            // Despite the names, the ranges are doubled, so farscape plots come out about twice as
-            // large as main-map plots.
-            var subdivXHalved = parameters.subdivX * 2f;
-            var subdivZHalved = parameters.subdivZ * 2f;
-            SubdivideShapes(mShapes, subdivXHalved, subdivZHalved, parameters.dividerWidth, 
+            // The ranges are doubled, so farscape plots come out about twice as large as main-map
+            // plots.
+            var subdivXDoubled = parameters.subdivX * 2f;
+            var subdivZDoubled = parameters.subdivZ * 2f;
+            SubdivideShapes(mShapes, subdivXDoubled, subdivZDoubled, parameters.dividerWidth, 
                 out subDivShapes, out dividerShapes, out dividerStrips, out fdatas);
 
             var farMeshes = MakeFarFieldMeshes(subDivShapes, fdatas, parameters.innerOffset);
