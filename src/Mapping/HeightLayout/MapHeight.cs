@@ -459,21 +459,21 @@ namespace meldefen.Mapping.HeightLayout {
         }
 
         /// <summary>
-        /// Even-odd ray test in XZ. pathCount trails i as the previous vertex and starts at the
+        /// Even-odd ray test in XZ. prevIndex trails i as the previous vertex and starts at the
         /// last vertex, which closes the polygon.
         /// </summary>
         private bool IsPointInPathXZ( Vector3 testPoint ) {
             bool result = false;
-            int pathCount = pathLength - 1;
+            int prevIndex = pathLength - 1;
             for ( int i = 0; i < pathLength; i++ ) {
-                if ( ( path[i].z < testPoint.z && path[pathCount].z >= testPoint.z )
-                    || path[pathCount].z < testPoint.z && path[i].z >= testPoint.z ) {
-                    if ( path[i].x + ( testPoint.z - path[i].z ) / ( path[pathCount].z - path[i].z ) * ( path[pathCount].x - path[i].x )
+                if ( ( path[i].z < testPoint.z && path[prevIndex].z >= testPoint.z )
+                    || path[prevIndex].z < testPoint.z && path[i].z >= testPoint.z ) {
+                    if ( path[i].x + ( testPoint.z - path[i].z ) / ( path[prevIndex].z - path[i].z ) * ( path[prevIndex].x - path[i].x )
                         < testPoint.x ) {
                         result = !result;
                     }
                 }
-                pathCount = i;
+                prevIndex = i;
             }
             return result;
         }
