@@ -14,13 +14,10 @@ namespace meldefen.Mapping
         /// Linear blocks match cells near the path; others match cells inside the closed polygon.
         /// </summary>
         public bool isLinear;
-        /// <summary>
-        /// Despite the constructor parameter name, this value is used only as the cell type.
-        /// </summary>
         public int cellType;
         public NativeArray<Vector3> path;
 
-        public LOSBlockData(List<Vector3> points, bool isLinear, int thicknessMask)
+        public LOSBlockData(List<Vector3> points, bool isLinear, int cellType)
         {
             this.isLinear = isLinear;
 
@@ -31,7 +28,7 @@ namespace meldefen.Mapping
                 path[i] = points[i];
             }
 
-            cellType = thicknessMask;
+            this.cellType = cellType;
         }
 
         public void Dispose()

@@ -142,9 +142,9 @@ namespace meldefen.Mapping
         }
 
         /// <summary>
-        /// thickMask becomes the cell type of every block produced from this area.
+        /// cellType becomes the cell type of every block produced from this area.
         /// </summary>
-        private static void ParseArea(AreaBase area, float simplification, int thickMask, MapPathProcessFunc procFunc, List<LOSBlockData> blockDatas)
+        private static void ParseArea(AreaBase area, float simplification, int cellType, MapPathProcessFunc procFunc, List<LOSBlockData> blockDatas)
         {
             var mshapes = area.GetMShapes(procFunc, new MapPathRequestSettings(10f, true, true, true));
             List<List<Vector3>> boundaryPaths = new List<List<Vector3>>();
@@ -167,7 +167,7 @@ namespace meldefen.Mapping
             foreach (var boundaryPath in boundaryPaths)
             {
                 var processedPath = ProcessPath(boundaryPath, simplification);
-                blockDatas.Add(new LOSBlockData(processedPath, false, thickMask));
+                blockDatas.Add(new LOSBlockData(processedPath, false, cellType));
             }
         }
 
