@@ -111,7 +111,7 @@ namespace meldefen.Mapping.MeshSubdivision
 
             List<Edge> edgesToRemove = new List<Edge>();
             List<Tri>  trisToAdd     = new List<Tri>();
-            bool        iter         = true;
+            bool        isDone       = true;
 
             // Each pass splits every triangle on a too-steep edge, then indexes the children; the
             // loop ends on the first pass that adds no triangles.
@@ -136,13 +136,13 @@ namespace meldefen.Mapping.MeshSubdivision
                 ParseTrianglesToDictionary(trisToAdd);
 
                 //Set loop flag (if we subdivided all nonconforming edges, end loop).
-                iter = trisToAdd.Count == 0;
+                isDone = trisToAdd.Count == 0;
 
                 //Clear list.
                 edgesToRemove.Clear();
                 trisToAdd.Clear();
             }
-            while (!iter);
+            while (!isDone);
 
             foreach (Tri t in keptTris)
                 AddNewTriangle(t);
@@ -266,14 +266,14 @@ namespace meldefen.Mapping.MeshSubdivision
         {
             for (int i = 0; i < triangles.Count; i++)
             {
-                Tri e = triangles[i];
-                Edge e1 = new Edge(e.i1, e.i2);
-                Edge e2 = new Edge(e.i2, e.i3);
-                Edge e3 = new Edge(e.i3, e.i1);
+                Tri tri = triangles[i];
+                Edge e1 = new Edge(tri.i1, tri.i2);
+                Edge e2 = new Edge(tri.i2, tri.i3);
+                Edge e3 = new Edge(tri.i3, tri.i1);
 
-                AddEdge(e1, e);
-                AddEdge(e2, e);
-                AddEdge(e3, e);
+                AddEdge(e1, tri);
+                AddEdge(e2, tri);
+                AddEdge(e3, tri);
             }
         }
 
