@@ -20,10 +20,10 @@ namespace meldefen.Mapping.PropAreaConstruction
 		/// </summary>
 		bool IBlockPlaceable.IsSamePayload(IBlockPlaceable other)
 		{
-			var light = other as PreplacedDecal;
-			if (light == null)
+			var decal = other as PreplacedDecal;
+			if (decal == null)
 				return false;
-			return this.parameters == light.parameters;
+			return this.parameters == decal.parameters;
 		}
 
 		#endregion

@@ -35,15 +35,15 @@ namespace meldefen.Mapping.PropAreaConstruction
 			var fTRS = transform.localToWorldMatrix;
 			shape = shape.GetTransformedPath(fTRS);
 
-			var path = new MeshAreaConstructor()
+			var meshAreaConstructor = new MeshAreaConstructor()
 			{
 				alignVerticesToHeightmap = eAlignMode.None
 			};
-			path.AddPath(shape);
+			meshAreaConstructor.AddPath(shape);
 			// Blending uses the parameters' blendOffset, so parameters must be set before calling.
-			path.SetBlendIterations(parameters.blendOffset, 1);
+			meshAreaConstructor.SetBlendIterations(parameters.blendOffset, 1);
 
-			var meshes = path.Generate();
+			var meshes = meshAreaConstructor.Generate();
 			// Only the first generated mesh is returned.
 			var mesh = meshes[0];
 			return mesh;
