@@ -136,14 +136,14 @@ namespace meldefen.Mapping
             List<MShape> shapes = GetFarscapeShape();
             // Interior grid points keep the triangulation from producing long thin triangles
             // across open areas that would carry no height detail.
-            List<Vector3> gizmoPoses = Math3d.Queries.GetRegularPointsInShape(shapes, geoStep, geoStep);
+            List<Vector3> gridPoints = Math3d.Queries.GetRegularPointsInShape(shapes, geoStep, geoStep);
             // Boundaries are split at the same step so edge vertices match the interior grid
             // density.
             shapes = shapes.Select(s => MShapeUtil.TesselateBoundaries(s, geoStep)).ToList();
 
             TriangleNETGeometry triGen = new TriangleNETGeometry();
             triGen.AddShapes(shapes);
-            triGen.AddPoints(gizmoPoses);
+            triGen.AddPoints(gridPoints);
             triGen.Generate();
 
             List<Mesh> meshes = triGen.GetMeshData().ReconstructUnityMesh();
