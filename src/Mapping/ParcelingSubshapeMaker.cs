@@ -33,7 +33,7 @@ namespace meldefen.Mapping
         /// and limits.
         /// </summary>
         protected virtual List<RecursiveSplitter> GenerateParcelers(List<MShape> initialShapes,
-            ParcelerLimits auxObjects,
+            ParcelerLimits limits,
             float spliterWidth)
         {
             var parcelers = new List<RecursiveSplitter>();
@@ -41,7 +41,7 @@ namespace meldefen.Mapping
 
             foreach (var ish in initialShapes)
             {
-                var parCel = new RecursiveSplitter(ish, splitParams, auxObjects.limits, auxObjects.degenerationConditions);
+                var parCel = new RecursiveSplitter(ish, splitParams, limits.limits, limits.degenerationConditions);
                 parcelers.Add(parCel);
             }
 
