@@ -157,8 +157,8 @@ namespace meldefen.Mapping
             {
                 if (shape.hasHoles)
                 {
-                    var dokpur = BreakdownShape(shape);
-                    boundsList.AddRange(dokpur.Select(s => s.boundary));
+                    var pieces = BreakdownShape(shape);
+                    boundsList.AddRange(pieces.Select(s => s.boundary));
                 }
                 else
                 {
