@@ -16,8 +16,8 @@ namespace meldefen.Mapping.PropAreaConstruction
 
             var blocks = GetComponentsInChildren<MapBlock>().ToList();
             var chunker = new MapBlockChunker();
-            var moonChunks = chunker.GenerateChunks(blocks);
-            moonChunks.ForEach((r) => r.transform.SetParent(transform));
+            var chunks = chunker.GenerateChunks(blocks);
+            chunks.ForEach((r) => r.transform.SetParent(transform));
         }
     }
 }
