@@ -28,10 +28,10 @@ namespace meldefen.Mapping.PropAreaConstruction
             {
                 // Grid jitter is disturb01 as a fraction of step, e.g. step 4 with disturb01 0.5
                 // moves nodes by up to 2.
-                DisturbedGrid thingyStack = new DisturbedGrid(aremShape[i].bounds, step, step, step * disturb01, step * disturb01);
+                DisturbedGrid grid = new DisturbedGrid(aremShape[i].bounds, step, step, step * disturb01, step * disturb01);
                 // Each shape is gridded over its own bounds and filtered to points inside that
                 // shape.
-                allpoints.AddRange(Filter.FilterPoints(thingyStack.GetNodesFlat(), aremShape[i], Filter.eFiltrationType.KeepIn));
+                allpoints.AddRange(Filter.FilterPoints(grid.GetNodesFlat(), aremShape[i], Filter.eFiltrationType.KeepIn));
             }
 
             return allpoints;
