@@ -39,9 +39,9 @@ namespace meldefen.Mapping.Markup.MapPaths
         }
         public MapHole AddHole(List<Vector3> hole)
         {
-            var tmp = new MapPathMaker(simplification,interpolation);
+            var pathMaker = new MapPathMaker(simplification,interpolation);
             // If the rectangle fails validation no hole is made and null is returned.
-            tmp.TryMakeHole(hole, out var mapHole,this);
+            pathMaker.TryMakeHole(hole, out var mapHole,this);
             return mapHole;
         }
 
