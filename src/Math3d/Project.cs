@@ -77,8 +77,8 @@ namespace meldefen.Math3d
         {
             // The in-range flag is dropped, so a projection beyond either end comes back clamped
             // to that end.
-            TryProjectPointOnSegment(segA, segB, point, out Vector3 aux);
-            return aux;
+            TryProjectPointOnSegment(segA, segB, point, out Vector3 projPoint);
+            return projPoint;
         }
 
         /// <summary>
