@@ -102,14 +102,13 @@ namespace meldefen.Mapping
 
 
         /// <summary>
-        /// Cell size is hard-coded as 2 here, matching step; both must change together. Example:
-        /// with offset (100, 0, 50), position (-99, 0, -47) gives cell (0, 1).
+        /// Example: with offset (100, 0, 50), position (-99, 0, -47) gives cell (0, 1).
         /// </summary>
         public void GetID(Vector3 position, out int xx, out int zz)
         {
             var positionOffset = position + offset;
-            xx = Mathf.FloorToInt(positionOffset.x / 2);
-            zz = Mathf.FloorToInt(positionOffset.z / 2);
+            xx = Mathf.FloorToInt(positionOffset.x / step);
+            zz = Mathf.FloorToInt(positionOffset.z / step);
         }
 
         /// <summary>
@@ -118,8 +117,8 @@ namespace meldefen.Mapping
         public Vector3 GetPos(int xx, int zz)
         {
             // Find pos
-            float posX = xx * 2 - offset.x;
-            float posZ = zz * 2 - offset.z;
+            float posX = xx * step - offset.x;
+            float posZ = zz * step - offset.z;
 
             return new Vector3(posX, 0, posZ);
         }
