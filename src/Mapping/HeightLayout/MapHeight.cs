@@ -21,7 +21,7 @@ namespace meldefen.Mapping.HeightLayout {
         [SerializeField] protected int xLength;
         [SerializeField] protected int zLength;
         [SerializeField] protected Vector3 offset;
-        private float mhaStep => 64f;
+        private float mhaStep => MapHeightConst.mhaStep;
 
         public void UpdateMHDs() {
             Bounds mapBounds = MapInfo.GetBounds();
@@ -32,7 +32,7 @@ namespace meldefen.Mapping.HeightLayout {
             // reaches past the map edge.
             xLength = Mathf.CeilToInt( mapBounds.size.x / mhaStep );
             zLength = Mathf.CeilToInt( mapBounds.size.z / mhaStep );
-            farMHD = new MapHeightData( -1 );
+            farMHD = new MapHeightData( MapHeightConst.farMHAid );
             MHDs = new MapHeightData[xLength * zLength];
 
             for ( int xx = 0; xx < xLength; xx++ ) {
@@ -209,8 +209,8 @@ namespace meldefen.Mapping.HeightLayout {
         public float step;
 
         public MapHeightData( int xx, int zz, int id, float uniformHeight = 0 ) {
-            step = 1f;
-            float mhdLength = 64f;
+            step = MapHeightConst.step;
+            float mhdLength = MapHeightConst.mhaStep;
 
             idX = xx;
             idZ = zz;
