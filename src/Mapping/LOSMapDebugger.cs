@@ -72,7 +72,7 @@ namespace meldefen.Mapping
 
                     // Quads are lifted by five units plus five per height level, so levels 0, 1
                     // and 2 sit at 5, 10 and 15.
-                    Matrix4x4 matrix = Matrix4x4.TRS(position + Vector3.up * (5 + celly.heightLevel * 5), Quaternion.identity, Vector3.one);
+                    Matrix4x4 matrix = Matrix4x4.TRS(position + Vector3.up * (5 + celly.heightLevel * LOSCell.LevelHeight), Quaternion.identity, Vector3.one);
                     var combineInstance = MeshUtilities.MakeCombineInstance(cubeMesh, matrix, -1);
 
                     combineInstances[count++] = combineInstance;
