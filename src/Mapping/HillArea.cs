@@ -139,9 +139,9 @@ namespace meldefen.Mapping {
                 for (int i = 0; i < verts.Length; i++) {
                     Vector3 vert = verts[i];
                     RaycastHit hit;
-                    // Casts down against layer 11 only, over up to 250 units, and drops each
-                    // vertex a little below the hit; vertices with no hit keep their height.
-                    if(CustomRaycast.RaycastFromSky(vert, out hit, 1 << 11, 250f)) {
+                    // Casts down against the roads layer only, over up to 250 units, and drops
+                    // each vertex a little below the hit; vertices with no hit keep their height.
+                    if(CustomRaycast.RaycastFromSky(vert, out hit, GLOBALS.LAYER_ROADS_BIT_MASK, 250f)) {
                         verts[i] = vert.CopySetY(hit.point.y - roadAlignYOffset);
                     }
                 }

@@ -39,9 +39,9 @@ namespace meldefen.Mapping.PropAreaConstruction
 
 		protected virtual bool IsFreeArea(Vector3 pos, Quaternion rot, Vector3 extents)
 		{
-			// The half-extents are half the scale. Any collider matching layer mask 16 inside the
-			// box blocks the placement.
-			bool isOverlap = Physics.CheckBox(pos, halfExtents:extents, orientation:rot, layerMask:16);
+			// The half-extents are half the scale. Any collider on the water layer inside the box
+			// blocks the placement.
+			bool isOverlap = Physics.CheckBox(pos, halfExtents:extents, orientation:rot, layerMask:GLOBALS.LAYER_WATER_BIT_MASK);
 			
 			return !isOverlap;
 		}
