@@ -74,8 +74,7 @@ namespace meldefen.Mapping.PropAreaConstruction
             
             for (int i = 0; i < actualPropCount; i++)
             {
-                var trs = props[i];
-                allProps[i] = trs;
+                allProps[i] = props[i];
             }
         }
 

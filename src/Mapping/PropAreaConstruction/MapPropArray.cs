@@ -52,8 +52,7 @@ namespace meldefen.Mapping.PropAreaConstruction
             this.doFrustrumCull = doFrustrumCull;
             for (int i = 0; i < this.allProps.Length; i++)
             {
-                var trs = props[i];
-                this.allProps[i] = trs;
+                this.allProps[i] = props[i];
             }
         }
 
