@@ -14,8 +14,7 @@ namespace meldefen.Mapping
         /// </summary>
         public static List<T> GetAllAreasOnScene<T>() where T : AreaBase
         {
-            var areas = FindObjectsOfType<T>().Where(a => a.isActiveAndEnabled).ToList();
-            return areas;
+            return FindObjectsOfType<T>().Where(a => a.isActiveAndEnabled).ToList();
         }
 
         public abstract List<GameObject> Generate();

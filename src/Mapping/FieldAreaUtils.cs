@@ -13,8 +13,7 @@ namespace meldefen.Mapping
             // The segment with the greatest magnitude sets the major axis, so a shape whose
             // boundary has no segments cannot be handled here.
             var segment = mShape.boundaryPath.GetSegments().MaxBy(s => s.magnitude);
-            var majorRot = Quaternion.LookRotation(segment.vector);
-            return majorRot;
+            return Quaternion.LookRotation(segment.vector);
         }
 
         /// <summary>

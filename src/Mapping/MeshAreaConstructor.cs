@@ -121,9 +121,7 @@ namespace meldefen.Mapping
             negatives_processed = negatives_processed.Where(s => s != null && s.Count != 0);
             List<MPath> holes = negatives_processed.Select(h => h[0].boundaryPath).ToList();
 
-            MShape result = new MShape(positivized, holes);
-
-            return result;
+            return new MShape(positivized, holes);
         }
         #endregion
 

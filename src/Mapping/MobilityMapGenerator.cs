@@ -175,8 +175,7 @@ namespace meldefen.Mapping
 
         private static List<Vector3> ProcessPath(List<Vector3> path, float simplification)
         {
-            var simplePath = PolylineSimplify.SimplifyPoints(path, simplification);
-            return simplePath;
+            return PolylineSimplify.SimplifyPoints(path, simplification);
         }
 
         /// <summary>

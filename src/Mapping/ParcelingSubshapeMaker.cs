@@ -50,8 +50,7 @@ namespace meldefen.Mapping
 
         protected virtual ParcelerLimits GetParcelerLimits()
         {
-            var limits = new ParcelerLimits(minArea, minEdgeLength, maxGeneration);
-            return limits;
+            return new ParcelerLimits(minArea, minEdgeLength, maxGeneration);
         }
 
         /// <summary>

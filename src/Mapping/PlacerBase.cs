@@ -25,8 +25,7 @@ namespace meldefen.Mapping
         /// </summary>
         public static List<T> GetAllPlacersOnScene<T>() where T : PlacerBase
         {
-            var t = FindObjectsOfType<T>().Where(a => a.isActiveAndEnabled).ToList();
-            return t;
+            return FindObjectsOfType<T>().Where(a => a.isActiveAndEnabled).ToList();
         }
 
         /// <summary>
@@ -34,15 +33,13 @@ namespace meldefen.Mapping
         /// </summary>
         public virtual List<SitePoint> GetPoints()
         {
-            var pointsToDistributeOn = gameObject.GetComponentsInChildren<SitePointArray>()
+            return gameObject.GetComponentsInChildren<SitePointArray>()
                 .Select(a => a.GetPoints()).ToFlatList();
-            return pointsToDistributeOn;
         }
 
         public virtual List<SitePointArray> GetPointArrays()
         {
-            var pointsToDistributeOn = gameObject.GetComponentsInChildren<SitePointArray>().ToList();
-            return pointsToDistributeOn;
+            return gameObject.GetComponentsInChildren<SitePointArray>().ToList();
         }
 
         /// <summary>

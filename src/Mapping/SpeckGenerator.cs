@@ -50,8 +50,7 @@ namespace meldefen.Mapping
 
         protected virtual List<Vector3> GenerateDistributionPoints()
         {
-            var distribPoints = stamp.GetInnerPoints(speckCount);
-            return distribPoints;
+            return stamp.GetInnerPoints(speckCount);
         }
         
         protected virtual List<MShape> GenerateSpecks(List<Vector3> distribPoints)

@@ -54,17 +54,14 @@ namespace meldefen.Mapping
 
             var streetDistributor = new ByStreetDistributor(urbanShapes, parameters.buildings, validator);
             streetDistributor.SetStreetParameters(parameters.buildingRowCount, parameters.roadExtraWidth, new FloatRange(parameters.nextPosMinOffset, parameters.nextPosMaxOffset), parameters.basePlacementChance);
-            var areaProposal = streetDistributor.Distribute();
-
-            return areaProposal;
+            return streetDistributor.Distribute();
         }
 
 
         protected virtual GameObject ConstructBuildings(string name, List<DistributorResult> distribProposal)
         {
             var builder = new LODChunker(parameters.buildings);
-            var result = builder.GenerateChunks(name, distribProposal);
-            return result;
+            return builder.GenerateChunks(name, distribProposal);
         }
 
         protected virtual GameObject ConstructTrees(string name, List<DistributorResult> originalProposal)
@@ -76,8 +73,7 @@ namespace meldefen.Mapping
             var areaProposal = treeDistributor.Distribute();
 
             var builder = new LODChunker(parameters.treeParameters);
-            var result = builder.GenerateChunks(name, areaProposal);
-            return result;
+            return builder.GenerateChunks(name, areaProposal);
         }
 
         protected virtual List<GameObject> ConstructUrbanDecals(List<DistributorResult> originalProposal)

@@ -225,8 +225,7 @@ namespace meldefen.Mapping
         protected List<Vector3> GetExtraGeoPoints(float step, float outerOffset, float innerOffset)
         {
             var geoShapes = GetSlope(outerOffset, innerOffset);
-            var points = geoShapes.Select(s => s.GenerateRegularPoints(step, step)).ToFlatList();           
-            return points;
+            return geoShapes.Select(s => s.GenerateRegularPoints(step, step)).ToFlatList();
         }
 
         protected GameObject ConstructWaterProps(string name, List<MShape> shapes, float distrStep, float disturb01, List<IDistributable> distribs, Func<DistributorPoint, DistributorPoint> trsPostProc = null)
@@ -240,8 +239,7 @@ namespace meldefen.Mapping
             var areaProposal = distr.Distribute();
 
             var builder = new LODChunker(distribs);
-            var result = builder.GenerateChunks(name, areaProposal);
-            return result;
+            return builder.GenerateChunks(name, areaProposal);
         }
 
         protected DistributorPoint WaterPropTRSPostProcess(DistributorPoint dpt, FloatRange scaleRange)

@@ -52,8 +52,7 @@ namespace meldefen.Mapping.PropAreaConstruction
         protected virtual List<Vector3> GetPositions()
         {
             var keepTotalCount = Mathf.RoundToInt(MShapeUtil.GetSurfaceArea(aremShape) * GetDensity());
-            var points = MShapeUtil.GetInsidePoints(aremShape, keepTotalCount);
-            return points;
+            return MShapeUtil.GetInsidePoints(aremShape, keepTotalCount);
         }
 
         protected virtual void ProcessPositions(List<Vector3> positions)
@@ -73,8 +72,7 @@ namespace meldefen.Mapping.PropAreaConstruction
         protected float GetDensity()
         {
             var unitm = GetUnitMult(unit);
-            var density = objectPerSquareUnit / unitm / unitm;
-            return density;
+            return objectPerSquareUnit / unitm / unitm;
         }
 
         protected float GetUnitMult(eUnitOfMeasure unit)

@@ -43,10 +43,9 @@ namespace meldefen.Mapping.PropAreaConstruction
 
 		protected virtual List<Matrix4x4> ProcessTRSes(IChunkable chunkable, List<DistributorPoint> dpts)
 		{
-			var endMatricies = dpts.Select(dpt => Matrix4x4.TRS(dpt.trs._T(), dpt.trs._R(),
+			return dpts.Select(dpt => Matrix4x4.TRS(dpt.trs._T(), dpt.trs._R(),
 					dpt.extraScale.ScaleBy(chunkable.visualSize)))
 				.ToList();
-			return endMatricies;
 		}
 
 		protected virtual GameObject MakeChunk(string name, IChunkable chunkable, List<Matrix4x4> trses)

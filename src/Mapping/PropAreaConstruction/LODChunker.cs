@@ -63,10 +63,9 @@ namespace meldefen.Mapping.PropAreaConstruction
 
 		protected virtual List<Matrix4x4> ProcessTRSes(LODPropParameters lodProp, List<DistributorPoint> dpts)
 		{
-			var endMatricies = dpts.Select(dpt => Matrix4x4.TRS(dpt.trs._T(), dpt.trs._R(),
+			return dpts.Select(dpt => Matrix4x4.TRS(dpt.trs._T(), dpt.trs._R(),
 					dpt.extraScale.ScaleBy(lodProp.visualSize)))
 				.ToList();
-			return endMatricies;
 		}
 	}
 }

@@ -45,8 +45,7 @@ namespace meldefen.Mapping.PropAreaConstruction
 
 			var meshes = meshAreaConstructor.Generate();
 			// Only the first generated mesh is returned.
-			var mesh = meshes[0];
-			return mesh;
+			return meshes[0];
 		}
 
 		#endregion
