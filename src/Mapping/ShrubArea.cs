@@ -50,14 +50,14 @@ namespace meldefen.Mapping
       // Always true after the throw above; it is kept for symmetry with the bush block.
       if (!parameters.treeParameters.IsNullOrEmpty())
       {
-        var postProcess = new System.Func<DistributorPoint, DistributorPoint>(dpt => AreaUtils.ScaleTRSPostProcess(dpt, parameters.treeScaleMod));
-        goOut.Add(AreaUtils.ConstructTrees(prefix + "Trees", treeShapes, parameters.treeDistribStep, parameters.treeDisturb01, parameters.treeParameters, postProcess));
+        goOut.Add(AreaUtils.ConstructTrees(prefix + "Trees", treeShapes, parameters.treeDistribStep, parameters.treeDisturb01, parameters.treeParameters,
+          dpt => AreaUtils.ScaleTRSPostProcess(dpt, parameters.treeScaleMod)));
       }
 
       if (!parameters.bushParameters.IsNullOrEmpty())
       {
-        var postProcess = new System.Func<DistributorPoint, DistributorPoint>(dpt => AreaUtils.ScaleTRSPostProcess(dpt, parameters.bushScaleMod));
-        goOut.Add(AreaUtils.ConstructTrees(prefix + "Bushes", treeShapes, parameters.bushDistribStep, parameters.bushDisturb01, parameters.bushParameters, postProcess));
+        goOut.Add(AreaUtils.ConstructTrees(prefix + "Bushes", treeShapes, parameters.bushDistribStep, parameters.bushDisturb01, parameters.bushParameters,
+          dpt => AreaUtils.ScaleTRSPostProcess(dpt, parameters.bushScaleMod)));
       }
 
       // Navigation shapes follow the full tree footprint, not where individual trees landed.
