@@ -32,11 +32,11 @@ namespace meldefen.Mapping {
             float simplification = 5, 
             Markup.MapPaths.eInterpolation interpolation = Markup.MapPaths.eInterpolation.None
         ) {
-            var t = this.AddClosedPath(mShape, simplification, interpolation);
+            var closedPath = this.AddClosedPath(mShape, simplification, interpolation);
             // The override keeps this shape at the current height, slope and blend even if the
             // area defaults change later.
-            HillShapeOverride.AddTo(t.gameObject, this.height, this.slope, this.blend);
-            return t;
+            HillShapeOverride.AddTo(closedPath.gameObject, this.height, this.slope, this.blend);
+            return closedPath;
         }
 
         List<MShape> slopeShapes;

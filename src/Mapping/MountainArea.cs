@@ -29,9 +29,9 @@ namespace meldefen.Mapping {
             float simplification = 5,
             Markup.MapPaths.eInterpolation interpolation = Markup.MapPaths.eInterpolation.None
         ) {
-            var t = this.AddClosedPath(mShape, simplification, interpolation);
-            HillShapeOverride.AddTo(t.gameObject, this.height, this.slope, this.blend);
-            return t;
+            var closedPath = this.AddClosedPath(mShape, simplification, interpolation);
+            HillShapeOverride.AddTo(closedPath.gameObject, this.height, this.slope, this.blend);
+            return closedPath;
         }
 
         public override List<GameObject> Generate() {
