@@ -124,8 +124,8 @@ namespace meldefen.Mapping
 
             for (int p = 0; p < points.Count; p++)
             {
-                RoadIntersection road = new RoadIntersection(points[p], roadParams, mPath, segA, roadParamsB, mPathB, segmentsB[indexes[p]]);
-                intersections.Add(road);
+                RoadIntersection intersection = new RoadIntersection(points[p], roadParams, mPath, segA, roadParamsB, mPathB, segmentsB[indexes[p]]);
+                intersections.Add(intersection);
             }
 
             // Assumes the first returned point is the crossing nearest segA.start; if it coincides
