@@ -110,8 +110,8 @@ namespace meldefen.Mapping
 			}.Distribute();
 
 			// Rocks use IndirectChunker instead of LODChunker, unlike the tree builders.
-			var lodCVC = new IndirectChunker();
-			return lodCVC.GenerateChunks(name, res);
+			var chunker = new IndirectChunker();
+			return chunker.GenerateChunks(name, res);
 		}
 
 		public static DistributorPoint ScaleTRSPostProcess(DistributorPoint dpt, FloatRange scaleRange)
