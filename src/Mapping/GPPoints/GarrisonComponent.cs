@@ -34,8 +34,7 @@ namespace meldefen.Mapping.GPPoints
         /// </summary>
         protected virtual void RegenGUID()
         {
-            Guid guid = Guid.NewGuid();
-            this.guid = guid.ToString();
+            guid = Guid.NewGuid().ToString();
         }
         protected virtual void Reset()
         {
