@@ -38,7 +38,7 @@ namespace meldefen.Mapping
                 compiled.AddRange(DecalPass(parameters.decalMaterials[i], splits[i], 9));
             }
             
-            // The drape pass covers every clearing at layer offset 30, above the decal groups at
+            // The drape pass covers every clearing on layer 30, while the decal groups use layer
             // 9.
             var drapePass = DecalPass(parameters.drapeMat, mShapes, 30);
             // The drape objects get AutoHideInEditor.
@@ -58,7 +58,7 @@ namespace meldefen.Mapping
             return compiled;
         }
 		
-        protected virtual List<GameObject> DecalPass(Material decalMat, List<MShape> shapes, int layerOffset)
+        protected virtual List<GameObject> DecalPass(Material decalMat, List<MShape> shapes, int layer)
         {
             var builder = new MeshAreaConstructor();
             builder.SetBlendIterations(parameters.blendOffset, 1);
@@ -68,7 +68,7 @@ namespace meldefen.Mapping
 
             var mshs = builder.Generate();
 
-            var mog = new MeshObjectGenerator(prefix + "Mesh" + decalMat.name, layerOffset, mshs, decalMat);
+            var mog = new MeshObjectGenerator(prefix + "Mesh" + decalMat.name, layer, mshs, decalMat);
             return mog.Generate(MeshObjectGenerator.mogType.Renderer, true);
         }
 
