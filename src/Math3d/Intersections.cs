@@ -451,9 +451,9 @@ namespace meldefen.Math3d
             // Closed paths add the edge from the last point back to the first. An empty path has
             // no edges and returns false. A single point on a closed path gives one edge from the
             // point to itself.
-            int tempCountPoint = isPathClosed ? path.Count : path.Count - 1;
+            int edgeCount = isPathClosed ? path.Count : path.Count - 1;
 
-            for (int i = 0; i < tempCountPoint; i++)
+            for (int i = 0; i < edgeCount; i++)
             {
                 var pointA = path[i % path.Count];
                 var pointB = path[(i + 1) % path.Count];

@@ -24,10 +24,10 @@ namespace meldefen.Math3d
         	float vectorLength = Vector3.Magnitude(vector);
         
         	//calculate the length modifier.
-        	float length = (vectorLength + size) / vectorLength;
+        	float lengthModifier = (vectorLength + size) / vectorLength;
         
         	//scale the vector.
-        	return vector * length;
+        	return vector * lengthModifier;
         }
         
         

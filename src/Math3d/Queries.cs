@@ -164,10 +164,10 @@ namespace meldefen.Math3d
             var dot11 = Vector3.Dot(v1, v1);
             var dot12 = Vector3.Dot(v1, v2);
 
-            var invDenom = dot00 * dot11 - dot01 * dot01;
+            var denom = dot00 * dot11 - dot01 * dot01;
 
-            var v = (dot11 * dot02 - dot01 * dot12) / invDenom;
-            var w = (dot00 * dot12 - dot01 * dot02) / invDenom;
+            var v = (dot11 * dot02 - dot01 * dot12) / denom;
+            var w = (dot00 * dot12 - dot01 * dot02) / denom;
             var u = 1 - v - w;
 
             return new Vector3(u, v, w);
@@ -479,10 +479,10 @@ namespace meldefen.Math3d
             // and clamping keeps the result between the endpoints. For a segment from (0,0,0) to
             // (10,0,0), point (4,3,0) gives 0.4, so the result is (4,0,0). Point (-2,1,0) clamps
             // to segA. segA and segB must differ.
-            float slope = Vector3.Dot(segment, pointAdjusted) / (segment.x * segment.x + segment.y * segment.y + segment.z * segment.z);
-            slope = Mathf.Clamp01(slope);
+            float fraction = Vector3.Dot(segment, pointAdjusted) / (segment.x * segment.x + segment.y * segment.y + segment.z * segment.z);
+            fraction = Mathf.Clamp01(fraction);
 
-            return Vector3.Lerp(segA, segB, slope);
+            return Vector3.Lerp(segA, segB, fraction);
         }
 
         /// <summary>
