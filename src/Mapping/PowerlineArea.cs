@@ -50,9 +50,9 @@ namespace meldefen.Mapping
       return outObjects;
     }
 
-    private GameObject AddPowerLines(List<Matrix4x4> trses, string guid)
+    private GameObject AddPowerLines(List<Matrix4x4> trses, string pathName)
     {
-      var wiresGO = new GameObject("WireLines_" + guid);
+      var wiresGO = new GameObject("WireLines_" + pathName);
       wiresGO.layer = 10;
 
       var wirePoints = new List<PowerlineWirePoint>();
@@ -71,7 +71,7 @@ namespace meldefen.Mapping
 
       for (int i = 0; i <= maxDesignator; i++)
       {
-        var wireLineGO = new GameObject("WireLine_" + i + "_" + guid);
+        var wireLineGO = new GameObject("WireLine_" + i + "_" + pathName);
         wireLineGO.transform.SetParent(wiresGO.transform);
 
         wireLineGO.layer = 10;
