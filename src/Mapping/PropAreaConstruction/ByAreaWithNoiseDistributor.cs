@@ -33,8 +33,7 @@ namespace meldefen.Mapping.PropAreaConstruction
             for (int i = 0; i < points.Count; i++)
             {
                 var distrib = GetRandomObject();
-                var scale = distrib.distribSize;
-                AddTRS(distrib, Matrix4x4.TRS(points[i], GetRandomRotation(), scale));
+                AddTRS(distrib, Matrix4x4.TRS(points[i], GetRandomRotation(), distrib.distribSize));
             }
 
             return distribResults;
