@@ -14,8 +14,7 @@ namespace meldefen.Mapping
 	{
 		public static List<GameObject> GenerateDrape(string prefix, List<Mesh> meshes, Material drapeMat)
 		{
-			// The value 30 is passed as the layer for the drape objects.
-			MeshObjectGenerator fdrapeMOG = new MeshObjectGenerator(prefix + "Drape", 30, meshes, drapeMat);
+			MeshObjectGenerator fdrapeMOG = new MeshObjectGenerator(prefix + "Drape", GLOBALS.LAYER_DRAPEFX_BIT_OFFSET, meshes, drapeMat);
 			List<GameObject> gos = fdrapeMOG.Generate(MeshObjectGenerator.mogType.Renderer, true);
 			// Each drape gets AutoHideInEditor so that it is hidden while editing.
 			gos.ForEach(g => g.AddComponent<AutoHideInEditor>());
@@ -170,7 +169,7 @@ namespace meldefen.Mapping
 				mac.AddShapes(shapeSets[i]);
 				mac.uvCoordsByMaxBounds = true;
 				var meshes = mac.Generate();
-				var mogTiles = new MeshObjectGenerator("Decal_" + i, 9, meshes, urbDecalMats[i]);
+				var mogTiles = new MeshObjectGenerator("Decal_" + i, GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, urbDecalMats[i]);
 				res.AddRange(mogTiles.Generate(MeshObjectGenerator.mogType.Renderer, true));
 			}
 

@@ -36,7 +36,7 @@ namespace meldefen.Mapping
 			mac.AddShapes(AreaDataAggregator.active.bkgShapes);
 			var meshes = mac.Generate();
 
-			var mog = new MeshObjectGenerator(prefix + "Mesh", 9, meshes, parameters.areaMat);
+			var mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, parameters.areaMat);
 			// Both gives a renderer and a collider for each mesh; terrain reaction is added to
 			// both.
 			var mogGos = mog.Generate(MeshObjectGenerator.mogType.Both, true);

@@ -165,7 +165,7 @@ namespace meldefen.Mapping
         {
             var fieldObjs = new List<GameObject>();
 
-            var mog = new MeshObjectGenerator(prefix + "Mesh" + fieldMat.name, 9, meshes, fieldMat);
+            var mog = new MeshObjectGenerator(prefix + "Mesh" + fieldMat.name, GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, fieldMat);
             fieldObjs.AddRange(mog.Generate(MeshObjectGenerator.mogType.Renderer, true));
 
             var fieldDraped = AreaUtils.GenerateDrape(prefix, meshes, drapeMat);
@@ -189,7 +189,7 @@ namespace meldefen.Mapping
         protected virtual List<GameObject> MakeDividers(List<Mesh> meshes, Material dividerMat, Material dividerDrapeMat)
         {
             var dividerObjs = new List<GameObject>();
-            var mog = new MeshObjectGenerator(prefix + "DividerMesh" + dividerMat.name, 9, meshes, dividerMat);
+            var mog = new MeshObjectGenerator(prefix + "DividerMesh" + dividerMat.name, GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, dividerMat);
             dividerObjs.AddRange(mog.Generate(MeshObjectGenerator.mogType.Renderer, true));
 
             var dividerDraped = AreaUtils.GenerateDrape(prefix, meshes, dividerDrapeMat);

@@ -66,7 +66,7 @@ namespace meldefen.Mapping
 
             var mshs = builder.Generate();
             
-            var mog = new MeshObjectGenerator(prefix + "Mesh", 9, mshs, parameters.areaMat);
+            var mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, mshs, parameters.areaMat);
 
             compiledObjs.AddRange(mog.Generate(MeshObjectGenerator.mogType.Renderer, true));
             #endregion
@@ -149,7 +149,7 @@ namespace meldefen.Mapping
             // fraction written into the y of the fourth UV set.
             var layers = Meshing.MeshMultilayer.MakeLayers(mshs, parameters.layerCount, parameters.perLayerOffset, eLayerFracIDType.UV4y);
 
-            var mog = new MeshObjectGenerator(prefix + "FarMesh", 9, layers, parameters.farscapeMat);
+            var mog = new MeshObjectGenerator(prefix + "FarMesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, layers, parameters.farscapeMat);
 
             compiledObjs.AddRange(mog.Generate(MeshObjectGenerator.mogType.Renderer, true));
 

@@ -35,12 +35,12 @@ namespace meldefen.Mapping
 
             for (int i = 0; i < parameters.decalMaterials.Count; ++i)
             {
-                compiled.AddRange(DecalPass(parameters.decalMaterials[i], splits[i], 9));
+                compiled.AddRange(DecalPass(parameters.decalMaterials[i], splits[i], GLOBALS.LAYER_TERRAIN_BIT_OFFSET));
             }
             
-            // The drape pass covers every clearing on layer 30, while the decal groups use layer
-            // 9.
-            var drapePass = DecalPass(parameters.drapeMat, mShapes, 30);
+            // The drape pass covers every clearing on the drape effects layer, while the decal
+            // groups use the terrain layer.
+            var drapePass = DecalPass(parameters.drapeMat, mShapes, GLOBALS.LAYER_DRAPEFX_BIT_OFFSET);
             // The drape objects get AutoHideInEditor.
             drapePass.ForEach(g => g.AddComponent<AutoHideInEditor>());
 

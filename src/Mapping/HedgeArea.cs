@@ -49,7 +49,7 @@ namespace meldefen.Mapping
 
                 var mshs = builder.Generate();
                 
-                var mog = new MeshObjectGenerator(prefix + "Mesh", 9, mshs, parameters.areaMat);
+                var mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, mshs, parameters.areaMat);
 
                 compiledObjs.AddRange(mog.Generate(MeshObjectGenerator.mogType.Renderer, true));
             }

@@ -56,8 +56,8 @@ namespace meldefen.Mapping {
             mac.AddShapes(slopeShapes);
             List<Mesh> meshes = mac.Generate();
 
-            // Mesh objects are built on layer 9.
-            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", 9, meshes, parameters.slopeMat);
+            // Mesh objects are built on the terrain layer.
+            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, parameters.slopeMat);
             List<GameObject> meshPass = mog.Generate(MeshObjectGenerator.mogType.Both, true);
             AddTerrainReaction(meshPass);
             res.AddRange(meshPass);

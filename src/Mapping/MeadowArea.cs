@@ -48,7 +48,7 @@ namespace meldefen.Mapping {
             fieldAreaConstructor.uvCoordsByMaxBounds = true;
             List<Mesh> meshes = fieldAreaConstructor.Generate();
 
-            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh" + decalMat.name, 9, meshes, decalMat);
+            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh" + decalMat.name, GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, decalMat);
             return mog.Generate(MeshObjectGenerator.mogType.Renderer, true);
         }
     }

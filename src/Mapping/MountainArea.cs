@@ -46,7 +46,7 @@ namespace meldefen.Mapping {
             mac.AddShapes(shapes);
             List<Mesh> meshes = mac.Generate();
 
-            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", 9, meshes, parameters.slopeMat);
+            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, parameters.slopeMat);
             List<GameObject> meshPass = mog.Generate(MeshObjectGenerator.mogType.Both, true);
             AddTerrainReaction(meshPass);
             res.AddRange(meshPass);

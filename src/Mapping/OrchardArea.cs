@@ -60,7 +60,7 @@ namespace meldefen.Mapping {
 
             List<Mesh> meshes = mac.Generate();
 
-            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", 9, meshes, parameters.rowMat);
+            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, parameters.rowMat);
             List<GameObject> rowPass = mog.Generate(MeshObjectGenerator.mogType.Renderer, true);
             res.AddRange(rowPass);
 

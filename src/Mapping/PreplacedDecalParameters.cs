@@ -16,6 +16,6 @@ namespace meldefen.Mapping
         public float blendOffset = -10;
         public bool addDrape = true;
         [Layer]
-        public int unityLayer = 9;
+        public int unityLayer = GLOBALS.LAYER_TERRAIN_BIT_OFFSET;
     }
 }

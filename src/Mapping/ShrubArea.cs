@@ -44,7 +44,7 @@ namespace meldefen.Mapping
       amc.AddShapes(treeShapes);
       var treeMeshes = amc.Generate();
 
-      var treeToverlayGen = new MeshObjectGenerator(prefix + "Mesh", 9, treeMeshes, parameters.areaMat);
+      var treeToverlayGen = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, treeMeshes, parameters.areaMat);
       goOut.AddRange(treeToverlayGen.Generate(type: MeshObjectGenerator.mogType.Renderer));
 
       // Always true after the throw above; it is kept for symmetry with the bush block.

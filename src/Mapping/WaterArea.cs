@@ -66,7 +66,7 @@ namespace meldefen.Mapping
             var atSurfaceMeshes = atSurfaceMaker.Generate();
 
 
-            var atSurfaceMOCon = new MeshObjectGenerator(prefix + "Mesh", 4, atSurfaceMeshes, parameters.waterMat);
+            var atSurfaceMOCon = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_WATER_BIT_OFFSET, atSurfaceMeshes, parameters.waterMat);
             var atSurfaceGOs = atSurfaceMOCon.Generate(MeshObjectGenerator.mogType.Both);
 
             atSurfaceGOs.ForEach(wr => wr.transform.position += Vector3.up * parameters.waterYOffset);
@@ -83,7 +83,7 @@ namespace meldefen.Mapping
             bottomMaker.AddCustomGeoPoints(GetExtraGeoPoints(3f, -slopeBlend * 0.5f, defaultSlope * 0.5f));
             bottomMaker.AddShapes(waterShapes);
             var bottomMeshes = bottomMaker.Generate();
-            var bottomMOCon = new MeshObjectGenerator(prefix + "BottomMesh", 9, bottomMeshes, parameters.bottomMat);
+            var bottomMOCon = new MeshObjectGenerator(prefix + "BottomMesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, bottomMeshes, parameters.bottomMat);
             var bottomGOs = bottomMOCon.Generate(MeshObjectGenerator.mogType.Both);
 
             gos.AddRange(bottomGOs);
@@ -93,7 +93,7 @@ namespace meldefen.Mapping
 
             //-- Generate caustic mesh --//
 
-            var causticsMOCon = new MeshObjectGenerator(prefix + "CausticsMesh", 9, bottomMeshes, parameters.causticsMat);
+            var causticsMOCon = new MeshObjectGenerator(prefix + "CausticsMesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, bottomMeshes, parameters.causticsMat);
             var causticsGOs = causticsMOCon.Generate(MeshObjectGenerator.mogType.Renderer);
 
             gos.AddRange(causticsGOs);
@@ -174,7 +174,7 @@ namespace meldefen.Mapping
             farMeshMaker.AddShapes(farscapeShapes);
             var farMeshes = farMeshMaker.Generate();
 
-            var farMOCon = new MeshObjectGenerator(prefix + "FarMesh", 4, farMeshes, parameters.waterMat);
+            var farMOCon = new MeshObjectGenerator(prefix + "FarMesh", GLOBALS.LAYER_WATER_BIT_OFFSET, farMeshes, parameters.waterMat);
             var farGOs = farMOCon.Generate(MeshObjectGenerator.mogType.Renderer);
 
             farGOs.ForEach(wr => wr.transform.position += Vector3.up * parameters.waterYOffset);
