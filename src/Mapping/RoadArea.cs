@@ -112,7 +112,7 @@ namespace meldefen.Mapping
             if (roadParam.material != null)
             {
                 var mainMesh = new RoadMeshGenerator(roadParam).GenerateMesh(roadPaths, roadParam.mainWidth);
-                var mainGen = new MeshObjectGenerator(prefix, 11, mainMesh, roadParam.material);
+                var mainGen = new MeshObjectGenerator(prefix, GLOBALS.LAYER_ROADS_BIT_OFFSET, mainMesh, roadParam.material);
                 var mainGOs = mainGen.Generate();
                 goOut.AddRange(mainGOs);
             }
@@ -125,7 +125,7 @@ namespace meldefen.Mapping
 
                 if (roadParam.bkgMaterial != null)
                 {
-                    var bkgGen = new MeshObjectGenerator(prefix + "Bkg", 11, bkgMesh, roadParam.bkgMaterial);
+                    var bkgGen = new MeshObjectGenerator(prefix + "Bkg", GLOBALS.LAYER_ROADS_BIT_OFFSET, bkgMesh, roadParam.bkgMaterial);
                     var bkgGOs = bkgGen.Generate(type: MeshObjectGenerator.mogType.Renderer);
                     goOut.AddRange(bkgGOs);
                 }
@@ -138,7 +138,7 @@ namespace meldefen.Mapping
             if (roadParam.markingsMat != null && exclPaths != null)
             {
                 var markMesh = new RoadMeshGenerator(roadParam).GenerateMesh(exclPaths, roadParam.mainWidth);
-                var markGen = new MeshObjectGenerator(prefix + "Markings", 11, markMesh, roadParam.markingsMat);
+                var markGen = new MeshObjectGenerator(prefix + "Markings", GLOBALS.LAYER_ROADS_BIT_OFFSET, markMesh, roadParam.markingsMat);
                 var markGOs = markGen.Generate(type: MeshObjectGenerator.mogType.Renderer);
                 goOut.AddRange(markGOs);
             }
