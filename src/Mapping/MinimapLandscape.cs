@@ -66,7 +66,7 @@ namespace meldefen.Mapping
 
 			var meshes = meshAreaConstructor.Generate();
 
-			var meshObjectGenerator = new MeshObjectGenerator(name, 28, meshes, mat);
+			var meshObjectGenerator = new MeshObjectGenerator(name, GLOBALS.LAYER_MINIMAP_STATIC_BIT_OFFSET, meshes, mat);
 			return meshObjectGenerator.Generate(MeshObjectGenerator.mogType.Renderer, true);
 		}
 		List<GameObject> GenerateMinimapAreaNoBlend(string name, Material mat, List<MShape> mShapes)
@@ -77,7 +77,7 @@ namespace meldefen.Mapping
 
 			var meshes = meshAreaConstructor.Generate();
 
-			var meshObjectGenerator = new MeshObjectGenerator(name, 28, meshes, mat);
+			var meshObjectGenerator = new MeshObjectGenerator(name, GLOBALS.LAYER_MINIMAP_STATIC_BIT_OFFSET, meshes, mat);
 			return meshObjectGenerator.Generate(MeshObjectGenerator.mogType.Renderer, true);
 		}
 		/// <summary>

@@ -25,15 +25,15 @@ namespace meldefen.Mapping
         public static float geoStep { get { return size / vertices; } }
 
         /// <summary>
-        /// Builds the landscape root on layer 29 with the tessellated farscape meshes plus one flat
-        /// underlayer quad covering the full size square.
+        /// Builds the landscape root on the farscape layer with the tessellated farscape meshes
+        /// plus one flat underlayer quad covering the full size square.
         /// </summary>
         public GameObject Generate()
         {
             GameObject landscapeGO = new GameObject("Farscape");
-            landscapeGO.layer = 29;
+            landscapeGO.layer = GLOBALS.LAYER_FARSCAPE_BIT_OFFSET;
             List<Mesh> meshes = GenerateFarscapeMesh();
-            MeshObjectGenerator mog = new MeshObjectGenerator("farscape", 29, meshes, farscapeMat);
+            MeshObjectGenerator mog = new MeshObjectGenerator("farscape", GLOBALS.LAYER_FARSCAPE_BIT_OFFSET, meshes, farscapeMat);
             mog.Generate()
                 .ForEach(r =>
                          {
@@ -41,7 +41,7 @@ namespace meldefen.Mapping
                          });
 
             Mesh underlayerMesh = MeshGenerator.MakeQuadXZMesh(size, size);
-            MeshObjectGenerator mog2 = new MeshObjectGenerator("farscapeUnderlayer", 29, underlayerMesh, underlayerMat);
+            MeshObjectGenerator mog2 = new MeshObjectGenerator("farscapeUnderlayer", GLOBALS.LAYER_FARSCAPE_BIT_OFFSET, underlayerMesh, underlayerMat);
             GameObject goUnderLayer = mog2.Generate(MeshObjectGenerator.mogType.Renderer)[0];
             // The underlayer sits 20 units below the origin so it shows through only where the
             // farscape mesh leaves gaps.
