@@ -35,7 +35,7 @@ namespace meldefen.Mapping
         // the unshifted trses.
         List<Matrix4x4> pulledTrses = HACK_pullUp(trses);
         var propsGO = new GameObject("PowerLineProps_" + name);
-        propsGO.layer = 10;
+        propsGO.layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 
         outObjects.Add(propsGO);
         var propsLOD = propsGO.AddComponent<PropAreaConstruction.MapPropLODArray>();
@@ -53,7 +53,7 @@ namespace meldefen.Mapping
     private GameObject AddPowerLines(List<Matrix4x4> trses, string pathName)
     {
       var wiresGO = new GameObject("WireLines_" + pathName);
-      wiresGO.layer = 10;
+      wiresGO.layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 
       var wirePoints = new List<PowerlineWirePoint>();
 
@@ -74,7 +74,7 @@ namespace meldefen.Mapping
         var wireLineGO = new GameObject("WireLine_" + i + "_" + pathName);
         wireLineGO.transform.SetParent(wiresGO.transform);
 
-        wireLineGO.layer = 10;
+        wireLineGO.layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 
         // Points keep pylon order because rigs were added in trses order, so each wire runs pylon
         // to pylon along the path.

@@ -28,7 +28,7 @@ namespace meldefen.Mapping
 		public GameObject Generate(MPath path, List<Vector3> openings = null)
 		{
 			var wall = new GameObject(parameters.name);
-			wall.layer = 10;
+			wall.layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 
 			List<Matrix4x4> poleTRSes, wallTRSes;
 			GenerateTRSes(path, openings, out poleTRSes, out wallTRSes);
@@ -37,7 +37,7 @@ namespace meldefen.Mapping
 			{
 				var poleArray = wall.AddComponent<MapPropArray>();
 				poleArray.SetAssets(new RenderData(parameters.poleMesh, parameters.poleMaterials), true, 
-					10, poleTRSes,
+					GLOBALS.LAYER_MAPPROPS_BIT_OFFSET, poleTRSes,
 					parameters.poleRenderDist, true, eCameraMarkers.Main);
 			}
 
@@ -45,7 +45,7 @@ namespace meldefen.Mapping
 			{
 				var wallArray = wall.AddComponent<MapPropArray>();
 				wallArray.SetAssets(new RenderData(parameters.wallMesh, parameters.wallMaterials), true, 
-					10, wallTRSes, 
+					GLOBALS.LAYER_MAPPROPS_BIT_OFFSET, wallTRSes, 
 					parameters.wallRenderDist, true, eCameraMarkers.Main);
 			}
 

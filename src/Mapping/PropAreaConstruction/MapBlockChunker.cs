@@ -235,7 +235,7 @@ namespace meldefen.Mapping.PropAreaConstruction
                     // Lights object itself.
                     var haloPA = lightsGO.AddComponent<MapPropArray>();
                     haloPA.isNightOnly = parameters.isNightOnly;
-                    haloPA.SetAssets(parameters.haloRenderData, false, 10, trsHalo, 6000, true);
+                    haloPA.SetAssets(parameters.haloRenderData, false, GLOBALS.LAYER_MAPPROPS_BIT_OFFSET, trsHalo, 6000, true);
 
                 }
             }
@@ -244,8 +244,8 @@ namespace meldefen.Mapping.PropAreaConstruction
         }
 
         /// <summary>
-        /// Builds one point light at the given matrix on layer 10, the same layer the halo arrays
-        /// use.
+        /// Builds one point light at the given matrix on the map props layer, the same layer the
+        /// halo arrays use.
         /// </summary>
         protected GameObject AddLight(Matrix4x4 trs, PreplacedLightParameters parameters)
         {
@@ -253,7 +253,7 @@ namespace meldefen.Mapping.PropAreaConstruction
             // Set as local TRS before parenting; world placement is right only while the parent it
             // gets has an identity transform.
             go.transform.SetLocalTRS(trs);
-            go.layer = 10;
+            go.layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 
             var light = go.AddComponent<Light>();
             light.type = LightType.Point;

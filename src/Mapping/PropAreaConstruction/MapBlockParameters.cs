@@ -10,7 +10,7 @@ namespace meldefen.Mapping.PropAreaConstruction
 		
 		[SerializeField] protected Vector3 _bounds;
 
-		[SerializeField] [Layer] protected int _layer = 10;
+		[SerializeField] [Layer] protected int _layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 		public string distribName => name;
 
 		public int layer => _layer; 

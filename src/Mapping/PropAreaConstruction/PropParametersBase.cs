@@ -5,7 +5,7 @@ namespace meldefen.Mapping.PropAreaConstruction
 {
 	public abstract class PropParametersBase: ScriptableObject
 	{
-		[SerializeField] [Layer] protected int _layer = 10;
+		[SerializeField] [Layer] protected int _layer = GLOBALS.LAYER_MAPPROPS_BIT_OFFSET;
 		
 		[SerializeField] protected eCameraMarkers _camMarker;
 
