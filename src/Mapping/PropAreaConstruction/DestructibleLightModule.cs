@@ -44,7 +44,7 @@ namespace meldefen.Mapping.PropAreaConstruction
         public static GameObject MakeDestructibleModule(PreplacedLightParameters lightParams, InstancedLight light, Matrix4x4 trs)
         {
             var newGO = new GameObject(lightParams.name + "_PropReaction");
-            newGO.layer = 13; //Backdrop layer
+            newGO.layer = GLOBALS.LAYER_PROPREACTION_BIT_OFFSET; //Backdrop layer
             newGO.transform.SetPositionAndRotation(trs._T(), trs._R());
             newGO.AddComponent<BoxCollider>().size = trs._S();
             var module = newGO.AddComponent<DestructibleLightModule>();

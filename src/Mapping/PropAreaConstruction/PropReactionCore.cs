@@ -91,7 +91,7 @@ namespace meldefen.Mapping.PropAreaConstruction
             var newGO = new GameObject(chunkable.distribName + "PropReactionInstance");
             // The reaction object has no update of its own; it relies on the decal reaction system
             // to drive it.
-            newGO.layer = 13; //Backdrop layer
+            newGO.layer = GLOBALS.LAYER_PROPREACTION_BIT_OFFSET; //Backdrop layer
             newGO.transform.SetPositionAndRotation(trs._T(), trs._R());
             newGO.AddComponent<BoxCollider>().size = trs._S();
             newGO.AddComponent<PropReactionCore>().reactionParams = chunkable.propReactionParams;
