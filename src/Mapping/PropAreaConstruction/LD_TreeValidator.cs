@@ -7,7 +7,7 @@ namespace meldefen.Mapping.PropAreaConstruction
         /// <summary>
         /// Layer bits for physics box queries; bit 4 is water, bit 10 props, bit 11 streets.
         /// </summary>
-        internal const int waterLayerMask = 1 << 4, propsLayerMask = 1 << 10, streetLayerMask = 1 << 11;
+        internal const int waterLayerMask = GLOBALS.LAYER_WATER_BIT_MASK, propsLayerMask = GLOBALS.LAYER_MAPPROPS_BIT_MASK, streetLayerMask = GLOBALS.LAYER_ROADS_BIT_MASK;
 
         public bool checkWater = true, checkRoad = true, checkProps = true;
 
