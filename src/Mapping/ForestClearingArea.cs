@@ -35,12 +35,12 @@ namespace meldefen.Mapping
 
             for (int i = 0; i < parameters.decalMaterials.Count; ++i)
             {
-                compiled.AddRange(DecalPass(parameters.decalMaterials[i], splits[i], 9));
+                compiled.AddRange(DecalPass(parameters.decalMaterials[i], splits[i], GLOBALS.LAYER_TERRAIN_BIT_OFFSET));
             }
             
-            // The drape pass covers every clearing at layer offset 30, above the decal groups at
-            // 9.
-            var drapePass = DecalPass(parameters.drapeMat, mShapes, 30);
+            // The drape pass covers every clearing on the drape effects layer, while the decal
+            // groups use the terrain layer.
+            var drapePass = DecalPass(parameters.drapeMat, mShapes, GLOBALS.LAYER_DRAPEFX_BIT_OFFSET);
             // The drape objects get AutoHideInEditor.
             drapePass.ForEach(g => g.AddComponent<AutoHideInEditor>());
 
@@ -58,7 +58,7 @@ namespace meldefen.Mapping
             return compiled;
         }
 		
-        protected virtual List<GameObject> DecalPass(Material decalMat, List<MShape> shapes, int layerOffset)
+        protected virtual List<GameObject> DecalPass(Material decalMat, List<MShape> shapes, int layer)
         {
             var builder = new MeshAreaConstructor();
             builder.SetBlendIterations(parameters.blendOffset, 1);
@@ -68,7 +68,7 @@ namespace meldefen.Mapping
 
             var mshs = builder.Generate();
 
-            var mog = new MeshObjectGenerator(prefix + "Mesh" + decalMat.name, layerOffset, mshs, decalMat);
+            var mog = new MeshObjectGenerator(prefix + "Mesh" + decalMat.name, layer, mshs, decalMat);
             return mog.Generate(MeshObjectGenerator.mogType.Renderer, true);
         }
 

@@ -32,11 +32,11 @@ namespace meldefen.Mapping {
             float simplification = 5, 
             Markup.MapPaths.eInterpolation interpolation = Markup.MapPaths.eInterpolation.None
         ) {
-            var t = this.AddClosedPath(mShape, simplification, interpolation);
+            var closedPath = this.AddClosedPath(mShape, simplification, interpolation);
             // The override keeps this shape at the current height, slope and blend even if the
             // area defaults change later.
-            HillShapeOverride.AddTo(t.gameObject, this.height, this.slope, this.blend);
-            return t;
+            HillShapeOverride.AddTo(closedPath.gameObject, this.height, this.slope, this.blend);
+            return closedPath;
         }
 
         List<MShape> slopeShapes;
@@ -56,8 +56,8 @@ namespace meldefen.Mapping {
             mac.AddShapes(slopeShapes);
             List<Mesh> meshes = mac.Generate();
 
-            // Mesh objects are built on layer 9.
-            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", 9, meshes, parameters.slopeMat);
+            // Mesh objects are built on the terrain layer.
+            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, parameters.slopeMat);
             List<GameObject> meshPass = mog.Generate(MeshObjectGenerator.mogType.Both, true);
             AddTerrainReaction(meshPass);
             res.AddRange(meshPass);
@@ -139,9 +139,9 @@ namespace meldefen.Mapping {
                 for (int i = 0; i < verts.Length; i++) {
                     Vector3 vert = verts[i];
                     RaycastHit hit;
-                    // Casts down against layer 11 only, over up to 250 units, and drops each
-                    // vertex a little below the hit; vertices with no hit keep their height.
-                    if(CustomRaycast.RaycastFromSky(vert, out hit, 1 << 11, 250f)) {
+                    // Casts down against the roads layer only, over up to 250 units, and drops
+                    // each vertex a little below the hit; vertices with no hit keep their height.
+                    if(CustomRaycast.RaycastFromSky(vert, out hit, GLOBALS.LAYER_ROADS_BIT_MASK, 250f)) {
                         verts[i] = vert.CopySetY(hit.point.y - roadAlignYOffset);
                     }
                 }

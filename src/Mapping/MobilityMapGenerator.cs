@@ -157,8 +157,8 @@ namespace meldefen.Mapping
             {
                 if (shape.hasHoles)
                 {
-                    var dokpur = BreakdownShape(shape);
-                    boundsList.AddRange(dokpur.Select(s => s.boundary));
+                    var pieces = BreakdownShape(shape);
+                    boundsList.AddRange(pieces.Select(s => s.boundary));
                 }
                 else
                 {
@@ -175,8 +175,7 @@ namespace meldefen.Mapping
 
         private static List<Vector3> ProcessPath(List<Vector3> path, float simplification)
         {
-            var simplePath = PolylineSimplify.SimplifyPoints(path, simplification);
-            return simplePath;
+            return PolylineSimplify.SimplifyPoints(path, simplification);
         }
 
         /// <summary>

@@ -29,9 +29,9 @@ namespace meldefen.Mapping {
             float simplification = 5,
             Markup.MapPaths.eInterpolation interpolation = Markup.MapPaths.eInterpolation.None
         ) {
-            var t = this.AddClosedPath(mShape, simplification, interpolation);
-            HillShapeOverride.AddTo(t.gameObject, this.height, this.slope, this.blend);
-            return t;
+            var closedPath = this.AddClosedPath(mShape, simplification, interpolation);
+            HillShapeOverride.AddTo(closedPath.gameObject, this.height, this.slope, this.blend);
+            return closedPath;
         }
 
         public override List<GameObject> Generate() {
@@ -46,7 +46,7 @@ namespace meldefen.Mapping {
             mac.AddShapes(shapes);
             List<Mesh> meshes = mac.Generate();
 
-            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", 9, meshes, parameters.slopeMat);
+            MeshObjectGenerator mog = new MeshObjectGenerator(prefix + "Mesh", GLOBALS.LAYER_TERRAIN_BIT_OFFSET, meshes, parameters.slopeMat);
             List<GameObject> meshPass = mog.Generate(MeshObjectGenerator.mogType.Both, true);
             AddTerrainReaction(meshPass);
             res.AddRange(meshPass);

@@ -21,7 +21,7 @@ namespace meldefen.Mapping.HeightLayout {
         [SerializeField] protected int xLength;
         [SerializeField] protected int zLength;
         [SerializeField] protected Vector3 offset;
-        private float mhaStep => 64f;
+        private float mhaStep => MapHeightConst.mhaStep;
 
         public void UpdateMHDs() {
             Bounds mapBounds = MapInfo.GetBounds();
@@ -32,7 +32,7 @@ namespace meldefen.Mapping.HeightLayout {
             // reaches past the map edge.
             xLength = Mathf.CeilToInt( mapBounds.size.x / mhaStep );
             zLength = Mathf.CeilToInt( mapBounds.size.z / mhaStep );
-            farMHD = new MapHeightData( -1 );
+            farMHD = new MapHeightData( MapHeightConst.farMHAid );
             MHDs = new MapHeightData[xLength * zLength];
 
             for ( int xx = 0; xx < xLength; xx++ ) {
@@ -209,8 +209,8 @@ namespace meldefen.Mapping.HeightLayout {
         public float step;
 
         public MapHeightData( int xx, int zz, int id, float uniformHeight = 0 ) {
-            step = 1f;
-            float mhdLength = 64f;
+            step = MapHeightConst.step;
+            float mhdLength = MapHeightConst.mhaStep;
 
             idX = xx;
             idZ = zz;
@@ -459,21 +459,21 @@ namespace meldefen.Mapping.HeightLayout {
         }
 
         /// <summary>
-        /// Even-odd ray test in XZ. pathCount trails i as the previous vertex and starts at the
+        /// Even-odd ray test in XZ. prevIndex trails i as the previous vertex and starts at the
         /// last vertex, which closes the polygon.
         /// </summary>
         private bool IsPointInPathXZ( Vector3 testPoint ) {
             bool result = false;
-            int pathCount = pathLength - 1;
+            int prevIndex = pathLength - 1;
             for ( int i = 0; i < pathLength; i++ ) {
-                if ( ( path[i].z < testPoint.z && path[pathCount].z >= testPoint.z )
-                    || path[pathCount].z < testPoint.z && path[i].z >= testPoint.z ) {
-                    if ( path[i].x + ( testPoint.z - path[i].z ) / ( path[pathCount].z - path[i].z ) * ( path[pathCount].x - path[i].x )
+                if ( ( path[i].z < testPoint.z && path[prevIndex].z >= testPoint.z )
+                    || path[prevIndex].z < testPoint.z && path[i].z >= testPoint.z ) {
+                    if ( path[i].x + ( testPoint.z - path[i].z ) / ( path[prevIndex].z - path[i].z ) * ( path[prevIndex].x - path[i].x )
                         < testPoint.x ) {
                         result = !result;
                     }
                 }
-                pathCount = i;
+                prevIndex = i;
             }
             return result;
         }
