@@ -48,11 +48,11 @@ namespace meldefen.Regiments.InstancedDrawers
             light.enabled = false;
             if (light.cullingMask == -1)
             {
-                light.cullingMask = -17;
+                light.cullingMask = ~GLOBALS.LAYER_WATER_BIT_MASK;
             }
             else
             {
-                light.cullingMask |= -17;
+                light.cullingMask |= ~GLOBALS.LAYER_WATER_BIT_MASK;
             }
         }
 

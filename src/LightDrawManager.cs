@@ -84,12 +84,7 @@ namespace meldefen.Regiments.InstancedDrawers
                 return;
             }
             drawCount = 0;
-            EventList<System.Action> preDrawUpdateRequested = PreDrawUpdateRequested;
-            if (preDrawUpdateRequested == null) { }
-            else
-            {
-                preDrawUpdateRequested.Invoke();
-            }
+            PreDrawUpdateRequested?.Invoke();
             commands.Clear();
             mpb.SetVectorArray(colorID, colors);
             commands.DrawMeshInstanced(lightMesh, 0, lightMaterial, 0, TRSes, drawCount, mpb);
