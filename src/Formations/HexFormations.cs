@@ -24,7 +24,7 @@ namespace meldefen.Formations
             // Rings start at radius 0.5, e.g. with 6 parts index 7 is on ring 2 at radius 1.0 and
             // 60 degrees.
             var circle = 1 + Mathf.FloorToInt(index / parts);
-            var currRadius = (float)(0.5f * circle);
+            var currRadius = 0.5f * circle;
 
             Vector3 formPosition = Vector3.forward * currRadius;
             formPosition = Quaternion.Euler(0, (360f / parts) * (index % parts), 0) * formPosition;

@@ -20,7 +20,7 @@ namespace meldefen.Formations
             var circle = 1 + Mathf.FloorToInt(index / 3);
             // The step shrinks as capacity grows, e.g. capacity 9 gives a step of 1/3 times 0.5,
             // so the outermost point is at 0.5.
-            var currRadius = (float)((1f / Mathf.Ceil(capacity / 3f))*0.5f * circle);
+            var currRadius = (1f / Mathf.Ceil(capacity / 3f))*0.5f * circle;
 
             Vector3 formPosition = Vector3.forward * currRadius;
             formPosition = Quaternion.Euler(0, 120 * (index % 3), 0) * formPosition;
