@@ -15,22 +15,22 @@ public static class ConvexHull
         List<Vector3> hull = new List<Vector3>();
         // Starts from a point with the least x, which is surely on the hull. Min is recomputed for
         // each point, so this step costs O(n^2).
-        Vector3 index = points.Where(p => p.x == points.Min(min => min.x)).First();
+        Vector3 pointOnHull = points.Where(p => p.x == points.Min(min => min.x)).First();
 
         Vector3 point;
         do
         {
-            hull.Add(index);
+            hull.Add(pointOnHull);
             point = points[0];
 
             for (int j = 1; j < points.Count; j++)
             {
-                // Takes any point lying on the wanted side of index→point, so the loop finds the
+                // Takes any point lying on the wanted side of pointOnHull→point, so the loop finds the
                 // most extreme turn in one direction.
-                if (index == point || Orientation(index, point, points[j]) == -1)
+                if (pointOnHull == point || Orientation(pointOnHull, point, points[j]) == -1)
                     point = points[j];
             }
-            index = point;
+            pointOnHull = point;
         } while (point != hull[0]);
 
         return hull;

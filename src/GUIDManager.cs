@@ -84,10 +84,10 @@ namespace meldefen
 
         public static GameObject GuidToPrefab(string guid)
         {
-            GameObject so;
-            if (!active.PrefabDictionary.TryGetValue(guid, out so))
+            GameObject prefab;
+            if (!active.PrefabDictionary.TryGetValue(guid, out prefab))
                 throw new UnityException("GUIDManager Exception: Failed to find " + guid);
-            return so;
+            return prefab;
         }
 
         void OnEnable()

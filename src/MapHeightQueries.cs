@@ -67,8 +67,8 @@ namespace meldefen
             // When the ray misses, the coarse height is kept and clamped only if onlyPositive is
             // set.
             if (!coarsePos.GroundUnitCast(out hit)) return onlyPositive ? coarsePos.PositiveY() : coarsePos;
-            var position = onlyPositive ? hit.point.y.OnlyPositive() : hit.point.y;
-            return new Vector3(coarsePos.x, position, coarsePos.z);
+            var height = onlyPositive ? hit.point.y.OnlyPositive() : hit.point.y;
+            return new Vector3(coarsePos.x, height, coarsePos.z);
         }
 
         /// <summary>

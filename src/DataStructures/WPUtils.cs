@@ -558,12 +558,12 @@ namespace DataStructures
 {
     public class BVHBoundsAdapter : IBVHNodeAdapter<Bounds>
     {
-        Dictionary<Bounds, BVHNode<Bounds>> gameObjectToLeafMap = new Dictionary<Bounds, BVHNode<Bounds>>();
+        Dictionary<Bounds, BVHNode<Bounds>> boundsToLeafMap = new Dictionary<Bounds, BVHNode<Bounds>>();
         private BVHTree<Bounds> _bvh;
 
         BVHTree<Bounds> IBVHNodeAdapter<Bounds>.BVH { get => _bvh; set => _bvh = value; }
 
-        public BVHNode<Bounds> GetLeaf(Bounds bounds) => gameObjectToLeafMap[bounds];
+        public BVHNode<Bounds> GetLeaf(Bounds bounds) => boundsToLeafMap[bounds];
 
         public Vector3 GetObjectPos(Bounds bounds) => bounds.center;
 
@@ -576,20 +576,20 @@ namespace DataStructures
 
         public void MapObjectToBVHLeaf(Bounds bounds, BVHNode<Bounds> leaf)
         {
-            gameObjectToLeafMap[bounds] = leaf;
+            boundsToLeafMap[bounds] = leaf;
         }
 
         private event Action<Bounds> _onPositionOrSizeChanged;
 
         public void OnPositionOrSizeChanged(Bounds changed)
         {
-            gameObjectToLeafMap[changed].RefitObjectChanged(this, changed);
+            boundsToLeafMap[changed].RefitObjectChanged(this, changed);
         }
 
 
-        public void UnmapObject(Bounds particle)
+        public void UnmapObject(Bounds bounds)
         {
-            gameObjectToLeafMap.Remove(particle);
+            boundsToLeafMap.Remove(bounds);
         }
     }
 }

@@ -131,8 +131,8 @@ namespace meldefen.DebugVisualization
             {
                 // The bitangent is cross(normal, tangent) times the handedness stored in tangent.w
                 // (±1).
-                Vector3 norm = Vector3.Cross(normals[i], tangents[i]) * tangents[i].w;
-                drawer.Ray(mx.MultiplyPoint3x4(verts[i]), norm * crossSize, Color.blue);
+                Vector3 binormal = Vector3.Cross(normals[i], tangents[i]) * tangents[i].w;
+                drawer.Ray(mx.MultiplyPoint3x4(verts[i]), binormal * crossSize, Color.blue);
             }
         }
 

@@ -28,10 +28,10 @@ namespace meldefen.Pools
 
             // Reduced pools, no active scene, or a service scene only pre-warm 2 instances instead
             // of the full cache size.
-            bool shouldExpand = GLOBALOVERRIDES.REDUCE_POOLS
+            bool shouldReduce = GLOBALOVERRIDES.REDUCE_POOLS
                 || MapLoadingController.active.activeScene == null
                 || MapLoadingController.active.activeScene.isServiceScene;
-            Expand(shouldExpand ? 2 : cacheSize);
+            Expand(shouldReduce ? 2 : cacheSize);
         }
 
         public GameObject ClaimInstance(Vector3 position, Quaternion rotation, Transform parent = null, bool instantiateInWorldSpace = true)
