@@ -16,8 +16,8 @@ public static class CustomRaycast
 
     public static Vector3 GetPosOnTerrain(Vector3 pos)
     {
-        // 1 << 9 is layer 9, the only layer this terrain lookup tests.
-        if (SpherecastFromSky(pos, 1, out var hit, 1 << 9))
+        // The terrain layer (9) is the only layer this terrain lookup tests.
+        if (SpherecastFromSky(pos, 1, out var hit, GLOBALS.LAYER_TERRAIN_BIT_MASK))
         {
             return hit.point;
         }
@@ -28,7 +28,7 @@ public static class CustomRaycast
 
     public static Vector3 GetNormalOnTerrain(Vector3 pos)
     {
-        if (SpherecastFromSky(pos, 1, out var hit, 1 << 9))
+        if (SpherecastFromSky(pos, 1, out var hit, GLOBALS.LAYER_TERRAIN_BIT_MASK))
         {
             return hit.normal;
         }

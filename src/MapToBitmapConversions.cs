@@ -76,7 +76,7 @@ namespace meldefen
             RaycastHit hit;
             // Height is sampled only on request; when the sky raycast misses, the point keeps y =
             // 0 like the unsampled case.
-            if (needToSampleHeight && CustomRaycast.RaycastFromSky(new Vector3(posX, 0, posZ), out hit, (LayerMask)512, 250f))
+            if (needToSampleHeight && CustomRaycast.RaycastFromSky(new Vector3(posX, 0, posZ), out hit, GLOBALS.LAYER_TERRAIN_BIT_MASK, 250f))
             {
                 return new Vector3(posX, hit.point.y, posZ);
             }

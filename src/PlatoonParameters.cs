@@ -135,7 +135,7 @@ public class PlatoonParameters : ScriptableObject
     /// <summary>
     /// Without an override, helicopters get 40 and every other type 20.
     /// </summary>
-    public float formationWidth { get { return overrideFormWidth ? customFormWidth : (isHelicopter ? 40 : 20); } }
+    public float formationWidth { get { return overrideFormWidth ? customFormWidth : (isHelicopter ? GLOBALS.PLATOON_FORMATION_WIDTH_HELO : GLOBALS.PLATOON_FORMATION_WIDTH); } }
     public float customFormWidth = 20;
     public bool hasWpnSquad { get { return weaponsSquadRig != null; } }
     public bool isHelicopter { get { return displayType == eDisplayType.AtkHelo || displayType == eDisplayType.ReconHelo || displayType == eDisplayType.SupplyHelo || displayType == eDisplayType.TransportHelo; } }
