@@ -17,12 +17,12 @@ public static class GizmoText
         labelStyle.fontSize = fontSize;
         labelStyle.alignment = TextAnchor.MiddleCenter;
 
-        var style = GUI.skin;
+        var savedSkin = GUI.skin;
         GUI.skin = guiSkin;
 
         UnityEditor.Handles.Label(new Vector3(position.x, position.y + order, position.z), text, labelStyle);
 
-        GUI.skin = style;
+        GUI.skin = savedSkin;
 #endif
     }
 }

@@ -35,8 +35,8 @@ public static class QuaternionExtensions
     {
         // Expects a non-zero quaternion. All four components are scaled by the reciprocal length,
         // so (0, 0, 0, 2) becomes (0, 0, 0, 1).
-        var mag = (1.0f / Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w));
-        return new Quaternion(q.x * mag, q.y * mag, q.z * mag, q.w * mag);
+        var invLength = (1.0f / Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w));
+        return new Quaternion(q.x * invLength, q.y * invLength, q.z * invLength, q.w * invLength);
     }
 
     /// <summary>
