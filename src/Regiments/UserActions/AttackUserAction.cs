@@ -31,13 +31,13 @@ namespace meldefen.Regiments.UserActions
         return;
      // Heavy artillery is ordered against the target's position, not the platoon itself, so it
      // gets its own list and order type.
-     List<PlatoonCore> list1 = this.selection.list.Where<PlatoonCore>((System.Func<PlatoonCore, bool>) (p => NullChecks.IsNotNull(p) && p.parameters.isHeavyArtillery)).ToList<PlatoonCore>();
-      List<PlatoonCore> list2 = this.selection.list.Where<PlatoonCore>((System.Func<PlatoonCore, bool>) (p => NullChecks.IsNotNull(p) && !p.parameters.isHeavyArtillery)).ToList<PlatoonCore>();
+     List<PlatoonCore> list1 = this.selection.list.Where<PlatoonCore>(p => NullChecks.IsNotNull(p) && p.parameters.isHeavyArtillery).ToList<PlatoonCore>();
+      List<PlatoonCore> list2 = this.selection.list.Where<PlatoonCore>(p => NullChecks.IsNotNull(p) && !p.parameters.isHeavyArtillery).ToList<PlatoonCore>();
       PlatoonCore target = CursorData.active.enemyPlatoon;
       // Platoons whose weapon minimum range still covers the target are dropped from both lists
       // rather than given an order they cannot carry out.
-      list1.RemoveAll((System.Predicate<PlatoonCore>) (p => p.weaponQueries.IsWithinMinRange(target)));
-      list2.RemoveAll((System.Predicate<PlatoonCore>) (p => p.weaponQueries.IsWithinMinRange(target)));
+      list1.RemoveAll(p => p.weaponQueries.IsWithinMinRange(target));
+      list2.RemoveAll(p => p.weaponQueries.IsWithinMinRange(target));
       // If every selected platoon was dropped, only the decline marker and a negative voice report
       // are shown; the voice uses the first selected platoon's nationality.
       if (list1.Count == 0 && list2.Count == 0)
@@ -49,7 +49,7 @@ namespace meldefen.Regiments.UserActions
       {
         // Both orders are always issued, even when one list is empty.
         new ArtilleryAttackOrder(list1, target.GetPosition(), isAdditive).Issue();
-        new AttackOrder(list2, (ITargetable) target, isAdditive).Issue();
+        new AttackOrder(list2, target, isAdditive).Issue();
         PoolsManager.Instantiate(confirmObjPrefab, target.GetPosition(), Quaternion.identity);
         Audio.VoiceReportsManager.active.AddVoiceReport(eVoiceReportTypes.Affirmative, this.selection.list[0].voiceNationality);
       }

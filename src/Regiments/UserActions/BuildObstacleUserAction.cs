@@ -98,7 +98,7 @@ namespace meldefen.Regiments.UserActions
           else if (Input.GetMouseButtonUp(1))
           {
             this.state = ePlaceState.Inactive;
-            inputState.PopCUA((IContextualUserAction) this);
+            inputState.PopCUA(this);
             break;
           }
           break;
@@ -168,7 +168,7 @@ namespace meldefen.Regiments.UserActions
       Vector3 terrainPos = CursorData.active.terrainPosition;
       // The hit test uses three quarters of the radius in the XZ plane, so clicks near an
       // obstacle's edge do not remove it.
-      obstacleHits = this.placeSites.Where<Matrix4x4>((System.Func<Matrix4x4, bool>) (s => terrainPos.XZDistTo(s) <= radius * 0.75f)).ToList<Matrix4x4>();
+      obstacleHits = this.placeSites.Where<Matrix4x4>(s => terrainPos.XZDistTo(s) <= radius * 0.75f).ToList<Matrix4x4>();
       return obstacleHits.Count > 0;
     }
 

@@ -56,7 +56,7 @@ namespace meldefen.Regiments.UserActions
       // The first selected item pushes this action as the current context; removing the last item
       // pops it. An item is only kept while the action holds the context.
       if (this.items.Count == 0)
-        inputState.PushCUA((IContextualUserAction) this);
+        inputState.PushCUA(this);
       if (!this.hasContext)
         return;
       this.items.Add(regimentPlatoonShopItem);
@@ -69,7 +69,7 @@ namespace meldefen.Regiments.UserActions
       this.UpdateAllocatedPoints();
       if (this.items.Count != 0)
         return;
-      inputState.PopCUA((IContextualUserAction) this);
+      inputState.PopCUA(this);
     }
 
     public override void OnLostContext()
@@ -81,13 +81,13 @@ namespace meldefen.Regiments.UserActions
 
     public override bool SatisfiesEnterCondition()
     {
-      return ZoneManager.active.spawnZones.Exists((System.Predicate<SpawnZone>) (z => z.core.allegiance.BelongsTo((Commander) this.player)));
+      return ZoneManager.active.spawnZones.Exists(z => z.core.allegiance.BelongsTo(this.player));
     }
 
     public override bool SatisfiesExitCondition()
     {
       // Also exits when the player owns no spawn zone any more, or when the item list is empty.
-      return Input.GetMouseButtonUp(1) || Input.GetKeyDown(KeyCode.Escape) || this.items.Count == 0 || !ZoneManager.active.spawnZones.Exists((System.Predicate<SpawnZone>) (z => z.core.allegiance.BelongsTo((Commander) this.player)));
+      return Input.GetMouseButtonUp(1) || Input.GetKeyDown(KeyCode.Escape) || this.items.Count == 0 || !ZoneManager.active.spawnZones.Exists(z => z.core.allegiance.BelongsTo(this.player));
     }
 
     private void BuyAndSendPlatoons()

@@ -36,15 +36,15 @@ namespace meldefen.Regiments.UserActions
             VoiceReportsManager.active.AddVoiceReport(eVoiceReportTypes.TACall, this.player.taskForces[0].parameters.voiceReportNationality);
           this.player.tacAidFactory.BuyTacAid(this.selectedItem, terrainPosition);
         }
-        this.selectedItem = (TacAidArticleInstance) null;
-        inputState.PopCUA((IContextualUserAction) this);
+        this.selectedItem = null;
+        inputState.PopCUA(this);
       }
       else
       {
         if (!Input.GetMouseButtonUp(1))
           return;
-        inputState.PopCUA((IContextualUserAction) this);
-        this.selectedItem = (TacAidArticleInstance) null;
+        inputState.PopCUA(this);
+        this.selectedItem = null;
       }
     }
 
@@ -53,7 +53,7 @@ namespace meldefen.Regiments.UserActions
       this.selectedItem = item;
       // The item is set before pushing, because OnReceivedContext reads it to spawn the placement
       // visuals.
-      InputStateController.active.PushCUA((IContextualUserAction) this);
+      InputStateController.active.PushCUA(this);
     }
 
     private void UpdatePlaceTarget()
@@ -88,7 +88,7 @@ namespace meldefen.Regiments.UserActions
     public override void OnLostContext()
     {
       base.OnLostContext();
-      this.selectedItem = (TacAidArticleInstance) null;
+      this.selectedItem = null;
       this.ReleaseVisuals();
     }
 
@@ -96,12 +96,12 @@ namespace meldefen.Regiments.UserActions
     {
       // Uses Unity's overloaded null comparison, so an instance that was already destroyed is not
       // released again.
-      if (this.visuals != (Object) null)
+      if (this.visuals != null)
       {
         this.visuals.Finish();
         PoolsManager.ReleaseInstance(this.prefabRef, this.visuals.gameObject);
       }
-      this.visuals = (TacAidPlacementVisuals) null;
+      this.visuals = null;
     }
 
     public override bool SatisfiesEnterCondition()

@@ -32,7 +32,7 @@ namespace meldefen.Regiments.UserActions
     protected override void AbortAction()
     {
       this.moveState = eMoveState.Idle;
-      inputState.PopCUA((IContextualUserAction) this);
+      inputState.PopCUA(this);
     }
 
     protected override void MoveStateUpdate()
