@@ -17,22 +17,22 @@ namespace meldefen.Regiments.UserActions
 			if (Input.GetKeyDown(KeyCode.Delete))
 			{
 				// Falls back to the reference-only selection when nothing is selected.
-				PlatoonCore platoonCore = player.selection.list.FirstOrDefault<PlatoonCore>();
-				if (NullChecks.isNull(platoonCore))
+				PlatoonCore plt = player.selection.list.FirstOrDefault<PlatoonCore>();
+				if (NullChecks.isNull(plt))
 				{
-					platoonCore = player.refOnlySelection;
+					plt = player.refOnlySelection;
 				}
-				if (NullChecks.isNull(platoonCore))
+				if (NullChecks.isNull(plt))
 				{
 					return;
 				}
 				// Shift routes the damage to dismounts instead of platoon health.
 				if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
 				{
-					platoonCore.dismounts.ReceiveDamage_DEBUG(this.damage);
+					plt.dismounts.ReceiveDamage_DEBUG(this.damage);
 					return;
 				}
-				platoonCore.health.ApplyDamage_DEBUG(this.damage);
+				plt.health.ApplyDamage_DEBUG(this.damage);
 			}
 		}
 

@@ -31,16 +31,16 @@ namespace meldefen.Regiments.UserActions
         return;
      // Heavy artillery is ordered against the target's position, not the platoon itself, so it
      // gets its own list and order type.
-     List<PlatoonCore> list1 = this.selection.list.Where<PlatoonCore>(p => NullChecks.IsNotNull(p) && p.parameters.isHeavyArtillery).ToList<PlatoonCore>();
-      List<PlatoonCore> list2 = this.selection.list.Where<PlatoonCore>(p => NullChecks.IsNotNull(p) && !p.parameters.isHeavyArtillery).ToList<PlatoonCore>();
+     List<PlatoonCore> heavyArtyPlatoons = this.selection.list.Where<PlatoonCore>(p => NullChecks.IsNotNull(p) && p.parameters.isHeavyArtillery).ToList<PlatoonCore>();
+      List<PlatoonCore> otherPlatoons = this.selection.list.Where<PlatoonCore>(p => NullChecks.IsNotNull(p) && !p.parameters.isHeavyArtillery).ToList<PlatoonCore>();
       PlatoonCore target = CursorData.active.enemyPlatoon;
       // Platoons whose weapon minimum range still covers the target are dropped from both lists
       // rather than given an order they cannot carry out.
-      list1.RemoveAll(p => p.weaponQueries.IsWithinMinRange(target));
-      list2.RemoveAll(p => p.weaponQueries.IsWithinMinRange(target));
+      heavyArtyPlatoons.RemoveAll(p => p.weaponQueries.IsWithinMinRange(target));
+      otherPlatoons.RemoveAll(p => p.weaponQueries.IsWithinMinRange(target));
       // If every selected platoon was dropped, only the decline marker and a negative voice report
       // are shown; the voice uses the first selected platoon's nationality.
-      if (list1.Count == 0 && list2.Count == 0)
+      if (heavyArtyPlatoons.Count == 0 && otherPlatoons.Count == 0)
       {
         PoolsManager.Instantiate(declineObjPrefab, CursorData.active.enemyPlatoon.GetPosition(), Quaternion.identity);
         Audio.VoiceReportsManager.active.AddVoiceReport(eVoiceReportTypes.Negative, this.selection.list[0].voiceNationality);
@@ -48,8 +48,8 @@ namespace meldefen.Regiments.UserActions
       else
       {
         // Both orders are always issued, even when one list is empty.
-        new ArtilleryAttackOrder(list1, target.GetPosition(), isAdditive).Issue();
-        new AttackOrder(list2, target, isAdditive).Issue();
+        new ArtilleryAttackOrder(heavyArtyPlatoons, target.GetPosition(), isAdditive).Issue();
+        new AttackOrder(otherPlatoons, target, isAdditive).Issue();
         PoolsManager.Instantiate(confirmObjPrefab, target.GetPosition(), Quaternion.identity);
         Audio.VoiceReportsManager.active.AddVoiceReport(eVoiceReportTypes.Affirmative, this.selection.list[0].voiceNationality);
       }

@@ -94,14 +94,14 @@ namespace meldefen.Regiments.UserActions
     {
       Vector3 destination;
       Quaternion rot;
-      List<PlatoonCore> list = this.BuyPlatoons(out destination, out rot);
+      List<PlatoonCore> platoons = this.BuyPlatoons(out destination, out rot);
       // The spread passed in is 40 per platoon, e.g. 3 platoons get 120.
-      List<PltDestination> destinations = new GroupDestinationMaker().GetDestinations(list, destination, rot, list.Count * 40);
+      List<PltDestination> destinations = new GroupDestinationMaker().GetDestinations(platoons, destination, rot, platoons.Count * 40);
       for (int index = 0; index < destinations.Count; ++index)
       {
         // Destinations are matched to platoons by index; unreachable ones get no move command.
         if (destinations[index].isReachable)
-          list[index].ai.AddCommand(new MoveCommandAfterBuying(destinations[index].point));
+          platoons[index].ai.AddCommand(new MoveCommandAfterBuying(destinations[index].point));
       }
     }
 
@@ -134,12 +134,12 @@ namespace meldefen.Regiments.UserActions
 
     private void UpdateAllocatedPoints()
     {
-      int num = 0;
+      int allocatedPoints = 0;
       for (int index = 0; index < this.items.Count; ++index)
-        num += this.items[index].price;
+        allocatedPoints += this.items[index].price;
       // Keeps the points reserved for the current basket in step with the items, including reset
       // to zero on clear.
-      GameQueries.activePlayer.deploymentPoints.buyUAAllocatedPoints = num;
+      GameQueries.activePlayer.deploymentPoints.buyUAAllocatedPoints = allocatedPoints;
     }
   }
 }

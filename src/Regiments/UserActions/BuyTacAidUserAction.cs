@@ -77,8 +77,8 @@ namespace meldefen.Regiments.UserActions
       if (this.selectedItem == null)
         return;
       this.prefabRef = this.selectedItem.tacAidParameters.placementPrefab;
-      GameObject gameObject = PoolsManager.Instantiate(this.prefabRef);
-      this.visuals = gameObject.GetComponentInChildren<TacAidPlacementVisuals>();
+      GameObject placement = PoolsManager.Instantiate(this.prefabRef);
+      this.visuals = placement.GetComponentInChildren<TacAidPlacementVisuals>();
       this.visuals.transform.position = CursorData.active.terrainPosition;
       this.visuals.Init(this.player.color, this.selectedItem.tacAidParameters.visualArea);
       // Stays hidden until UpdatePlaceTarget finds the cursor over the playfield.

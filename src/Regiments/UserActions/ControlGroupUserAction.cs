@@ -77,22 +77,22 @@ namespace meldefen.Regiments.UserActions
 			{
 				return;
 			}
-			int num;
-			if (this.TryGetNumerical(out num))
+			int groupId;
+			if (this.TryGetNumerical(out groupId))
 			{
 				// In the editor the Alt modifier stands in for Control when forming groups.
 				if (KeyCodeExtensions.IsHeld(WPUtils.isEditor ? SettingsManager.active.controlsSettings.Keys_AltMod : SettingsManager.active.controlsSettings.Keys_ControlMod))
 				{
-					this.FormGroup(num, player.selection.list);
+					this.FormGroup(groupId, player.selection.list);
 					return;
 				}
-				if (!this.doublePressTimer.isDone && num == this.lastPressedGroup)
+				if (!this.doublePressTimer.isDone && groupId == this.lastPressedGroup)
 				{
-					this.FocusGroup(num);
+					this.FocusGroup(groupId);
 					return;
 				}
-				this.SelectGroup(num);
-				this.lastPressedGroup = num;
+				this.SelectGroup(groupId);
+				this.lastPressedGroup = groupId;
 				this.doublePressTimer.Start();
 			}
 		}
@@ -157,8 +157,8 @@ namespace meldefen.Regiments.UserActions
 			}
 			// Shift is passed through to AddRange, so holding it changes how the group joins the
 			// selection.
-			bool flag = KeyCodeExtensions.IsHeld(SettingsManager.active.controlsSettings.Keys_ShiftMod);
-			player.selection.AddRange(this.controlGroups[id].platoons, flag);
+			bool additive = KeyCodeExtensions.IsHeld(SettingsManager.active.controlsSettings.Keys_ShiftMod);
+			player.selection.AddRange(this.controlGroups[id].platoons, additive);
 		}
 
 		private void FocusGroup(int id)

@@ -16,10 +16,10 @@ namespace meldefen.Regiments.UserActions
 			// full health.
 			if (Input.GetKeyDown(KeyCode.Home) && GameQueries.activePlayer.selection.list.Count > 0)
 			{
-				Platoons.PlatoonCore platoonCore = GameQueries.activePlayer.selection.list[0];
-				if (NullChecks.IsNotNull(platoonCore))
+				Platoons.PlatoonCore plt = GameQueries.activePlayer.selection.list[0];
+				if (NullChecks.IsNotNull(plt))
 				{
-					platoonCore.health.RestoreHealth01(this.val01, true);
+					plt.health.RestoreHealth01(this.val01, true);
 				}
 			}
 		}

@@ -37,12 +37,12 @@ namespace meldefen.Regiments.UserActions
 			Vector3 terrainPosition = CursorData.active.terrainPosition;
 			// Random yaw so spawned wrecks do not all face one way.
 			Quaternion rotation = Quaternion.Euler(0f, UnityEngine.Random.Range(-180, 180), 0f);
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(visualRig.deadTemplate, terrainPosition, rotation);
-			gameObject.AddComponent<DeadUnitDrawController>();
-			gameObject.AddComponent<DeadUnitMPIUpdater>().Init(this.camoParams);
+			GameObject deadUnit = UnityEngine.Object.Instantiate<GameObject>(visualRig.deadTemplate, terrainPosition, rotation);
+			deadUnit.AddComponent<DeadUnitDrawController>();
+			deadUnit.AddComponent<DeadUnitMPIUpdater>().Init(this.camoParams);
 			// Parented under the dead units marker object.
-			gameObject.transform.parent = StructMarkerManager.GetGO(eStructureMarkers.DeadUnits, false).transform;
-			gameObject.SetActive(true);
+			deadUnit.transform.parent = StructMarkerManager.GetGO(eStructureMarkers.DeadUnits, false).transform;
+			deadUnit.SetActive(true);
 			// Scorches the ground under the wreck with a random integer radius of 4 to 7.
 			MapDamageData data = new MapDamageData(new MapDamageValues(1f, 1f, 0f, 1f), UnityEngine.Random.Range(4, 8), false, false, true, false);
 			MapDamageManager.active.ApplyMapDamage(terrainPosition, data, true);

@@ -34,10 +34,10 @@ namespace meldefen.Regiments.UserActions
 			this.gui.DrawString("Time Dilation factor:" + customTimeScale.ToString("0.00"), false, true);
 			// Keeps the old value so the controller is only written when the slider actually
 			// moved.
-			float customTimeScale2 = customTimeScale;
+			float previousTimeScale = customTimeScale;
 			// Range 0.05 to 8, so time can be slowed to one twentieth or sped up eightfold.
 			this.gui.DrawSlider(ref customTimeScale, 0.05f, 8f);
-			if (customTimeScale2 != customTimeScale)
+			if (previousTimeScale != customTimeScale)
 			{
 				TimeScaleController.active.customTimeScale = customTimeScale;
 			}
