@@ -17,10 +17,9 @@ namespace meldefen.Regiments.UserActions
 		}
 
 		/// <summary>
-		/// Despite the name, returns true when there is nothing to spawn, which makes SceneUpdate
-		/// skip.
+		/// Returns true when there is nothing to spawn, which makes SceneUpdate skip.
 		/// </summary>
-		protected override bool IsNotEmpty()
+		protected override bool IsEmpty()
 		{
 			return this.platoons == null || this.platoons.Count == 0;
 		}

@@ -26,7 +26,7 @@ namespace meldefen.Regiments.UserActions
 			}
 		}
 
-		protected override bool IsNotEmpty()
+		protected override bool IsEmpty()
 		{
 			// True when the list is null or empty; the caller then skips spawning.
 			return this.prefabs == null || this.prefabs.Count == 0;

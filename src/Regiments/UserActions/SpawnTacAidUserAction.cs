@@ -20,7 +20,7 @@ namespace meldefen.Regiments.UserActions
 		/// <summary>
 		/// True when the list is null or empty; the caller then skips spawning.
 		/// </summary>
-		protected override bool IsNotEmpty()
+		protected override bool IsEmpty()
 		{
 			return this.tacAids == null || this.tacAids.Count == 0;
 		}

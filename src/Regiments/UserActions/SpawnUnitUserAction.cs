@@ -16,7 +16,7 @@ namespace meldefen.Regiments.UserActions
 			}
 		}
 
-		protected override bool IsNotEmpty()
+		protected override bool IsEmpty()
 		{
 			// True when the list is null or empty; the caller then skips spawning.
 			return this.platoons == null || this.platoons.Count == 0;

@@ -12,7 +12,7 @@ namespace meldefen.Regiments.UserActions
 	{
 		public abstract List<UnityEngine.Object> spawnObjects { get; }
 
-		protected abstract bool IsNotEmpty();
+		protected abstract bool IsEmpty();
 
 		protected abstract void SpawnElementUnderCursor();
 
@@ -26,8 +26,8 @@ namespace meldefen.Regiments.UserActions
 			// Only the active spawn tool reacts, and clicks over UI are ignored.
 			if (this.isActive && !CursorData.active.isOverUI && Input.GetMouseButtonDown(0))
 			{
-				// IsNotEmpty returns true for an empty list, so this return skips spawning.
-				if (this.IsNotEmpty())
+				// An empty list has nothing to spawn, so this return skips spawning.
+				if (this.IsEmpty())
 				{
 					return;
 				}
