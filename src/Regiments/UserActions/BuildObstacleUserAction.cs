@@ -143,7 +143,7 @@ namespace meldefen.Regiments.UserActions
       }
       // Points are spaced 1.8 radii apart, from the refine point back toward the start; with
       // radius 5 that gives 9 units between obstacles.
-      var points = new MSegment(this.refinePosition, placePosition).AsMPath().GetRegularPoints(parameters.radius * 1.8f);
+      var points = new MSegment(this.refinePosition, placePosition).AsMPath().GetRegularPoints(parameters.radius * DeployUtils.obstacleDeployGapMod);
       // The last regular point is skipped, but at least one is kept; the preview stops once it
       // holds as many sites as the player has engineer points.
       for (int count = Mathf.Max(1, points.Count - 1), index = 0; index < count; ++index)
