@@ -202,7 +202,7 @@ namespace meldefen.Regiments.UserActions
 
             // The result is never below the fallback range times the override modifier, so an
             // empty selection still gets a usable range, and never above the global vision limit.
-            return result = Mathf.Clamp(result, fallBackVisionRange * GLOBALOVERRIDES.VISRANGE_MOD,
+            return Mathf.Clamp(result, fallBackVisionRange * GLOBALOVERRIDES.VISRANGE_MOD,
                 VisionConsts.MaxVisionLimit);
         }
     }

@@ -30,8 +30,7 @@ namespace meldefen.Regiments.UserActions {
                     plts[i].Undeploy();
             }
             else {
-                UnloadOrder to = new UnloadOrder(selection.list, isAdditive);
-                to.Issue();
+                new UnloadOrder(selection.list, isAdditive).Issue();
             }
         }
         
