@@ -98,7 +98,7 @@ namespace meldefen.Regiments.Commanders {
             this.realPoints = 0f;
 
             if (commander is PlayerCommander) {
-                AddDPs((float)GLOBALOVERRIDES.ADD_DP_POINTS);
+                AddDPs(GLOBALOVERRIDES.ADD_DP_POINTS);
             }
 
             StopAllCoroutines();
