@@ -186,7 +186,7 @@ namespace meldefen.Regiments.Commanders {
                 // income of 8 adds 0.8 per tick.
                 if (this.income > 0) {
                     // increase points total
-                    AddDPs((float)this.income / 10f);
+                    AddDPs((float)this.income / incomeBaseStep);
                 }
             }
         }
