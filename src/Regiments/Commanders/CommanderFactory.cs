@@ -10,7 +10,7 @@ namespace meldefen.Regiments.Commanders {
     /// </summary>
     public class CommanderFactory : MonoBehaviour {
         public static CommanderFactory active {
-            get { return ILazyBalls.instance; }
+            get { return ia.instance; }
         }
 
         [Space(5)]
@@ -222,6 +222,6 @@ namespace meldefen.Regiments.Commanders {
         /// <summary>
         /// Resolves the scene instance that backs the static active property.
         /// </summary>
-        static SceneSingletonAccessor<CommanderFactory> ILazyBalls = new SceneSingletonAccessor<CommanderFactory>();
+        static SceneSingletonAccessor<CommanderFactory> ia = new SceneSingletonAccessor<CommanderFactory>();
     }
 }
