@@ -54,9 +54,9 @@ namespace meldefen.Regiments.Commanders {
                 var hqPlt = hqPlts[i];
                 // ECM on the HQ's commander halves its radius. DistanceTo is compared to the
                 // radius directly.
-                var maxSqrDist = hqPlt.parameters.HQRadius * (hqPlt.commander.HQManager.isAffectedByECM ? 0.5f : 1);
+                var maxDist = hqPlt.parameters.HQRadius * (hqPlt.commander.HQManager.isAffectedByECM ? 0.5f : 1);
                 var dist = plt.DistanceTo(hqPlt.positionXZ);
-                if (dist <= maxSqrDist) {
+                if (dist <= maxDist) {
                     return true;
                 }
             }

@@ -42,13 +42,13 @@ namespace meldefen.Regiments.Commanders {
 			availTimers = new List<MBTimer>(maxSlots);
 
 			for(var i = 0; i < maxSlots; i++) {
-				var tf = new TFSlot {
+				var slot = new TFSlot {
 					state = GLOBALOVERRIDES.INSTANT_TFS
 						|| tFGainMode == IncomeModifiers.eTFGainMode.Immediate || i == 0
 							? TFSlot.eState.Free
 							: TFSlot.eState.Closed
 				};
-				tfSlots.Add(tf);
+				tfSlots.Add(slot);
 			}
 
 			for(var i = 0; i < incomeParameters.availabilityDelays.Length; i++) {
