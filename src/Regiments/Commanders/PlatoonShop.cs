@@ -74,9 +74,7 @@ namespace meldefen.Regiments.Commanders {
 				plc.ammo01.value = pltStack.ammo01 + neededAmmo01 * percentCharged;
 			}
 
-			var plt = commander.platoonFactory.SpawnPlatoon(plc);
-
-			return plt;
+			return commander.platoonFactory.SpawnPlatoon(plc);
 		}
 
 		/// <summary>

@@ -42,10 +42,9 @@ namespace meldefen.Regiments.Commanders {
 
 		protected override Color GetColor() {
 			var isBlue = SessionColors.active.IsPlayerBlue();
-			var color = isBlue ?
+			return isBlue ?
 				SessionColors.active.playerNATOColor
 				: SessionColors.active.playerWPColor;
-			return color;
 		}
 
 		protected override void PlatoonRemovedHandler(PlatoonCore platoon, PlatoonDeathEventData pded) {
