@@ -88,9 +88,9 @@ namespace meldefen.Regiments.AI
         /// Only roaches on the tasked swarm's side are logged by name; any leaving entity still
         /// triggers the console rebroadcast.
         /// </summary>
-        protected void ContestedZoneLeftHandler(ISpatialEntity enityEntering, float totalDamage)
+        protected void ContestedZoneLeftHandler(ISpatialEntity entity, float totalDamage)
         {
-            if (enityEntering is RoachAI roach)
+            if (entity is RoachAI roach)
             {
                 if (roach.skitter.side == taskedSwarm.skitter.side)
                 {
@@ -105,9 +105,9 @@ namespace meldefen.Regiments.AI
         /// <summary>
         /// Same filtering as the leave handler, for entities entering the zone.
         /// </summary>
-        protected void ContestedZoneEnteredHandler(ISpatialEntity enityEntering, float totalDamage)
+        protected void ContestedZoneEnteredHandler(ISpatialEntity entity, float totalDamage)
         {
-            if (enityEntering is RoachAI roach)
+            if (entity is RoachAI roach)
             {
                 if (roach.skitter.side == taskedSwarm.skitter.side)
                 {
@@ -122,7 +122,7 @@ namespace meldefen.Regiments.AI
         /// <summary>
         /// Fires for deaths on any side; it only logs and changes no mission state.
         /// </summary>
-        protected void ContestedZoneEntityDiedHandler(ISpatialEntity enityEntering, float totalDamage)
+        protected void ContestedZoneEntityDiedHandler(ISpatialEntity entity, float totalDamage)
         {
             if (ConsoleContextManager.active.ContextIs(eContext.AIMissions))
                 DevConsole.active.RebroadcastLastMessage($"Objective Mission {objZone.core.Name} got roach DEAD; O.in: {objZone.core.invites.Count}. I.d: {objZone.core.invites.totalDamage}");

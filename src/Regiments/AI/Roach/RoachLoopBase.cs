@@ -62,24 +62,24 @@ namespace meldefen.Regiments.AI.Roach
         public virtual void OnStart() { }
         public virtual void OnUpdate()
         {
-            var order = loopSteps.FirstOrDefault();
-            if (order != null)
-                order.OnUpdate();
+            var step = loopSteps.FirstOrDefault();
+            if (step != null)
+                step.OnUpdate();
         }
 
         public virtual void OnDrawGizmos()
         {
-            var order = loopSteps.FirstOrDefault();
-            if (order != null)
-                order.OnDrawGizmos();
+            var step = loopSteps.FirstOrDefault();
+            if (step != null)
+                step.OnDrawGizmos();
         }
 
         public virtual void RemoveTopStep()
         {
-            var order = loopSteps.FirstOrDefault();
+            var step = loopSteps.FirstOrDefault();
             // Removes the step without aborting it; the caller must already have finished it.
-            if (order != null)
-                loopSteps.Remove(order);
+            if (step != null)
+                loopSteps.Remove(step);
         }
     }
 }

@@ -53,9 +53,9 @@ namespace meldefen.Regiments.AI.Skitter
             nexus.threats = threats;
             threats.nexus = nexus;
 
-            var swarmPath = gObj.AddComponent<SwarmBehaviour>();
-            nexus.behaviour = swarmPath;
-            swarmPath.nexus = nexus;
+            var behaviour = gObj.AddComponent<SwarmBehaviour>();
+            nexus.behaviour = behaviour;
+            behaviour.nexus = nexus;
 
             var formations = gObj.AddComponent<SwarmFormationManager>();
             nexus.formations = formations;

@@ -77,9 +77,9 @@ namespace meldefen.Regiments.AI.Swarm
             UpdatePositionalData();
         }
 
-        public void RemoveRoach(RoachAI newRoach)
+        public void RemoveRoach(RoachAI roach)
         {
-            mainBody.RemoveRoach(newRoach);
+            mainBody.RemoveRoach(roach);
             UpdatePositionalData();
         }
 

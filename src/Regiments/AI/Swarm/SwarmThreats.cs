@@ -139,9 +139,9 @@ namespace meldefen.Regiments.AI.Swarm
         {
             // Seeds the lists with enemies already present; the events that follow keep them
             // current.
-            var enemySwarms = GameQueries.GetEnemyPlatoonsFor(swarm.skitter.commander);
+            var enemyPlatoons = GameQueries.GetEnemyPlatoonsFor(swarm.skitter.commander);
 
-            foreach (var platoon in enemySwarms)
+            foreach (var platoon in enemyPlatoons)
             {
                 var report = new SwarmThreatReport(swarm, platoon);
                 reports.Add(report);
