@@ -25,16 +25,14 @@ namespace meldefen.Regiments.AI {
 				roachPlatoons.Add(roach);
 			}
 			
-			var swarm = skitter.swarmLister.FormSwarm(swarmType, roachPlatoons);
-			return swarm;
+			return skitter.swarmLister.FormSwarm(swarmType, roachPlatoons);
 		}
 	
 		protected virtual Roach.RoachAI SpawnRoach(SkitterAI skitter, Vector3 position, Quaternion rot, PlatoonParameters pltParams) {
 			if (skitter == null) throw new UnityException("Skitter is null");
 			var constrData = new PlatoonConstructionData(pltParams, position, rot);
 			// The spawned platoon is expected to carry a RoachAI component.
-			var result = skitter.commander.platoonFactory.SpawnPlatoon(constrData).GetComponent<Roach.RoachAI>();
-			return result;			
+			return skitter.commander.platoonFactory.SpawnPlatoon(constrData).GetComponent<Roach.RoachAI>();
 		}
 	
 	}

@@ -61,8 +61,7 @@ namespace meldefen.Regiments.AI {
 			if (records.Count() == 0) return new List<PlannerZoneRecord<ObjectiveZone>>(); 
 			
 			var zonesSorted = records.OrderByDescending(r => ReinfRating(r)).ToList();
-			var result = zonesSorted.Take(Mathf.Min(maxCount, zonesSorted.Count)).ToList();
-			return result;
+			return zonesSorted.Take(Mathf.Min(maxCount, zonesSorted.Count)).ToList();
 		}
 
 		/// <summary>
@@ -81,8 +80,7 @@ namespace meldefen.Regiments.AI {
 			// The more swarms are attacking the zone, the less reinforcements it needs
 			float assignedSwarmsPriority = record.assignedSwarms.Count * 0.15f;
 			
-			float prio = zonePriority - assignedSwarmsPriority;
-			return prio;
+			return zonePriority - assignedSwarmsPriority;
 		}
 	}
 }

@@ -72,8 +72,7 @@ namespace meldefen.Regiments.AI.Swarm
       var swarms = skitter.swarmLister.swarms.Where(s => s.swarmType == eSwarmType.Combat);
       if (swarms.Count() == 0) { return null; }
       
-      var mission = new ArtySupportMission(swarms.GetRandom());
-      return mission;
+      return new ArtySupportMission(swarms.GetRandom());
     }
    
     private void OnDrawGizmos()
@@ -91,8 +90,7 @@ namespace meldefen.Regiments.AI.Swarm
   {
     protected override IAIMission EmitMission()
     {
-      var mission = new ArtyGeneralSupportMission();
-      return mission;
+      return new ArtyGeneralSupportMission();
     }
     
     private void OnDrawGizmos()
