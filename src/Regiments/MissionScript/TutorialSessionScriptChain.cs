@@ -1057,13 +1057,13 @@ namespace meldefen.Regiments.MissionScript
         /// </summary>
         private SwarmAI SpawnAttackingGroup(GPMapPoint point, List<PlatoonParameters> pltParams)
         {
-            List<RoachAI> list = new List<RoachAI>();
+            List<RoachAI> roaches = new List<RoachAI>();
             for (int i = 0; i < pltParams.Count; i++)
             {
-                RoachAI component = SpawnPlatoon(pltParams[i], point.rndWorldPos, eSides.Red, eCommanderSlots.ServiceAI).GetComponent<RoachAI>();
-                list.Add(component);
+                RoachAI roach = SpawnPlatoon(pltParams[i], point.rndWorldPos, eSides.Red, eCommanderSlots.ServiceAI).GetComponent<RoachAI>();
+                roaches.Add(roach);
             }
-            SwarmAI swarmAI = attackerAI.swarmLister.FormSwarm(eSwarmType.Combat, list);
+            SwarmAI swarmAI = attackerAI.swarmLister.FormSwarm(eSwarmType.Combat, roaches);
             swarmAI.behaviour.flankingAllowed = false;
             swarmAI.behaviour.retreatsAllowed = false;
             TakeObjectiveMission mission = new TakeObjectiveMission(objZone);
