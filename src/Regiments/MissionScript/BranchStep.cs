@@ -54,14 +54,11 @@ namespace meldefen.Regiments.MissionScript
             public AdvanceBranch(List<ICondition> advanceConditions,
                 IStep nextStep)
             {
-                var advCond = advanceConditions ?? 
+                this.advanceConditions = advanceConditions ?? 
                     throw new ArgumentNullException(nameof(advanceConditions));
 
-                var nextStep_ = nextStep ??
+                this.nextStep = nextStep ??
                     throw new ArgumentNullException(nameof(nextStep));
-
-                this.advanceConditions = advCond;
-                this.nextStep = nextStep_;
             }
         }
 

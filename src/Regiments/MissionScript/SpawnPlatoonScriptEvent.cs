@@ -88,8 +88,7 @@ namespace meldefen.Regiments.MissionScript {
         }
 
         protected virtual PlatoonCore SpawnPlatoon(PlatoonConstructionData pcd) {
-            PlatoonCore pltInst = commander.platoonFactory.SpawnPlatoon(pcd);
-            return pltInst;
+            return commander.platoonFactory.SpawnPlatoon(pcd);
         }
 
         protected virtual void IssueCommand(PlatoonCore platoon) {
