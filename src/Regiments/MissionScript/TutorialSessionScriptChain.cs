@@ -127,20 +127,20 @@ namespace meldefen.Regiments.MissionScript
         /// </summary>
         protected ChainStep MakeDeploymentSkipChain(ChainStep nextStep)
         {
-            ChainStep chainStep = AddChainStep("Wait");
-            ChainStep chainStep2 = AddChainStep("Skip");
-            chainStep.Init(new List<System.Action>(), new List<ICondition>
+            ChainStep waitStep = AddChainStep("Wait");
+            ChainStep skipStep = AddChainStep("Skip");
+            waitStep.Init(new List<System.Action>(), new List<ICondition>
             {
                 new WaitCondition(1f, true)
-            }, chainStep2);
-            chainStep2.Init(new List<System.Action>
+            }, skipStep);
+            skipStep.Init(new List<System.Action>
             {
                 delegate
                 {
                     InputStateController.active.OnDeploymentConfirmed();
                 }
             }, new List<ICondition>(), nextStep);
-            return chainStep;
+            return waitStep;
         }
 
         /// <summary>
@@ -149,9 +149,9 @@ namespace meldefen.Regiments.MissionScript
         /// </summary>
         protected override ChainStep MakeWelcomeChain(ChainStep nextStep, string welcomeLocID)
         {
-            ChainStep chainStep = AddChainStep("WaitStep");
-            ChainStep chainStep2 = AddChainStep("Welcome");
-            chainStep.Init(new List<System.Action>
+            ChainStep waitStep = AddChainStep("WaitStep");
+            ChainStep welcomeStep = AddChainStep("Welcome");
+            waitStep.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -160,8 +160,8 @@ namespace meldefen.Regiments.MissionScript
             }, new List<ICondition>
             {
                 new WaitCondition(1f, true)
-            }, chainStep2);
-            chainStep2.Init(new List<System.Action>
+            }, welcomeStep);
+            welcomeStep.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -176,20 +176,20 @@ namespace meldefen.Regiments.MissionScript
                     DisplayTutorialMessage(welcomeLocID);
                 }
             }, new List<ICondition> { new UIFocusButtonCondition() }, nextStep);
-            return chainStep;
+            return waitStep;
         }
 
         private ChainStep MakeDeployChain(ChainStep nextStep)
         {
-            ChainStep chainStep = AddChainStep("Deploy1");
-            ChainStep chainStep2 = AddChainStep("Deploy2");
-            ChainStep chainStep3 = AddChainStep("Deploy3");
-            ChainStep chainStep4 = AddChainStep("Deploy4");
-            ChainStep chainStep5 = AddChainStep("Deploy5");
-            ChainStep chainStep6 = AddChainStep("Deploy6");
-            ChainStep chainStep7 = AddChainStep("Deploy7");
-            ChainStep chainStep8 = AddChainStep("Deploy8");
-            chainStep.Init(new List<System.Action>
+            ChainStep step1 = AddChainStep("Deploy1");
+            ChainStep step2 = AddChainStep("Deploy2");
+            ChainStep step3 = AddChainStep("Deploy3");
+            ChainStep step4 = AddChainStep("Deploy4");
+            ChainStep step5 = AddChainStep("Deploy5");
+            ChainStep step6 = AddChainStep("Deploy6");
+            ChainStep step7 = AddChainStep("Deploy7");
+            ChainStep step8 = AddChainStep("Deploy8");
+            step1.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -207,12 +207,12 @@ namespace meldefen.Regiments.MissionScript
                 {
                     FocusCamOn(depZone.core.position);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep2);
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step2);
             // This runs while the chain is being built, not when the step fires. taskForces[0]
             // must already hold at least three platoon stacks, or this index throws during
             // construction.
             pltStack = player.taskForces[0].pltStacks[2];
-            chainStep2.Init(new List<System.Action>
+            step2.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -238,8 +238,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     FocusCamOn(mpa.waypoint1.worldPos);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep3);
-            chainStep3.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step3);
+            step3.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -262,8 +262,8 @@ namespace meldefen.Regiments.MissionScript
             }, new List<ICondition>
             {
                 new MBCondition(() => pltStack.isPltActive && targetZone.pltLister.platoons.Contains(pltStack.platoon))
-            }, chainStep4);
-            chainStep4.Init(new List<System.Action>
+            }, step4);
+            step4.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -285,7 +285,7 @@ namespace meldefen.Regiments.MissionScript
                 {
                     DisplayTutorialMessage("LS_TutSession_Deploy_3");
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep5);
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step5);
             // Label zones for the build hints are created while the chain is built and hidden
             // straight away; step 6 shows them and step 7 hides them again.
             ZoneCore hintLabel_1 = MakeLabelZone("LS_Settings_Controls_BuildPltSite_Garrison", Color.green, mpa.deployPoint1.worldPos, 50f);
@@ -296,7 +296,7 @@ namespace meldefen.Regiments.MissionScript
             HideZone(hintLabel_2.core);
             HideZone(hintLabel_3.core);
             HideZone(hintLabel_Face.core);
-            chainStep5.Init(new List<System.Action>
+            step5.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -314,8 +314,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     FocusCamOn(mpa.deployPoint3.worldPos);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep6);
-            chainStep6.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step6);
+            step6.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -355,8 +355,8 @@ namespace meldefen.Regiments.MissionScript
             }, new List<ICondition>
             {
                 new MBCondition(() => PltSiteManager.active.pltSiteRecords.Exists((PltSiteManager.PltSiteRecord p) => p.type == BuildPltSiteUserAction.eBuiltPltType.Garrison && hintLabel_1.core.queries.IsInside(p.position)) && PltSiteManager.active.pltSiteRecords.Exists((PltSiteManager.PltSiteRecord p) => p.type == BuildPltSiteUserAction.eBuiltPltType.Garrison && hintLabel_2.core.queries.IsInside(p.position) && PltSiteManager.active.pltSiteRecords.Exists((PltSiteManager.PltSiteRecord a) => a.type == BuildPltSiteUserAction.eBuiltPltType.Mortar && hintLabel_3.core.queries.IsInside(a.position))))
-            }, chainStep7);
-            chainStep7.Init(new List<System.Action>
+            }, step7);
+            step7.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -386,8 +386,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     HideZone(hintLabel_Face.core);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep8);
-            chainStep8.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step8);
+            step8.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -405,16 +405,16 @@ namespace meldefen.Regiments.MissionScript
             {
                 new MBCondition(() => InputStateController.active.state == InputStateController.eInputState.Normal)
             }, nextStep);
-            return chainStep;
+            return step1;
         }
 
         private ChainStep MakeDPChain(ChainStep nextStep)
         {
-            ChainStep chainStep = AddChainStep("DP1");
-            ChainStep chainStep2 = AddChainStep("DP2");
-            ChainStep chainStep3 = AddChainStep("DP3");
-            ChainStep chainStep4 = AddChainStep("DP4");
-            chainStep.Init(new List<System.Action>
+            ChainStep step1 = AddChainStep("DP1");
+            ChainStep step2 = AddChainStep("DP2");
+            ChainStep step3 = AddChainStep("DP3");
+            ChainStep step4 = AddChainStep("DP4");
+            step1.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -436,8 +436,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Focus(eFocusMarkers.IncomePanel);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep2);
-            chainStep2.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step2);
+            step2.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -457,8 +457,8 @@ namespace meldefen.Regiments.MissionScript
                     // following DP messages.
                     pltStack.platoon.Kill();
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep3);
-            chainStep3.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step3);
+            step3.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -476,8 +476,8 @@ namespace meldefen.Regiments.MissionScript
             {
                 GetGuaranteedWait(3f),
                 new UIFocusButtonCondition()
-            }, chainStep4);
-            chainStep4.Init(new List<System.Action>
+            }, step4);
+            step4.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -491,17 +491,17 @@ namespace meldefen.Regiments.MissionScript
             {
                 new WaitCondition(1f, true)
             }, nextStep);
-            return chainStep;
+            return step1;
         }
 
         private ChainStep MakeTFChain(ChainStep nextStep)
         {
-            ChainStep chainStep = AddChainStep("TF1");
-            ChainStep chainStep2 = AddChainStep("TF2");
-            ChainStep chainStep3 = AddChainStep("TF3");
-            ChainStep chainStep4 = AddChainStep("TF4");
-            ChainStep chainStep5 = AddChainStep("TF5");
-            chainStep.Init(new List<System.Action>
+            ChainStep step1 = AddChainStep("TF1");
+            ChainStep step2 = AddChainStep("TF2");
+            ChainStep step3 = AddChainStep("TF3");
+            ChainStep step4 = AddChainStep("TF4");
+            ChainStep step5 = AddChainStep("TF5");
+            step1.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -515,11 +515,11 @@ namespace meldefen.Regiments.MissionScript
                 {
                     DisplayTutorialMessage("LS_TutSession_TF_1");
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep2);
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step2);
             // The marker group is looked up once at build time. Step 3 then watches its visibility
             // to find out when the task force shop has been opened.
             FadeGroup tfShopMarker = FadeGroupMarkerManager.GetFadeGroup(eCanvasMarkers.TaskForceShop);
-            chainStep2.Init(new List<System.Action>
+            step2.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -537,8 +537,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Focus(eFocusMarkers.BuyTFButton);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep3);
-            chainStep3.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step3);
+            step3.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -561,8 +561,8 @@ namespace meldefen.Regiments.MissionScript
             }, new List<ICondition>
             {
                 new MBCondition(() => tfShopMarker.isVisible)
-            }, chainStep4);
-            chainStep4.Init(new List<System.Action>
+            }, step4);
+            step4.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -576,8 +576,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     DisplayTutorialMessage("LS_TutSession_TF_3", "");
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep5);
-            chainStep5.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step5);
+            step5.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -595,16 +595,16 @@ namespace meldefen.Regiments.MissionScript
             {
                 new MBCondition(() => player.taskForces.Count > 1)
             }, nextStep);
-            return chainStep;
+            return step1;
         }
 
         private ChainStep MakeTAChain(ChainStep nextStep)
         {
-            ChainStep chainStep = AddChainStep("TA1");
-            ChainStep chainStep2 = AddChainStep("TA2");
-            ChainStep chainStep3 = AddChainStep("TA3");
-            ChainStep chainStep4 = AddChainStep("TA_Wait");
-            ChainStep chainStep5 = AddChainStep("TA_Cleanup");
+            ChainStep step1 = AddChainStep("TA1");
+            ChainStep step2 = AddChainStep("TA2");
+            ChainStep step3 = AddChainStep("TA3");
+            ChainStep step4 = AddChainStep("TA_Wait");
+            ChainStep step5 = AddChainStep("TA_Cleanup");
             // The tac aid article is added and both recurring conditions are started while the
             // chain is being built, so they run before the TA steps are reached; step 4 destroys
             // them.
@@ -626,7 +626,7 @@ namespace meldefen.Regiments.MissionScript
             });
             AddAndActiveRecurringMBCondition(taDelayReset);
             PlatoonCore enyTAplt = null;
-            chainStep.Init(new List<System.Action>
+            step1.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -655,8 +655,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Focus(eFocusMarkers.TacAidPanel);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep2);
-            chainStep2.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step2);
+            step2.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -666,8 +666,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     DisplayTutorialMessage("LS_TutSession_TA_2", "");
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep3);
-            chainStep3.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step3);
+            step3.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -696,8 +696,8 @@ namespace meldefen.Regiments.MissionScript
             }, new List<ICondition>
             {
                 new MBCondition(() => enyTAplt.IsSpotted())
-            }, chainStep4);
-            chainStep4.Init(new List<System.Action>
+            }, step4);
+            step4.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -718,8 +718,8 @@ namespace meldefen.Regiments.MissionScript
             }, new List<ICondition>
             {
                 new WaitCondition(5f)
-            }, chainStep5);
-            chainStep5.Init(new List<System.Action>
+            }, step5);
+            step5.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -728,16 +728,16 @@ namespace meldefen.Regiments.MissionScript
                     enyTAplt.Remove(true);
                 }
             }, new List<ICondition>(), nextStep);
-            return chainStep;
+            return step1;
         }
 
         private ChainStep MakeWave1Chain(ChainStep nextStep, ChainStep failStep)
         {
-            ChainStep chainStep = AddChainStep("Session1");
-            ChainStep chainStep2 = AddChainStep("Session2");
-            ChainStep chainStep3 = AddChainStep("Session3");
-            ChainStep chainStep4 = AddChainStep("Session4");
-            ChainStep chainStep5 = AddChainStep("Session5");
+            ChainStep step1 = AddChainStep("Session1");
+            ChainStep step2 = AddChainStep("Session2");
+            ChainStep step3 = AddChainStep("Session3");
+            ChainStep step4 = AddChainStep("Session4");
+            ChainStep step5 = AddChainStep("Session5");
             BranchStep firstChainWave1 = AddBranchStep("Session_Wave1");
             BranchStep branchStep = AddBranchStep("Session_Wave2");
             ZoneCore enySpawnLabel_1 = MakeLabelZone("LS_TutZone_EnySpawn", Color.red, mpa.enySpawnPoint1.worldPos, 50f, borderless: true);
@@ -751,7 +751,7 @@ namespace meldefen.Regiments.MissionScript
             vpTimer = TimerManager.active.GetPersistentTimer(3f, "TutSess VP Timer");
             vpTimer.Stop();
             vpTimer.TimerElapsed += VPIncreaseTimerHandler;
-            chainStep.Init(new List<System.Action>
+            step1.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -781,8 +781,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Focus(eFocusMarkers.MissionTasksPanel);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep2);
-            chainStep2.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step2);
+            step2.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -796,8 +796,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Focus(eFocusMarkers.TimerPanel);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep3);
-            chainStep3.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step3);
+            step3.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -811,8 +811,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Focus(eFocusMarkers.VPsPanel);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep4);
-            chainStep4.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step4);
+            step4.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -826,8 +826,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     UIFocusMask.active.Hide();
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep5);
-            chainStep5.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step5);
+            step5.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -922,19 +922,19 @@ namespace meldefen.Regiments.MissionScript
             {
                 new MBCondition(() => VPBank.active.RedVPs >= 20)
             }, failStep);
-            return chainStep;
+            return step1;
         }
 
         private ChainStep MakeWave2Chain(ChainStep winStep, ChainStep failStep)
         {
-            ChainStep chainStep = AddChainStep("ADA1");
-            ChainStep chainStep2 = AddChainStep("ADA2");
-            ChainStep chainStep3 = AddChainStep("ADA3");
-            ChainStep chainStep4 = AddChainStep("Wave2Spawn");
+            ChainStep step1 = AddChainStep("ADA1");
+            ChainStep step2 = AddChainStep("ADA2");
+            ChainStep step3 = AddChainStep("ADA3");
+            ChainStep step4 = AddChainStep("Wave2Spawn");
             BranchStep branchStep = AddBranchStep("AirSpawn");
             // This cleanup step is created but never linked into any chain.
             AddChainStep("Session_Cleanup");
-            chainStep.Init(new List<System.Action>
+            step1.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -952,8 +952,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     player.tfShop.AddTF(parameters.adaTF);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep2);
-            chainStep2.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step2);
+            step2.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -971,8 +971,8 @@ namespace meldefen.Regiments.MissionScript
                 {
                     FocusCamOn(scriptEvents.adaSpawn_SAM.parray.from.worldPos);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep3);
-            chainStep3.Init(new List<System.Action>
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step3);
+            step3.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -990,10 +990,10 @@ namespace meldefen.Regiments.MissionScript
                 {
                     FocusCamOn(scriptEvents.adaSpawn_AAA.parray.from.worldPos);
                 }
-            }, new List<ICondition> { new UIFocusButtonCondition() }, chainStep4);
+            }, new List<ICondition> { new UIFocusButtonCondition() }, step4);
             SwarmAI swarm2 = null;
             GPMapPoint swarm2SpawnPoint = SelectRandomSpawnPoint();
-            chainStep4.Init(new List<System.Action>
+            step4.Init(new List<System.Action>
             {
                 delegate
                 {
@@ -1036,7 +1036,7 @@ namespace meldefen.Regiments.MissionScript
             {
                 new MBCondition(() => VPBank.active.RedVPs >= 20)
             }, failStep);
-            return chainStep;
+            return step1;
         }
 
         private void VPIncreaseTimerHandler()
