@@ -57,14 +57,12 @@ namespace meldefen.Regiments.MissionScript
         private MBTimer vpTimer;
 
         /// <summary>
-        /// Blue wins once BlueVPs reaches this value. The branch conditions below repeat the
-        /// literal 450 rather than use this constant, so a change must be made in both places.
+        /// Blue wins once BlueVPs reaches this value.
         /// </summary>
         private const int blueWinVPLevel = 450;
 
         /// <summary>
-        /// Red wins once RedVPs reaches this value. The branch conditions repeat the literal 20
-        /// rather than use this constant.
+        /// Red wins once RedVPs reaches this value.
         /// </summary>
         private const int redWinVPLevel = 20;
 
@@ -893,11 +891,11 @@ namespace meldefen.Regiments.MissionScript
             });
             firstChainWave1.AddBranch(new List<ICondition>
             {
-                new MBCondition(() => swarm.roachLister.roachCount == 0 || VPBank.active.BlueVPs >= 450 || swarm1Timer.isDone)
+                new MBCondition(() => swarm.roachLister.roachCount == 0 || VPBank.active.BlueVPs >= blueWinVPLevel || swarm1Timer.isDone)
             }, branchStep);
             firstChainWave1.AddBranch(new List<ICondition>
             {
-                new MBCondition(() => VPBank.active.RedVPs >= 20)
+                new MBCondition(() => VPBank.active.RedVPs >= redWinVPLevel)
             }, failStep);
             SwarmAI secondSwarm = null;
             GPMapPoint swarm2SpawnPoint = SelectRandomSpawnPoint();
@@ -916,11 +914,11 @@ namespace meldefen.Regiments.MissionScript
             });
             branchStep.AddBranch(new List<ICondition>
             {
-                new MBCondition(() => secondSwarm.roachLister.roachCount == 0 || VPBank.active.BlueVPs >= 450 || swarm2Timer.isDone)
+                new MBCondition(() => secondSwarm.roachLister.roachCount == 0 || VPBank.active.BlueVPs >= blueWinVPLevel || swarm2Timer.isDone)
             }, nextStep);
             branchStep.AddBranch(new List<ICondition>
             {
-                new MBCondition(() => VPBank.active.RedVPs >= 20)
+                new MBCondition(() => VPBank.active.RedVPs >= redWinVPLevel)
             }, failStep);
             return step1;
         }
@@ -1030,11 +1028,11 @@ namespace meldefen.Regiments.MissionScript
             });
             branchStep.AddBranch(new List<ICondition>
             {
-                new MBCondition(() => swarm2.roachLister.roachCount == 0 || !(VPBank.active.BlueVPs < 450))
+                new MBCondition(() => swarm2.roachLister.roachCount == 0 || !(VPBank.active.BlueVPs < blueWinVPLevel))
             }, winStep);
             branchStep.AddBranch(new List<ICondition>
             {
-                new MBCondition(() => VPBank.active.RedVPs >= 20)
+                new MBCondition(() => VPBank.active.RedVPs >= redWinVPLevel)
             }, failStep);
             return step1;
         }
