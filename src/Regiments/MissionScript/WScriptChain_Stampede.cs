@@ -13,7 +13,7 @@ public class WScriptChain_Stampede : ScriptChainBase {
     private readonly WScriptChain_Stampede_Parameters parameters;
 
     private readonly List<OpSpecialPA> mpas;
-    private WarfareStampedeManager convoyManager;
+    private WarfareStampedeManager stampedeManager;
 
     public WScriptChain_Stampede(WarfareInitNexus nexus, WScriptChain_Stampede_Parameters parameters) {
         this.nexus = nexus;
@@ -32,15 +32,15 @@ public class WScriptChain_Stampede : ScriptChainBase {
     /// Throws before Activate, because the manager is created there.
     /// </summary>
     public int GetRemainingVPs() {
-        return convoyManager.GetRemainingVPs();
+        return stampedeManager.GetRemainingVPs();
     }
 
     public override void Activate() {
-        convoyManager = nexus.gameObject.AddComponent<WarfareStampedeManager>();
+        stampedeManager = nexus.gameObject.AddComponent<WarfareStampedeManager>();
 
         // The convoy is issued orders by the server of the configured side.
         var skitterServer = parameters.side == eSides.Blue ? nexus.wfCmdrs.blueServ : nexus.wfCmdrs.redServ;
-        convoyManager.Init(skitterServer, parameters, mpas, nexus.zoneManager.allNodeZones);
+        stampedeManager.Init(skitterServer, parameters, mpas, nexus.zoneManager.allNodeZones);
     }
 }
 }
