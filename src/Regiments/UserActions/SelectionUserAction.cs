@@ -271,11 +271,11 @@ namespace meldefen.Regiments.UserActions
 
         public bool IsPltFocused(PlatoonCore plt, bool onlyPlayer = true)
         {
-            Vector2 myVector = new Vector2(startSelectingPosition.x, startSelectingPosition.y);
-            Vector2 otherVector = new Vector2(CursorData.active.screenSpacePosition.x, CursorData.active.screenSpacePosition.y);
+            Vector2 pressPoint = new Vector2(startSelectingPosition.x, startSelectingPosition.y);
+            Vector2 cursorPoint = new Vector2(CursorData.active.screenSpacePosition.x, CursorData.active.screenSpacePosition.y);
             // MinMaxRect corners come from the press point and the current cursor in screen
             // pixels; dragging left or up gives negative size.
-            Rect rect = Rect.MinMaxRect(myVector.x, myVector.y, otherVector.x, otherVector.y);
+            Rect rect = Rect.MinMaxRect(pressPoint.x, pressPoint.y, cursorPoint.x, cursorPoint.y);
 
             return CursorQueries.IsPltFocused(plt, rect, onlyPlayer);
         }

@@ -74,10 +74,10 @@ namespace meldefen.Regiments.UserActions.Move {
             // The current line faces from the group's centre toward the target. If its right axis
             // points against the target line's, the far end is used as the reference so both
             // orders run the same way.
-            var line = Math3d.Queries.GetCenterOfMass(plts)._XZ();
-            var lineRot = WPUtils.HorizontalLookAt(to - line);
-            var p3 = line + lineRot * Vector3.right * formWidth;
-            var p4 = line - lineRot * Vector3.right * formWidth;
+            var lineCenter = Math3d.Queries.GetCenterOfMass(plts)._XZ();
+            var lineRot = WPUtils.HorizontalLookAt(to - lineCenter);
+            var p3 = lineCenter + lineRot * Vector3.right * formWidth;
+            var p4 = lineCenter - lineRot * Vector3.right * formWidth;
             var flip = Vector3.Dot((p4 - p3).normalized, (p2 - p1).normalized) < 0f;
             List<LinkedPos> linkedList = new List<LinkedPos>();
             //making distances to our blueprint line
