@@ -98,7 +98,7 @@ namespace meldefen.Regiments.UserActions
           else if (Input.GetMouseButtonUp(1))
           {
             this.state = ePlaceState.Inactive;
-            inputState.PopCUA((IContextualUserAction) this);
+            inputState.PopCUA(this);
             break;
           }
           break;
@@ -143,7 +143,7 @@ namespace meldefen.Regiments.UserActions
       }
       // Points are spaced 1.8 radii apart, from the refine point back toward the start; with
       // radius 5 that gives 9 units between obstacles.
-      var points = new MSegment(this.refinePosition, placePosition).AsMPath().GetRegularPoints(parameters.radius * 1.8f);
+      var points = new MSegment(this.refinePosition, placePosition).AsMPath().GetRegularPoints(parameters.radius * DeployUtils.obstacleDeployGapMod);
       // The last regular point is skipped, but at least one is kept; the preview stops once it
       // holds as many sites as the player has engineer points.
       for (int count = Mathf.Max(1, points.Count - 1), index = 0; index < count; ++index)
@@ -168,7 +168,7 @@ namespace meldefen.Regiments.UserActions
       Vector3 terrainPos = CursorData.active.terrainPosition;
       // The hit test uses three quarters of the radius in the XZ plane, so clicks near an
       // obstacle's edge do not remove it.
-      obstacleHits = this.placeSites.Where<Matrix4x4>((System.Func<Matrix4x4, bool>) (s => terrainPos.XZDistTo(s) <= radius * 0.75f)).ToList<Matrix4x4>();
+      obstacleHits = this.placeSites.Where<Matrix4x4>(s => terrainPos.XZDistTo(s) <= radius * 0.75f).ToList<Matrix4x4>();
       return obstacleHits.Count > 0;
     }
 

@@ -56,7 +56,7 @@ namespace meldefen.Regiments.UserActions
       // The first selected item pushes this action as the current context; removing the last item
       // pops it. An item is only kept while the action holds the context.
       if (this.items.Count == 0)
-        inputState.PushCUA((IContextualUserAction) this);
+        inputState.PushCUA(this);
       if (!this.hasContext)
         return;
       this.items.Add(regimentPlatoonShopItem);
@@ -69,7 +69,7 @@ namespace meldefen.Regiments.UserActions
       this.UpdateAllocatedPoints();
       if (this.items.Count != 0)
         return;
-      inputState.PopCUA((IContextualUserAction) this);
+      inputState.PopCUA(this);
     }
 
     public override void OnLostContext()
@@ -81,27 +81,27 @@ namespace meldefen.Regiments.UserActions
 
     public override bool SatisfiesEnterCondition()
     {
-      return ZoneManager.active.spawnZones.Exists((System.Predicate<SpawnZone>) (z => z.core.allegiance.BelongsTo((Commander) this.player)));
+      return ZoneManager.active.spawnZones.Exists(z => z.core.allegiance.BelongsTo(this.player));
     }
 
     public override bool SatisfiesExitCondition()
     {
       // Also exits when the player owns no spawn zone any more, or when the item list is empty.
-      return Input.GetMouseButtonUp(1) || Input.GetKeyDown(KeyCode.Escape) || this.items.Count == 0 || !ZoneManager.active.spawnZones.Exists((System.Predicate<SpawnZone>) (z => z.core.allegiance.BelongsTo((Commander) this.player)));
+      return Input.GetMouseButtonUp(1) || Input.GetKeyDown(KeyCode.Escape) || this.items.Count == 0 || !ZoneManager.active.spawnZones.Exists(z => z.core.allegiance.BelongsTo(this.player));
     }
 
     private void BuyAndSendPlatoons()
     {
       Vector3 destination;
       Quaternion rot;
-      List<PlatoonCore> list = this.BuyPlatoons(out destination, out rot);
+      List<PlatoonCore> platoons = this.BuyPlatoons(out destination, out rot);
       // The spread passed in is 40 per platoon, e.g. 3 platoons get 120.
-      List<PltDestination> destinations = new GroupDestinationMaker().GetDestinations(list, destination, rot, list.Count * 40);
+      List<PltDestination> destinations = new GroupDestinationMaker().GetDestinations(platoons, destination, rot, platoons.Count * 40);
       for (int index = 0; index < destinations.Count; ++index)
       {
         // Destinations are matched to platoons by index; unreachable ones get no move command.
         if (destinations[index].isReachable)
-          list[index].ai.AddCommand(new MoveCommandAfterBuying(destinations[index].point));
+          platoons[index].ai.AddCommand(new MoveCommandAfterBuying(destinations[index].point));
       }
     }
 
@@ -134,12 +134,12 @@ namespace meldefen.Regiments.UserActions
 
     private void UpdateAllocatedPoints()
     {
-      int num = 0;
+      int allocatedPoints = 0;
       for (int index = 0; index < this.items.Count; ++index)
-        num += this.items[index].price;
+        allocatedPoints += this.items[index].price;
       // Keeps the points reserved for the current basket in step with the items, including reset
       // to zero on clear.
-      GameQueries.activePlayer.deploymentPoints.buyUAAllocatedPoints = num;
+      GameQueries.activePlayer.deploymentPoints.buyUAAllocatedPoints = allocatedPoints;
     }
   }
 }
