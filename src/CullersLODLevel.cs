@@ -1,1 +1,6 @@
-using UnityEngine; namespace meldefen.Regiments.InstancedDrawers { public class CullersLODLevel : MonoBehaviour { } }
+using UnityEngine;
+
+namespace meldefen.Regiments.InstancedDrawers
+{
+    public class CullersLODLevel : MonoBehaviour { }
+}

@@ -1,1 +1,7 @@
-using UnityEngine; namespace meldefen.Regiments.InstancedDrawers { [ExecuteInEditMode] public class EditorDraw : MonoBehaviour { } }
+using UnityEngine;
+
+namespace meldefen.Regiments.InstancedDrawers
+{
+    [ExecuteInEditMode]
+    public class EditorDraw : MonoBehaviour { }
+}

@@ -1,1 +1,9 @@
-using System; using UnityEngine; using UnityEngine.Rendering; namespace meldefen.Regiments.InstancedDrawers { [ExecuteInEditMode] public class EditorDrawManager : MonoBehaviour { } }
+using System;
+using UnityEngine;
+using UnityEngine.Rendering;
+
+namespace meldefen.Regiments.InstancedDrawers
+{
+    [ExecuteInEditMode]
+    public class EditorDrawManager : MonoBehaviour { }
+}
