@@ -51,8 +51,8 @@ namespace meldefen.Regiments
 
       // Both ends are aligned to the ground with positive Y and raised 6 units, giving an eye
       // height for the cast.
-      current = current.GetAlignedPosition(true).PositiveY() + Vector3.up * VisionConsts.LOS_RAISED_HEIGHT;
-      postAdvance = postAdvance.GetAlignedPosition(true).PositiveY() + Vector3.up * VisionConsts.LOS_RAISED_HEIGHT;
+      current = current.GetAlignedPosition(true).PositiveY() + Vector3.up * 6;
+      postAdvance = postAdvance.GetAlignedPosition(true).PositiveY() + Vector3.up * 6;
 
       Vector3 result;
       bool onCover;
