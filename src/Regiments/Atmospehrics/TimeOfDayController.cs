@@ -128,7 +128,7 @@ namespace meldefen.Regiments.Atmospehrics
             sunTr = sun.transform;            
             // Works on a copy so that tinting the sky at runtime never writes into the shared
             // source material asset; OnDestroy frees the copy.
-            skyBoxMaterial = Instantiate(skyBoxSourceMat) as Material;
+            skyBoxMaterial = Instantiate(skyBoxSourceMat);
             RenderSettings.skybox = skyBoxMaterial;
             // Flat mode makes SunUpdate take the ambientLight branch.
             RenderSettings.ambientMode = UnityEngine.Rendering.AmbientMode.Flat;

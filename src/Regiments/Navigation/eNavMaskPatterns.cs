@@ -6,7 +6,7 @@ namespace meldefen.Regiments.Navigation
     public enum eNavMaskPatterns
     {
         Any = -1,
-        Land = ~(1 << (int)eNavMask.Water),
-        Open = Land & ~(1 << (int)eNavMask.Urban) & ~(1 << (int)eNavMask.Forest),
+        Land = ~(1 << eNavMask.Water),
+        Open = Land & ~(1 << eNavMask.Urban) & ~(1 << eNavMask.Forest),
     }
 }

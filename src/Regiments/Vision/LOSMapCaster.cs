@@ -233,8 +233,8 @@ namespace meldefen.Regiments.Vision
             byte wrapped = mapData.GetByte(localPos, step);
 
             // High nibble is height level (0..15), low nibble is the cell type.
-            heightLevel = (int)((wrapped & 0b1111_0000) >> 4);
-            cellType = (int)(wrapped & 0b0000_1111);
+            heightLevel = (wrapped & 0b1111_0000) >> 4;
+            cellType = wrapped & 0b0000_1111;
         }
 
         /// <summary>
