@@ -76,7 +76,7 @@ namespace meldefen.Regiments.SaveStates
 			commander.Init(tfParams, availTfParams, incomeParams, camo, decal, coalition, null);
 			
 			//Commander DPs are spent in increments of five, so emulate that
-			var savePts = Mathf.Ceil((float)freeDPs / 5.0f) * 5.0f;
+			var savePts = Mathf.Ceil(freeDPs / 5.0f) * 5.0f;
 			commander.deploymentPoints.SetDPs(savePts, maxDPs);
 			commander.TAPoints.SetTPs(TPs);
 			// Slots are opened one at a time after Init, so the shop is restored from its initial

@@ -207,7 +207,7 @@ namespace meldefen.Regiments.SaveStates
 		{
 			stackSave.UndeployStack(pltSave, ammoRestore);
 			// Invested points are rounded down when refunded. Example: 37 refunds 37.
-			playerSave.freeDPs += Mathf.FloorToInt((float)pltSave.pointsInvested);
+			playerSave.freeDPs += Mathf.FloorToInt(pltSave.pointsInvested);
 			playerSave.SPs += pltSave.supPointsLeft;
 		}
     }

@@ -154,7 +154,7 @@ namespace meldefen.Regiments.SaveStates
                 }
             }
 
-            var comPlayer = commander as PlayerCommander;
+            var comPlayer = commander;
             // The commander was cast to PlayerCommander already, so this check only guards against
             // a null commander, which would have failed earlier.
             if (comPlayer != null)
