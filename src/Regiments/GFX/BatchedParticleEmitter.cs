@@ -30,8 +30,6 @@ namespace meldefen.Regiments.GFX
         // existing particles along.
         if (psys.main.simulationSpace != ParticleSystemSimulationSpace.World)
           Debug.LogError($"PSysEmitter Exception: Prefab {this.gameObject.name}, PSys {psys.gameObject.name} has Local simulation space");
-
-        var emission = psys.emission;
       }
     }
 

@@ -27,8 +27,7 @@ namespace meldefen.Regiments.Navigation
             // Meshes stay flat; heights come only from the shapes themselves.
             constructor.alignVerticesToHeightmap = eAlignMode.None;
             constructor.AddShapes(shapes);
-            List<Mesh> meshes = constructor.Generate();
-            return meshes;
+            return constructor.Generate();
         }
 
         public virtual List<NavMeshBuildSource> GetSources()

@@ -49,8 +49,7 @@ namespace meldefen.Regiments.SaveStates
 			locIDs = commander.nameLocIDs.ToArray();
 			camoParams = GUIDManager.SOtoGuid(commander.camoParams);
 			decalParams = GUIDManager.SOtoGuid(commander.decalParams);
-			var taskForces = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
-			boughtTFs = taskForces;
+			boughtTFs = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
 			availableShopTFs = commander.tfShop.taskForceArticles.Where(tfa => !tfa.isBought).Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
 			tfOpenSlots = commander.tfShop.freeSlotsCount;
 			income = GUIDManager.SOtoGuid(commander.incomeParameters);

@@ -79,8 +79,7 @@ namespace meldefen.Regiments.SaveStates
 
             // Bought task forces are stored in the commander's order, and tfStacks uses the same
             // indices, so Load can pair stack saves with task forces by position.
-            List<string> boughtTFs = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
-            this.boughtTFs = boughtTFs;
+            this.boughtTFs = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
             // Shop articles already bought are left out, so one task force is never both bought
             // and available.
             this.availableShopTFs = commander.tfShop.taskForceArticles.Where(tfa => tfa.isBought == false).Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();

@@ -170,8 +170,7 @@ namespace meldefen.Regiments.SaveStates
         public ProcOpStageParams Load()
         {
             // Returns default parameters; none of the fields above are copied in.
-            var wfd = new ProcOpStageParams();
-            return wfd;
+            return new ProcOpStageParams();
         }
     }
 }

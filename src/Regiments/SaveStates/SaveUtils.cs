@@ -189,8 +189,7 @@ namespace meldefen.Regiments.SaveStates
 
         public static bool FileExists(string folder, string fileName)
         {
-            var exists = File.Exists(Path.Combine(folder, fileName));
-            return exists;
+            return File.Exists(Path.Combine(folder, fileName));
         }
 
         public static bool FolderExists(string folder)

@@ -224,8 +224,7 @@ namespace meldefen.Regiments.Vision
             int zIndex = Mathf.FloorToInt(adjPos.z / step);
 
             int index = xIndex + zIndex * mapData.xLength;
-            byte wrapped = mapData.map[index];
-            return wrapped;
+            return mapData.map[index];
         }
 
         public static void SampleCell(this LOSMapData mapData, Vector3 localPos, float step, out int heightLevel, out int cellType)
