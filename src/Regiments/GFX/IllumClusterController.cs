@@ -84,9 +84,9 @@ namespace meldefen.Regiments.GFX
       float roundLight = (float)numActive / (float)count;
       elapsedTime += Time.deltaTime;
 
-      var river = (hfTarget + lfTarget) / 2f;
+      var intenTarget = (hfTarget + lfTarget) / 2f;
       // Eases toward the target at a rate of 4 per second to smooth flicker jumps.
-      light.intensity = Mathf.Lerp(light.intensity, river * intensityMult * roundLight, 4f * Time.deltaTime);
+      light.intensity = Mathf.Lerp(light.intensity, intenTarget * intensityMult * roundLight, 4f * Time.deltaTime);
       light.range = lightRadius;
       // Shadow quality 2 or above turns shadows off, lower settings use hard shadows.
       light.shadows = SettingsManager.active.videoSettings.ShadowQuality >= 2 ? LightShadows.None : LightShadows.Hard;

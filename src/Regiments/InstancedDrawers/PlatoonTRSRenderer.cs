@@ -21,14 +21,14 @@ namespace meldefen.Regiments.InstancedDrawers
 
         protected int FAId_1;
 
-        public PlatoonTRSRenderer(PlatoonUtilityDrawer culler, PlatoonCore platoon, DrawData drawData, Func<IMPIUpdater> mpbGetter, Func<Matrix4x4> TRSGetter)
+        public PlatoonTRSRenderer(PlatoonUtilityDrawer culler, PlatoonCore platoon, DrawData drawData, Func<IMPIUpdater> mpiGetter, Func<Matrix4x4> TRSGetter)
         {
             culler.Destroyed += DestroyedHandler;
             this.platoon = platoon;
             // The TRS getter is called every pre-draw update, so it is rejected up front; the MPI
             // getter may be null.
             this.TRSGetter = TRSGetter ?? throw new ArgumentNullException("TRSGetter");
-            this.mpiGetter = mpbGetter;
+            this.mpiGetter = mpiGetter;
             this.drawData = drawData;
             // Registering here means the batch exists as soon as the renderer is built, before any
             // update is allowed.

@@ -81,13 +81,13 @@ namespace meldefen.Regiments.InstancedDrawers
 
         public void AddMPIAInstanceData(IMPIArray mpia)
         {
-            // A different array type leaves align null and throws on the next line.
-            var align = mpia as UnitMaterialPropertyItemArray;
-            var index = align.mpiCount;
+            // A different array type leaves unitMPIA null and throws on the next line.
+            var unitMPIA = mpia as UnitMaterialPropertyItemArray;
+            var index = unitMPIA.mpiCount;
 
             // Checked before writing, since the array is sized to 128 at registration.
-            if(align.properties.Length <= index)
-                throw new UnityException($"MPIAException: Out of bounds instance data for MPIA Length {align.properties.Length}");
+            if(unitMPIA.properties.Length <= index)
+                throw new UnityException($"MPIAException: Out of bounds instance data for MPIA Length {unitMPIA.properties.Length}");
 
             var properties = new UnitMaterialPropertyItemArray.UnitProperties();
 
@@ -114,8 +114,8 @@ namespace meldefen.Regiments.InstancedDrawers
             properties.dmgValue = 1f - health.cachedRelHP; // 100% health = 1 true = burn is 0, 0 health is 0% true = burn is 100%
             properties.clutterVariants = clutterVariants;
 
-            align.properties[index] = properties;
-            align.Increment();
+            unitMPIA.properties[index] = properties;
+            unitMPIA.Increment();
         }
     }
 }

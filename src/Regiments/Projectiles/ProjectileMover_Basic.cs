@@ -60,12 +60,12 @@ namespace meldefen.Regiments.Projectiles
 
         protected virtual bool IsTargetReached()
         {
-            bool leq = core.assignment.alignHitsToGround;
-            float dist = leq ? position.XZDistTo(moveTarget) : position.DistTo(moveTarget);
+            bool isGroundAligned = core.assignment.alignHitsToGround;
+            float dist = isGroundAligned ? position.XZDistTo(moveTarget) : position.DistTo(moveTarget);
 
             // Arrival counts near either the move target or the last target position, within one
             // frame of travel at max speed. Ground-aligned shots measure only horizontal distance.
-            return Mathf.Min(leq ? position.XZDistTo(core.lastTargetPosition) : position.DistTo(core.lastTargetPosition), dist) < maxSpeed*Time.deltaTime;
+            return Mathf.Min(isGroundAligned ? position.XZDistTo(core.lastTargetPosition) : position.DistTo(core.lastTargetPosition), dist) < maxSpeed*Time.deltaTime;
         }
 
         public virtual bool IsTargetLost() { return false; }

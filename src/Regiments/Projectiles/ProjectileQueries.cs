@@ -32,8 +32,8 @@ namespace meldefen.Regiments.Projectiles
         }
         public static int APAtRange(ProjectileCore projectile, AbstractWarhead warhead, float range)
         {
-            DirectWarhead soft = warhead as DirectWarhead;
-            if (soft == null)
+            DirectWarhead directWarhead = warhead as DirectWarhead;
+            if (directWarhead == null)
                 return 0;
 
             // AP rises by one for each 100 scaled units the range falls short of max range and
@@ -41,10 +41,10 @@ namespace meldefen.Regiments.Projectiles
             float diff = (projectile.values.modMaxRange - range) / (100f * GLOBALOVERRIDES.RANGE_MOD);
             int valueChange = Mathf.FloorToInt(diff);
 
-            if (!soft.GainAPWithRange)
-                return soft.APValue;
+            if (!directWarhead.GainAPWithRange)
+                return directWarhead.APValue;
 
-            return soft.APValue + valueChange;
+            return directWarhead.APValue + valueChange;
         }
             
         public static int APDifference(int AP, int armor)

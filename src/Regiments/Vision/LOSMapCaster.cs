@@ -592,14 +592,14 @@ namespace meldefen.Regiments.Vision
             {
                 int iters = Mathf.CeilToInt(from.DistTo(to) / step);
 
-                var pos = dataRef.Value;
-                pos.Clear();
+                var coverData = dataRef.Value;
+                coverData.Clear();
 
                 Vector3 castPos = from;
                 for (int i = 0; i < iters; i++)
                 {
                     castPos = Vector3.MoveTowards(castPos, to, step);
-                    pos.stopPos = castPos;
+                    coverData.stopPos = castPos;
 
                     mapData.SampleCell(castPos, step, out int heightLevel, out int cellType);
 
@@ -615,14 +615,14 @@ namespace meldefen.Regiments.Vision
 
                     if (cellType == (int)CellType.Hedge)
                     {
-                        pos.isHedge = true;
+                        coverData.isHedge = true;
                         break;
                     }
                 }
 
                 // The copy is written back whole because a NativeReference value cannot be changed
                 // in place.
-                dataRef.Value = pos;
+                dataRef.Value = coverData;
             }
         }
     }
