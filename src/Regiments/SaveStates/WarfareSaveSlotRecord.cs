@@ -108,21 +108,21 @@ namespace meldefen.Regiments.SaveStates
         /// </summary>
         public void AddPhaseSave(PhaseSaveState phaseSave, PhaseSaveState phaseCopy, int phaseID)
         {
-            int cc = srcPhaseSaves.Count;
+            int currLength = srcPhaseSaves.Count;
 
-            if (cc == phaseID)
+            if (currLength == phaseID)
             {
                 srcPhaseSaves.Add(phaseSave);
                 adjPhaseSaves.Add(phaseCopy);
                 return;
             }
-            if (cc > phaseID)
+            if (currLength > phaseID)
             {
                 srcPhaseSaves[phaseID] = phaseSave;
                 adjPhaseSaves[phaseID] = phaseCopy;
                 return;
             }
-            throw new UnityException("Disconnected Phase save state: PhaseID " + phaseID + ", SaveSlot Phase Count " + cc);
+            throw new UnityException("Disconnected Phase save state: PhaseID " + phaseID + ", SaveSlot Phase Count " + currLength);
         }
 
         public void AddFinalStateSave(PhaseSaveState finalSave)

@@ -185,23 +185,23 @@ namespace meldefen.Regiments.Zones
         /// or more give full weight.
         /// </summary>
         protected float GetCaptureValue(PlatoonCore plt) {
-            float stamp = 0;
+            float captureValue = 0;
             if (plt.parameters.isHelicopter) {
-                stamp = 0f;
+                captureValue = 0f;
             }
             else if (plt.parameters.isMechanized) {
-                stamp = 1.5f;
+                captureValue = 1.5f;
             }
             else if (plt.parameters.displayType == eDisplayType.Recon) {
-                stamp = 0.5f;
+                captureValue = 0.5f;
             }
             else {
-                stamp = 1;
+                captureValue = 1;
             }
 
-            stamp *= Mathf.Lerp(.25f, 1f, plt.unitCount / 4f);
+            captureValue *= Mathf.Lerp(.25f, 1f, plt.unitCount / 4f);
 
-            return stamp;
+            return captureValue;
         }
         
         protected virtual void OnDrawGizmos() {

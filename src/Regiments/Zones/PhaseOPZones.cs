@@ -64,8 +64,8 @@ namespace meldefen.Regiments.Zones {
         /// Always starts Active, and nothing in this class moves it to Inactive. Unlike
         /// PhaseVPZone, it raises no event when it becomes Depleted.
         /// </summary>
-        public void SetData(PhaseOPZoneData vpData) {
-            this.opData = vpData;
+        public void SetData(PhaseOPZoneData opData) {
+            this.opData = opData;
             state = eState.Active;
         }
 

@@ -70,12 +70,12 @@ namespace meldefen.Regiments.Zones
             hasRefitPoints = consumed > 0;
             // Fraction of the request that was paid, from 0 to 1; a zero cost yields 0 and so no
             // healing, avoiding a divide by zero.
-            var lack = (cost <= 0) ? 0f : consumed / cost;
+            var paidFrac = (cost <= 0) ? 0f : consumed / cost;
 
             // At full payment this restores 2% of hp and 4% of ammo per second, times
             // refitSpeedModifier's caller-side use if any.
-            hpVal = lack * hpFracPerSecond * deltaT;
-            ammoVal = lack * ammoFracPerSecond * deltaT;
+            hpVal = paidFrac * hpFracPerSecond * deltaT;
+            ammoVal = paidFrac * ammoFracPerSecond * deltaT;
         }
 
         private static float GetPriceMod(PlatoonParameters pltParams)
@@ -95,9 +95,9 @@ namespace meldefen.Regiments.Zones
         /// </summary>
         public static float GetAmmoCost(PlatoonParameters pltParams, float diff01)
         {
-            float ammoNeed01 = diff01 / ammoFracPerSecond * ConsumptionBase;
+            float baseAmmoCost = diff01 / ammoFracPerSecond * ConsumptionBase;
             float costMod = GetPriceMod(pltParams);
-            return ammoNeed01 * costMod;
+            return baseAmmoCost * costMod;
         }
     }
 }

@@ -97,9 +97,9 @@ namespace meldefen.Regiments.Zones
 		{
 			for (var i = 0; i < Count; i++)
 			{
-				var gameplayZoneBase = this[i];
+				var zone = this[i];
 
-				if (NullChecks.isNotNull(gameplayZoneBase) && IsInValidZone(gameplayZoneBase.core, platoon))
+				if (NullChecks.isNotNull(zone) && IsInValidZone(zone.core, platoon))
 				{
 					return this[i];
 				}
