@@ -53,7 +53,7 @@ namespace meldefen.Regiments.InstancedDrawers
         protected virtual void Init(UnitVisualRigBase visualRig)
         {
             iconMPI = new UnitIconMPIUpdater(platoon);
-            var iconDD = new DrawData(visualRig.footprintMesh, visualRig.unitIconMaterial, 19, 0, false, false, eCameraMarkers.WorldspaceUI);
+            var iconDD = new DrawData(visualRig.footprintMesh, visualRig.unitIconMaterial, GLOBALS.LAYER_WORLDSPACE_GUI_BIT_OFFSET, 0, false, false, eCameraMarkers.WorldspaceUI);
             // One icon instance is drawn per unit; all units share the same icon updater.
             iconDrawer = new UnitTRSRenderer(this, platoon, iconDD, (unit) => this.iconMPI, unit => GetIconTRS(unit));
 
@@ -61,7 +61,7 @@ namespace meldefen.Regiments.InstancedDrawers
             if (!platoon.parameters.isHelicopter)
             {
                 footprintMPI = new FootprintMPIUpdater(platoon);
-                var footprintDD = new DrawData(visualRig.footprintMesh, visualRig.fooprintMaterial, 19, 0, false, false, eCameraMarkers.WorldspaceUI);
+                var footprintDD = new DrawData(visualRig.footprintMesh, visualRig.fooprintMaterial, GLOBALS.LAYER_WORLDSPACE_GUI_BIT_OFFSET, 0, false, false, eCameraMarkers.WorldspaceUI);
                 footprintCuller = new PlatoonTRSRenderer(this, platoon, footprintDD, () => this.footprintMPI, () => FootprintTRSProcess());
             }
         }

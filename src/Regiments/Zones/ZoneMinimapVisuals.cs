@@ -17,7 +17,7 @@ namespace meldefen.Regiments.Zones
 			// 2000 map gives 12.
 			float modifiedWidth = lineWidth * MapInfo.playMajor / 1000f;
 
-			line = CreateLine(MapZoneFactory.active.borderMinimapMaterial, 17, modifiedWidth, false);
+			line = CreateLine(MapZoneFactory.active.borderMinimapMaterial, GLOBALS.LAYER_MINIMAP_BIT_OFFSET, modifiedWidth, false);
 			// Enlarged line renderer object, drawn on layer 17 without distance fade.
 			line.transform.localScale = Vector3.one * 1.25f;
     

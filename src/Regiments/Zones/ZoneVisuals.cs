@@ -14,7 +14,7 @@ namespace meldefen.Regiments.Zones
 		{
 			queries.LocalPathChanged += RecacheLines;
 
-			line = CreateLine(MapZoneFactory.active.borderMaterial, 19, lineWidth, true);
+			line = CreateLine(MapZoneFactory.active.borderMaterial, GLOBALS.LAYER_WORLDSPACE_GUI_BIT_OFFSET, lineWidth, true);
 
 			RecacheLines();
 		}
