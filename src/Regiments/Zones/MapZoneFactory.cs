@@ -26,7 +26,7 @@ namespace meldefen.Regiments.Zones
             GameObject folder = LazyInit.FindOrInitObjectByName("_Objective Zones");
 
             // Uses the name as the loc ID; ToLocID is applied later in MakeBasicZone.
-            ZoneCore zc = MakeBasicZone("ObjectiveZone " + zoneName, zoneName, position, eZoneShape.RectRot, size, 7f); ;
+            ZoneCore zc = MakeBasicZone("ObjectiveZone " + zoneName, zoneName, position, eZoneShape.RectRot, size, zoneBorderWidth); ;
             GameObject go = zc.gameObject;
             go.transform.parent = folder.transform;
 
@@ -61,7 +61,7 @@ namespace meldefen.Regiments.Zones
             var folder = LazyInit.FindOrInitObjectByName("_Label Zones");
 
             ZoneCore zc;
-            zc = borderless ? MakeBorderlessZone("LabelZone " + zoneName, zoneName.ToLocID(), position, eZoneShape.Rect, size) : MakeBasicZone("LabelZone " + zoneName, zoneName, position, eZoneShape.Rect, size, 7f);
+            zc = borderless ? MakeBorderlessZone("LabelZone " + zoneName, zoneName.ToLocID(), position, eZoneShape.Rect, size) : MakeBasicZone("LabelZone " + zoneName, zoneName, position, eZoneShape.Rect, size, zoneBorderWidth);
 
             zc.gameObject.transform.parent = folder.transform;
 
@@ -73,7 +73,7 @@ namespace meldefen.Regiments.Zones
         public ConditionZone MakeConditionZone(string zoneName, string locID, Color textColor, ConditionDelegate condition, Vector3 position, float size) {
             var folder = LazyInit.FindOrInitObjectByName("_Condition Zones");
 
-            var zc = MakeBasicZone("ConditionZone " + zoneName, zoneName, position, eZoneShape.Rect, size, 7f);
+            var zc = MakeBasicZone("ConditionZone " + zoneName, zoneName, position, eZoneShape.Rect, size, zoneBorderWidth);
 
             var go = zc.gameObject;
             go.transform.parent = folder.transform;
@@ -94,7 +94,7 @@ namespace meldefen.Regiments.Zones
         ) {
             var folder = LazyInit.FindOrInitObjectByName("_Evac Zones");
 
-            var zc = MakeBasicZone("EvacZone " + zoneName, zoneName, position, eZoneShape.RectRot, size, 7f);
+            var zc = MakeBasicZone("EvacZone " + zoneName, zoneName, position, eZoneShape.RectRot, size, zoneBorderWidth);
             var go = zc.gameObject;
             go.transform.parent = folder.transform;
 
@@ -176,7 +176,7 @@ namespace meldefen.Regiments.Zones
         public ZoneCore MakeCmdrZone(string name, eSides side, Vector3 position, eZoneShape zoneShape, float size) {
             string finalName = $"{name}_" + ((side == eSides.Blue) ? "Blue" : "Red") + " " + WPUtils.GetRandomID();
 
-            var zcd = MakeBasicZone(finalName, position, zoneShape, size, 5f);
+            var zcd = MakeBasicZone(finalName, position, zoneShape, size, spawnZoneBorderWidth);
             var go = zcd.gameObject;
             AttachUnderSubfolder(zcd, "_Commander Zones");
 
