@@ -66,12 +66,12 @@ namespace meldefen.Regiments.Navigation
         {
             switch (navType)
             {
-                case eNavType.Open: return 7;
-                case eNavType.NoLand: return 9;
-                case eNavType.Forest: return 6;
-                case eNavType.Urban: return 6;
+                case eNavType.Open: return NavMeshConsts.NAVTAG_TERRAIN_OPEN;
+                case eNavType.NoLand: return NavMeshConsts.NAVTAG_TERRAIN_NOLAND;
+                case eNavType.Forest: return NavMeshConsts.NAVTAG_TERRAIN_DIFFICULT;
+                case eNavType.Urban: return NavMeshConsts.NAVTAG_TERRAIN_DIFFICULT;
 
-                case eNavType.Impassable: return 18;
+                case eNavType.Impassable: return NavMeshConsts.NAVTAG_TERRAIN_IMPASSABLE;
                 default: throw new UnityEngine.UnityException("NavType undefined");
             }
         }
@@ -131,9 +131,9 @@ namespace meldefen.Regiments.Navigation
         {
             ShapeClip noLandClip = new ShapeClip();
 
-            noLandClip.AddShapes(GetNavShapes(eNavType.NoLand, 20));
+            noLandClip.AddShapes(GetNavShapes(eNavType.NoLand, impassableInflation));
             // Impassable wins over no-land where they overlap.
-            noLandClip.AddShapes(GetNavShapes(eNavType.Impassable, 20), ClipperShapeBase.PathType.Clip);
+            noLandClip.AddShapes(GetNavShapes(eNavType.Impassable, impassableInflation), ClipperShapeBase.PathType.Clip);
             noLandClip.AddShapes(roadShapes, ClipperShapeBase.PathType.Clip);
 
             noLandClip.Execute(ShapeClip.CutType.Diff);
@@ -144,7 +144,7 @@ namespace meldefen.Regiments.Navigation
         protected virtual List<MShape> GetImpassableShapes()
         {
             ShapeClip noLandClip = new ShapeClip();
-            noLandClip.AddShapes(GetNavShapes(eNavType.Impassable, 20));
+            noLandClip.AddShapes(GetNavShapes(eNavType.Impassable, impassableInflation));
             noLandClip.AddShapes(roadShapes, ClipperShapeBase.PathType.Clip);
             noLandClip.Execute(ShapeClip.CutType.Diff);
             return noLandClip.result_mShapes;

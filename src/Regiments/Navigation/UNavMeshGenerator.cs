@@ -76,7 +76,7 @@ namespace meldefen.Regiments.Navigation
                 agentHeight = 15,
                 agentRadius = 5,
                 agentSlope = 60,
-                agentTypeID = 0,
+                agentTypeID = NavMeshConsts.NAV_AGENT_TYPE,
                 minRegionArea = 20,
                 overrideVoxelSize = true,
                 voxelSize = 5.0f / 3.0f,

@@ -73,7 +73,7 @@ namespace meldefen.Regiments.Navigation
                 return true;
 
             //Edge-based sample
-            if (NavMesh.FindClosestEdge(point, out navHit, 262144))
+            if (NavMesh.FindClosestEdge(point, out navHit, NavMeshConsts.NAVMASK_IMPASSABLE))
             {
                 //Recheck pos is navigable.
                 if (NavMesh.SamplePosition(navHit.position, out navHit, searchRadius, navFilter))
@@ -82,7 +82,7 @@ namespace meldefen.Regiments.Navigation
 
             //Edge-based sample
             if (navType == eMoveNavType.Land)
-                if (NavMesh.FindClosestEdge(point, out navHit, 512))
+                if (NavMesh.FindClosestEdge(point, out navHit, NavMeshConsts.NAVMASK_NOLAND))
                 {
                     //Recheck pos is navigable.
                     if (NavMesh.SamplePosition(navHit.position, out navHit, searchRadius, navFilter))
@@ -122,7 +122,7 @@ namespace meldefen.Regiments.Navigation
             switch (navType)
             {
                 case eMoveNavType.Land:
-                    navFilter.agentTypeID = 0; //Humanoid if Available
+                    navFilter.agentTypeID = NavMeshConsts.NAV_AGENT_TYPE; //Humanoid if Available
                     if (mode == ePathfindingMode.TerrainAware)
                     {
                         navFilter.SetAreaCost((int)eNavMask.Urban, 6);
@@ -136,7 +136,7 @@ namespace meldefen.Regiments.Navigation
 
                     break;
                 case eMoveNavType.NOE:
-                    navFilter.agentTypeID = 0; //Can be used to place flying units in the future
+                    navFilter.agentTypeID = NavMeshConsts.NAV_AGENT_TYPE; //Can be used to place flying units in the future
                     break;
             }
             return navFilter;
