@@ -38,7 +38,7 @@ namespace meldefen.Regiments.Projectiles
 
             // AP rises by one for each 100 scaled units the range falls short of max range and
             // drops the same way past it; e.g. max 500, range 280, mod 1 gives +2.
-            float diff = (projectile.values.modMaxRange - range) / (100f * GLOBALOVERRIDES.RANGE_MOD);
+            float diff = (projectile.values.modMaxRange - range) / (GLOBALS.DIST_PER_1AP * GLOBALOVERRIDES.RANGE_MOD);
             int valueChange = Mathf.FloorToInt(diff);
 
             if (!directWarhead.GainAPWithRange)
@@ -137,7 +137,7 @@ namespace meldefen.Regiments.Projectiles
 
             // Base chance is 43% scaled by the share of dismounts still alive; the final value is
             // held within 5%..95%.
-            float dismountsTargetBase = ((float)platoon.dismounts.aliveBoidCount / (float)platoon.dismounts.totalBoidCount) * 0.43f;
+            float dismountsTargetBase = ((float)platoon.dismounts.aliveBoidCount / (float)platoon.dismounts.totalBoidCount) * GLOBALS.DISMOUNT_TARGET_MOD;
             float dismountsMod        = platoon.modifiers.GetModifierValue(eModifierType.ChanceToTargetDismounts);
 
             // Raised accuracy settings above 1.05 cut the platoon's dismount-targeting modifier in
@@ -147,7 +147,7 @@ namespace meldefen.Regiments.Projectiles
 
             float chance = dismountsTargetBase * dismountsMod;
             if (projValues != null)
-                chance += projValues.boidTargetChanceMod * 0.43f;
+                chance += projValues.boidTargetChanceMod * GLOBALS.DISMOUNT_TARGET_MOD;
             chance = Mathf.Clamp(chance, 0.05f, 0.95f);
 
             return UnityEngine.Random.value <= chance;
@@ -185,9 +185,9 @@ namespace meldefen.Regiments.Projectiles
         public static eHitDirection DetermineDirection(float angleOfImpact)
         {
             eHitDirection hitdir;
-            if (angleOfImpact < 65f)
+            if (angleOfImpact < GLOBALS.FRONTAL_ANGLE)
                 hitdir = eHitDirection.Frontal;
-            else if (angleOfImpact < 135f)
+            else if (angleOfImpact < GLOBALS.SIDE_ANGLE)
                 hitdir = eHitDirection.Side;
             else
                 hitdir = eHitDirection.Rear;

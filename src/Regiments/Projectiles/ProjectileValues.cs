@@ -66,7 +66,7 @@ namespace meldefen.Regiments.Projectiles
         {
             // Scatter radius of 150 to 25 units as accuracy goes from 0 to 100, scaled by the
             // dispersion stored at the last hit roll.
-            get { return Mathf.Lerp(150f * artyOffsetMult, 25f * artyOffsetMult, accuracy / 100f); }
+            get { return Mathf.Lerp(GLOBALS.MAX_ARTY_MISS_RADIUS * artyOffsetMult, GLOBALS.MIN_ARTY_MISS_RADIUS * artyOffsetMult, accuracy / 100f); }
         }
         public string rofstr
         {
@@ -82,8 +82,8 @@ namespace meldefen.Regiments.Projectiles
 
         public float modMaxRange { get { return maxRange * GLOBALOVERRIDES.RANGE_MOD + 0f; } }
         public float modMinRange { get { return minRange * GLOBALOVERRIDES.RANGE_MOD; } }
-        public float displayMaxRange { get { return maxRange * 4f; } }
-        public float displayMinRange { get { return minRange * 4f; } }
+        public float displayMaxRange { get { return maxRange * GLOBALS.FAKE_RANGE_SCALING; } }
+        public float displayMinRange { get { return minRange * GLOBALS.FAKE_RANGE_SCALING; } }
 
         public float accuracyOTM { get { return accuracy * GetStabilizerModifier(); } }
 

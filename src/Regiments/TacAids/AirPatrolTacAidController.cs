@@ -178,7 +178,7 @@ namespace meldefen.Regiments.TacAids
             {
                if (taai != null)
                {
-                  taai.AddDelay(parameters.rechargeDelay * 1.1f * 0.5f);
+                  taai.AddDelay(parameters.rechargeDelay * GLOBALS.AIRUNIT_LOSS_EXTRA_DELAY_FRAC * 0.5f);
                }
 
                airUnits.Remove(airUnit);

@@ -137,7 +137,7 @@ namespace meldefen.Regiments.TacAids
 
             // The delay is added only when death data is present. The 1.1 factor turns a 120 s
             // recharge into 132 s.
-            if (aded != null && taai != null) { taai.AddDelay(parameters.rechargeDelay * 1.1f); }
+            if (aded != null && taai != null) { taai.AddDelay(parameters.rechargeDelay * GLOBALS.AIRUNIT_LOSS_EXTRA_DELAY_FRAC); }
         }
     }
 }

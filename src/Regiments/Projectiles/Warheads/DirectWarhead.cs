@@ -155,10 +155,10 @@ namespace meldefen.Regiments.Projectiles.Warheads
       if (isHit)
       {
         //hits are more suppressive than non as the target has an incoming round
-        if (didPen) { sup = suppression * 1.5f; }
-        else { sup = suppression * 0.4f; }
+        if (didPen) { sup = suppression * GLOBALS.SUP_PEN_HIT_MULT; }
+        else { sup = suppression * GLOBALS.SUP_NONPEN_HIT_MULT; }
       }
-      else { sup = suppression * 0.2f; }
+      else { sup = suppression * GLOBALS.SUP_NONHIT_MULT; }
 
       //bonus sup for soft targets
       var platoon = target as PlatoonCore;
