@@ -205,7 +205,7 @@ namespace meldefen.Regiments.Vision
         {
             if (hasHedge)
             {
-                visRange *= .75f;
+                visRange *= VisionConsts.HedgeVisionMult;
             }
 
             visRange -= visReduction;
@@ -274,23 +274,23 @@ namespace meldefen.Regiments.Vision
         {
             if (cellType == (int)CellType.Tree)
             {
-                visReduction += step * (isPushout ? 1 : 4);
+                visReduction += step * (isPushout ? VisionConsts.ClearThicknessMult : VisionConsts.StandardCoverThicknessMult);
                 realThickness += step;
             }
             else if (cellType == (int)CellType.Hill)
             {
-                visReduction += step * (isPushout ? 1f : 2.5f);
+                visReduction += step * (isPushout ? VisionConsts.ClearThicknessMult : VisionConsts.WeakCoverThicknessMult);
                 realThickness += step;
             }
             else if (cellType == (int)CellType.Wood)
             {
-                visReduction += step * (isPushout ? 1 : 4);
+                visReduction += step * (isPushout ? VisionConsts.ClearThicknessMult : VisionConsts.StandardCoverThicknessMult);
                 realThickness += step;
             }
             else
             {
                 // Open or other cells add distance decay but no real thickness.
-                visReduction += step * 1f;
+                visReduction += step * VisionConsts.ClearThicknessMult;
             }
         }
     }
@@ -387,7 +387,7 @@ namespace meldefen.Regiments.Vision
             float visRange = visionLimit;
 
             // Example: step 2 gives 20 pushout iterations, the first 40 units of the ray.
-            int heightPushOutIter = Mathf.FloorToInt(40f / step);
+            int heightPushOutIter = Mathf.FloorToInt(VisionConsts.CoverPushout / step);
 
             // Rays may leave the play bounds by 25 units before being treated as fully blocked.
             float oobOffset = 25f;
@@ -412,8 +412,8 @@ namespace meldefen.Regiments.Vision
                 mapData.SampleCell(castPos, step, out int heightLevel, out int cellType);
 
                 // получаем высоту, на которой обзор станет прерванным
-                float blockBaseThreshold = heightLevel * 5f;
-                float blockRoofThreshold = blockBaseThreshold + (cellType == (int)CellType.None ? 0f : 12f); // крыша
+                float blockBaseThreshold = heightLevel * LOSCell.LevelHeight;
+                float blockRoofThreshold = blockBaseThreshold + (cellType == (int)CellType.None ? 0f : VisionConsts.LOSBlockHeight); // крыша
 
                 if (castPos.y <= blockBaseThreshold && stopAtHeightBlock)
                 {
@@ -436,7 +436,7 @@ namespace meldefen.Regiments.Vision
                         if (!castData.hasHedge && !isPushout)
                         {
                             castData.hasHedge = true;
-                            visRange *= .75f;
+                            visRange *= VisionConsts.HedgeVisionMult;
                         }
                     }
                 }
@@ -454,7 +454,7 @@ namespace meldefen.Regiments.Vision
                 castData.visReduction *= visibilityMod;
                 castData.realThickness *= visibilityMod;
 
-                if (castData.realThickness >= 80f) // слишком много здесь плотного
+                if (castData.realThickness >= VisionConsts.RealThicknessLimit) // слишком много здесь плотного
                 {
                     castData.isEarlyStop = true;
                     castData.hasHardBlock = true; // marks absolute rather than partial obscurity
@@ -604,7 +604,7 @@ namespace meldefen.Regiments.Vision
                     mapData.SampleCell(castPos, step, out int heightLevel, out int cellType);
 
                     // получаем высоту, на которой обзор станет прерванным
-                    float blockThreshold = heightLevel * 5f;
+                    float blockThreshold = heightLevel * LOSCell.LevelHeight;
                     // Dense cover types stop the search regardless of height; a hedge is reported
                     // separately.
                     if ((castPos.y <= blockThreshold && stopAtHeightBlock) || (cellType == (int)CellType.Hill || cellType == (int)CellType.Wood 

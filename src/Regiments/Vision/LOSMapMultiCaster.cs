@@ -123,7 +123,7 @@ namespace meldefen.Regiments.Vision
                 mapData.SampleCell(toPoint, step, out int heightLevel, out int cellType);
                 // Aim point is lifted to 6 above the cell's ground, the same height a sensor uses,
                 // so rays end at eye level over obstacles. Example: height level 3 gives y = 21.
-                float yClamp = Mathf.Max(0, heightLevel) * 5f;
+                float yClamp = Mathf.Max(0, heightLevel) * LOSCell.LevelHeight;
                 toPoint = new Vector3(toPoint.x, yClamp + 6f, toPoint.z);
 
                 castRefs[index] = LOSMapCasterJobs.Cast(castRefs[index], from, toPoint, step, visionLimit, mapData, mapBounds,

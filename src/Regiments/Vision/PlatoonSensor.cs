@@ -122,7 +122,7 @@ namespace meldefen.Regiments.Vision
             // override.
             if (!platoon.parameters.isHelicopter && platoon.GetPosition().y >= 12f)
             {
-                result += 65f * GLOBALOVERRIDES.VISRANGE_MOD;
+                result += VisionConsts.HillVisionRangeBonus * GLOBALOVERRIDES.VISRANGE_MOD;
             }
 
             return result;

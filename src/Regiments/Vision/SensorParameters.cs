@@ -12,7 +12,7 @@ namespace meldefen.Regiments.Vision {
 		/// <summary>
 		/// Example: the default of 800 shows as 3200.
 		/// </summary>
-		public float displayVisionRange => Mathf.Round(maxVisionDistance * 4);
+		public float displayVisionRange => Mathf.Round(maxVisionDistance * GLOBALS.FAKE_RANGE_SCALING);
 
 		public float obstacleDetectionDistance = 100;
 
