@@ -65,7 +65,7 @@ namespace meldefen.Regiments.GFX
     {
       lightRadiusLine.transform.position = transform.position.GetAlignedPosition(false);
       lightRadiusLine.positionCount = 120;
-      lightRadiusLine.SetPositions(Construct.MakeCircleXZ(Vector3.zero, lightRadius * 0.9f, 120).ToArray());
+      lightRadiusLine.SetPositions(Construct.MakeCircleXZ(Vector3.zero, lightRadius * IlluminationManager.lightRadiusFrac, 120).ToArray());
       lightRadiusLine.loop = true;
 
       lineFader.ForceSwitch(toActive:false);
