@@ -49,7 +49,7 @@ namespace meldefen.Regiments.SaveStates
             this.availableShopTFs = playerCmdrSetup.forceSetup.taskForces.Select(tf => GUIDManager.SOtoGuid(tf)).ToList();
             // Room for four task forces is fixed here and in Save; a fifth bought task force would
             // run past the array.
-            this.tfStacks = new TFStacks[4];
+            this.tfStacks = new TFStacks[GLOBALS.MAX_OP_TF_COUNT];
 
 
             // init pltStacks
@@ -86,7 +86,7 @@ namespace meldefen.Regiments.SaveStates
 
             this.tfOpenSlots = commander.tfShop.freeSlotsCount;
 
-            this.tfStacks = new TFStacks[4];
+            this.tfStacks = new TFStacks[GLOBALS.MAX_OP_TF_COUNT];
             for (int tfIdx = 0; tfIdx < commander.taskForces.Count; ++tfIdx)
             {
                 this.tfStacks[tfIdx] = new TFStacks(commander.taskForces[tfIdx].pltStacks.Count);

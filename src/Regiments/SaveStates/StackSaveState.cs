@@ -32,8 +32,8 @@ namespace meldefen.Regiments.SaveStates
         public int totalCount {
             get
             {
-                if (stackCount != -1 && deployedCount != -1) { return stackCount + deployedCount; }
-                else { return -1; }
+                if (stackCount != StackBase.UNLIM && deployedCount != StackBase.UNLIM) { return stackCount + deployedCount; }
+                else { return StackBase.UNLIM; }
             } }
 
         public int maxSize;
@@ -51,8 +51,8 @@ namespace meldefen.Regiments.SaveStates
 
         public StackSaveState(PlatoonArticle pltArticle)
         {
-            maxSize = pltArticle.isLimitedStack ? pltArticle.unitLimit : -1;
-            stackCount = pltArticle.isLimitedStack ? pltArticle.unitLimit : -1;
+            maxSize = pltArticle.isLimitedStack ? pltArticle.unitLimit : StackBase.UNLIM;
+            stackCount = pltArticle.isLimitedStack ? pltArticle.unitLimit : StackBase.UNLIM;
             deployedCount = 0;
             xpLevel = pltArticle.initXPlevel;
             hasDeployedPlt = false;
@@ -69,9 +69,9 @@ namespace meldefen.Regiments.SaveStates
         {
             if (!pltStack.isLimited)
             {
-                maxSize = -1;
-                stackCount = -1;
-                deployedCount = -1;
+                maxSize = StackBase.UNLIM;
+                stackCount = StackBase.UNLIM;
+                deployedCount = StackBase.UNLIM;
                 hasDeployedPlt = pltStack.platoon != null;
             }
             else
@@ -107,14 +107,14 @@ namespace meldefen.Regiments.SaveStates
         /// </summary>
         public void UndeployStack(PlatoonSaveState pltSave, bool fullAmmoRestore)
         {
-            if (stackCount != -1) { stackCount += deployedCount; }
+            if (stackCount != StackBase.UNLIM) { stackCount += deployedCount; }
             if (hasDeployedPlt)
             {
                 xpLevel = pltSave.xpLevel;
                 PlatoonParameters pltParams = GUIDManager.GuidToSO<PlatoonParameters>(pltSave.pltParams);
                 // Ammo is floored at 0.33 except for heavy artillery and helicopters; for example
                 // 0.1 left becomes 0.33.
-                float ammoLeft = pltParams.isHeavyArtillery || pltParams.isHelicopter ? pltSave.ammoLeft : Mathf.Max(0.33f, pltSave.ammoLeft);
+                float ammoLeft = pltParams.isHeavyArtillery || pltParams.isHelicopter ? pltSave.ammoLeft : Mathf.Max(GLOBALS.EMERGENCY_RESUPPLY, pltSave.ammoLeft);
                 ammo01 = fullAmmoRestore ? 1 : ammoLeft;
             }
 
