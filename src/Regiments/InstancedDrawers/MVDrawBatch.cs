@@ -20,9 +20,9 @@ namespace meldefen.Regiments.InstancedDrawers
         protected override void PrepareBuffers(int size)
         {
             // A stride of 64 bytes holds one Matrix4x4 (16 floats).
-            propertiesBuffer = new ComputeBuffer(size, 64, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
+            propertiesBuffer = new ComputeBuffer(size, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             TRSes = new BatchNatArray<Matrix4x4>(propertiesBuffer);
-            prevBuffer = new ComputeBuffer(size, 64, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
+            prevBuffer = new ComputeBuffer(size, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             prevTRSes = new BatchNatArray<Matrix4x4>(prevBuffer);
             mpb = new MaterialPropertyBlock();
             mpb.SetBuffer(propID, propertiesBuffer);
@@ -64,7 +64,7 @@ namespace meldefen.Regiments.InstancedDrawers
         {
             base.Expand(newCapacity);
             prevBuffer?.Release();
-            prevBuffer = new ComputeBuffer(newCapacity, 64, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
+            prevBuffer = new ComputeBuffer(newCapacity, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             // A write in progress on the old buffer is closed with the current count before the
             // array is pointed at the new buffer, where it goes on.
             if (wasWriting) {
