@@ -134,10 +134,10 @@ namespace meldefen.Regiments.Navigation
             instances = new List<NavMeshDataInstance>();
             instances.Add(NavMesh.AddNavMeshData(navMeshData)); //Load after Nav Data
                                                                 //Land areas
-            NavMesh.SetAreaCost(18, 1);
+            NavMesh.SetAreaCost(NavMeshConsts.NAVTAG_TERRAIN_IMPASSABLE, 1);
             // Area costs set here are global defaults. Per-query filters in the pathfinder can
             // override them.
-            NavMesh.SetAreaCost(7, 1);
+            NavMesh.SetAreaCost(NavMeshConsts.NAVTAG_TERRAIN_OPEN, 1);
             NavMesh.SetAreaCost((int)eNavMask.Urban, 1);
             NavMesh.SetAreaCost((int)eNavMask.Water, 1);
         }
