@@ -21,9 +21,9 @@ namespace meldefen.Regiments.InstancedDrawers
 
         protected int FAId_1;
 
-        public PlatoonTRSRenderer(PlatoonUtilityDrawer culler, PlatoonCore platoon, DrawData drawData, Func<IMPIUpdater> mpiGetter, Func<Matrix4x4> TRSGetter)
+        public PlatoonTRSRenderer(PlatoonUtilityDrawer utilDrawer, PlatoonCore platoon, DrawData drawData, Func<IMPIUpdater> mpiGetter, Func<Matrix4x4> TRSGetter)
         {
-            culler.Destroyed += DestroyedHandler;
+            utilDrawer.Destroyed += DestroyedHandler;
             this.platoon = platoon;
             // The TRS getter is called every pre-draw update, so it is rejected up front; the MPI
             // getter may be null.

@@ -15,7 +15,7 @@ namespace meldefen.Regiments.InstancedDrawers
         protected UnitTRSRenderer iconDrawer;
         protected UnitIconMPIUpdater iconMPI;
 
-        protected PlatoonTRSRenderer footprintCuller;
+        protected PlatoonTRSRenderer footprintDrawer;
         protected FootprintMPIUpdater footprintMPI;
 
         protected PlatoonCore platoon;
@@ -38,7 +38,7 @@ namespace meldefen.Regiments.InstancedDrawers
         {
             //disable footprint drawer if mounted on helicopter
             if(!platoon.parameters.isHelicopter)
-                footprintCuller.allowUpdates = platoon.draw.drawFootprints;
+                footprintDrawer.allowUpdates = platoon.draw.drawFootprints;
             iconDrawer.allowUpdates = platoon.draw.drawIcons;
         }
 
@@ -62,7 +62,7 @@ namespace meldefen.Regiments.InstancedDrawers
             {
                 footprintMPI = new FootprintMPIUpdater(platoon);
                 var footprintDD = new DrawData(visualRig.footprintMesh, visualRig.fooprintMaterial, GLOBALS.LAYER_WORLDSPACE_GUI_BIT_OFFSET, 0, false, false, eCameraMarkers.WorldspaceUI);
-                footprintCuller = new PlatoonTRSRenderer(this, platoon, footprintDD, () => this.footprintMPI, () => FootprintTRSProcess());
+                footprintDrawer = new PlatoonTRSRenderer(this, platoon, footprintDD, () => this.footprintMPI, () => FootprintTRSProcess());
             }
         }
 

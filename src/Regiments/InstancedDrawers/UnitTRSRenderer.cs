@@ -18,9 +18,9 @@ namespace meldefen.Regiments.InstancedDrawers
 
         protected int FAId_1;
 
-        public UnitTRSRenderer(PlatoonUtilityDrawer culler, PlatoonCore platoon, DrawData drawData, Func<UnitCore, IMPIUpdater> mpiGetter, Func<UnitCore, Matrix4x4> TRSGetter)
+        public UnitTRSRenderer(PlatoonUtilityDrawer utilDrawer, PlatoonCore platoon, DrawData drawData, Func<UnitCore, IMPIUpdater> mpiGetter, Func<UnitCore, Matrix4x4> TRSGetter)
         {
-            culler.Destroyed += DestroyedHandler;
+            utilDrawer.Destroyed += DestroyedHandler;
             this.platoon = platoon;
             this.TRSGetter = TRSGetter ?? throw new ArgumentNullException("TRSGetter");
             this.mpiGetter = mpiGetter;
