@@ -121,7 +121,6 @@ namespace meldefen.Regiments.InstancedDrawers
 
             for ( int ii = 0; ii < drawRecords.Count; ii++ )
             {
-                var data = drawRecords[ii].data;
                 var batch = drawRecords[ii].batch;
                 var culler = batch.culler;
                 culler.Cull();
