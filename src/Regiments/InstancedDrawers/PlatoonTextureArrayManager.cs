@@ -152,11 +152,11 @@ namespace meldefen.Regiments.InstancedDrawers
 
         //tac decals are done in-shader
 
-        int GetIndex(Texture2D camo, List<int> guidList)
+        int GetIndex(Texture2D tex, List<int> guidList)
         {
             // Instance IDs are valid only for the current session, so indices must not be
             // persisted.
-            int guid = camo.GetInstanceID();
+            int guid = tex.GetInstanceID();
 
             for (int i = 0; i < guidList.Count; i++)
             {
@@ -165,7 +165,7 @@ namespace meldefen.Regiments.InstancedDrawers
                     return i;
                 }
             }
-            throw new UnityException($"PlatoonTextureArray Exception: Failed to find a GUID for {camo.name}");
+            throw new UnityException($"PlatoonTextureArray Exception: Failed to find a GUID for {tex.name}");
         }
 
         List<int> GetGUIDList(List<Texture2D> texList)

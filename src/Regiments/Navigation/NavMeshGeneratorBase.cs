@@ -143,11 +143,11 @@ namespace meldefen.Regiments.Navigation
 
         protected virtual List<MShape> GetImpassableShapes()
         {
-            ShapeClip noLandClip = new ShapeClip();
-            noLandClip.AddShapes(GetNavShapes(eNavType.Impassable, impassableInflation));
-            noLandClip.AddShapes(roadShapes, ClipperShapeBase.PathType.Clip);
-            noLandClip.Execute(ShapeClip.CutType.Diff);
-            return noLandClip.result_mShapes;
+            ShapeClip impassableClip = new ShapeClip();
+            impassableClip.AddShapes(GetNavShapes(eNavType.Impassable, impassableInflation));
+            impassableClip.AddShapes(roadShapes, ClipperShapeBase.PathType.Clip);
+            impassableClip.Execute(ShapeClip.CutType.Diff);
+            return impassableClip.result_mShapes;
         }
 
         protected virtual List<MShape> GetNavShapes(eNavType navType, float offset = 0)

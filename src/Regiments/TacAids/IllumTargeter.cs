@@ -33,7 +33,7 @@ namespace meldefen.Regiments.TacAids
                 if (combatSwarm.roachLister.roaches.Exists(r => r.platoon.parameters.unitParameters.nightVision == eNightVision.Thermal))
                     return null;
 
-                var reportsMatching = combatSwarm.threats.reports
+                var matchingReport = combatSwarm.threats.reports
                     .Where(r => r.isValid && r.DangerRating > 1 &&
                         r.threatPlatoon.status.attackingStatus.isActive && 
                         !r.threatPlatoon.status.nonRotMoveStatus.isActive &&
@@ -43,7 +43,7 @@ namespace meldefen.Regiments.TacAids
                             r.threatPlatoon.displayType == eDisplayType.Armored
                         ))
                     .GetRandom();
-                target = reportsMatching?.threatPlatoon;
+                target = matchingReport?.threatPlatoon;
             }
 
             return target;
