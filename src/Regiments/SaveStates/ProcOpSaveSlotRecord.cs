@@ -187,7 +187,7 @@ namespace meldefen.Regiments.SaveStates
                     //==================================================
 
                     //If Seed was corrupted or was empty for any reason just create a new one.
-                    if (campVars.rngSeed == 0 || campVars.rngSeed == -1) campVars.rngSeed = GenerateRngSeed();
+                    if (campVars.rngSeed == 0 || campVars.rngSeed == SaveStateBase.UNDEF) campVars.rngSeed = GenerateRngSeed();
 
                     //2. if it all goes well, transfer data
                     procOpSaveState = campVars;

@@ -29,7 +29,7 @@ namespace meldefen.Regiments.SaveStates
         /// <summary>
         /// -1 means no seed has been chosen yet; Clear resets it to that.
         /// </summary>
-        public int rngSeed = -1; //!<random Seed for this individual op run instance. Can be used to repeat a run exactly
+        public int rngSeed = UNDEF; //!<random Seed for this individual op run instance. Can be used to repeat a run exactly
 
         public bool isFinished = false;
         public eOpResult result;
@@ -58,7 +58,7 @@ namespace meldefen.Regiments.SaveStates
         /// </summary>
         public void Clear()
         {
-            this.rngSeed = -1;
+            this.rngSeed = UNDEF;
             this.phaseProgress = 0;
             this.advRulesData = new AdvancedRulesData();
         }

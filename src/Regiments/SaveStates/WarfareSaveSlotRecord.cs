@@ -206,7 +206,7 @@ namespace meldefen.Regiments.SaveStates
                     }
 
                     // insert missing RNG seed
-                    if (tempCampSave.rngSeed == 0 || tempCampSave.rngSeed == -1)
+                    if (tempCampSave.rngSeed == 0 || tempCampSave.rngSeed == SaveStateBase.UNDEF)
                     {
                         tempCampSave.rngSeed = GenerateRngSeed();
                     }

@@ -21,7 +21,7 @@ namespace meldefen.Regiments.SaveStates
         public bool isFinished;
         public eOpResult result;
 
-        public int rngSeed = -1;
+        public int rngSeed = UNDEF;
 
         public void Finalize (eOpResult result) { isFinished = true; this.result = result; }
 
@@ -41,7 +41,7 @@ namespace meldefen.Regiments.SaveStates
         public void Clear()
         {
             campDescGUID = "";
-            rngSeed = -1;
+            rngSeed = UNDEF;
 
             // progress
             phaseProgress = 0;
