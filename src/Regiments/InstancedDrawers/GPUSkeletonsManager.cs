@@ -46,9 +46,8 @@ namespace meldefen.Regiments.InstancedDrawers
             Shader.SetGlobalBuffer(landSkelBufferID, landSkelBuffer);
 
             freeIndicesStack = new(capacity);
-            // Pushed in descending order so Pop hands out slot 0 first; 9999 is capacity minus
-            // one.
-            for (int ii = 9_999; ii >= 0; --ii) {
+            // Pushed in descending order so Pop hands out slot 0 first.
+            for (int ii = capacity - 1; ii >= 0; --ii) {
                 freeIndicesStack.Push(ii);
             }
         }
