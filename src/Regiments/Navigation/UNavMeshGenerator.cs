@@ -27,8 +27,7 @@ namespace meldefen.Regiments.Navigation
             // Meshes stay flat; heights come only from the shapes themselves.
             constructor.alignVerticesToHeightmap = eAlignMode.None;
             constructor.AddShapes(shapes);
-            List<Mesh> meshes = constructor.Generate();
-            return meshes;
+            return constructor.Generate();
         }
 
         public virtual List<NavMeshBuildSource> GetSources()
@@ -77,7 +76,7 @@ namespace meldefen.Regiments.Navigation
                 agentHeight = 15,
                 agentRadius = 5,
                 agentSlope = 60,
-                agentTypeID = 0,
+                agentTypeID = NavMeshConsts.NAV_AGENT_TYPE,
                 minRegionArea = 20,
                 overrideVoxelSize = true,
                 voxelSize = 5.0f / 3.0f,

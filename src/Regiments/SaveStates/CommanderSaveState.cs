@@ -49,8 +49,7 @@ namespace meldefen.Regiments.SaveStates
 			locIDs = commander.nameLocIDs.ToArray();
 			camoParams = GUIDManager.SOtoGuid(commander.camoParams);
 			decalParams = GUIDManager.SOtoGuid(commander.decalParams);
-			var taskForces = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
-			boughtTFs = taskForces;
+			boughtTFs = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
 			availableShopTFs = commander.tfShop.taskForceArticles.Where(tfa => !tfa.isBought).Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
 			tfOpenSlots = commander.tfShop.freeSlotsCount;
 			income = GUIDManager.SOtoGuid(commander.incomeParameters);
@@ -76,7 +75,7 @@ namespace meldefen.Regiments.SaveStates
 			commander.Init(tfParams, availTfParams, incomeParams, camo, decal, coalition, null);
 			
 			//Commander DPs are spent in increments of five, so emulate that
-			var savePts = Mathf.Ceil((float)freeDPs / 5.0f) * 5.0f;
+			var savePts = Mathf.Ceil(freeDPs / 5.0f) * 5.0f;
 			commander.deploymentPoints.SetDPs(savePts, maxDPs);
 			commander.TAPoints.SetTPs(TPs);
 			// Slots are opened one at a time after Init, so the shop is restored from its initial

@@ -49,7 +49,7 @@ namespace meldefen.Regiments.SaveStates
             this.availableShopTFs = playerCmdrSetup.forceSetup.taskForces.Select(tf => GUIDManager.SOtoGuid(tf)).ToList();
             // Room for four task forces is fixed here and in Save; a fifth bought task force would
             // run past the array.
-            this.tfStacks = new TFStacks[4];
+            this.tfStacks = new TFStacks[GLOBALS.MAX_OP_TF_COUNT];
 
 
             // init pltStacks
@@ -79,15 +79,14 @@ namespace meldefen.Regiments.SaveStates
 
             // Bought task forces are stored in the commander's order, and tfStacks uses the same
             // indices, so Load can pair stack saves with task forces by position.
-            List<string> boughtTFs = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
-            this.boughtTFs = boughtTFs;
+            this.boughtTFs = commander.taskForces.Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
             // Shop articles already bought are left out, so one task force is never both bought
             // and available.
             this.availableShopTFs = commander.tfShop.taskForceArticles.Where(tfa => tfa.isBought == false).Select(tf => GUIDManager.SOtoGuid(tf.parameters)).ToList();
 
             this.tfOpenSlots = commander.tfShop.freeSlotsCount;
 
-            this.tfStacks = new TFStacks[4];
+            this.tfStacks = new TFStacks[GLOBALS.MAX_OP_TF_COUNT];
             for (int tfIdx = 0; tfIdx < commander.taskForces.Count; ++tfIdx)
             {
                 this.tfStacks[tfIdx] = new TFStacks(commander.taskForces[tfIdx].pltStacks.Count);
@@ -154,7 +153,7 @@ namespace meldefen.Regiments.SaveStates
                 }
             }
 
-            var comPlayer = commander as PlayerCommander;
+            var comPlayer = commander;
             // The commander was cast to PlayerCommander already, so this check only guards against
             // a null commander, which would have failed earlier.
             if (comPlayer != null)

@@ -205,7 +205,7 @@ namespace meldefen.Regiments.Vision
         {
             if (hasHedge)
             {
-                visRange *= .75f;
+                visRange *= VisionConsts.HedgeVisionMult;
             }
 
             visRange -= visReduction;
@@ -224,8 +224,7 @@ namespace meldefen.Regiments.Vision
             int zIndex = Mathf.FloorToInt(adjPos.z / step);
 
             int index = xIndex + zIndex * mapData.xLength;
-            byte wrapped = mapData.map[index];
-            return wrapped;
+            return mapData.map[index];
         }
 
         public static void SampleCell(this LOSMapData mapData, Vector3 localPos, float step, out int heightLevel, out int cellType)
@@ -233,8 +232,8 @@ namespace meldefen.Regiments.Vision
             byte wrapped = mapData.GetByte(localPos, step);
 
             // High nibble is height level (0..15), low nibble is the cell type.
-            heightLevel = (int)((wrapped & 0b1111_0000) >> 4);
-            cellType = (int)(wrapped & 0b0000_1111);
+            heightLevel = (wrapped & 0b1111_0000) >> 4;
+            cellType = wrapped & 0b0000_1111;
         }
 
         /// <summary>
@@ -275,23 +274,23 @@ namespace meldefen.Regiments.Vision
         {
             if (cellType == (int)CellType.Tree)
             {
-                visReduction += step * (isPushout ? 1 : 4);
+                visReduction += step * (isPushout ? VisionConsts.ClearThicknessMult : VisionConsts.StandardCoverThicknessMult);
                 realThickness += step;
             }
             else if (cellType == (int)CellType.Hill)
             {
-                visReduction += step * (isPushout ? 1f : 2.5f);
+                visReduction += step * (isPushout ? VisionConsts.ClearThicknessMult : VisionConsts.WeakCoverThicknessMult);
                 realThickness += step;
             }
             else if (cellType == (int)CellType.Wood)
             {
-                visReduction += step * (isPushout ? 1 : 4);
+                visReduction += step * (isPushout ? VisionConsts.ClearThicknessMult : VisionConsts.StandardCoverThicknessMult);
                 realThickness += step;
             }
             else
             {
                 // Open or other cells add distance decay but no real thickness.
-                visReduction += step * 1f;
+                visReduction += step * VisionConsts.ClearThicknessMult;
             }
         }
     }
@@ -388,7 +387,7 @@ namespace meldefen.Regiments.Vision
             float visRange = visionLimit;
 
             // Example: step 2 gives 20 pushout iterations, the first 40 units of the ray.
-            int heightPushOutIter = Mathf.FloorToInt(40f / step);
+            int heightPushOutIter = Mathf.FloorToInt(VisionConsts.CoverPushout / step);
 
             // Rays may leave the play bounds by 25 units before being treated as fully blocked.
             float oobOffset = 25f;
@@ -413,8 +412,8 @@ namespace meldefen.Regiments.Vision
                 mapData.SampleCell(castPos, step, out int heightLevel, out int cellType);
 
                 // получаем высоту, на которой обзор станет прерванным
-                float blockBaseThreshold = heightLevel * 5f;
-                float blockRoofThreshold = blockBaseThreshold + (cellType == (int)CellType.None ? 0f : 12f); // крыша
+                float blockBaseThreshold = heightLevel * LOSCell.LevelHeight;
+                float blockRoofThreshold = blockBaseThreshold + (cellType == (int)CellType.None ? 0f : VisionConsts.LOSBlockHeight); // крыша
 
                 if (castPos.y <= blockBaseThreshold && stopAtHeightBlock)
                 {
@@ -437,7 +436,7 @@ namespace meldefen.Regiments.Vision
                         if (!castData.hasHedge && !isPushout)
                         {
                             castData.hasHedge = true;
-                            visRange *= .75f;
+                            visRange *= VisionConsts.HedgeVisionMult;
                         }
                     }
                 }
@@ -455,7 +454,7 @@ namespace meldefen.Regiments.Vision
                 castData.visReduction *= visibilityMod;
                 castData.realThickness *= visibilityMod;
 
-                if (castData.realThickness >= 80f) // слишком много здесь плотного
+                if (castData.realThickness >= VisionConsts.RealThicknessLimit) // слишком много здесь плотного
                 {
                     castData.isEarlyStop = true;
                     castData.hasHardBlock = true; // marks absolute rather than partial obscurity
@@ -593,19 +592,19 @@ namespace meldefen.Regiments.Vision
             {
                 int iters = Mathf.CeilToInt(from.DistTo(to) / step);
 
-                var pos = dataRef.Value;
-                pos.Clear();
+                var coverData = dataRef.Value;
+                coverData.Clear();
 
                 Vector3 castPos = from;
                 for (int i = 0; i < iters; i++)
                 {
                     castPos = Vector3.MoveTowards(castPos, to, step);
-                    pos.stopPos = castPos;
+                    coverData.stopPos = castPos;
 
                     mapData.SampleCell(castPos, step, out int heightLevel, out int cellType);
 
                     // получаем высоту, на которой обзор станет прерванным
-                    float blockThreshold = heightLevel * 5f;
+                    float blockThreshold = heightLevel * LOSCell.LevelHeight;
                     // Dense cover types stop the search regardless of height; a hedge is reported
                     // separately.
                     if ((castPos.y <= blockThreshold && stopAtHeightBlock) || (cellType == (int)CellType.Hill || cellType == (int)CellType.Wood 
@@ -616,14 +615,14 @@ namespace meldefen.Regiments.Vision
 
                     if (cellType == (int)CellType.Hedge)
                     {
-                        pos.isHedge = true;
+                        coverData.isHedge = true;
                         break;
                     }
                 }
 
                 // The copy is written back whole because a NativeReference value cannot be changed
                 // in place.
-                dataRef.Value = pos;
+                dataRef.Value = coverData;
             }
         }
     }
