@@ -19,14 +19,14 @@ namespace meldefen.Regiments.Cameras
 
 		private void Update()
 		{
-			// num and num5 are fixed at 1, so distance and pitch limits come straight from the
+			// distanceScale and pitchScale are fixed at 1, so distance and pitch limits come straight from the
 			// ranges.
-			float num = 1f;
-			float num2 = this.camHeightOffset;
+			float distanceScale = 1f;
+			float heightOffset = this.camHeightOffset;
 			Vector3 position = this.targetTransform.position;
-			float num3 = this.distanceRange.floor * num;
-			float num4 = this.distanceRange.ceil * num;
-			float num5 = 1f;
+			float minDistance = this.distanceRange.floor * distanceScale;
+			float maxDistance = this.distanceRange.ceil * distanceScale;
+			float pitchScale = 1f;
 			
 			this.cam.fieldOfView = this.fov;
 			if (Input.GetMouseButton(0) || Input.GetMouseButton(1))
@@ -34,12 +34,12 @@ namespace meldefen.Regiments.Cameras
 				this.eulerX += Input.GetAxis(MOUSE_Y) * this.mouseSensitivity / 2f;
 				this.eulerY += Input.GetAxis(MOUSE_X) * this.mouseSensitivity / 2f;
 				// Pitch is clamped by the range field named eulerY. Yaw is never clamped.
-				this.eulerX = Mathf.Clamp(this.eulerX, this.eulerYRange.floor * (1f/num5), this.eulerYRange.ceil * num5);
+				this.eulerX = Mathf.Clamp(this.eulerX, this.eulerYRange.floor * (1f/pitchScale), this.eulerYRange.ceil * pitchScale);
 			}
 			this.curDistance -= Input.GetAxis(MOUSE_WHEEL) * this.mouseSensitivity * 1.6f;
-			this.curDistance = Mathf.Clamp(this.curDistance, num3, num4);
-			Vector3 b = Quaternion.Euler(this.eulerX, this.eulerY, 0f) * Vector3.back * this.curDistance;
-			this.cameraTransform.position = position + b + Vector3.up * num2;
+			this.curDistance = Mathf.Clamp(this.curDistance, minDistance, maxDistance);
+			Vector3 orbitOffset = Quaternion.Euler(this.eulerX, this.eulerY, 0f) * Vector3.back * this.curDistance;
+			this.cameraTransform.position = position + orbitOffset + Vector3.up * heightOffset;
 			this.cameraTransform.rotation = Quaternion.LookRotation(position - this.cameraTransform.position);
 		}
 

@@ -31,9 +31,9 @@ namespace meldefen.Regiments.Cameras
             // Nothing moves while the encyclopedia view is hidden, so the orbit state stays as it
             // was between openings.
             if (RegipediaTreeView.active.IsRegipediaVisible == false) return;
-            float num = 1f;
-			FloatRange floatRange = this.eulerYRange;
-			float num2 = this.camHeightOffset;
+            float distanceScale = 1f;
+			FloatRange pitchRange = this.eulerYRange;
+			float heightOffset = this.camHeightOffset;
 			Vector3 position = this.targetTransform.position;
 			// Air and Helo dioramas scale distances by 2.4 and 2. For example, 15..50 becomes
 			// 36..120 for Air. Squad scales them by 0.8, cuts the height offset to a tenth and
@@ -41,51 +41,51 @@ namespace meldefen.Regiments.Cameras
 			switch (RegipediaShowroom.active.dioramaType)
 			{
 			case eDioramaType.Air:
-				num = 2.4f;
-				floatRange = this.eulerYAirRange;
+				distanceScale = 2.4f;
+				pitchRange = this.eulerYAirRange;
 				break;
 			case eDioramaType.Helo:
-				num = 2f;
-				floatRange = this.eulerYAirRange;
+				distanceScale = 2f;
+				pitchRange = this.eulerYAirRange;
 				break;
 			case eDioramaType.Squad:
-				num = 0.8f;
-				num2 *= 0.1f;
+				distanceScale = 0.8f;
+				heightOffset *= 0.1f;
 				position -= Vector3.up * 0.25f;
 				break;
 			}
-			float num3 = this.distanceRange.floor * num;
-			float num4 = this.distanceRange.ceil * num;
-			// Because num5 is 1, the pitch clamp below uses floatRange exactly as it is.
-			float num5 = 1f;
+			float minDistance = this.distanceRange.floor * distanceScale;
+			float maxDistance = this.distanceRange.ceil * distanceScale;
+			// Because pitchScale is 1, the pitch clamp below uses pitchRange exactly as it is.
+			float pitchScale = 1f;
 			// Holding Left Shift scales orbit and zoom speed to 40 percent, for fine adjustment.
-			float d = Input.GetKey(KeyCode.LeftShift) ? 0.4f : 1f;
+			float speedScale = Input.GetKey(KeyCode.LeftShift) ? 0.4f : 1f;
 
 			// While input is locked, the distance is still clamped to the current diorama's range,
 			// so switching diorama type can move the camera. Rotation and FOV are left alone here.
 			if (this.inputLockActive)
 			{
-				this.curDistance = Mathf.Clamp(this.curDistance, num3, num4);
-				Vector3 b = Quaternion.Euler(this.eulerX, this.eulerY, 0f) * Vector3.back * this.curDistance;
-				this.cameraTransform.position = position + b + Vector3.up * num2;
+				this.curDistance = Mathf.Clamp(this.curDistance, minDistance, maxDistance);
+				Vector3 orbitOffset = Quaternion.Euler(this.eulerX, this.eulerY, 0f) * Vector3.back * this.curDistance;
+				this.cameraTransform.position = position + orbitOffset + Vector3.up * heightOffset;
 			}
 			else
 			{
 				this.cam.fieldOfView = this.fov;
 				if (Input.GetMouseButton(0) || Input.GetMouseButton(1))
 				{
-					this.eulerX += Input.GetAxis(MOUSE_Y) * this.mouseSensitivity / 2f * d;
-					this.eulerY += Input.GetAxis(MOUSE_X) * this.mouseSensitivity / 2f * d;
+					this.eulerX += Input.GetAxis(MOUSE_Y) * this.mouseSensitivity / 2f * speedScale;
+					this.eulerY += Input.GetAxis(MOUSE_X) * this.mouseSensitivity / 2f * speedScale;
 					// eulerX is the pitch, but the clamp reads the range field named eulerY. Yaw
 					// (eulerY) is never clamped.
-					this.eulerX = Mathf.Clamp(this.eulerX, floatRange.floor * (1f/num5), floatRange.ceil * num5);
+					this.eulerX = Mathf.Clamp(this.eulerX, pitchRange.floor * (1f/pitchScale), pitchRange.ceil * pitchScale);
 				}
 				// Scrolling forward gives a positive axis value, which shortens the distance, so
 				// it zooms in.
-				this.curDistance -= Input.GetAxis(MOUSE_WHEEL) * this.mouseSensitivity * 1.6f * d;
-				this.curDistance = Mathf.Clamp(this.curDistance, num3, num4);
-				Vector3 b = Quaternion.Euler(this.eulerX, this.eulerY, 0f) * Vector3.back * this.curDistance;
-				this.cameraTransform.position = position + b + Vector3.up * num2;
+				this.curDistance -= Input.GetAxis(MOUSE_WHEEL) * this.mouseSensitivity * 1.6f * speedScale;
+				this.curDistance = Mathf.Clamp(this.curDistance, minDistance, maxDistance);
+				Vector3 orbitOffset = Quaternion.Euler(this.eulerX, this.eulerY, 0f) * Vector3.back * this.curDistance;
+				this.cameraTransform.position = position + orbitOffset + Vector3.up * heightOffset;
 				this.cameraTransform.rotation = WPUtils.LookRotation(position - this.cameraTransform.position);
 			}
 		}
