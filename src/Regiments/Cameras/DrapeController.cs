@@ -26,8 +26,8 @@ namespace meldefen.Regiments.Cameras
 			this.Release();
 			this.mainCam = CameraMarkerManager.GetCamera(eCameraMarkers.Main, false);
 			this.RecreateRT(maxSize * this.RTUpscale * 2);
-			this.servCam.SetupForwardOrtoCamera((float)maxSize, 1f);
-			this.buffersCopyCam.SetupDeferredOrtoCamera((float)maxSize);
+			this.servCam.SetupForwardOrtoCamera(maxSize, 1f);
+			this.buffersCopyCam.SetupDeferredOrtoCamera(maxSize);
 			Camera.onPostRender += this.PostRenderHandler;
 			CameraControlManager.FrameMovementDone += this.FrameMovementDoneHandler;
 		}
@@ -132,10 +132,10 @@ namespace meldefen.Regiments.Cameras
 			{
 				return;
 			}
-			int num = Screen.width / 2;
-			int num2 = Screen.height / 2;
-			int num3 = 512;
-			Rect screenRect = new Rect((float)(num - num3 / 2), (float)(num2 - num3 / 2), (float)num3, (float)num3);
+			int centerX = Screen.width / 2;
+			int centerY = Screen.height / 2;
+			int size = 512;
+			Rect screenRect = new Rect(centerX - size / 2, centerY - size / 2, size, size);
 			switch (this.debugMode)
 			{
 			case DrapeController.eDebugMode.DrapeServ:

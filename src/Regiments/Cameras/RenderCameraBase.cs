@@ -83,11 +83,11 @@ namespace meldefen.Regiments.Cameras
 			// The height is extent times tan(60°). For example, an extent of 100 gives a height of
 			// about 173.2. The far plane is 1.1 times that height, which leaves headroom down to
 			// y=0.
-			float num = maxExtent * Mathf.Tan(0.017453292f * this.cam.fieldOfView);
+			float height = maxExtent * Mathf.Tan(Mathf.Deg2Rad * this.cam.fieldOfView);
 			this.cam.orthographic = false;
-			this.cam.transform.position = Vector3Extensions.CopySetY(this.cam.transform.position, num);
+			this.cam.transform.position = Vector3Extensions.CopySetY(this.cam.transform.position, height);
 			this.cam.nearClipPlane = 0.3f;
-			this.cam.farClipPlane = num * 1.1f;
+			this.cam.farClipPlane = height * 1.1f;
 			this.cam.allowHDR = true;
 			this.cam.renderingPath = RenderingPath.DeferredShading;
 		}
@@ -118,10 +118,10 @@ namespace meldefen.Regiments.Cameras
 			{
 				return;
 			}
-			int num = Screen.width / 2;
-			int num2 = Screen.height / 2;
-			int num3 = 512;
-			UnityEngine.GUI.DrawTexture(new Rect((float)(num - num3 / 2), (float)(num2 - num3 / 2), (float)num3, (float)num3), this.rendTex, ScaleMode.StretchToFill, true);
+			int centerX = Screen.width / 2;
+			int centerY = Screen.height / 2;
+			int size = 512;
+			UnityEngine.GUI.DrawTexture(new Rect(centerX - size / 2, centerY - size / 2, size, size), this.rendTex, ScaleMode.StretchToFill, true);
 		}
 
 		public Camera cam;
