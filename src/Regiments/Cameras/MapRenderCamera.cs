@@ -15,11 +15,11 @@ namespace meldefen.Regiments.Cameras
 		/// </summary>
 		public static MapRenderCamera MakeCamera(int resX, int resY, LayerMask cullingMask, Bounds bounds, bool isForwardOrto)
 		{
-			GameObject gameObject = new GameObject("MAPRENDER_CAMERA");
-			Camera camera = gameObject.AddComponent<Camera>();
+			GameObject cameraObject = new GameObject("MAPRENDER_CAMERA");
+			Camera camera = cameraObject.AddComponent<Camera>();
 			camera.cullingMask = cullingMask;
 			camera.enabled = false;
-			MapRenderCamera mapRenderCamera = gameObject.AddComponent<MapRenderCamera>();
+			MapRenderCamera mapRenderCamera = cameraObject.AddComponent<MapRenderCamera>();
 			mapRenderCamera.RecreateRT(resX, resY, false, false, true);
 			if (isForwardOrto)
 			{

@@ -31,9 +31,8 @@ namespace meldefen.Regiments.Cameras.Cinematics
 			}
 			// Normalised progress is capped at 0.999, which keeps the evaluation just short of the
 			// path end.
-			float b = Mathf.Lerp(0f, 0.999f, this.time / this.pathTime);
-			Vector3 position = this.path.EvaluatePositionAtUnit(b, CinemachinePathBase.PositionUnits.Normalized);
-			base.transform.position = position;
+			float progress = Mathf.Lerp(0f, 0.999f, this.time / this.pathTime);
+			base.transform.position = this.path.EvaluatePositionAtUnit(progress, CinemachinePathBase.PositionUnits.Normalized);
 			this.time += (this.unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
 			// Movement stops after one pass. It only restarts if CineSceneLoaded fires again after
 			// a new subscription.

@@ -49,16 +49,16 @@ namespace meldefen.Regiments.Cameras.Cinematics
 			this.loaders = base.transform.GetComponentsInChildren<CineDebugLoader>(false).ToList<CineDebugLoader>();
 			for (int i = 0; i < this.loaders.Count; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.buttonTemplate, this.layout);
-				Button component = gameObject.GetComponent<Button>();
-				component.GetComponentInChildren<L10NTextReplacer>().SetID(new string[]
+				GameObject buttonObject = UnityEngine.Object.Instantiate<GameObject>(this.buttonTemplate, this.layout);
+				Button button = buttonObject.GetComponent<Button>();
+				button.GetComponentInChildren<L10NTextReplacer>().SetID(new string[]
 				{
 					this.loaders[i].hint
 				});
 				// The index links the button to loaders[i]. The loader list must keep its order
 				// after Setup.
-				CineLoadingManager.ButtonRecord item = new CineLoadingManager.ButtonRecord(i, component, this);
-				this.buttons.Add(item);
+				CineLoadingManager.ButtonRecord record = new CineLoadingManager.ButtonRecord(i, button, this);
+				this.buttons.Add(record);
 			}
 		}
 

@@ -60,15 +60,15 @@ namespace meldefen.Regiments.Cameras.Cinematics
 
 		private CineMarker FallbackSearch(int markerID)
 		{
-			CineMarker[] array = UnityEngine.Object.FindObjectsOfType<CineMarker>();
-			for (int i = 0; i < array.Length; i++)
+			CineMarker[] markers = UnityEngine.Object.FindObjectsOfType<CineMarker>();
+			for (int i = 0; i < markers.Length; i++)
 			{
-				if (array[i].markerID == markerID)
+				if (markers[i].markerID == markerID)
 				{
 					// Registering the marker here makes later lookups hit the dictionary. If the
 					// marker's own Start runs after this, its Register throws.
-					this.Register(array[i]);
-					return array[i];
+					this.Register(markers[i]);
+					return markers[i];
 				}
 			}
 			return null;
