@@ -154,10 +154,10 @@ namespace meldefen.Regiments.Cameras
             // If terrainHeight + heightLimitMin exceeds heightLimitMax, Mathf.Clamp gives
             // precedence to the max and the camera can sit below the terrain margin.
             float terrainHeight = MapHeightQueries.GetHeightAt(position, true);
-            float yClampMin = Mathf.Clamp(position.y, terrainHeight + heightLimitMin, heightLimitMax);
-            float xClampMin = Mathf.Clamp(position.x, -MapInfo.playWidth / 2, MapInfo.playWidth / 2);
-            float zClampMin = Mathf.Clamp(position.z, -MapInfo.playLength / 2, MapInfo.playLength / 2);
-            return new Vector3(xClampMin, yClampMin, zClampMin);
+            float clampedY = Mathf.Clamp(position.y, terrainHeight + heightLimitMin, heightLimitMax);
+            float clampedX = Mathf.Clamp(position.x, -MapInfo.playWidth / 2, MapInfo.playWidth / 2);
+            float clampedZ = Mathf.Clamp(position.z, -MapInfo.playLength / 2, MapInfo.playLength / 2);
+            return new Vector3(clampedX, clampedY, clampedZ);
         }
     }
 }

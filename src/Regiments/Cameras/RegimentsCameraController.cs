@@ -187,8 +187,8 @@ namespace meldefen.Regiments.Cameras
             var endPoint = desiredRay.GetPoint(delta);
 
             // Only height is clamped; zooming toward a focus can move the camera sideways too.
-            float yClampMin = Mathf.Clamp(endPoint.y, heightLimitLower, heightLimitUpper);
-            desiredPosition = endPoint.CopySetY(yClampMin);
+            float clampedY = Mathf.Clamp(endPoint.y, heightLimitLower, heightLimitUpper);
+            desiredPosition = endPoint.CopySetY(clampedY);
         }
 
         /// <summary>
