@@ -40,9 +40,9 @@ namespace meldefen.Regiments.SceneManagement
         {
             // Runs after the controller has set the active scene and game mode, so both names can
             // be resolved.
-            var loc1 = LocalizationManager.GetString(MapLoadingController.active.activeScene.nameLocID);
-            var loc2 = LocalizationManager.GetString(MapLoadingController.active.activeGMParameters.nameLocID);
-            LoadProgressController.active.Show(loc1, loc2);
+            var mapName = LocalizationManager.GetString(MapLoadingController.active.activeScene.nameLocID);
+            var gameModeName = LocalizationManager.GetString(MapLoadingController.active.activeGMParameters.nameLocID);
+            LoadProgressController.active.Show(mapName, gameModeName);
         }
 
         void SceneActivatedHandler()

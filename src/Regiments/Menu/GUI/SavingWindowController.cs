@@ -31,37 +31,37 @@ namespace meldefen.Regiments.Menu.GUI
         public void Show(eSaveSlot saveSlot, ePhaseEndResult actualPhaseEnd, int phase, int stageID, string opEndHint)
         {
             // Any phase end result not listed leaves the text empty and still fades the window in.
-            string str = "";
+            string message = "";
 
             switch (actualPhaseEnd)
             {
                 case ePhaseEndResult.PhaseEnd:
-                    str = LocalizationManager.GetFormatString("LS_SaveWindow_Saved", phase);
+                    message = LocalizationManager.GetFormatString("LS_SaveWindow_Saved", phase);
                     break;
 
                 case ePhaseEndResult.StageEnd:
                     // Both stage end results share one message with phase and stage numbers.
-                    str = LocalizationManager.GetFormatString("LS_SaveWindow_SavedWStage", phase, stageID);
+                    message = LocalizationManager.GetFormatString("LS_SaveWindow_SavedWStage", phase, stageID);
                     break;
 
                 case ePhaseEndResult.StageEnd_TotalControl:
-                    str = LocalizationManager.GetFormatString("LS_SaveWindow_SavedWStage", phase, stageID);
+                    message = LocalizationManager.GetFormatString("LS_SaveWindow_SavedWStage", phase, stageID);
                     break;
 
                 case ePhaseEndResult.OperationEnd:
                     // opEndHint is a localisation ID; its text goes first, the generic line under
                     // it.
-                    str = LocalizationManager.GetString(opEndHint) + "\n" 
+                    message = LocalizationManager.GetString(opEndHint) + "\n" 
                         + LocalizationManager.GetString("LS_SaveWindow_OperationEnd");
                     break;
 
                 case ePhaseEndResult.OperationEnd_ForceLose:
-                    str = LocalizationManager.GetString(opEndHint) + "\n"
+                    message = LocalizationManager.GetString(opEndHint) + "\n"
                         + LocalizationManager.GetString("LS_SaveWindow_OperationEnd");
                     break;
             }
 
-            text.text = str;
+            text.text = message;
             // Show and Hide both fade over 0.15 s.
             fcg.FadeIn(0.15f);
         }

@@ -29,16 +29,16 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
         private void Awake()
         {
             this.infoDisplay.Clear();
-            int num = GLOBALOVERRIDES.IS_DEMO ? 1 : PlayerPrefs.GetInt(SettingsPrefKeys.Skirmish_LastMap, 0);
+            int storedMapIndex = GLOBALOVERRIDES.IS_DEMO ? 1 : PlayerPrefs.GetInt(SettingsPrefKeys.Skirmish_LastMap, 0);
             List<MapDescriptor> availableMaps = MapSelectionList.active.availableMaps;
-            if (num <= 0)
+            if (storedMapIndex <= 0)
             {
                 this.currentSelection = null;
             }
             else
             {
                 // An index past the end gives random.
-                this.currentSelection = (availableMaps.Count < num) ? null : availableMaps[num - 1];
+                this.currentSelection = (availableMaps.Count < storedMapIndex) ? null : availableMaps[storedMapIndex - 1];
             }
             if (GLOBALOVERRIDES.IS_DEMO)
             {
@@ -77,16 +77,16 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
             }
             else
             {
-                List<string> list = (from md in this.gmValidMaps select md.nameLocID).ToList<string>();
-                list.Insert(0, "LS_Random");
-                this.dropdownReplacer.SetOptionsLocIDs(list);
+                List<string> optionLocIDs = (from md in this.gmValidMaps select md.nameLocID).ToList<string>();
+                optionLocIDs.Insert(0, "LS_Random");
+                this.dropdownReplacer.SetOptionsLocIDs(optionLocIDs);
                 // Keeps the current map if the new mode allows it; otherwise it falls back to
                 // random.
-                int num = !this.gmValidMaps.Contains(this.currentSelection) ? 0 : (this.gmValidMaps.IndexOf(this.currentSelection) + 1);
-                this.dropdown.value = num;
+                int dropdownIndex = !this.gmValidMaps.Contains(this.currentSelection) ? 0 : (this.gmValidMaps.IndexOf(this.currentSelection) + 1);
+                this.dropdown.value = dropdownIndex;
                 // Called directly so the display and listeners update even when the dropdown value
                 // stays the same.
-                this.DropdownValueChangedHandler(num);
+                this.DropdownValueChangedHandler(dropdownIndex);
             }
         }
 
