@@ -140,8 +140,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             // 1-based, so phaseID 0 with progress 2 displays as 1 and 3.
             if (this.slotRecord.campSaveState.phaseProgress > this.phaseID)
             {
-                var mapName = LocalizationManager.GetFormatString("LS_NonHeadPhaseWarning", this.phaseID+1, this.slotRecord.campSaveState.phaseProgress+1);
-                YesNoWindowController.active.Show(mapName, "LS_Yes", "LS_No");
+                var warningText = LocalizationManager.GetFormatString("LS_NonHeadPhaseWarning", this.phaseID+1, this.slotRecord.campSaveState.phaseProgress+1);
+                YesNoWindowController.active.Show(warningText, "LS_Yes", "LS_No");
                 // The handler unsubscribes itself on the first decision, so each prompt fires at
                 // most once.
                 YesNoWindowController.active.OnDecision += this.YesNoWindowDecisionHandler;
