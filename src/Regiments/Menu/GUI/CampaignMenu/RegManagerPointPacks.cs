@@ -118,7 +118,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
       {
         UpdateDiffs();
         // visuals
-        float DPCoeff = GetTotalDPs();
+        float totalDPs = GetTotalDPs();
         WarfareStageDescriptor stageDesc = slotRecord.campDesc.stages[phaseSave.stageID];
         // Obstacle packs are offered only when the current stage allows both deployment and
         // building.
@@ -126,7 +126,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
         reglevel_TAs.text = phaseSave.playerSave.RegLevel_TAs == 0 ? " --- "
                                                                    : (phaseSave.playerSave.RegLevel_TAs*6.5f).ToString("+ 0.0") + "%";
-        dpCount.text = DPCoeff.ToString("0").PadLeft(4) + " / " + incomeParams.maxDPs.ToString().PadLeft(4);
+        dpCount.text = totalDPs.ToString("0").PadLeft(4) + " / " + incomeParams.maxDPs.ToString().PadLeft(4);
         spCount.text = phaseSave.playerSave.SPs.ToString("0").PadLeft(4) + " / " + incomeParams.maxSP.ToString().PadLeft(4);
         // The TA level is capped at 10 on this panel.
         tpCount.text = phaseSave.playerSave.RegLevel_TAs.ToString("0").PadLeft(4) + " /  " + 10.ToString().PadLeft(4);
@@ -138,7 +138,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
         obstPack.text = !isObstarcleClearanceAllowed ? "---" : string.Format("+{0}", epDiff);
 
         // A zero maximum in the income parameters makes this a division by zero.
-        dpBar.fillAmount = (float)DPCoeff / (float)incomeParams.maxDPs;
+        dpBar.fillAmount = totalDPs / (float)incomeParams.maxDPs;
         spBar.fillAmount = (float)phaseSave.playerSave.SPs / (float)incomeParams.maxSP;
         tpBar.fillAmount = phaseSave.playerSave.RegLevel_TAs / 10f;
         obstBar.fillAmount = (float)phaseSave.playerSave.EPs / (float)incomeParams.maxEP;
@@ -181,8 +181,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
         {
           foreach(PlatoonArticle pa in tfp.pltArticles)
           {
-            int price = pa.price;
-            totalForceCostVal += price;
+            totalForceCostVal += pa.price;
           }
         }
 

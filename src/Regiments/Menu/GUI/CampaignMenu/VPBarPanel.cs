@@ -56,7 +56,7 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
       
       float vpBarWidth = vpBarParent.rect.width;
       // The fill uses barMax like the markers, so the fill and the markers are on the same scale.
-      vpBar.fillAmount = (float)vps / barMax;
+      vpBar.fillAmount = vps / barMax;
 
 			if(vpCount != null)
 				vpCount.text = vps.ToString();

@@ -98,7 +98,7 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
             {
                 MapSelectionPanel.active.OnMapChanged -= MapChangeHandler;
             }
-            if (NullChecks.isNotNull((object)allSlots))
+            if (NullChecks.isNotNull(allSlots))
             {
                 allSlots.ForEach(delegate (CmdrSlot s) { s.ValueChanged -= SlotValueChangeHandler; });
             }
