@@ -44,9 +44,9 @@ public class VPThresholdController : MonoBehaviour
 		// example, max 1500 and total 1500 give 1520 × 1.07 = 1626.4, so the total marker sits at
 		// about 92% of the bar width.
 		float barAdjust = Mathf.Max( vp_Total + 20, maxTotal ) * barAdjustCoeff;
-		float barScaler = vp_Minor / barAdjust;
-		float barScaler2 = vp_Major / barAdjust;
-		float barScaler3 = vp_Total / barAdjust;
+		float minorCoeff = vp_Minor / barAdjust;
+		float majorCoeff = vp_Major / barAdjust;
+		float totalCoeff = vp_Total / barAdjust;
 
 		// The width is read from the laid-out rect, so it is zero until layout has run.
 		float max_Bar_Width = vpBarParent.rect.width;
@@ -55,9 +55,9 @@ public class VPThresholdController : MonoBehaviour
 		vpLevel2.text = vp_Major.ToString();
 		vpLevel3.text = vp_Total.ToString();
 
-		vpMarker1.anchoredPosition = vpMarker1.anchoredPosition.CopySetX( barScaler * max_Bar_Width );
-		vpMarker2.anchoredPosition = vpMarker2.anchoredPosition.CopySetX( barScaler2 * max_Bar_Width );
-		vpMarker3.anchoredPosition = vpMarker3.anchoredPosition.CopySetX( barScaler3 * max_Bar_Width );
+		vpMarker1.anchoredPosition = vpMarker1.anchoredPosition.CopySetX( minorCoeff * max_Bar_Width );
+		vpMarker2.anchoredPosition = vpMarker2.anchoredPosition.CopySetX( majorCoeff * max_Bar_Width );
+		vpMarker3.anchoredPosition = vpMarker3.anchoredPosition.CopySetX( totalCoeff * max_Bar_Width );
 	}
 }
 }

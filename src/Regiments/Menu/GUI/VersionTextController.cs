@@ -17,9 +17,7 @@ public class VersionTextController : MonoBehaviour
 
 		// The first line of the label is the application's company name, followed by a fixed line
 		// and the build ID.
-		string versionCode = UnityEngine.Application.companyName;
-
-		text.text = versionCode + "\nFenreTia\n" + VersionTracker.active.buildID;
+		text.text = UnityEngine.Application.companyName + "\nFenreTia\n" + VersionTracker.active.buildID;
 	}
 }
 }
