@@ -59,7 +59,7 @@ namespace meldefen.Regiments.Menu.GUI.SettingsMenu
 			VSyncCount = CreateOptionsElement("LS_Settings_Video_VerticalSync", GetVsyncOptions(), liveSettings.VSyncCount);
 			// The frame limit only matters without vsync, so the slider is locked when VSyncCount
 			// is not zero.
-			FPSLimit = CreateSliderElement("LS_Settings_Video_FPSLimit", 30, 240, liveSettings.FPSLimit, "", true);
+			FPSLimit = CreateSliderElement("LS_Settings_Video_FPSLimit", VideoSettings.minFPS, VideoSettings.maxFPS, liveSettings.FPSLimit, "", true);
 			FPSLimit.SetInteractable(liveSettings.VSyncCount == 0);
 			LockCursorToWindow = CreateOptionsElement("LS_Settings_Controls_LockCursor", GetYesNoOptions(), liveSettings.LockCursorToWindow? 1 : 0);
 			BrightnessMult = CreateSliderElement("LS_Settings_Video_Brightness", 0.1f, 2.0f, liveSettings.BrightnessMult, "", false);
