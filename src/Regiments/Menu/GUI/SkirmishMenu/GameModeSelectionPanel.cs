@@ -69,10 +69,10 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
 
 		void DropdownSelectedHandler(BaseEventData bed)
 		{
-			var listsWWW = dropdown.GetComponentsInChildren<DemoDropdownItemToggler>();
+			var togglers = dropdown.GetComponentsInChildren<DemoDropdownItemToggler>();
 			// Starts at 1, so the first dropdown item is left alone.
-			for(int i = 1; i < listsWWW.Length; ++i)
-				listsWWW[i].SetActive();
+			for(int i = 1; i < togglers.Length; ++i)
+				togglers[i].SetActive();
 		}
 
 		void DropdownValueChangedHandler(int index)

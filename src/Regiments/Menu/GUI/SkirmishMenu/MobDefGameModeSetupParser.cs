@@ -37,10 +37,10 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
         {
             MobDefGameModeSetupPanel panel = (MobDefGameModeSetupPanel) this.GetPanel();
             // Only Blue slots are turned into commanders; the attacker comes from a preset force.
-            List<CmdrSlot> list = (from s in panel.allSlots
+            List<CmdrSlot> blueSlots = (from s in panel.allSlots
                                  where s.side == eSides.Blue
                                  select s).ToList<CmdrSlot>();
-            List<CombinedCmdrSetup> setups = base.GetSetupsFromSlots(list);
+            List<CombinedCmdrSetup> setups = base.GetSetupsFromSlots(blueSlots);
             PresetForceSetup staticDef = this.defenderForces[panel.staticDefOptions.GetIndex()];
             PresetForceSetup force = this.attackerForces[panel.attackerOptions.GetIndex()];
             // The difficulty index is cast straight to eModeDifficulty, so the option order must

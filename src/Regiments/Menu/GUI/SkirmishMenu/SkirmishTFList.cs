@@ -27,10 +27,10 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
             {
                 case eCoalitions.Unrestricted:
                 {
-                    List<ForceSetupParameters> collection = new List<ForceSetupParameters>();
-                    collection.AddRange(this.warpacForces);
-                    collection.AddRange(this.natoForces);
-                    return collection;
+                    List<ForceSetupParameters> allForces = new List<ForceSetupParameters>();
+                    allForces.AddRange(this.warpacForces);
+                    allForces.AddRange(this.natoForces);
+                    return allForces;
                 }
                 case eCoalitions.NATO:
                     return this.natoForces;

@@ -36,10 +36,10 @@ namespace meldefen.Regiments.Menu.GUI.SkirmishMenu
         {
             StatDefGameModeSetupPanel panel = (StatDefGameModeSetupPanel) this.GetPanel();
             // Only Blue slots become commanders; the attacker is a preset force.
-            List<CmdrSlot> list = (from s in panel.allSlots
+            List<CmdrSlot> blueSlots = (from s in panel.allSlots
                                  where s.side == eSides.Blue
                                  select s).ToList<CmdrSlot>();
-            List<CombinedCmdrSetup> setups = base.GetSetupsFromSlots(list);
+            List<CombinedCmdrSetup> setups = base.GetSetupsFromSlots(blueSlots);
             PresetForceSetup staticDef = this.defenderForces[panel.staticDefOptions.GetIndex()];
             PresetForceSetup force = this.attackerForces[panel.attackerOptions.GetIndex()];
             // The option order must line up with the eModeDifficulty values.
