@@ -30,9 +30,9 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
 
         public void Init(WarfareSaveSlotRecord slotRecord, TaskForceParameters tfParams, StackSaveState stackSave, int stackID)
         {
-            // Coalition colours apply only when the setting is on and the coalition is not 0;
+            // Coalition colours apply only when the setting is on and the coalition is not NATO;
             // otherwise the Blue colour is used.
-            Color killerColor = WPUtils.SideToColor(SettingsManager.active.gameSettings.UseCoalitionColors && slotRecord.finalSave.playerSave.coalition != 0 ? eSides.Red : eSides.Blue);
+            Color killerColor = WPUtils.SideToColor(SettingsManager.active.gameSettings.UseCoalitionColors && slotRecord.finalSave.playerSave.coalition != eCoalitions.NATO ? eSides.Red : eSides.Blue);
             Color victimColor = Color.white;
 
             killBand.color = killerColor._SwitchAlpha(0.3f);
