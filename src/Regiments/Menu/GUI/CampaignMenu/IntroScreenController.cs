@@ -105,15 +105,15 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
             {
                 // A pip waits for a click or pipQueueTime seconds, whichever comes first, then
                 // shows itself.
-                float endTime = pipQueueTime;
+                float timeLeft = pipQueueTime;
                 pips[index].Queue();
                 ConnectUpTo(index);
 
 
-                while (!pips[index].isDone && endTime > 0)
+                while (!pips[index].isDone && timeLeft > 0)
                 {
                     yield return null;
-                    endTime -= Time.unscaledDeltaTime;
+                    timeLeft -= Time.unscaledDeltaTime;
                 }
                 pips[index].Show();
             }

@@ -69,8 +69,8 @@ namespace meldefen.Regiments.Menu.GUI.CampaignMenu
                     }
                     else if (phaseSave.stageID == connRec.fromStage)
                     {// line from current to next stage
-                        var b = phaseSave.stageSave.IsExitAvailable(connRec.fromStage, connRec.toStage, currentStage.VPsAsExit);
-                        connRec.connector.lr.color = b ? this.colorActive : this.colorAvailable;
+                        var isExitAvailable = phaseSave.stageSave.IsExitAvailable(connRec.fromStage, connRec.toStage, currentStage.VPsAsExit);
+                        connRec.connector.lr.color = isExitAvailable ? this.colorActive : this.colorAvailable;
                         connRec.connector.lr.LineThickness = 64;
                     }
                     else
