@@ -33,8 +33,7 @@ namespace meldefen.Regiments.Audio
             if(randomizePitch)
             {
                 // Pitch is randomized between 0.9 and 1.05.
-                var pchRnd = Random.Range(0.9f, 1.05f );
-                aSource.pitch = pchRnd;
+                aSource.pitch = Random.Range(0.9f, 1.05f );
             }
 
             // This overrides whatever mixer group the sound parameters specify.

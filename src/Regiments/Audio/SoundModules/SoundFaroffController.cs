@@ -51,9 +51,7 @@ namespace meldefen.Regiments.Audio.SoundModules
          }
 
          var normalized = Mathf.InverseLerp(minDist, maxDist, dist);
-         var value = Mathf.Lerp(minCutoff, maxCutoff, normalized);
-
-         lowPass.cutoffFrequency = value;
+         lowPass.cutoffFrequency = Mathf.Lerp(minCutoff, maxCutoff, normalized);
       }
    }
 }
