@@ -316,9 +316,9 @@ namespace meldefen.Regiments.Cameras
 
         private Vector3 GetWorldspaceViewportCenter()
         {
-            // Mask 1 << 9 means only layer 9 is hit; without a hit the result point is the default
-            // zero vector.
-            CustomRaycast.RaycastCamToCenterOfTheScreen(out RaycastHit result, 1 << 9);
+            // Only the terrain layer is hit; without a hit the result point is the default zero
+            // vector.
+            CustomRaycast.RaycastCamToCenterOfTheScreen(out RaycastHit result, GLOBALS.LAYER_TERRAIN_BIT_MASK);
             return result.point;
         }
 

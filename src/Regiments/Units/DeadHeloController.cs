@@ -73,7 +73,7 @@ namespace meldefen.Regiments.Units
             var rayDist = 25f;
             // Casts only against layer 9 within 25 units; with no hit, no wreck is spawned but the
             // body still stops.
-            if (CustomRaycast.SpherecastFromSky(rigidBody.transform.position, 1f, out RaycastHit hit, 1 << 9, rayDist))
+            if (CustomRaycast.SpherecastFromSky(rigidBody.transform.position, 1f, out RaycastHit hit, GLOBALS.LAYER_TERRAIN_BIT_MASK, rayDist))
             {
                 var wreckPosition = hit.point;
                 // Lines the wreck up with the ground normal and keeps only the yaw of the falling

@@ -80,8 +80,8 @@ namespace meldefen.Regiments.Units {
             // root's frame.
             visInst.transform.SetParent(unitGO.transform);
 
-            unitGO.layer = 8;
-            visInst.layer = 8;
+            unitGO.layer = GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET;
+            visInst.layer = GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET;
             
             // Crew rig lookup order: the platoon's own rig first, then the task force's, then the
             // visual rig's default; NBC mode uses the nbc_ variants.

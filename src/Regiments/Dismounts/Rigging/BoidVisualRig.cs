@@ -144,7 +144,7 @@ namespace meldefen.Regiments.Dismounts.Rigging
             /// create template
             GameObject go = new GameObject(name);
             go.transform.SetParent(folder.transform);
-            go.layer = 8;
+            go.layer = GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET;
             // Kept inactive so the template itself never runs or draws; instances are cloned from
             // it.
             go.SetActive(false);

@@ -74,8 +74,8 @@ namespace meldefen.Regiments.Units.Rigging {
             combined.transform.rotation = rigInst.go.transform.rotation;
             combined.transform.position = rigInst.go.transform.position;
             AddModelPartMarker(combined, rigInst.part.target);
-            // Every rigged part is put on layer 8 regardless of its source layer.
-            combined.layer = 8;
+            // Every rigged part is put on the unit layer regardless of its source layer.
+            combined.layer = GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET;
             return combined;
         }
         /// <summary>
