@@ -18,7 +18,7 @@ namespace meldefen.Regiments.Platoons
         /// Platoons of 4 or more units get 25% more buffer HP, rounded, e.g. 10 becomes 12.5
         /// rounded to 12 (Unity rounds halves to even).
         /// </summary>
-        public float maxBufferHP => Mathf.RoundToInt(parameters.unitParameters.healthParams.BufferHP * (platoon.maxUnitCount >= 4 ? 1.25f : 1f));
+        public float maxBufferHP => Mathf.RoundToInt(parameters.unitParameters.healthParams.BufferHP * (platoon.maxUnitCount >= 4 ? GLOBALS.LARGE_PLT_BUFFER_HP_MULT : 1f));
         public float maxHPTotal => maxBufferHP + (maxHPPerUnit * platoon.maxUnitCount);
         /// <summary>
         /// Ceiling for the current strength: buffer plus one full unit pool per surviving unit.

@@ -45,7 +45,7 @@ public class AttackInfoTooltip : TooltipBase
         Show();
         float rngToTarget = GetClosestRange( targetPlt );
         // Shown range is the world distance times four, so 150 units reads as 600 m.
-        float displayRange = rngToTarget * 4f;
+        float displayRange = rngToTarget * GLOBALS.FAKE_RANGE_SCALING;
 
         range.SetID( displayRange.ToString( "0 " ), "LS_Measure_m" );
 

@@ -38,7 +38,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
 					continue;
 				}
 				// For example a range of 500 reads as 2000m.
-				rangeLabels[i].text = (ranges[i] * 4).ToString("0m"); //multiplied by 4. ranges are scaled 1m = 4u
+				rangeLabels[i].text = (ranges[i] * GLOBALS.FAKE_RANGE_SCALING).ToString("0m"); //ranges are scaled 1m = 4u
 			}
 		}
 
