@@ -59,7 +59,7 @@ namespace meldefen.Regiments.Aircraft
             wreck.transform.position = auc.transform.position;
             wreck.transform.rotation = auc.transform.rotation;
             wreck.transform.SetParent(deadStructs);
-            wreck.layer = 8;
+            wreck.layer = GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET;
 
             //wreck pieces
             int wreckPiecesCount = UnityEngine.Random.Range(0, 3);

@@ -128,7 +128,7 @@ namespace meldefen.Regiments.Aircraft {
         private GameObject InstantiateAndAttach(GameObject prefab) {
             var result = WPUtils.Instantiate(prefab, rigFolder, false);
             
-            result.SetLayer(8, true);
+            result.SetLayer(GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET, true);
             result.transform.position = Vector3.zero;
             result.SetActive(false);
             return result;

@@ -64,7 +64,7 @@ namespace meldefen.Regiments.Units.Rigging
 
             sharedTemplate.transform.SetParent(folder);
             // Layer 8 is applied to children too.
-            sharedTemplate.SetLayer(8, true);
+            sharedTemplate.SetLayer(GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET, true);
 
             return sharedTemplate;
         }
@@ -74,7 +74,7 @@ namespace meldefen.Regiments.Units.Rigging
             deadTemplate.name = template.name + "_Dead";
 
             deadTemplate.transform.SetParent(folder);
-            deadTemplate.SetLayer(8, true);
+            deadTemplate.SetLayer(GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET, true);
 
             return deadTemplate;
         }

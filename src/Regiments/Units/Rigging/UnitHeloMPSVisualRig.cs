@@ -242,7 +242,7 @@ namespace meldefen.Regiments.Units.Rigging {
       deadTemplate.transform.SetParent(folder.transform);
 
       // Layer 8 is set on the whole hierarchy, children included.
-      deadTemplate.SetLayer(8, true);
+      deadTemplate.SetLayer(GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET, true);
 
       return deadTemplate;
     }

@@ -348,7 +348,7 @@ namespace meldefen.Regiments.Units.Rigging {
       deadTemplate.name = template.name + "_Dead";
       deadTemplate.transform.SetParent(folder);
 
-      deadTemplate.SetLayer(8, true);
+      deadTemplate.SetLayer(GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET, true);
 
       return deadTemplate;
     }

@@ -157,7 +157,7 @@ namespace meldefen.Regiments.Units.Rigging
 			GameObject result = Instantiate(template);
 			result.name = template.name + "_Dead";
 			result.transform.SetParent(folder);
-			result.SetLayer(8, true);
+			result.SetLayer(GLOBALS.LAYER_UNIT_ACTIVE_BIT_OFFSET, true);
 			return result;
 		}
 
