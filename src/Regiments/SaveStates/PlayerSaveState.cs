@@ -153,12 +153,10 @@ namespace meldefen.Regiments.SaveStates
                 }
             }
 
-            var comPlayer = commander;
-            // The commander was cast to PlayerCommander already, so this check only guards against
-            // a null commander, which would have failed earlier.
-            if (comPlayer != null)
+            // This check only guards against a null commander, which would have failed earlier.
+            if (commander != null)
             {
-                comPlayer.engPoints.SetEPs(this.EPs);
+                commander.engPoints.SetEPs(this.EPs);
             }
         }
         #endregion Save & Load
