@@ -114,7 +114,7 @@ namespace meldefen.Regiments.SaveStates
                 PlatoonParameters pltParams = GUIDManager.GuidToSO<PlatoonParameters>(pltSave.pltParams);
                 // Ammo is floored at 0.33 except for heavy artillery and helicopters; for example
                 // 0.1 left becomes 0.33.
-                float ammoLeft = pltParams.isHeavyArtillery || pltParams.isHelicopter ? pltSave.ammoLeft : Mathf.Max(GLOBALS.EMERGENCY_RESUPPLY, pltSave.ammoLeft);
+                float ammoLeft = pltParams.isHeavyArtillery || pltParams.isHelicopter ? pltSave.ammoLeft : Mathf.Max(0.33f, pltSave.ammoLeft);
                 ammo01 = fullAmmoRestore ? 1 : ammoLeft;
             }
 
