@@ -19,8 +19,8 @@ namespace meldefen.Regiments.Cameras
 
 		private void Update()
 		{
-			// distanceScale and pitchScale are fixed at 1, so distance and pitch limits come straight from the
-			// ranges.
+			// distanceScale and pitchScale are fixed at 1, so distance and pitch limits come
+			// straight from the ranges.
 			float distanceScale = 1f;
 			float heightOffset = this.camHeightOffset;
 			Vector3 position = this.targetTransform.position;
