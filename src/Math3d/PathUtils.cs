@@ -29,7 +29,7 @@ namespace meldefen.Math3d
             var transformedPath = new List<Vector3>();
             for (int i = 0; i < path.Count; i++)
             {
-                transformedPath.Add(trs * path[i]);
+                transformedPath.Add(trs.MultiplyPoint3x4(path[i]));
             }
 
             return transformedPath;
