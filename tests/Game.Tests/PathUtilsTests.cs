@@ -17,6 +17,14 @@ namespace meldefen.Tests
         }
 
         [Fact]
+        public void TransformingAPathAppliesTheTranslation()
+        {
+            var trs = Matrix4x4.TRS(new Vector3(5, 0, 0), Quaternion.identity, Vector3.one * 2);
+            Assert.Equal(new[] { new Vector3(5, 0, 0), new Vector3(7, 0, 2) },
+                PathUtils.TransformPath(new[] { Vector3.zero, new Vector3(1, 0, 1) }, trs));
+        }
+
+        [Fact]
         public void StreamliningKeepsTurnsUpToTheLastCornerAndDropsStraightPoints()
         {
             var l = new List<Vector3> { Vector3.zero, new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(20, 0, 10) };
