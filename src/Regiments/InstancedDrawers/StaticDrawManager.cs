@@ -142,7 +142,7 @@ namespace meldefen.Regiments.InstancedDrawers
         /// Matching is by DrawData equality, so a second registration with equal data appends its
         /// matrices to the existing batch and createCuller is ignored.
         /// </summary>
-        public virtual StaticDrawBatch Register(DrawData data, IList<Matrix4x4> TRSes, Func<GPUCuller> createCuller = null)
+        public virtual StaticDrawBatch Register(DrawData data, IList<Matrix4x4> TRSes, Func<GPUCuller> createCuller)
         {
             // Both checks throw before any record is touched, so a failed call leaves the list
             // unchanged.
@@ -160,7 +160,7 @@ namespace meldefen.Regiments.InstancedDrawers
                 }
             }
 
-            var batch = new StaticDrawBatch(TRSes, createCuller?.Invoke());
+            var batch = new StaticDrawBatch(TRSes, createCuller());
             drawRecords.Add(new StaticDrawRecord(data, batch));
 
             return batch;
