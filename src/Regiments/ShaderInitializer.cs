@@ -244,8 +244,8 @@ namespace meldefen.Regiments
 
 
 
-            // Mipmaps are not regenerated because they were copied from the sources.
-            texArray.Apply(updateMipmaps: false);
+            // No Apply follows: the layers and their mips were copied on the GPU, and Apply would
+            // upload the empty CPU-side copy over them.
             return texArray;
         }
         #endregion
