@@ -126,8 +126,8 @@ namespace meldefen.Regiments.GUI.WorldGUI
                 }
             }
             
-            // Passing false keeps mips as copied rather than regenerating them.
-            texArray.Apply(false);
+            // No Apply follows: the layers and their mips were copied on the GPU, and Apply would
+            // upload the empty CPU-side copy over them.
 
             return texArray;
         }
