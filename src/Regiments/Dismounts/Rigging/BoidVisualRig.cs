@@ -269,12 +269,12 @@ namespace meldefen.Regiments.Dismounts.Rigging
 
             try
             {
-                // Copies every mip of each source, so sources need matching mip counts with the
-                // array.
+                // Copies every mip of each source on the GPU, so sources need matching mip counts
+                // with the array; no Apply follows, as it would upload the empty CPU-side copy
+                // over them.
                 for (int i = 0; i < count; ++i)
                     for (int j = 0; j < textures[i].mipmapCount; ++j)
                         Graphics.CopyTexture(textures[i], 0, j, texArr, i, j);
-                texArr.Apply(false);
             }
             catch (Exception e)
             {
