@@ -92,12 +92,14 @@ namespace meldefen.Regiments.Units.Rigging {
             return mpm;
         }
         /// <summary>
-        /// Looks only at the last three characters, e.g. "wheel_l2" checks "_l2" and yields left;
-        /// names of three characters or fewer are always NA.
+        /// Looks only at the last three characters before the position ID's digits, e.g.
+        /// "wheel_l2" and "wheel_l12" both check "l_l" and yield left; names of three characters
+        /// or fewer are always NA.
         /// </summary>
         private ModelPart.eModelPartSide CheckForSide(string goName) {
             if(goName.Length <= 3) return ModelPart.eModelPartSide.NA;
-            var suffix = goName.Substring(goName.Length - 3);
+            var unnumbered = goName.TrimEnd("0123456789".ToCharArray());
+            var suffix = unnumbered.Substring(Math.Max(0, unnumbered.Length - 3));
             if(string.IsNullOrWhiteSpace(suffix)) return ModelPart.eModelPartSide.NA;
             // Left is tested before right, so a tail holding both markers resolves to left.
             if(suffix.Contains("_l")) return ModelPart.eModelPartSide.left;
