@@ -151,13 +151,13 @@ namespace meldefen.Regiments.Units.Rigging
 
 
             RenderingBaker decalBaker2 = new RenderingBaker(sourceObject, riggedObject);
-            decalBaker2.AddUPRSetup(new UPRSetup(decalLODs, visualRig.decal2MatInstance, false, 0, false));
+            decalBaker2.AddUPRSetup(new UPRSetup(decalLODs, visualRig.switchDecals2n3 ? visualRig.decal3MatInstance : visualRig.decal2MatInstance, false, 0, false));
             decalBaker2.meshBaker.recalcTangentsPerPart = false;
             decalBaker2.BakePartsSeparately(ModelPart.decal2);
 
 
             RenderingBaker decalBaker3 = new RenderingBaker(sourceObject, riggedObject);
-            decalBaker3.AddUPRSetup(new UPRSetup(decalLODs, visualRig.decal3MatInstance, false, 0, false));
+            decalBaker3.AddUPRSetup(new UPRSetup(decalLODs, visualRig.switchDecals2n3 ? visualRig.decal2MatInstance : visualRig.decal3MatInstance, false, 0, false));
             decalBaker3.meshBaker.recalcTangentsPerPart = false;
             decalBaker3.BakePartsSeparately(ModelPart.decal3);
 
