@@ -1,4 +1,5 @@
 
+using Unity.Collections;
 using UnityEngine;
 
 namespace meldefen.Regiments.InstancedDrawers
@@ -63,15 +64,19 @@ namespace meldefen.Regiments.InstancedDrawers
         protected override void Expand(int newCapacity)
         {
             base.Expand(newCapacity);
-            prevBuffer?.Release();
-            prevBuffer = new ComputeBuffer(newCapacity, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
-            // A write in progress on the old buffer is closed with the current count before the
-            // array is pointed at the new buffer, where it goes on.
+            // A write in progress on the old buffer is closed with the current count before that
+            // buffer is released; the matrices written so far are copied to the new buffer, where
+            // the write goes on.
+            Matrix4x4[] kept = null;
             if (wasWriting) {
+                if (prevTRSes.isWriting) kept = prevTRSes.bufferNatArray.ToArray();
                 prevTRSes.EndWrite(drawCount);
             }
+            prevBuffer?.Release();
+            prevBuffer = new ComputeBuffer(newCapacity, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             prevTRSes.parentBuffer = prevBuffer;
             if (wasWriting) prevTRSes.BeginWrite();
+            if (kept != null) NativeArray<Matrix4x4>.Copy(kept, prevTRSes.bufferNatArray, Mathf.Min(drawCount, kept.Length));
             mpb.SetBuffer(prevID, prevBuffer);
         }
     }
