@@ -207,13 +207,13 @@ namespace meldefen.Regiments.InstancedDrawers
 
             if ( hasMPIA ) mpia.Expand(newCapacity);
 
+            // Closes the open mapping with drawCount elements before its buffer is released, so the
+            // wrapper's isWriting flag is reset before it is pointed at the new buffer.
+            if ( wasWriting ) TRSes.EndWrite(drawCount);
+
             if ( propertiesBuffer != null ) propertiesBuffer.Release();
 
             propertiesBuffer = new ComputeBuffer(newCapacity, Stride, type: ComputeBufferType.Default, mode: ComputeBufferMode.SubUpdates);
-
-            // Closes the open mapping with drawCount elements so the wrapper's isWriting flag is
-            // reset before it is pointed at the new buffer.
-            if ( wasWriting ) TRSes.EndWrite(drawCount);
 
             TRSes.parentBuffer = propertiesBuffer;
 
