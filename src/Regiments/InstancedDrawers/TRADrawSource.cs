@@ -90,7 +90,9 @@ namespace meldefen.Regiments.InstancedDrawers
             jobHandlePool = job.ScheduleReadOnly(transformAccArr, 8);
 
             jobHandlePool.Complete();
-            count = drawCounter.Count;
+            // Every registered slot is drawn while any is enabled, so the disabled slots below
+            // the highest one stay in place as empty matrices.
+            count = drawCounter.Count > 0 ? dataCount : 0;
         }
 
 
@@ -110,16 +112,16 @@ namespace meldefen.Regiments.InstancedDrawers
 
             public void Execute(int ii, TransformAccess tf)
             {
-                // Disabled slots are not written, so output keeps its slot indices and may contain
-                // holes.
+                // Disabled slots get an empty matrix, which draws nothing, so output keeps its
+                // slot indices.
                 if (!trFlags[ii]) {
 
+                    outputTRSes[ii] = default;
                     return;
                 }
 
                 outputTRSes[ii] = tf.localToWorldMatrix;
-                // Counts only the enabled slots, so with holes the count can fall short of the
-                // highest written index.
+                // Counts only the enabled slots, which tells whether anything is drawn at all.
                 outputCount.Increment();
             }
         }
