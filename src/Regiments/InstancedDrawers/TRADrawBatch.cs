@@ -151,7 +151,7 @@ namespace meldefen.Regiments.InstancedDrawers
                     mpia.GetUpdatedMPB(mpb);
                 }
 
-                // Uploads only the first drawCount matrices.
+                // Uploads the first drawCount matrices, one for each registered slot.
                 propertiesBuffer.SetData(TRSes, 0, 0, drawCount);
 
                 if (SettingsManager.active.videoSettings.hasTAA) {
