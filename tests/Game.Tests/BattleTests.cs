@@ -289,5 +289,67 @@ namespace meldefen.Tests
             gen.GenerateCallsign(1, StackCallsignGenerator.eCoyPattern.FwdLitDot, true, out string second);
             Assert.Equal(new[] { "A. Rook", "B. Rook" }, new[] { first, second });
         }
+
+        class PrevMatricesBatch : meldefen.Regiments.InstancedDrawers.MVDrawBatch
+        {
+            public PrevMatricesBatch(int size) : base(size) { }
+            public Matrix4x4[] Prev() { var m = new Matrix4x4[prevBuffer.count]; prevBuffer.GetData(m); return m; }
+        }
+
+        /// <summary>
+        /// A motion-vector batch that grows while a frame's matrices are written keeps the
+        /// previous-frame matrices written before it grew.
+        /// </summary>
+        [Fact]
+        public void AMotionBatchGrowingMidFrameKeepsItsPreviousMatrices()
+        {
+            var batch = new PrevMatricesBatch(2);
+            var a = Matrix4x4.Translate(Vector3.right);
+            var b = Matrix4x4.Translate(Vector3.up);
+            batch.StartCycle(); batch.Add(a); batch.Add(b); batch.EndCycle();
+            batch.StartCycle();
+            for (int i = 0; i < 4; i++) batch.Add(Matrix4x4.identity); // the fourth grows it
+            batch.EndCycle();
+            Assert.Equal(new[] { a, b }, batch.Prev().Take(2));
+        }
+
+        /// <summary>
+        /// Transforms drawn through a TRA source: once a lower slot is unregistered, every slot up
+        /// to the highest enabled one is still drawn, the unregistered one as an empty matrix.
+        /// </summary>
+        [Fact]
+        public void ATransformSourceDrawsItsHighestSlotAfterALowerOneIsUnregistered()
+        {
+            var source = new meldefen.Regiments.InstancedDrawers.TRADrawSource(4);
+            var tfs = Enumerable.Range(1, 3).Select(i => new GameObject("tra" + i).transform).ToList();
+            for (int i = 0; i < tfs.Count; i++) { tfs[i].position = new Vector3(i + 1, 0f, 0f); source.Register(tfs[i], out _); }
+            var output = new Unity.Collections.NativeArray<Matrix4x4>(4, Unity.Collections.Allocator.Persistent);
+            source.ParseTransformsToTRSes(output, out int count);
+            Assert.Equal(3, count);
+            source.Unregister(0);
+            source.ParseTransformsToTRSes(output, out count);
+            Assert.Equal(3, count);
+            Assert.Equal(default(Matrix4x4), output[0]);
+            Assert.Equal(tfs[2].localToWorldMatrix, output[2]);
+            output.Dispose();
+            source.Release();
+        }
+
+        /// <summary>
+        /// A rigged part named with a side marker and a two-digit position ("wheel_l12") gets both
+        /// its side and its position.
+        /// </summary>
+        [Fact]
+        public void ARiggedPartWithATwoDigitPositionKeepsItsSide()
+        {
+            var rigger = (meldefen.Regiments.Units.Rigging.ModelRiggerBase)System.Runtime.CompilerServices.RuntimeHelpers
+                .GetUninitializedObject(typeof(meldefen.Regiments.Units.Rigging.StaticModelRigger));
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var side = typeof(meldefen.Regiments.Units.Rigging.ModelRiggerBase).GetMethod("CheckForSide", flags);
+            var id = typeof(meldefen.Regiments.Units.Rigging.ModelRiggerBase).GetMethod("CheckID", flags);
+            Assert.Equal(meldefen.Regiments.Units.Rigging.ModelPart.eModelPartSide.left, side.Invoke(rigger, new object[] { "wheel_l12" }));
+            Assert.Equal(meldefen.Regiments.Units.Rigging.ModelPart.eModelPartSide.right, side.Invoke(rigger, new object[] { "wheel_r2" }));
+            Assert.Equal(12, id.Invoke(rigger, new object[] { "wheel_l12" }));
+        }
     }
 }
