@@ -3,8 +3,8 @@ using UnityEngine;
 namespace meldefen.Regiments.Projectiles
 {
     /// <summary>
-    /// Artillery scatter: a circular offset sized by accuracy is added to the aimed result, then
-    /// snapped to the ground.
+    /// Artillery scatter: the aimed roll adds a circular offset sized by accuracy (through
+    /// GetMissError below), and the result is snapped to the ground.
     /// </summary>
     public class ProjectileMover_Ballistic_Arty : ProjectileMover_Ballistic
     {
@@ -14,7 +14,6 @@ namespace meldefen.Regiments.Projectiles
         {
             base.OnHitRoll(isHit, mos);
 
-            core.initialTargetPosition += GetMissError();
             // Aligned even on hits, unlike the aimed mover, so shells always land on terrain.
             core.initialTargetPosition = MapHeightQueries.GetAlignedPosition(core.initialTargetPosition);
         }
