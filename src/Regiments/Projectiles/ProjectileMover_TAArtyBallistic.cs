@@ -51,9 +51,8 @@ namespace meldefen.Regiments.Projectiles
         {
             base.OnHitRoll(isHit, mos);
 
-            // The scatter is applied to the impact point once, after the hit roll, and then
-            // aligned to the ground.
-            core.initialTargetPosition += GetMissError();
+            // The base roll has added the scatter (GetMissError below) to the impact point once;
+            // the point is aligned to the ground here.
             core.initialTargetPosition = MapHeightQueries.GetAlignedPosition(core.initialTargetPosition);
         }
 
