@@ -156,11 +156,11 @@ namespace meldefen.Tests
                     NoErrors();
                     // The rounds scatter about the target, centred on it, each within its round's
                     // scatter (whether any lands inside the affected area is the dice's): a shell's
-                    // two offsets of its arty offset (half again without line of sight), an aimed
+                    // arty offset, rolled once (half again without line of sight), an aimed
                     // round's miss of up to its offset radius across and two radii over.
                     var area = item.taAI.tacAidParameters.affectedArea;
                     var scatter = item.taAI.tacAidParameters is ArtyTacAidParameters arty
-                        ? 2 * ArtyTarget.NoLOSDispersionMod * arty.projectileRecords[0].projectileToSpawn.GetComponent<ProjectileValues>().accuracyToArtyOffset
+                        ? ArtyTarget.NoLOSDispersionMod * arty.projectileRecords[0].projectileToSpawn.GetComponent<ProjectileValues>().accuracyToArtyOffset
                         : (Mathf.Sqrt(2) + 2) * ((AirStrikeTacAidParameters)item.taAI.tacAidParameters).airPackage.weapons[0].projectilePrefab.GetComponent<ProjectileMover_Aimed>().maxOffsetRadius;
                     Assert.NotEmpty(impacts);
                     Assert.All(impacts, i => Assert.InRange(Vector3.Distance(i, target), 0, scatter));
