@@ -48,9 +48,9 @@ namespace meldefen.Regiments.GUI.WorldGUI
 				allegiance.sprite = PlatoonIcons.active.enemyAllegiance;
 			}
 
-			// Sets the starting icon as if unidentified, so same-side platoons still show the full
-			// icon.
-			IdentChangeHandler(eIdentification.None);
+			// Sets the starting icon from the current identification, as the handler only hears
+			// later changes; same-side platoons show the full icon either way.
+			IdentChangeHandler(plat.status.identifiedStatus.ident);
 		}
 
 		void OnDisable() {
