@@ -99,9 +99,10 @@ namespace meldefen.Regiments.Platoons
         }
 
         /// <summary>
-        /// Reports the weapon closest to firing. Example: 1.5 s left of a 6 s aim gives 0.75.
+        /// Reports the weapon closest to firing, or with reload set the weapon closest to the end of
+        /// its reload. Example: 1.5 s left of a 6 s aim gives 0.75.
         /// </summary>
-        public bool TryGetAimReloadProgress(out float progress)
+        public bool TryGetAimReloadProgress(out float progress, bool reload = false)
         {
             bool validWeaponFound = false;
             float lowestTimeLeft = Mathf.Infinity;
@@ -113,7 +114,7 @@ namespace meldefen.Regiments.Platoons
                 for (int p = 0; p < weaponSystem.unitWeapons.Count; p++)
                 {
                     var weapon = weaponSystem.unitWeapons[p];
-                    if (IsValidForReloadProgress(weapon, out MBTimer timer))
+                    if (IsValidForReloadProgress(weapon, reload, out MBTimer timer))
                     {
                         validWeaponFound = true;
                         if(timer.timeLeft < lowestTimeLeft)
@@ -127,16 +128,16 @@ namespace meldefen.Regiments.Platoons
             return validWeaponFound;
         }
 
-        bool IsValidForReloadProgress(UnitWeapon weapon, out MBTimer timer)
+        bool IsValidForReloadProgress(UnitWeapon weapon, bool reload, out MBTimer timer)
         {
             timer = null;
             if (!weapon.spawner.coreOnPrefab.values.displayAimingIndicator) return false;
             if (weapon.isReady) return false; // is cooling down -> not aiming
             if (weapon.currentAttack == null) return false;
-            timer = weapon.currentAttack.aimingTimer;
+            timer = reload ? weapon.currentAttack.reloadTimer : weapon.currentAttack.aimingTimer;
             if (timer == null) return false;
             if (timer.isDone) return false;
-            // Aims shorter than 2 s are left out of the indicator.
+            // Aims and reloads shorter than 2 s are left out of the indicator.
             if (timer.interval < 2) return false;
 
             return true;
