@@ -34,8 +34,6 @@ namespace meldefen.Regiments.GUI.WorldGUI
         {
             if (isNonCombat) return;
 
-            // Both branches make the same query, so the reload-colour branch runs only if the
-            // second call succeeds where the first did not.
             if (platoon.weaponQueries.TryGetAimReloadProgress(out float progress))
             {
                 indicator.fillAmount = progress;
@@ -43,7 +41,7 @@ namespace meldefen.Regiments.GUI.WorldGUI
                 indicator.enabled = true;
                 bkg.enabled = true;
             }
-            else if (platoon.weaponQueries.TryGetAimReloadProgress(out progress))
+            else if (platoon.weaponQueries.TryGetAimReloadProgress(out progress, true))
             {
                 indicator.fillAmount = progress;
                 indicator.color = reloadColor;
