@@ -218,9 +218,7 @@ namespace meldefen.Regiments.InstancedDrawers
                 return;
             }
 
-            // Calls the same query as above, so when that one failed this one will too and the
-            // reload colour is never chosen.
-            if (platoon.weaponQueries.TryGetAimReloadProgress(out processBarProgressRel)) {
+            if (platoon.weaponQueries.TryGetAimReloadProgress(out processBarProgressRel, true)) {
                 reloadValue = processBarProgressRel;
                 reloadColor = manager.reloadColor;
                 return;
