@@ -39,7 +39,7 @@ namespace meldefen.Regiments.GUI.PlayerGUI.Regiment
                 return;
             }
 
-            if (platoon.weaponQueries.TryGetAimReloadProgress(out progress))
+            if (platoon.weaponQueries.TryGetAimReloadProgress(out progress, true))
             {
                 indicator.fillAmount = progress;
                 indicator.color = reloadColor;
