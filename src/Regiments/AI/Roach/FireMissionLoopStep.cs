@@ -29,9 +29,11 @@ namespace meldefen.Regiments.AI.Roach
             // friendlies.
             this.engagementZoneRadius = projectileToUse.values.accuracyToArtyOffset;
             this.targetPos = ComputeTargetLead(mainTarget);
-            // Only the first command returned by Issue is kept and watched.
+            // Only the first command returned by Issue is kept and watched; finishing or aborting it
+            // ends the step.
             this.issuedCmd = new ArtilleryAttackOrder(emittingRoach.platoon, targetPos, false).Issue()[0];
             this.issuedCmd.FinishedExecution += OnCommandFinish;
+            this.issuedCmd.AbortedExecution += OnCommandFinish;
         }
 
         public void OnUpdate()
