@@ -64,9 +64,10 @@ namespace meldefen.Regiments.AI.Roach
             if (TryFindPosition(out Vector3 alignedPoint) == false)
             {
                 //We can't reach our starting zone, or we somehow got a bad position. Ciao!
-                state = eState.Complete;
-                // Completes on the spot, and OnCompletion issues two cancel orders.
+                // Cancels on the spot (OnCompletion issues two cancel orders and resets the state to
+                // Idle), then marks the loop complete so that it is ended and the next loop can run.
                 OnCompletion();
+                state = eState.Complete;
                 return;
             }
 
