@@ -49,7 +49,8 @@ namespace meldefen.Regiments.MissionScript
 
 
             /// <summary>
-            /// Both the conditions and the next step are required. A null for either throws.
+            /// The conditions are required and a null throws. The next step may be null: taking
+            /// such a branch ends the chain.
             /// </summary>
             public AdvanceBranch(List<ICondition> advanceConditions,
                 IStep nextStep)
@@ -57,8 +58,7 @@ namespace meldefen.Regiments.MissionScript
                 this.advanceConditions = advanceConditions ?? 
                     throw new ArgumentNullException(nameof(advanceConditions));
 
-                this.nextStep = nextStep ??
-                    throw new ArgumentNullException(nameof(nextStep));
+                this.nextStep = nextStep;
             }
         }
 
@@ -97,7 +97,7 @@ namespace meldefen.Regiments.MissionScript
                 {
                     MBUpdateManager.active.Unsubscribe(UpdateHandler);
 
-                    if (branch != null)
+                    if (branch != null && branch.nextStep != null)
                         branch.nextStep.Activate();
 
                     state = eState.Completed;
