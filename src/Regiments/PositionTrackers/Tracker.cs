@@ -134,9 +134,17 @@ namespace meldefen.Regiments.PositionTrackers
 
         protected void RegisterWithUpdateManager()
         {
-            // Subscribes and never unsubscribes, so the update manager keeps the tracker alive and
+            // Until UnregisterFromUpdateManager, the update manager keeps the tracker alive and
             // updating.
             MBUpdateManager.active.Subscribe(OnUpdate);
+        }
+
+        /// <summary>
+        /// The owner calls this when it discards the tracker, so its updates stop.
+        /// </summary>
+        public void UnregisterFromUpdateManager()
+        {
+            MBUpdateManager.active.Unsubscribe(OnUpdate);
         }
     }
 }
