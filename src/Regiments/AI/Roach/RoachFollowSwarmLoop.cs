@@ -67,6 +67,7 @@ namespace meldefen.Regiments.AI.Roach
             repathTimer.TimerElapsed -= OnRepathTimerEvent;
             TimerManager.active.RemovePersistentTimer(repathTimer);
             repathTimer = null;
+            tracker.UnregisterFromUpdateManager();
         }
 
         public override void OnUpdate()
