@@ -513,5 +513,20 @@ namespace meldefen.Tests
             // Proceed: the message fades and the session ends back to the main menu.
             ProceedToMainMenu();
         }
+
+        /// <summary>
+        /// A script's last branch may have no next step: it is added, and taking it ends its step.
+        /// </summary>
+        [Fact]
+        public void ABranchWithNoNextStepEndsItsStep()
+        {
+            GameRestart.Run();
+            new GameObject("Updates").AddComponent<MBUpdateManager>();
+            var step = new BranchStep("Last");
+            step.AddBranch(new List<ICondition> { new MBCondition(() => true) });
+            step.Activate();
+            EngineLoop.RunFrames(3);
+            Assert.True(step.isComplete);
+        }
     }
 }
