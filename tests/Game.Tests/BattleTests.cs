@@ -289,5 +289,24 @@ namespace meldefen.Tests
             gen.GenerateCallsign(1, StackCallsignGenerator.eCoyPattern.FwdLitDot, true, out string second);
             Assert.Equal(new[] { "A. Rook", "B. Rook" }, new[] { first, second });
         }
+
+        /// <summary>
+        /// A roach behaviour's follow loop is dropped when its swarm's mission changes: the swarm
+        /// tracker that the loop made no longer runs on every update.
+        /// </summary>
+        [Fact]
+        public void ADestroyedFollowLoopLeavesNoTrackerUpdating()
+        {
+            GameRestart.Run();
+            var updates = new GameObject("Updates").AddComponent<MBUpdateManager>();
+            new GameObject("Timers").AddComponent<TimerManager>();
+            var updateEvent = typeof(MBUpdateManager).GetField("UpdateEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            int Subscribers() => ((Delegate)updateEvent.GetValue(updates))?.GetInvocationList().Length ?? 0;
+            int before = Subscribers();
+            var loop = new meldefen.Regiments.AI.Roach.RoachFollowSwarmLoop(null, null);
+            Assert.Equal(before + 1, Subscribers());
+            loop.OnDestroy();
+            Assert.Equal(before, Subscribers());
+        }
     }
 }
