@@ -69,14 +69,17 @@ namespace meldefen.Regiments.InstancedDrawers
             // the write goes on.
             Matrix4x4[] kept = null;
             if (wasWriting) {
-                if (prevTRSes.isWriting) kept = prevTRSes.bufferNatArray.ToArray();
+                if (prevTRSes.isWriting) {
+                    kept = new Matrix4x4[Mathf.Min(drawCount, prevTRSes.Length)];
+                    NativeArray<Matrix4x4>.Copy(prevTRSes.bufferNatArray, kept, kept.Length);
+                }
                 prevTRSes.EndWrite(drawCount);
             }
             prevBuffer?.Release();
             prevBuffer = new ComputeBuffer(newCapacity, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             prevTRSes.parentBuffer = prevBuffer;
             if (wasWriting) prevTRSes.BeginWrite();
-            if (kept != null) NativeArray<Matrix4x4>.Copy(kept, prevTRSes.bufferNatArray, Mathf.Min(drawCount, kept.Length));
+            if (kept != null) NativeArray<Matrix4x4>.Copy(kept, prevTRSes.bufferNatArray, kept.Length);
             mpb.SetBuffer(prevID, prevBuffer);
         }
     }
