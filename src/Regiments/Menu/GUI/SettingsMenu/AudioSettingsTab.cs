@@ -35,7 +35,7 @@ namespace meldefen.Regiments.Menu.GUI.SettingsMenu
             MusicVolume = CreateSliderElement("LS_Settings_Audio_Volume_Music", 0, 2, liveSettings.MusicVolume);
             AmbientVolume = CreateSliderElement("LS_Settings_Audio_Volume_Ambient", 0, 2, liveSettings.AmbientVolume);
             RadioChatterVolume = CreateSliderElement("LS_Settings_Audio_Volume_RadioChatter", 0, 2, liveSettings.RadioChatterVolume);
-            KeepInBackground = CreateOptionsElement("LS_Settings_Audio_KeepInBackground", GetYesNoOptions(), 1);
+            KeepInBackground = CreateOptionsElement("LS_Settings_Audio_KeepInBackground", GetYesNoOptions(), liveSettings.KeepInBackground ? 1 : 0);
         }
 
         /// <summary>
