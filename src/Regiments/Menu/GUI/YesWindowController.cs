@@ -27,11 +27,11 @@ public class YesWindowController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Escape counts as confirming and raises OnDecision, even while the window is hidden.
+	/// Escape counts as confirming and raises OnDecision while the window is shown.
 	/// </summary>
 	void Update()
 	{
-		if ( Input.GetKeyDown( KeyCode.Escape ) )
+		if ( !isHidden && Input.GetKeyDown( KeyCode.Escape ) )
 		{
 			YesButtonClickHandler();
 		}
