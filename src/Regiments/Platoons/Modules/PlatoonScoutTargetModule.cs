@@ -5,7 +5,7 @@ using meldefen.Regiments.GUI.WorldGUI;
 namespace meldefen.Regiments.Platoons.Modules
 {
     /// <summary>
-    /// Raises WasScouted once, when the platoon is identified or removed with an EoL state of Null.
+    /// Raises WasScouted once, when the platoon is identified or removed with an EoL state of Removed.
     /// </summary>
     public class PlatoonScoutTargetModule : PlatoonBaseClass
     {
