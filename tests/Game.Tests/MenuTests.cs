@@ -91,6 +91,9 @@ namespace meldefen.Tests
         {
             Launch();
             Assert.EndsWith("\n1.0.0", scene.versionText.text);
+            // Escape on the screens below leaves the hidden confirmation window undecided.
+            int decisions = 0;
+            YesWindowController.active.OnDecision += () => decisions++;
 
             Click("CreditsButton");
             Assert.True(Shows(eCanvasMarkers.Credits));
@@ -132,6 +135,7 @@ namespace meldefen.Tests
             Assert.True(Shows(eCanvasMarkers.CampaignSlots));
             Click("BackButtonCampaignSlots");
             Assert.True(Shows(eCanvasMarkers.MainMenu));
+            Assert.Equal(0, decisions);
             Assert.Empty(errors);
         }
 
