@@ -50,6 +50,30 @@ namespace meldefen.Regiments.InstancedDrawers
             isWriting = false;
         }
 
+        /// <summary>
+        /// Ends an open write like EndWrite and returns a copy of the writeCount elements written,
+        /// for WriteKept to put in the next write; null when no write is open.
+        /// </summary>
+        public T[] EndWriteKeeping( int writeCount )
+        {
+            T[] kept = null;
+            if ( isWriting )
+            {
+                kept = new T[Math.Min(writeCount, Length)];
+                NativeArray<T>.Copy(bufferNatArray, kept, kept.Length);
+            }
+            EndWrite(writeCount);
+            return kept;
+        }
+
+        /// <summary>
+        /// Writes the elements that EndWriteKeeping returned at the start of the open write.
+        /// </summary>
+        public void WriteKept( T[] kept )
+        {
+            if ( kept != null ) NativeArray<T>.Copy(kept, bufferNatArray, kept.Length);
+        }
+
         public void Dispose()
         {
             if ( isWriting ) EndWrite(0);
@@ -197,19 +221,13 @@ namespace meldefen.Regiments.InstancedDrawers
         protected virtual void Expand( int newCapacity )
         {
             wasWriting = isWriting;
-            Matrix4x4[] kept = null;
-            if ( wasWriting && TRSes.isWriting )
-            {
-                kept = new Matrix4x4[Mathf.Min(drawCount, TRSes.Length)];
-                NativeArray<Matrix4x4>.Copy(TRSes.bufferNatArray, kept, kept.Length);
-            }
             curSize = newCapacity;
 
             if ( hasMPIA ) mpia.Expand(newCapacity);
 
             // Closes the open mapping with drawCount elements before its buffer is released, so the
             // wrapper's isWriting flag is reset before it is pointed at the new buffer.
-            if ( wasWriting ) TRSes.EndWrite(drawCount);
+            var kept = wasWriting ? TRSes.EndWriteKeeping(drawCount) : null;
 
             if ( propertiesBuffer != null ) propertiesBuffer.Release();
 
@@ -223,7 +241,7 @@ namespace meldefen.Regiments.InstancedDrawers
             if ( wasWriting )
             {
                 StartWrite();
-                if ( kept != null ) NativeArray<Matrix4x4>.Copy(kept, TRSes.bufferNatArray, kept.Length);
+                TRSes.WriteKept(kept);
             }
         }
     }

@@ -1,5 +1,4 @@
 
-using Unity.Collections;
 using UnityEngine;
 
 namespace meldefen.Regiments.InstancedDrawers
@@ -67,19 +66,14 @@ namespace meldefen.Regiments.InstancedDrawers
             // A write in progress on the old buffer is closed with the current count before that
             // buffer is released; the matrices written so far are copied to the new buffer, where
             // the write goes on.
-            Matrix4x4[] kept = null;
-            if (wasWriting) {
-                if (prevTRSes.isWriting) {
-                    kept = new Matrix4x4[Mathf.Min(drawCount, prevTRSes.Length)];
-                    NativeArray<Matrix4x4>.Copy(prevTRSes.bufferNatArray, kept, kept.Length);
-                }
-                prevTRSes.EndWrite(drawCount);
-            }
+            var kept = wasWriting ? prevTRSes.EndWriteKeeping(drawCount) : null;
             prevBuffer?.Release();
             prevBuffer = new ComputeBuffer(newCapacity, Stride, ComputeBufferType.Default, ComputeBufferMode.SubUpdates);
             prevTRSes.parentBuffer = prevBuffer;
-            if (wasWriting) prevTRSes.BeginWrite();
-            if (kept != null) NativeArray<Matrix4x4>.Copy(kept, prevTRSes.bufferNatArray, kept.Length);
+            if (wasWriting) {
+                prevTRSes.BeginWrite();
+                prevTRSes.WriteKept(kept);
+            }
             mpb.SetBuffer(prevID, prevBuffer);
         }
     }
